@@ -1,0 +1,10 @@
+namespace MelriRia
+{
+    /// <summary>
+    /// Implemented by objects that react to the back button.
+    /// </summary>
+    public interface IBackButtonListener
+    {
+        void onBackButtonPress();
+    }
+}

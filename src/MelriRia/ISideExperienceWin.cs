@@ -1,0 +1,10 @@
+namespace MelriRia
+{
+	public interface ISideExperienceWin
+	{
+		/// <summary>
+		/// Identifies which side win this is, as one of the SIDE_WIN_TYPE values.
+		/// </summary>
+		SIDE_WIN_TYPE getSideWinType();
+	}
+}

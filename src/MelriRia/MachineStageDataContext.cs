@@ -1,0 +1,10 @@
+namespace MelriRia
+{
+	public enum MachineStageDataContext
+	{
+		/// <summary>
+		/// Only one context is defined, and it is explicitly 0.
+		/// </summary>
+		EXIT_MACHINE = 0
+	}
+}

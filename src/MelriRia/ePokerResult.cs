@@ -1,0 +1,25 @@
+using UnityEngine;
+
+namespace MelriRia
+{
+	/// <summary>
+	/// Values 0 to 12 by declaration order; POKER_RESULT_NONE is zero, so an unassigned result
+	/// reads as no hand.
+	/// </summary>
+	public enum ePokerResult
+	{
+		POKER_RESULT_NONE,
+		POKER_RESULT_JACKORHIGHER,
+		POKER_RESULT_TWOPAIR,
+		POKER_RESULT_THREEOFAKIND,
+		POKER_RESULT_STRAIGHT,
+		POKER_RESULT_FLUSH,
+		POKER_RESULT_FULLHOUSE,
+		POKER_RESULT_FOUROFAKIND,
+		POKER_RESULT_STRAIGHTFLUSH,
+		POKER_RESULT_FIVEOFAKIND,
+		POKER_RESULT_WILDROYALFLUSH,
+		POKER_RESULT_FOURDUCES,
+		POKER_RESULT_ROYALFLUSH
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace TMPro
+{
+	/// <summary>
+	/// Pixels is zero and therefore the default unit.
+	/// </summary>
+	public enum TagUnits
+	{
+		Pixels,
+		FontUnits,
+		Percentage
+	}
+}
