@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// Static lookup tables keyed by exact, case-sensitive machine tags. Any tag not listed gets null,
 /// false or the default branch.
 /// </summary>
-public class ConstantReelsDefinitions
+public partial class ConstantReelsDefinitions
 {
 	/// <summary>
 	/// Returns the symbol names for a machine. Their order sets the index that the weight arrays

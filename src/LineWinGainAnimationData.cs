@@ -1,5 +1,4 @@
 using UnityEngine;
-using SlotsStates;
 
 /// <summary>
 /// Data that mainly Controls how to animate;

@@ -134,7 +134,7 @@ public class LuckyRainbowsController: AbstractBonus
 		string resultsValues = string.Empty;
 		foreach (var result in _bonusResults)
 		{
-			if (result.EntryType == BonusResultEntry.EntryTypes.Coin)
+			if (result.EntryType == BonusEntryType.DecimalValue)
 			{
 				resultsValues += (int) result.EntryValue + ", ";
 			}

@@ -21,7 +21,7 @@ public class MachineGUIVertical : MachineGUI
 	/// <summary>
 	/// Only the spin callback is wired; the initial speed argument is not used here.
 	/// </summary>
-	protected override void initSpinButton (MelriRia.SPIN_SPEED_SETTINGS initial_speen_speed)
+	protected override void initSpinButton (SPIN_SPEED_SETTINGS initial_speen_speed)
 	{
 		spinButton.onSpin += this.SpinPressed;
 	}

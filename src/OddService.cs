@@ -9,7 +9,6 @@ using UnityEngine;
 /// </summary>
 public class OddService : IOddsService
 {
-    private SpinSettings spinSettings;
 
     private OddsTypeData currentOddsData;
 
@@ -199,7 +198,7 @@ public class OddService : IOddsService
                         int maxSpinsDuration = (int)spinOdds.GetField("maxSpinsDuration").f;
                         // "addedsymbols" is indexed by reel, the same as probabilitiesArray.
                         JSONObject symbols = response.GetField("addedsymbols");
-                        List<MelriRia.OddsData> currentOdds = new List<MelriRia.OddsData>();
+                        List<OddsData> currentOdds = new List<OddsData>();
                         OddsTypeData oddsTypeData = new OddsTypeData(machineSettings.data.flyingSackOdds);
                         FlyingSackData sackData = new FlyingSackData(machineSettings.data.flyingSackOdds);
                         oddsTypeData.Type = type;
@@ -225,24 +224,24 @@ public class OddService : IOddsService
                         {
                             JSONObject eachSpinSymbolProbabilities = spinSymbolProbabilitiesJSON[i];
 
-                            MelriRia.OddsData data = new MelriRia.OddsData();
-                            data.setOddForSymbol(MelriRia.OddsData.SYMBOLS.NORMAL_1, (int)eachSpinSymbolProbabilities[0].f);
-                            data.setOddForSymbol(MelriRia.OddsData.SYMBOLS.NORMAL_2, (int)eachSpinSymbolProbabilities[1].f);
-                            data.setOddForSymbol(MelriRia.OddsData.SYMBOLS.NORMAL_3, (int)eachSpinSymbolProbabilities[2].f);
-                            data.setOddForSymbol(MelriRia.OddsData.SYMBOLS.NORMAL_4, (int)eachSpinSymbolProbabilities[3].f);
-                            data.setOddForSymbol(MelriRia.OddsData.SYMBOLS.NORMAL_5, (int)eachSpinSymbolProbabilities[4].f);
-                            data.setOddForSymbol(MelriRia.OddsData.SYMBOLS.NORMAL_6, (int)eachSpinSymbolProbabilities[5].f);
-                            data.setOddForSymbol(MelriRia.OddsData.SYMBOLS.NORMAL_7, (int)eachSpinSymbolProbabilities[6].f);
-                            data.setOddForSymbol(MelriRia.OddsData.SYMBOLS.NORMAL_8, (int)eachSpinSymbolProbabilities[7].f);
-                            data.setOddForSymbol(MelriRia.OddsData.SYMBOLS.SCATTER, (int)eachSpinSymbolProbabilities[8].f);
-                            data.setOddForSymbol(MelriRia.OddsData.SYMBOLS.BONUS, (int)eachSpinSymbolProbabilities[9].f);
-                            data.setOddForSymbol(MelriRia.OddsData.SYMBOLS.WILD, (int)eachSpinSymbolProbabilities[10].f);
+                            OddsData data = new OddsData();
+                            data.setOddForSymbol(OddsData.SYMBOLS.NORMAL_1, (int)eachSpinSymbolProbabilities[0].f);
+                            data.setOddForSymbol(OddsData.SYMBOLS.NORMAL_2, (int)eachSpinSymbolProbabilities[1].f);
+                            data.setOddForSymbol(OddsData.SYMBOLS.NORMAL_3, (int)eachSpinSymbolProbabilities[2].f);
+                            data.setOddForSymbol(OddsData.SYMBOLS.NORMAL_4, (int)eachSpinSymbolProbabilities[3].f);
+                            data.setOddForSymbol(OddsData.SYMBOLS.NORMAL_5, (int)eachSpinSymbolProbabilities[4].f);
+                            data.setOddForSymbol(OddsData.SYMBOLS.NORMAL_6, (int)eachSpinSymbolProbabilities[5].f);
+                            data.setOddForSymbol(OddsData.SYMBOLS.NORMAL_7, (int)eachSpinSymbolProbabilities[6].f);
+                            data.setOddForSymbol(OddsData.SYMBOLS.NORMAL_8, (int)eachSpinSymbolProbabilities[7].f);
+                            data.setOddForSymbol(OddsData.SYMBOLS.SCATTER, (int)eachSpinSymbolProbabilities[8].f);
+                            data.setOddForSymbol(OddsData.SYMBOLS.BONUS, (int)eachSpinSymbolProbabilities[9].f);
+                            data.setOddForSymbol(OddsData.SYMBOLS.WILD, (int)eachSpinSymbolProbabilities[10].f);
                             // Index 11 is read only when the machine has a jackpot. Otherwise the
                             // jackpot weight is forced to zero.
                             if (hasJackpot)
-                                data.setOddForSymbol(MelriRia.OddsData.SYMBOLS.JACKPOT, (int)eachSpinSymbolProbabilities[11].f);
+                                data.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, (int)eachSpinSymbolProbabilities[11].f);
                             else
-                                data.setOddForSymbol(MelriRia.OddsData.SYMBOLS.JACKPOT, 0);
+                                data.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 0);
 
                             if (symbols[i] != null)
                             {
@@ -273,8 +272,8 @@ public class OddService : IOddsService
                         {
                             // This assumes at least five reels were parsed. Fewer would throw, and
                             // the defaults would be reloaded.
-                            currentOdds[3].setOddForSymbol(MelriRia.OddsData.SYMBOLS.WILD, 0);
-                            currentOdds[4].setOddForSymbol(MelriRia.OddsData.SYMBOLS.WILD, 0);
+                            currentOdds[3].setOddForSymbol(OddsData.SYMBOLS.WILD, 0);
+                            currentOdds[4].setOddForSymbol(OddsData.SYMBOLS.WILD, 0);
                         }
 
                         // parse flying sack
@@ -323,7 +322,7 @@ public class OddService : IOddsService
                     }
 
                     // After a fresh parse the active table goes back to the regular one.
-                    currentOddsData = _oddTypesDictionary[MelriRia.OddsType.RegularSpinsOdds];
+                    currentOddsData = _oddTypesDictionary[OddsType.RegularSpinsOdds];
                 }
                 else
                 {

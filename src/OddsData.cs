@@ -24,6 +24,10 @@ public class OddsData
 		NORMAL_11,
 		MYSTERY_BOX,
 		NORMAL_12,
+		BLANK,
+		BOUNUS_NORMAL,
+		MULTIWILD,
+		SCATTER_PACK_WILD,
 	}
 	#endregion
 
@@ -31,9 +35,9 @@ public class OddsData
 
 
 	/// <summary>
-	/// Must match the number of SYMBOLS members, currently 17.
+	/// Must match the number of SYMBOLS members, currently 21.
 	/// </summary>
-	public static readonly int SYMBOLS_NUM = 17;
+	public static readonly int SYMBOLS_NUM = 21;
     public List<SymbolOddsData> odds { get; private set; }
 
 	public int flyingSackOdds { get; private set; }

@@ -138,7 +138,7 @@ public class ParticleDistanceTrailLineAnimator : BaseLineAnimator, ILineAnimator
 		
     	// Only pay-line machines report the shown line here; showSquaresWithoutLines already
     	// raises onLineShown, so pay-line machines get the event twice for one call.
-    	if (this.m_MachineSettings.data.calculationType == SlotPhysics.CalculationType.PayLines) {
+    	if (this.m_MachineSettings.data.calculationType == MelriRia.CalculationType.LINES) {
             this.onLineShown(lineWin);
     	}
     }

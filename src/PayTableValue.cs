@@ -13,6 +13,7 @@ public class PayTableValue
         /// No value in this file is built with this type.
         /// </summary>
         MIN_MATCH,
+        PLAIN_CHIPS = SPECIAL,
 
     }
     public PayTableValue(PayTableValueType type, int[] values)

@@ -81,7 +81,7 @@ public class PinataGameController : AbstractBonus
         string resultsListString = string.Empty;
         foreach (MelriRia.BonusResultEntry entry in _bonusResults)
         {
-            if (entry.EntryType == MelriRia.BonusResultEntryType.Value)
+            if (entry.EntryType == MelriRia.BonusEntryType.DecimalValue)
             {
                 resultsListString += ((int)entry.EntryValue + ", ");
             }

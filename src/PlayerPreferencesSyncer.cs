@@ -333,7 +333,7 @@ public class PlayerPreferencesSyncer
 		// Works on a copy, so the machine keys added per call don't build up in the static
 		// dictionary. Two machine configurations with the same name make Add throw.
 		Dictionary<string, PlayerPreferenceType> dictionary = new Dictionary<string, PlayerPreferenceType>(keysAndTypesToSync);
-		AssetBundleConfiguration[] configurations = GameConfig.data.ASSET_BUNDLE_CONFIGURATIONS;
+		List<AssetBundleConfiguration> configurations = GameConfig.data.ASSET_BUNDLE_CONFIGURATIONS;
 		foreach (AssetBundleConfiguration assetBundleConfiguration in configurations)
 		{
 			if (assetBundleConfiguration.assetBundleType == AssetBundleType.Machine)

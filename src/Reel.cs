@@ -288,7 +288,7 @@ public class Reel : MonoBehaviour
     public void handleStageData(IStageData stageData)
     {
         // A null stage data adds nothing.
-        if(stageData != null && stageData.getStageDataType() == StageDataType.RailChallenge)
+        if(stageData != null && stageData.getStageDataType() == eStageDataType.CHALLENGE_DATA)
         {
             onReelSideExperiences.Add(new ReelChallengeExperience());
         }

@@ -1,4 +1,3 @@
-using Machine;
 using System;
 using UnityEngine;
 

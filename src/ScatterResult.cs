@@ -6,7 +6,8 @@ public enum eMachineDefinition
 	/// DEFAULT is 1, not 0; an unset field holds DEFINITION_3_2_1_SACK.
 	/// </summary>
 	DEFINITION_3_2_1_SACK,
-	DEFAULT
+	DEFAULT,
+	QUAD_24W
 }
 
 public enum e_SlotBonanzaMachineType

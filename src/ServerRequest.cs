@@ -10,7 +10,8 @@ using BestHTTP;
 	/// </summary> 
 public class ServerRequest : MonoBehaviour
 {
-	public static readonly string HOST_MELRIRIA = "game-server.example";
+	// Scheme and host of the game server; the MELRIRIA_SERVER environment variable (e.g. "http://127.0.0.1:PORT") overrides it.
+	public static string HOST_MELRIRIA { get { return System.Environment.GetEnvironmentVariable("MELRIRIA_SERVER") ?? "https://game-server.example"; } }
     private WWWForm form = new WWWForm();
 
     public delegate void OnCompletion(ServerResponse completedRequest);
@@ -96,7 +97,7 @@ public class ServerRequest : MonoBehaviour
 
     public void sendRequest(string requestUrl, OnCompletion onCompletion, OnFailure onFailure)
     {
-		string url = string.Format("https://{0}/{1}", HOST_MELRIRIA, requestUrl);
+		string url = string.Format("{0}/{1}", HOST_MELRIRIA, requestUrl);
         HTTPRequest httpRequest = new HTTPRequest(new Uri(url), HTTPMethods.Post);
 		foreach (KeyValuePair<string, string> field in m_Fields) {
 			httpRequest.AddField(field.Key, field.Value,System.Text.Encoding.UTF8);
@@ -113,7 +114,7 @@ public class ServerRequest : MonoBehaviour
     {
 		// The session id is appended to the query string as PHPSESSID. No onFailure is set here,
 		// so a failure is only logged.
-		string url = string.Format("https://{0}/{1}?PHPSESSID={2}", HOST_MELRIRIA, requestUrl,sessionId);
+		string url = string.Format("{0}/{1}?PHPSESSID={2}", HOST_MELRIRIA, requestUrl,sessionId);
 		HTTPRequest httpRequest = new HTTPRequest(new Uri(url), HTTPMethods.Post);
 		httpRequest.SetFields (form);
 		httpRequest.Send();

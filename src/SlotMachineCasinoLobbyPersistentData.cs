@@ -1,5 +1,4 @@
 using UnityEngine;
-using DevBackend.Backend.Service;
 
 public class SlotMachineCasinoLobbyPersistentData : MonoBehaviour 
 {

@@ -6,7 +6,7 @@ using System.Linq;
 using UnityEngine;
 
 using MelriRia;
-using OddsData;
+using static OddsData;
 
 public class SpinDirector : MonoBehaviour
 {
@@ -300,7 +300,7 @@ public class SpinDirector : MonoBehaviour
 	public void handleStageData(IStageData stageData)
 	{
 		if (stageData != null) {
-			if (stageData.getStageDataType () == StageDataType.CHALLENGE) {
+			if (stageData.getStageDataType () == eStageDataType.CHALLENGE_DATA) {
 				sideExperienceDirectors.Add(new ChallengeDirector());
 			}
 		}
@@ -1448,7 +1448,7 @@ public class SpinDirector : MonoBehaviour
 		}
 
 		if(machineSettings.ENABLE_FLYING_SACK || machineSettings.ENABLE_DIAMOND_SACK) {
-			if(spinResult.sackWinType != FlyingSackSpinType.NONE) {
+			if(spinResult.sackWinType != SackWinType.NONE) {
 				this.onWinCallBack(new FlyingSackWin(spinResult.flyingSackWinAmount,spinResult.sackWinType));
 			}
 		}

@@ -589,17 +589,17 @@ public class SpinResultsCalcualtor {
             // line wins
             if (spinResult.lineWinAmount > 0) {
                 if (lineWinAmount >= (lineBetAmount * 25f)) {
-                    spinResult.bigWinType = Utils.BIG_WIN_TYPE.ULTRA_WIN;
+                    spinResult.bigWinType = BIG_WIN_TYPE.ULTRA_WIN;
                 }
                 else if (lineWinAmount >= (lineBetAmount * 15f)) {
-                    if (spinResult.bigWinType != Utils.BIG_WIN_TYPE.ULTRA_WIN) {
-                        spinResult.bigWinType = Utils.BIG_WIN_TYPE.MEGA_WIN;
+                    if (spinResult.bigWinType != BIG_WIN_TYPE.ULTRA_WIN) {
+                        spinResult.bigWinType = BIG_WIN_TYPE.MEGA_WIN;
                     }
                 }
                 else if (lineWinAmount >= (lineBetAmount * 10f)) {
-                    if ((spinResult.bigWinType != Utils.BIG_WIN_TYPE.ULTRA_WIN) &&
-                        (spinResult.bigWinType != Utils.BIG_WIN_TYPE.MEGA_WIN)) {
-                        spinResult.bigWinType = Utils.BIG_WIN_TYPE.BIG_WIN;
+                    if ((spinResult.bigWinType != BIG_WIN_TYPE.ULTRA_WIN) &&
+                        (spinResult.bigWinType != BIG_WIN_TYPE.MEGA_WIN)) {
+                        spinResult.bigWinType = BIG_WIN_TYPE.BIG_WIN;
                     }
                 }
             }
@@ -609,17 +609,17 @@ public class SpinResultsCalcualtor {
                 // Bonus, side-experience and sack tiers compare the ratio with the configured
                 // average plus 0, 3 or 7.
                 if (winRatio >= winThresholdConfig.averageBonusWin + 7) {
-                    spinResult.bigWinType = Utils.BIG_WIN_TYPE.ULTRA_WIN;
+                    spinResult.bigWinType = BIG_WIN_TYPE.ULTRA_WIN;
                 }
                 else if (winRatio >= winThresholdConfig.averageBonusWin + 3) {
-                    if (spinResult.bigWinType != Utils.BIG_WIN_TYPE.ULTRA_WIN) {
-                        spinResult.bigWinType = Utils.BIG_WIN_TYPE.MEGA_WIN;
+                    if (spinResult.bigWinType != BIG_WIN_TYPE.ULTRA_WIN) {
+                        spinResult.bigWinType = BIG_WIN_TYPE.MEGA_WIN;
                     }
                 }
                 else if (winRatio >= winThresholdConfig.averageBonusWin) {
-                    if ((spinResult.bigWinType != Utils.BIG_WIN_TYPE.ULTRA_WIN) &&
-                        (spinResult.bigWinType != Utils.BIG_WIN_TYPE.MEGA_WIN)) {
-                        spinResult.bigWinType = Utils.BIG_WIN_TYPE.BIG_WIN;
+                    if ((spinResult.bigWinType != BIG_WIN_TYPE.ULTRA_WIN) &&
+                        (spinResult.bigWinType != BIG_WIN_TYPE.MEGA_WIN)) {
+                        spinResult.bigWinType = BIG_WIN_TYPE.BIG_WIN;
                     }
                 }
             }
@@ -627,17 +627,17 @@ public class SpinResultsCalcualtor {
             // side experience wins
             if (spinResult.sideExperincesWins > 0) {
                 if (winRatio >= winThresholdConfig.averageSideExperienceWin + 7) {
-                    spinResult.bigWinType = Utils.BIG_WIN_TYPE.ULTRA_WIN;
+                    spinResult.bigWinType = BIG_WIN_TYPE.ULTRA_WIN;
                 }
                 else if (winRatio >= winThresholdConfig.averageSideExperienceWin + 3) {
-                    if (spinResult.bigWinType != Utils.BIG_WIN_TYPE.ULTRA_WIN) {
-                        spinResult.bigWinType = Utils.BIG_WIN_TYPE.MEGA_WIN;
+                    if (spinResult.bigWinType != BIG_WIN_TYPE.ULTRA_WIN) {
+                        spinResult.bigWinType = BIG_WIN_TYPE.MEGA_WIN;
                     }
                 }
                 else if (winRatio >= winThresholdConfig.averageSideExperienceWin) {
-                    if ((spinResult.bigWinType != Utils.BIG_WIN_TYPE.ULTRA_WIN) &&
-                        (spinResult.bigWinType != Utils.BIG_WIN_TYPE.MEGA_WIN)) {
-                        spinResult.bigWinType = Utils.BIG_WIN_TYPE.BIG_WIN;
+                    if ((spinResult.bigWinType != BIG_WIN_TYPE.ULTRA_WIN) &&
+                        (spinResult.bigWinType != BIG_WIN_TYPE.MEGA_WIN)) {
+                        spinResult.bigWinType = BIG_WIN_TYPE.BIG_WIN;
                     }
                 }
             }
@@ -645,17 +645,17 @@ public class SpinResultsCalcualtor {
             // sack wins
             if (spinResult.flyingSackWinAmount > 0) {
                 if (winRatio >= winThresholdConfig.averageFlyingSackWin + 7) {
-                    spinResult.bigWinType = Utils.BIG_WIN_TYPE.ULTRA_WIN;
+                    spinResult.bigWinType = BIG_WIN_TYPE.ULTRA_WIN;
                 }
                 else if (winRatio >= winThresholdConfig.averageFlyingSackWin + 3) {
-                    if (spinResult.bigWinType != Utils.BIG_WIN_TYPE.ULTRA_WIN) {
-                        spinResult.bigWinType = Utils.BIG_WIN_TYPE.MEGA_WIN;
+                    if (spinResult.bigWinType != BIG_WIN_TYPE.ULTRA_WIN) {
+                        spinResult.bigWinType = BIG_WIN_TYPE.MEGA_WIN;
                     }
                 }
                 else if (winRatio >= winThresholdConfig.averageFlyingSackWin) {
-                    if ((spinResult.bigWinType != Utils.BIG_WIN_TYPE.ULTRA_WIN) &&
-                        (spinResult.bigWinType != Utils.BIG_WIN_TYPE.MEGA_WIN)) {
-                        spinResult.bigWinType = Utils.BIG_WIN_TYPE.BIG_WIN;
+                    if ((spinResult.bigWinType != BIG_WIN_TYPE.ULTRA_WIN) &&
+                        (spinResult.bigWinType != BIG_WIN_TYPE.MEGA_WIN)) {
+                        spinResult.bigWinType = BIG_WIN_TYPE.BIG_WIN;
                     }
                 }
             }
@@ -665,13 +665,13 @@ public class SpinResultsCalcualtor {
             // wins: coins need 8, 16 or 24 times the bet and other currencies 1, 2 or 4 times. An
             // existing tier is kept when no threshold is reached.
             if ((m_CurrencyType == CurrencyType.COINS ? 8f : 1f) <= winRatio) {
-                spinResult.bigWinType = Utils.BIG_WIN_TYPE.BIG_WIN;
+                spinResult.bigWinType = BIG_WIN_TYPE.BIG_WIN;
             }
             if ((m_CurrencyType == CurrencyType.COINS ? 16f : 2f) <= winRatio) {
-                spinResult.bigWinType = Utils.BIG_WIN_TYPE.MEGA_WIN;
+                spinResult.bigWinType = BIG_WIN_TYPE.MEGA_WIN;
             }
             if ((m_CurrencyType == CurrencyType.COINS ? 24f : 4f) <= winRatio) {
-                spinResult.bigWinType = Utils.BIG_WIN_TYPE.ULTRA_WIN;
+                spinResult.bigWinType = BIG_WIN_TYPE.ULTRA_WIN;
             }
         }
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using MelriRia;
-using BonusGame;
-using Jackpot;
 using UnityEngine;
 
 /// <summary>
@@ -921,7 +919,7 @@ public class SpinService : AbstractSpinService, ISpinService
     
         if (didCatchSack)
         {
-            this.lastSpinResult = this.spinResultsCalculator.AddFlyingSackToSpinResult(win, this.lastSpinResult, machineSettings.data.winThresholdConfiguration);
+            this.lastSpinResult = (SpinResult)this.spinResultsCalculator.AddFlyingSackToSpinResult(win, this.lastSpinResult, machineSettings.data.winThresholdConfiguration);
             this.player.addBalance(win);
             _lastWinAmount += win;
             foreach (ISideExperience sideExperience in this.sideExperiences)
@@ -950,7 +948,7 @@ public class SpinService : AbstractSpinService, ISpinService
             LogManager.sharedManager.LogError("addBonusToSpinResult when bonus shouldnt have been displayed!!!");
             return this.lastSpinResult;
         }
-        this.lastSpinResult = this.spinResultsCalculator.AddBonusScoreToWinResult(bonusScore, this.lastSpinResult, machineSettings.data.winThresholdConfiguration);
+        this.lastSpinResult = (SpinResult)this.spinResultsCalculator.AddBonusScoreToWinResult(bonusScore, this.lastSpinResult, machineSettings.data.winThresholdConfiguration);
         this.hasBonus = false;
 
         this.player.addBalance(this.lastSpinResult.bonusResult.bonusWin);

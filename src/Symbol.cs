@@ -252,7 +252,7 @@ public class Symbol : MonoBehaviour
         string symbolName = symbolSpriteNames[spriteIndex];
         // The dimension lookup relies on the symbol index matching the OddsData.SYMBOLS enum name.
         dimensions = heightConfiguration.getSymbolDimensionByItemId(((OddsData.SYMBOLS) symbolIndex).ToString());
-        if (heightConfiguration.hasMysteryBox && symbolIndex == (int) OddsData.SYMBOLS.SYMBOL_MYSTERY_BOX)
+        if (heightConfiguration.hasMysteryBox && symbolIndex == (int) OddsData.SYMBOLS.MYSTERY_BOX)
         {
             heightConfiguration.setMysteryBoxSprite(sprite, symbolName);
         }

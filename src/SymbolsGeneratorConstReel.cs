@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using MelriRia;
-using Utility;
 
 /// <summary>
 /// Fills a grid by picking a weighted stop on each strip and reading consecutive symbols, wrapping

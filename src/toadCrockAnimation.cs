@@ -6,7 +6,6 @@ using System.Collections.Generic;
 
 using TMPro;
 
-using MarchingBytes;
 
 /// <summary>
 /// Loops forever: croak, croak, quick double croak, then a random pause of 2 to 3.5 times

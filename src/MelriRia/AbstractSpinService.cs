@@ -34,7 +34,7 @@ namespace MelriRia
             {
                 switch (stageData.getStageDataType())
                 {
-                    case eStageType.CHALLENGE:
+                    case eStageDataType.CHALLENGE_DATA:
                         ChallengeManager x = new ChallengeManager((ChallengeConstructorData)stageData, this.machineSettings.MACHINE_TAG, this.player);
                         sideExperiences.Add(x);
                         oddService.addSideExperienceParser(x.getSideExperinceOddsParser());

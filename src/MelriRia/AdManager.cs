@@ -667,35 +667,35 @@ namespace MelriRia
         {
             if (promotion.Equals(AdManager.SLIDING_PACK_PROMOTION))
             {
-                slidingOfferData.loadData(data, placement ,onPromotionDataLoadFinish);
+                slidingOfferData.loadData(data, placement ,onPromotionDataLoadFinish, null);
             }
             if (promotion.Equals(AdManager.SINGLE_PACK_PROMOTION))
             {
-                singlePackData.loadData(data, placement, onPromotionDataLoadFinish);
+                singlePackData.loadData(data, placement, onPromotionDataLoadFinish, null);
             }
             if (promotion.Equals(AdManager.EMAIL_PROMOTION))
             {
-                emailPromotionData.loadData(data, placement, onPromotionDataLoadFinish);
+                emailPromotionData.loadData(data, placement, onPromotionDataLoadFinish, null);
             }
             if (promotion.Equals(AdManager.FACEBOOK_CONNECT_PROMOTION))
             {
-                facebookConnectPromotion.loadData(data, placement, onPromotionDataLoadFinish);
+                facebookConnectPromotion.loadData(data, placement, onPromotionDataLoadFinish, null);
             }
             if (promotion.Equals(AdManager.URL_PROMOTION))
             {
-                urlPromotionData.loadData(data, placement, onPromotionDataLoadFinish);
+                urlPromotionData.loadData(data, placement, onPromotionDataLoadFinish, null);
             }
             if (promotion.Equals(AdManager.INFORMATION_PROMOTION))
             {
-                informationPromotionData.loadData(data, placement, onPromotionDataLoadFinish);
+                informationPromotionData.loadData(data, placement, onPromotionDataLoadFinish, null);
             }
             if (promotion.Equals(AdManager.MACHINE_PROMOTION))
             {
-                machinePromotionData.loadData(data, placement, onPromotionDataLoadFinish);
+                machinePromotionData.loadData(data, placement, onPromotionDataLoadFinish, null);
             }
             if (promotion.Equals(AdManager.VIDEO_PROMOTION))
             {
-                videoPromoData.loadData(data, placement, onPromotionDataLoadFinish);
+                videoPromoData.loadData(data, placement, onPromotionDataLoadFinish, null);
             }
         }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using com.spilgames.mobile.tracking.stateless;
 using UnityEngine;
 
 namespace MelriRia {

@@ -1,4 +1,3 @@
-using Machine;
 using UnityEngine;
 
 namespace MelriRia

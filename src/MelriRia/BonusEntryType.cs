@@ -7,6 +7,10 @@ namespace MelriRia
     public enum BonusEntryType
     {
        DecimalValue,
-	   EnumValue
+	   EnumValue,
+	   // Other names the bonus games use for the numeric (score) entry.
+	   Number = DecimalValue,
+	   IntValue = DecimalValue,
+	   ScoreInSlotBonus = DecimalValue
    }
 }

@@ -113,7 +113,7 @@ namespace MelriRia
             }
         }
 
-        public void LoadImageFromCacheOrWeb(string imageURL, object sender, Action<Texture2D, object> onComplete, Action<object> onFaliure)
+        public void LoadImageFromCacheOrWeb(string imageURL, object sender, Action<Texture2D, object> onComplete, Action<object> onFaliure = null)
         {
             StartCoroutine(LoadImageFromCacheOrWebRoutine(imageURL, sender, onComplete, onFaliure));
         }

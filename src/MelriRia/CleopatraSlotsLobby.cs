@@ -1,5 +1,4 @@
 using UnityEngine;
-using GoKitLite;
 
 namespace MelriRia
 { 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GoKitLite;
 using System;
 
 namespace MelriRia
@@ -412,7 +411,7 @@ namespace MelriRia
 
       IDownloadFailedPopup popup = (IDownloadFailedPopup)popupObject.GetComponent(typeof(IDownloadFailedPopup));
       popup.Show(
-        onTryAgainButton: () =>
+        onPopupClose: () =>
                 {
                   if (onClose != null)
                   {

@@ -1,4 +1,3 @@
-using Holly;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -46,7 +45,7 @@ namespace MelriRia
 
 			// Coin requests open the horizontal tab; every other currency type opens the one-click
 			// tab.
-			if (currencyType == StoreCurrencyType.COIN)
+			if (currencyType == StoreCurrencyType.COINS)
 			{
 				script.ChangeState(TABState.HORIZONTAL);
 			}

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace MelriRia
 {
     //This class supports a specific video poker DeucesWild to shuffle a deck
-    public class DucesWildDeck : MonoBehaviour, IVideoPokerDeck
+    public class DucesWildDeck : IVideoPokerDeck
     {
         /// <summary>
         /// Holds the cards that have not been dealt yet. Top removes each card it returns, so a

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using TMPro;
-using Facebook.MiniJSON;
 
 namespace MelriRia
 {
@@ -130,7 +129,7 @@ namespace MelriRia
 			if(m_CurrentTab == VegasFBGiftServiceScreen.GIFT_CONTEXT.REQUEST)
 			{
 				changeToRequestTab();
-			}else if(m_CurrentTab == VegasFBGiftServiceScreen.GIFT_CONTEXT.GIFT)
+			}else if(m_CurrentTab == VegasFBGiftServiceScreen.GIFT_CONTEXT.SEND)
 			{
 				changeToGiftTab();
 			}

@@ -5,6 +5,6 @@ namespace MelriRia
     /// </summary>
     public enum FixedOptionBonusType
     {
-        Roullette,FortuneFrenzy
+        Roullette,FortuneFrenzy,NONE
     }
 }

@@ -1,6 +1,4 @@
 using UnityEngine;
-using SlotsStates;
-using Prime31;
 using TMPro;
 
 namespace MelriRia

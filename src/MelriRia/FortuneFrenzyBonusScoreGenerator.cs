@@ -185,7 +185,7 @@ namespace MelriRia
 
         public enum eFortuneFrenzyRewardType
         {
-            REGULAR, MINOR, MINI, MAJOR, GRAND, BONUS
+            REGULAR, MINOR, MINI, MAJOR, GRAND, BONUS, CASH = REGULAR, WIN = REGULAR
         }
     }
 }

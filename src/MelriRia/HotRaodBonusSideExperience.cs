@@ -2,7 +2,6 @@ namespace MelriRia
 {
 	using System.Collections.Generic;
 	using UnityEngine;
-	using SimpleJSON;
 
 	/// <summary>
 	/// Tracks a persistent bar that gains one step per scatter outside running free spins; reaching

@@ -1,6 +1,6 @@
 namespace MelriRia
 {
-	public interface ISideExperienceWin
+	public interface ISideExperienceWin : IWin
 	{
 		/// <summary>
 		/// Identifies which side win this is, as one of the SIDE_WIN_TYPE values.

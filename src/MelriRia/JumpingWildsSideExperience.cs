@@ -1,6 +1,5 @@
 namespace MelriRia
 {
-	using SimpleJSON;
 	using System.Collections.Generic;
 	using UnityEngine;
 

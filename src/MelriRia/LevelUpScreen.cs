@@ -1,5 +1,4 @@
 using MelriRia;
-using UI;
 using UnityEngine;
 
 namespace MelriRia

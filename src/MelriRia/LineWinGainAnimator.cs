@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using SlotsStates;
 using System.Collections.Generic;
 
 namespace MelriRia

@@ -1,14 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
-using MelriRia.Data;
-using ProtoBuf;
 using System.IO;
-using MelriRia.Popup;
-using Tetherball.Data;
 using MelriRia.GUI;
-using MelriRia.Data.Event;
-using MelriRia.Common;
-using Tetherball.GUI;
 
 
 

@@ -110,7 +110,7 @@ namespace MelriRia
 					minimumBetForMachine = ((ChallengeConstructorData)stageData).minimumBet;
 				}
 
-				ChallengeDisplayer challengeDisplayer = ChallengeDisplayer.Create(player, machineSettings, ((ChallengeConstructorData)stageData), machineSettings.MACHINE_TAG, gameObject, () => {
+				ChallengeDisplayer challengeDisplayer = (ChallengeDisplayer)ChallengeDisplayer.Create(player, machineSettings, ((ChallengeConstructorData)stageData), machineSettings.MACHINE_TAG, gameObject, () => {
 					ExitStage();
 				});
 				if(player.didConnectToFB())
@@ -941,7 +941,7 @@ namespace MelriRia
 			{
 				// Start of the experience bar as a fraction of the score needed for the next
 				// level. For example, 300 of 1000 gives 0.3.
-				float animateFrom = (float)spinResult.score / LevelComponent.getLevelUpNeededScore(player.getLevel());
+				float animateFrom = (float)(spinResult.score / LevelComponent.getLevelUpNeededScore(player.getLevel()));
 
 				// The score is captured now, so the label shows the value from the spin start when
 				// the animation ends.
@@ -1062,7 +1062,7 @@ namespace MelriRia
 				spinService = new SpinService(machineSettings, machineData);
 			}			
 
-			machineDimensions = machineSettings.MACHINE_TABLE_DIMENSIONS;
+			this.machineDimensions = machineSettings.MACHINE_TABLE_DIMENSIONS;
 			machineView = MachineView.Create(machineSettings, transform);
 
             if (machineSettings.MACHINE_TYPE == MachineType.CLASSIC)
@@ -2494,7 +2494,7 @@ namespace MelriRia
 			{
 				// Cancelling through button 2 keeps the player in the machine. Exit requires the
 				// first button.
-				Dialog promptDialog = DialogManager.sharedManager().displayDialog("Progress Loss", "YOU WILL LOSE ALL YOUR POSTCARD PIECES IF YOU EXIT THE MACHINE", "EXIT", "CANCEL", machineSettings.MACHINE_TAG, isDismissable: true);
+				Dialog promptDialog = DialogManager.sharedManager().displayDialog("Progress Loss", "YOU WILL LOSE ALL YOUR POSTCARD PIECES IF YOU EXIT THE MACHINE", "EXIT", "CANCEL", machineSettings.MACHINE_TAG);
 				promptDialog.onButton1Press = () => {
 					ExitStageDecision.Invoke(true);
 				};
@@ -3396,7 +3396,7 @@ namespace MelriRia
 					}
 				}
 
-				returnedResult = spinService.spin(currentBet, currentNumberOfLines);
+				returnedResult = spinService.spin(currentBet, currentNumberOfLines, null);
 			}
 
 			return returnedResult;

@@ -5,6 +5,7 @@ namespace MelriRia
 		/// <summary>
 		/// Only one context is defined, and it is explicitly 0.
 		/// </summary>
-		EXIT_MACHINE = 0
+		EXIT_MACHINE = 0,
+		CHALLENGE_CONTEXT = EXIT_MACHINE
 	}
 }

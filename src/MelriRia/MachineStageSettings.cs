@@ -1,4 +1,3 @@
-using Assets.Scripts.Game.JumpingWildsSideExperience;
 using System;
 using System.Collections.Generic;
 using System.Linq;

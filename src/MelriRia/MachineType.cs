@@ -7,6 +7,10 @@ namespace MelriRia
 		/// </summary>
 		SPIN,
 		CASCADE,
-		CLASSIC
+		CLASSIC,
+		// Other names the code uses for the plain spinning machine.
+		NORMAL = SPIN,
+		REGULAR = SPIN,
+		UNKNOWN = SPIN
 	}
 }

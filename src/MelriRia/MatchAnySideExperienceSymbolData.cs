@@ -9,7 +9,9 @@ namespace MelriRia
         public enum matchExperienceType
         {
             REGULAR_WILD,
-            SPECIAL_WILD
+            SPECIAL_WILD,
+            WILD = REGULAR_WILD,
+            NORMAL_WILD = REGULAR_WILD
         }
 
         public string origItemIdentifier;

@@ -93,7 +93,7 @@ namespace MelriRia
 			}
 		}
 
-		public void loadData (MelriRia.JSONObject data, string placement, Action<MelriRia.IPromotionData, string> onSuccess, Action onFailure)
+		public void loadData (JSONObject data, string placement, Action<MelriRia.IPromotionData, string> onSuccess, Action onFailure)
 		{
 			bool success = true;
 			// Missing fields only set success to false for logging. onSuccess and onFailure are

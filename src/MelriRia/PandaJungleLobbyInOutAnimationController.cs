@@ -6,7 +6,6 @@ using System.Collections.Generic;
 
 using TMPro;
 
-using MarchingBytes;
 
 namespace MelriRia
 {

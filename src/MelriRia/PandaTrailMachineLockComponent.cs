@@ -1,7 +1,5 @@
 using System;
-using Wellezo.Core.Util;
 using UnityEngine;
-using com.wellezo.skf.service;
 
 namespace MelriRia
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Assets.Scripts.Game.AssetsManager;
 using System.Linq;
 using System.Collections.Generic;
 using MelriRia;

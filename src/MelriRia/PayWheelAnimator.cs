@@ -99,7 +99,7 @@ namespace MelriRia
                 {
                     end.Set(end.x, minHeight, end.z);
                 }
-                Vectrosity.VectorLine line = m_LineDrawer.DrawSquare(start, end);
+                Vectrosity.VectorLine line = m_LineDrawer.DrawSquare(start, end, Color.white, LineDrawer.r_DefaultLineWidth, false);
                 // DrawSquare may return null; such symbols are simply left without an outline.
                 if (line != null)
                 {

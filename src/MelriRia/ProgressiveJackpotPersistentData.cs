@@ -36,7 +36,7 @@ namespace MelriRia
 		public void initJackpots(MachineSettings machineSettings)
 		{
 			runBackwardsCompatibility(machineSettings);
-			List<ProgressiveJackpotParams> progressiveJackpots = machineSettings.data.jackpotConfiguration.progressiveJackpotConfig.progressiveJackpots;
+			ProgressiveJackpotParams[] progressiveJackpots = machineSettings.data.jackpotConfiguration.progressiveJackpotConfig.progressiveJackpots;
 			foreach(ProgressiveJackpotParams progressiveJackpot in progressiveJackpots)
 			{
 				switch(progressiveJackpot.jackpotType)

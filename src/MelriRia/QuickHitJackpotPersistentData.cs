@@ -112,7 +112,7 @@ namespace MelriRia
 		/// </summary>
 		public void initQuickHitJackpots(MachineSettings machineSettings)
 		{
-			List<QuickHitJackpotParams> quickHitJackpots = machineSettings.data.jackpotConfiguration.quickHitJackpotConfig.quickHitJackpots;
+			QuickHitJackpotParams[] quickHitJackpots = machineSettings.data.jackpotConfiguration.quickHitJackpotConfig.quickHitJackpots;
 			foreach(QuickHitJackpotParams quickHitJackpot in quickHitJackpots)
 			{
 				switch(quickHitJackpot.jackpotType)

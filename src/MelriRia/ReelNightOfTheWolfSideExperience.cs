@@ -1,4 +1,3 @@
-using Ghosts.Scripts.DataCenter;
 using System;
 using System.Collections.Generic;
 using TMPro;

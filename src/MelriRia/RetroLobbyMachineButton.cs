@@ -4,9 +4,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using MelriRia.Lobby;
 using MelriRia;
-using Go = BeldaVik.Go;
 
 namespace MelriRia 
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MelriRia.Lobby;
 
 namespace MelriRia {
 	/// <summary>

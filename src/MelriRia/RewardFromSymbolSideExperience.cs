@@ -29,7 +29,8 @@ namespace MelriRia
         public enum RewardType
         {
             BET_MULTIPLIER,
-			FREE_SPINS
+			FREE_SPINS,
+			COINS = BET_MULTIPLIER
         }
 
         #region Interface Members

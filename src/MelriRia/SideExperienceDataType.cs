@@ -58,6 +58,9 @@ namespace MelriRia
 		NIGHT_OF_THE_WOLF,
 		HOT_ROAD_DATA,
 		ENFORCE_REEL_STATE,
-		TRIGGER
+		TRIGGER,
+		// Names the puzzle symbol and result data go by.
+		PUZZLE_PIECE = PUZZLE_EXPERIENCE,
+		PUZZLE_DATA = PUZZLE_EXPERIENCE
 	}
 }

@@ -536,7 +536,8 @@ namespace MelriRia {
         [Serializable]
         public enum eStickyLineWinsTrigger
         {
-            WILD_IN_THE_MIDDLE
+            WILD_IN_THE_MIDDLE,
+            WILD_ON_MIDDLE_OFF = WILD_IN_THE_MIDDLE
         }
 
         public bool hasStickyLineWinsDuringRespinSideExperience;
@@ -553,6 +554,7 @@ namespace MelriRia {
         {
             RESPINS_STARTED,
             END_OF_RESPINS,
+            BEFORE_RESPINS = RESPINS_STARTED,
         }
 
         [Serializable]

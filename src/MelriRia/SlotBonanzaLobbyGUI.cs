@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using System.Collections;
 using System.IO;
 using UnityEngine;
-using VectorEngine;
-using GameDataConfig;
-using Json = MiniJSON.Json;
 
 namespace MelriRia
 {
@@ -135,8 +132,8 @@ namespace MelriRia
 		{
 			// Both are world points; screenSize is the world position of the top right corner and
 			// serves as the slide distance for page changes.
-			screenCenter = Camera.main.ScreenToWorldPoint (new Vector3 (Screen.width/2,  Screen.height/2, 0));
-			screenSize = Camera.main.ScreenToWorldPoint (new Vector3 (Screen.width, Screen.height, 0));
+			screenCenter = Camera.main.ScreenToWorldPoint (new Vector3 (UnityEngine.Screen.width/2,  UnityEngine.Screen.height/2, 0));
+			screenSize = Camera.main.ScreenToWorldPoint (new Vector3 (UnityEngine.Screen.width, UnityEngine.Screen.height, 0));
 		}
 
 		private void LoadPage (int index)

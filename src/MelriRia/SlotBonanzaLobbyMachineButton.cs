@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using VectorEngine;
-using GameDataConfig;
 
 namespace MelriRia
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using MelriRia.GUI;
 using System;
-using DevBackend.Backend.Service;
 
 namespace MelriRia {
 /// <summary>

@@ -1,10 +1,7 @@
 using System.Collections;
 using System;
-using Bellalin.Common;
 using UnityEngine;
 using MelriRia;
-using MelriRia.Sliding;
-using PathologicalGames;
 
 namespace MelriRia
 {

@@ -167,7 +167,7 @@ namespace MelriRia{
 			
 			// This pass only checks for a scatter, using fixed bet 1, 25 lines and jackpot 1, so
 			// its wins do not matter.
-			ISideExperinceResultDataContainer dummyResult = calculator.calculate(resultSet, BET_FOR_DUMMY_RESULT_CALC, LINES_FOR_DUMMY_RESULT_CALC, 0, machineSettings.data.winThresholdConfiguration, 
+			ISpinResult dummyResult = calculator.calculate(resultSet, BET_FOR_DUMMY_RESULT_CALC, LINES_FOR_DUMMY_RESULT_CALC, 0, machineSettings.data.winThresholdConfiguration, 
 			                                                                     new Jackpot(BET_FOR_DUMMY_RESULT_CALC, JACKPOT_FOR_DUMMY_RESULT_CALC, 1), resultSet.SackWin);
 			
 			bool hasScatter = dummyResult.hasScatter;

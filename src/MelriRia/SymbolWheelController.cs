@@ -4,7 +4,6 @@ namespace MelriRia
     using System.Collections;
     using System;
     using System.Collections.Generic;
-    using tk2dRuntime.TileMap;
 
     /// <summary>
     /// Drives the prize reel. It plays a looping blurred strip while spinning, then snaps the

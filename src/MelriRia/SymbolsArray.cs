@@ -82,7 +82,7 @@ namespace MelriRia
                     {
                         LogManager.sharedManager.LogError("could not find dimension for:" + resultSymbols[i][j].itemIdentifier);
                     }
-                    resultSymbols[i][j]._secondarySymbols = new List<MelriRia.OddsData.SYMBOLS>(dimension.secondaryIdentifiers);
+                    resultSymbols[i][j]._secondarySymbols = new List<OddsData.SYMBOLS>(dimension.secondaryIdentifiers);
                 }
             }
         }

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GoKit;
-using com.qualanor.scripts.utils;
 
 namespace MelriRia
 {
@@ -252,7 +250,7 @@ public class TeslaSideExperienceDisplayer : MonoBehaviour, ISideExperienceDispla
         {
             // Only symbols with a positive spinResultPosition become wild; the others still wait
             // 0.25 s so the reveal keeps a steady rhythm.
-            if (data.spinResultPosition > 0)
+            if (data.shouldTurnWild)
 			{
 				List<string> names = _machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames(OddsData.SYMBOLS.WILD);
 				// 10 is passed to setSymbol together with the WILD sprite names.

@@ -21,7 +21,7 @@ namespace MelriRia
 		/// Converts the value into a format nice to display on screen. (1000 becomes 1,000).
 		/// </summary>
 		/// <returns>The numeric format string.</returns>
-		public static string getNumericFormatString(long value)
+		public static string getNumericFormatString(this long value)
 		{
 			// "N0" rounds to whole units and groups digits using the current culture, so the
 			// separator can be a period or a space depending on locale.
@@ -31,7 +31,7 @@ namespace MelriRia
 		/// Converts the value into a format nice to display on screen. (1000 becomes 1,000).
 		/// </summary>
 		/// <returns>The numeric format string.</returns>
-		public static string getNumericFormatString(int value)
+		public static string getNumericFormatString(this int value)
 		{
 			return value.ToString("N0");
 		}
@@ -79,7 +79,7 @@ namespace MelriRia
 		/// Picks the suffix from the count of decimal digits and truncates, for example 1234567 has
 		/// 7 digits and gives "1M".
 		/// </summary>
-		public static string convetToThreeDigitWithEnding(long value)
+		public static string convetToThreeDigitWithEnding(this long value)
 		{
 			// A minus sign counts toward the length, so negative values reach the next suffix one
 			// digit earlier.
@@ -273,7 +273,7 @@ namespace MelriRia
 		/// </summary>
 		/// <param name="targetButton">Target button.</param>
 		/// <param name="disabledSpriteName">Disabled sprite name.</param>
-		public static void disableButton(tk2dUIItem targetButton, string disabledSpriteName)
+		public static void disableButton(tk2dUIItem targetButton, string disabledSpriteName = null)
 		{
 			if (targetButton == null) return;
 			
@@ -307,7 +307,7 @@ namespace MelriRia
 		/// </summary>
 		/// <param name="targetButton">Target button.</param>
 		/// <param name="enabledSpriteName">Enabled sprite name.</param>
-		public static void enableButton(tk2dUIItem targetButton, string enabledSpriteName)
+		public static void enableButton(tk2dUIItem targetButton, string enabledSpriteName = null)
 		{
 			if (targetButton == null) return;
 			
@@ -317,7 +317,8 @@ namespace MelriRia
 			tk2dTextMesh[] components = targetButton.GetComponentsInChildren<tk2dTextMesh>();
 			
 			// enable the button's sprite.
-			replaceSprite(targetButton, enabledSpriteName);
+			if (enabledSpriteName != null)
+				replaceSprite(targetButton, enabledSpriteName);
 			// Make text opaque.
 			foreach (tk2dTextMesh component in components)
 			{
@@ -486,7 +487,7 @@ namespace MelriRia
 		/// </summary>
 		/// <returns>The random property.</returns>
 		/// <param name="weighted_properties">Weighted_properties.</param>
-		public static T getRandomProperty<T>(T[] weighted_properties) where T : IWeightedProperty
+		public static T getRandomProperty<T>(this T[] weighted_properties) where T : IWeightedProperty
 		{
 			int maxWeight = 0;
 			for (int i = 0; i < weighted_properties.Length; i++)
@@ -536,7 +537,7 @@ namespace MelriRia
 		/// Sets the layer recursively.
 		/// </summary>
 		/// <param name="objectToChange">Object to change.</param>
-		public static void SetLayerRecursively(GameObject objectToChange, int newLayer) 
+		public static void SetLayerRecursively(this GameObject objectToChange, int newLayer) 
 		{
 			if (null == objectToChange) 
 			{

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-using Launcher;
 using Facebook.Unity;
 
-using Game.Network;
 
 namespace MelriRia {
 	/// <summary>

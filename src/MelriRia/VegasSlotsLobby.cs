@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using Facebook.Unity;
-using MelriRia.LobbyInclude;
 
 namespace MelriRia
 {
@@ -173,7 +172,7 @@ namespace MelriRia
                 }
 			}, () =>
 			{
-				DialogManager.sharedManager().displayAlert("Gift Service Error", "Could not complete your action, please check your internet connection");
+				DialogManager.sharedManager().displayAlert("Gift Service Error", "Could not complete your action, please check your internet connection", "OK", string.Empty);
 				// Unlike the success path this dereferences the screen without a null check, so it
 				// assumes the gift screen is open when sending from it.
 				m_VegasFBGiftServiceScreen.onRequestSentFailure(giftType);
@@ -196,7 +195,7 @@ namespace MelriRia
 
 			}, () =>
                                     {
-				DialogManager.sharedManager().displayAlert("Gift Service Error", "Could not complete your action, please check your internet connection");
+				DialogManager.sharedManager().displayAlert("Gift Service Error", "Could not complete your action, please check your internet connection", "OK", string.Empty);
 				if (m_VegasFBGiftServiceScreen != null)
 				{
 					m_VegasFBGiftServiceScreen.onRequestSentFailure(giftType);

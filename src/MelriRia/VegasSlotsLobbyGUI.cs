@@ -867,7 +867,7 @@ public class VegasSlotsLobbyGUI : AbstractLobbyGUI
             Vector3 startShootingPosition = shootingSourcePosition - new Vector3(0, 0, 1);
             Vector3 endShootingPosition = new Vector3(this.balanceText.transform.position.x, this.balanceText.transform.position.y, startShootingPosition.z);
 
-            Tools.ShootCoinsAt(startShootingPosition,endShootingPosition,flyTime:1f,numOfCoins:7,parentTransform:this); 
+            Tools.ShootCoinsAt(startShootingPosition,endShootingPosition,1f,7,this); 
         }
     }
 

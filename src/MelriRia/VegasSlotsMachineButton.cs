@@ -1,7 +1,6 @@
 using System;
 using Facebook.Unity;
 using UnityEngine;
-using MelriRia.LobbyInclude;
 
 namespace MelriRia
 {

@@ -5,7 +5,7 @@ namespace MelriRia
     /// <summary>
     /// Evaluates a five-card hand with deuces wild and marks which cards form the win.
     /// </summary>
-    public class VideoPokerHand : MonoBehaviour
+    public class VideoPokerHand
     {
         const int HAND_SIZE = 5;
         VideoPokerCard[] m_hand;

@@ -87,7 +87,7 @@ namespace MelriRia
 
             GoTweenChain closeDelayTween = new GoTweenChain();
             closeDelayTween.appendDelay(delay);
-            closeDelayTween.setOnCompleteHandler((Tween tween) =>
+            closeDelayTween.setOnCompleteHandler((AbstractGoTween tween) =>
             {
                 // Closing early jumps the level animation to its end so the shown level and reward
                 // are final.
@@ -148,7 +148,7 @@ namespace MelriRia
             levelUpTween.appendDelay(baseTweenDuration);
             levelUpTween.append(GetLevelAnimationTween());
             levelUpTween.append(GetRewardsAnimationTween());
-            levelUpTween.setOnCompleteHandler((Tween tween) =>
+            levelUpTween.setOnCompleteHandler((AbstractGoTween tween) =>
             {
                 levelAnimationCompleted = true;
             });

@@ -402,7 +402,7 @@ namespace MelriRia
         {
             // The target keeps the balance text's x and y but takes the source's z minus one, so
             // the coins stay on one depth plane.
-            Tools.ShootCoinsAt(shootingSourcePosition - new Vector3(0, 0, 1), new Vector3(balanceText.transform.position.x, balanceText.transform.position.y, shootingSourcePosition.z - 1), spreadDuration: 1, coinCount: 7, owner:this);
+            Tools.ShootCoinsAt(shootingSourcePosition - new Vector3(0, 0, 1), new Vector3(balanceText.transform.position.x, balanceText.transform.position.y, shootingSourcePosition.z - 1), 1, 7, this);
         }
 
 		GoTween getShootingCoinTween(Vector3 fromPosition, Vector3 toPosition, float duration, GameObject prefab)

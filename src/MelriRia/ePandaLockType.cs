@@ -9,6 +9,8 @@ namespace MelriRia
 	{
 		LEVEL,
 		BALANCE,
-		COMBINED
+		COMBINED,
+		FACEBOOK,
+		COIN = BALANCE
 	}
 }

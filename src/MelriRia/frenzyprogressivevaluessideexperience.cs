@@ -149,7 +149,7 @@ namespace MelriRia
             if (bonusResult == null)
                 return;
             IBonusResultData bonusResultData = bonusResult.bonusResultData;
-            if (bonusResultData == null || bonusResultData.Type != BonusType.FORTUNE_FRENZY)
+            if (bonusResultData == null || bonusResultData.Type != eBonusResultDataType.FRENZY_BONUS_RESULT_DATA)
                 return;
             FortuneFrenzyBonusScoreGenerator.eFortuneFrenzyRewardType jackpotType = FortuneFrenzyBonusScoreGenerator.eFortuneFrenzyRewardType.REGULAR;
             FortuneFrenzyBonusResultData frenzyBonusResult = (FortuneFrenzyBonusResultData)bonusResultData;

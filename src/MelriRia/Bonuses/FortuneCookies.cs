@@ -295,7 +295,7 @@ namespace MelriRia.Bonuses
             for (int i = 0; i < bonusResults.Count; ++i)
             {
                 // Every entry that is not SCORE becomes a VIP cookie worth 0.
-                if (BonusResultsGeneratorFactory.BonusResultEntryType.SCORE == bonusResults[i].EntryType)
+                if (BonusEntryType.DecimalValue == bonusResults[i].EntryType)
                 {
                     CookieData cookieData = new CookieData((int)bonusResults[i].EntryValue, CookieType.SCORE);
                     cookieResults.Enqueue(cookieData);

@@ -139,11 +139,11 @@ namespace MelriRia.Bonuses
           continue;
         }
 				
-        if ((int)result.EntryValue == (int)UnlimitedLengthWithInventoryBonusResultsGenerator.e_UnlimitedLengthWithInventoryBonusEntryTypes.ITEM_SHUFFLE)
+        if ((int)result.EntryValue == (int)UnlimitedLengthEnum.AGAIN)
         {
           resultsItemData.Enqueue(new ItemData(CommonMultiSelectionBonusItem.e_CommonBonusItemType.ITEM_SHUFFLE, 0));
         }
-        else if ((int)result.EntryValue == (int)UnlimitedLengthWithInventoryBonusResultsGenerator.e_UnlimitedLengthWithInventoryBonusEntryTypes.ITEM_X2)
+        else if ((int)result.EntryValue == (int)UnlimitedLengthEnum.X2)
         {
           resultsItemData.Enqueue(new ItemData(CommonMultiSelectionBonusItem.e_CommonBonusItemType.ITEM_X2, 0));
         }

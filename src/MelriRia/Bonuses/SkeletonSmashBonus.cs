@@ -3,7 +3,6 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using TMPro;
-using MelriRia.Screens;
 
 namespace MelriRia.Bonuses
 {

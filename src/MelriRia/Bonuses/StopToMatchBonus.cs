@@ -71,7 +71,7 @@ namespace MelriRia.Bonuses
       this.SetStopButtonState(false);
       // _bonusWin is read here, so StartBonus must run before this Start or the generator is asked
       // to split zero.
-      int denominator = AbstractBonus.LOWEST_BONUS_DENOMINATOR;
+      int denominator = LOWEST_BONUS_DENOMINATOR;
       LimitedLengthBonusResultsGenerator resultsGenerator = (LimitedLengthBonusResultsGenerator) BonusResultsGeneratorFactory.GetResultsGenerator(BonusResultsGeneratorFactory.BonusResultsGeneratorType.LimitedLength);
       resultsGenerator.MinimumLengthStrip = 3;
       resultsGenerator.isMinLengthStripRequest = true;
@@ -81,7 +81,7 @@ namespace MelriRia.Bonuses
       List<int> intList3 = new List<int>();
       foreach (BonusResultEntry bonusResultEntry in source)
       {
-        if (bonusResultEntry.EntryType == BonusResultEntry.e_Type.NUMBER)
+        if (bonusResultEntry.EntryType == BonusEntryType.Number)
           intList3.Add((int) bonusResultEntry.EntryValue);
       }
       // Sorting ascending puts the smaller wins in earlier slots before zeros are mixed in at

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LitJson;
 
 namespace MelriRia.Bonuses {
 public class VaultCoinDestroyer : MonoBehaviour {

@@ -72,7 +72,7 @@ namespace MelriRia.GUI
         /// </summary>
         /// <param name="balance"></param>
         /// <param name="riseAnimationDuration"></param>
-        public void setBalance(long balance, float riseAnimationDuration)
+        public void setBalance(long balance, float riseAnimationDuration = 1f)
         {
 			// Stops any running rise first, so an older tween cannot keep writing over the value
 			// set here.
