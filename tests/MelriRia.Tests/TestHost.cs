@@ -1,0 +1,53 @@
+// Test helper: every test starts from a fresh engine stand-in, its own data folder and the game-server stand-in.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace MelriRia.Tests
+{
+	public abstract class EngineTest : IDisposable
+	{
+		static GameServerStandIn.GameServer server;
+
+		protected static GameServerStandIn.GameServer Server
+		{
+			get
+			{
+				if (server == null)
+				{
+					server = new GameServerStandIn.GameServer();
+					Environment.SetEnvironmentVariable("MELRIRIA_SERVER", server.Start());
+				}
+				return server;
+			}
+		}
+
+		protected EngineTest()
+		{
+			EngineLoop.Reset();
+			EngineLoop.LogToConsole = false;
+			EngineLoop.PersistentDataPath = Path.Combine(Path.GetTempPath(), "MelriRiaTests", Guid.NewGuid().ToString("N"));
+			UnityEngine.Random.InitState(12345);
+			Server.ToString();
+		}
+
+		/// <summary>An inactive GameObject with the given components, registered as a prefab under path.</summary>
+		protected static GameObject Prefab(string path, params Type[] components)
+		{
+			GameObject go = new GameObject(Path.GetFileName(path));
+			go.SetActive(false);
+			foreach (Type t in components)
+				go.AddComponent(t);
+			EngineLoop.RegisterPrefab(path, go);
+			return go;
+		}
+
+		public virtual void Dispose()
+		{
+			EngineLoop.Reset();
+		}
+	}
+}
