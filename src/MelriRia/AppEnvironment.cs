@@ -58,6 +58,7 @@ namespace MelriRia
 		{
 			AppSettingsManager.Init();
 			player = new Player();
+			AnalyticsManager.sharedManager().setPlayer(player);
 			// Stage loaders and the store reach the loading manager through LoadingManager.instance.
 			LoadingManager.sharedManager();
 			AdManager.instance.setPlayer(player);

@@ -11,6 +11,7 @@ namespace MelriRia
     /// </summary>
     public class RewardOnTriggerSideExperience : ISideExperience
     {
+        [System.Xml.Serialization.XmlType("RewardOnTriggerRewardType")]
         public enum RewardType
         {
             WIN_MULTIPLIER,

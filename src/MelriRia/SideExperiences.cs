@@ -329,6 +329,7 @@ namespace MelriRia {
 
     [Serializable]
     public class InstanceStageData {
+        [System.Xml.Serialization.XmlIgnore]
         public IStageData stageData;
     }
 

@@ -88,9 +88,8 @@ namespace MelriRia
                 if (foundCards[i] == 3 || (foundCards[i] == 2 && numOfWilds == 1) || (foundCards[i] == 1 && numOfWilds == 2))
                     resultType = ePokerResult.POKER_RESULT_THREEOFAKIND;
                 // Later matches overwrite earlier ones, and the loop stops at four or five of a
-                // kind. Four wilds count as four of a kind but break out before five of a kind is
-                // tested.
-                if (foundCards[i] == 4 || (foundCards[i] == 3 && numOfWilds == 1) || (foundCards[i] == 2 && numOfWilds == 2) || (foundCards[i] == 1 && numOfWilds == 3))
+                // kind.
+                if ((foundCards[i] == 4 && numOfWilds == 0) || (foundCards[i] == 3 && numOfWilds == 1) || (foundCards[i] == 2 && numOfWilds == 2) || (foundCards[i] == 1 && numOfWilds == 3))
                 {
                     resultType = ePokerResult.POKER_RESULT_FOUROFAKIND;
                     break;
@@ -252,7 +251,8 @@ namespace MelriRia
 
         /// <summary>
         /// Returns 0 for no straight, 1 for a straight, 2 for one ending at ace high. Wilds are
-        /// placed into each empty slot in turn, recursing until none are left.
+        /// placed into each empty slot in turn from the ace down, so an ace-high run is found
+        /// first, recursing until none are left.
         /// </summary>
         public int calcIsStraight(int[] foundCardsBetween, int numOfWilds)
         {
@@ -282,7 +282,7 @@ namespace MelriRia
             else if (numOfWilds == 1)
             {
                 int res = 0;
-                for (int i = 1; i < 15; i++)
+                for (int i = 14; i > 0; i--)
                 {
                     if (foundCardsBetween[i] == 0)
                     {
@@ -298,7 +298,7 @@ namespace MelriRia
             else if (numOfWilds == 2)
             {
                 int res = 0;
-                for (int i = 1; i < 15; i++)
+                for (int i = 14; i > 0; i--)
                 {
                     if (foundCardsBetween[i] == 0)
                     {
@@ -314,7 +314,7 @@ namespace MelriRia
             else if (numOfWilds == 3)
             {
                 int res = 0;
-                for (int i = 1; i < 15; i++)
+                for (int i = 14; i > 0; i--)
                 {
                     if (foundCardsBetween[i] == 0)
                     {

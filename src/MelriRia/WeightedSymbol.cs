@@ -9,6 +9,7 @@ namespace MelriRia
 	{
 		public string symbol;
 		public int    weight;
+		public WeightedSymbol () {}
 		public WeightedSymbol (string symbol, int weight)
 		{
 			this.symbol = symbol;

@@ -214,6 +214,16 @@ namespace GameServerStandIn
 				case "getfeaturedmachine.php":
 					r["machines"] = new JsonArray();
 					break;
+				case "getdailysale.php":
+					// The store of the day: the regular layout, three coin packs (the middle one preselected) and a premium pack.
+					r["success"] = true;
+					r["saleid"] = "daily";
+					r["defaultPack"] = "coinpack2";
+					r["storeType"] = "REGULAR_STORE_TYPE";
+					r["storeData"] = new JsonObject();
+					r["packs"] = new JsonArray(Pack("coinpack1", 1.99, 10000, 0, 0), Pack("coinpack2", 4.99, 30000, 5000, 0), Pack("coinpack3", 9.99, 70000, 15000, 0));
+					r["premiumPacks"] = new JsonArray(Pack("premiumpack1", 2.99, 0, 0, 50));
+					break;
 				case "getdynamicnomorecoins.php":
 					r["success"] = false;
 					break;
@@ -373,6 +383,11 @@ namespace GameServerStandIn
 				r["messages"] = messages;
 			}
 			return r.ToJsonString(JsonOptions);
+		}
+
+		private static JsonObject Pack(string tag, double dollars, long coins, long freeCoins, int premiumCoins)
+		{
+			return new JsonObject { ["coinPackTag"] = tag, ["dollars"] = dollars, ["coins"] = coins, ["freeCoins"] = freeCoins, ["premiumCoins"] = premiumCoins };
 		}
 
 		private static void StoreTrailScore(PlayerState player, string trailId, string challengeId, string score)
