@@ -22,19 +22,8 @@ namespace MelriRia.Tests
 	{
 		public const string LOBBY = "Lobby";
 
-		/// <summary>Managers the program keeps for its whole run (static singletons) start afresh, as in a new process.</summary>
-		static void ResetProcessSingletons()
-		{
-			foreach (var (type, field) in new[] { (typeof(AppSettingsManager), "instance"), (typeof(CoinStoreManager), "_instance"),
-				(typeof(LobbyPersistentData), "m_instance") })
-				type.GetField(field, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
-			((System.Collections.IDictionary)typeof(DialogManager).GetField("dialogsDictonary", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-				.GetValue(DialogManager.sharedManager())).Clear();
-		}
-
 		public static GameConfig Config(params StageRequirements[] machines)
 		{
-			ResetProcessSingletons();
 			GameObject go = new GameObject("GameConfig");
 			go.SetActive(false);
 			GameConfig config = go.AddComponent<GameConfig>();
@@ -108,7 +97,6 @@ namespace MelriRia.Tests
 		/// <summary>Creates the first scene's objects and runs frames until the lobby has started.</summary>
 		public static Lobby Start()
 		{
-			ResetProcessSingletons();
 			EngineLoop.FrameSleepMilliseconds = 1;
 			GameConfig config = GameConfig.data as GameConfig;
 			config.gameObject.SetActive(true);

@@ -32,6 +32,17 @@ namespace MelriRia.Tests
 			EngineLoop.PersistentDataPath = Path.Combine(Path.GetTempPath(), "MelriRiaTests", Guid.NewGuid().ToString("N"));
 			UnityEngine.Random.InitState(12345);
 			Server.ToString();
+			ResetProcessSingletons();
+		}
+
+		/// <summary>Managers the program keeps for its whole run (static singletons) start afresh, as in a new process.</summary>
+		static void ResetProcessSingletons()
+		{
+			foreach (var (type, field) in new[] { (typeof(AppSettingsManager), "instance"), (typeof(CoinStoreManager), "_instance"),
+				(typeof(LobbyPersistentData), "m_instance"), (typeof(LoadingManager), "instance") })
+				type.GetField(field, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(null, null);
+			((System.Collections.IDictionary)typeof(DialogManager).GetField("dialogsDictonary", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.GetValue(DialogManager.sharedManager())).Clear();
 		}
 
 		/// <summary>An inactive GameObject with the given components, registered as a prefab under path.</summary>
