@@ -1,6 +1,7 @@
 // Test helper: every test starts from a fresh engine stand-in, its own data folder and the game-server stand-in.
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -29,6 +30,7 @@ namespace MelriRia.Tests
 		{
 			EngineLoop.Reset();
 			EngineLoop.LogToConsole = false;
+			EngineLoop.ResourcesFolder = Path.Combine(TestsFolder(), "..", "..", "Resources");
 			EngineLoop.PersistentDataPath = Path.Combine(Path.GetTempPath(), "MelriRiaTests", Guid.NewGuid().ToString("N"));
 			UnityEngine.Random.InitState(12345);
 			Server.ToString();
@@ -43,6 +45,12 @@ namespace MelriRia.Tests
 				type.GetField(field, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(null, null);
 			((System.Collections.IDictionary)typeof(DialogManager).GetField("dialogsDictonary", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 				.GetValue(DialogManager.sharedManager())).Clear();
+		}
+
+		/// <summary>This test project's folder, found from this source file so that any build output folder works.</summary>
+		protected static string TestsFolder([CallerFilePath] string file = "")
+		{
+			return Path.GetDirectoryName(file);
 		}
 
 		/// <summary>An inactive GameObject with the given components, registered as a prefab under path.</summary>
