@@ -51,6 +51,14 @@ namespace MelriRia.Example
 			EngineLoop.RegisterPrefab(MACHINE + "/Symbol", SymbolPrefab());
 			EngineLoop.RegisterPrefab(MACHINE + "/WinBigScreen", BigWinScreenPrefab());
 			EngineLoop.RegisterPrefab(MACHINE + "/LevelUpScreen", LevelUpScreenPrefab());
+			EngineLoop.RegisterPrefab(MACHINE + "/Alert", AlertPrefab());
+			EngineLoop.RegisterPrefab(MACHINE + "/InfoScreen", InfoScreenPrefab());
+			EngineLoop.RegisterPrefab("Effect_LineDraw_trail", LineTrailPrefab());
+			foreach (string clip in new[] { "spin_sound", "reelstopsound1", "win_sound_1", "win_sound_2" })
+				EngineLoop.RegisterPrefab(MACHINE + "/" + clip, new AudioClip { name = clip });
+			GameObject sparkles = Inactive("SparkelsOnBetUp");
+			sparkles.AddComponent<ParticleSystem>();
+			EngineLoop.RegisterPrefab("Prefabs/Effect/SparkelsOnBetUp", sparkles);
 		}
 
 		/// <summary>The machine's GUI once the machine stage is open.</summary>
@@ -68,27 +76,34 @@ namespace MelriRia.Example
 		}
 
 		/// <summary>
-		/// Clicks the machine's spin button and runs frames until the spin has ended, closing the
-		/// pop-ups it shows (big win, level up) as the player would, then lets the balance count up.
+		/// Clicks the machine's spin button (or the given one, such as max bet) and runs frames until
+		/// the spin has ended, closing the pop-ups it shows (big win, level up) as the player would,
+		/// then lets the balance count up.
 		/// </summary>
-		public static void Spin()
+		public static void Spin(tk2dUIItem button = null)
 		{
 			bool ended = false;
 			MachineView view = UnityEngine.Object.FindObjectOfType<MachineView>();
 			MachineView.spinEndCallback onEnd = () => ended = true;
 			view.onSpinEnd += onEnd;
-			MachineGUI().spinButton.UIButton.SimulateClick();
+			(button ?? MachineGUI().spinButton.UIButton).SimulateClick();
 			EngineLoop.RunUntil(() => {
-				RetroBigWinScreen bigWin = UnityEngine.Object.FindObjectOfType<RetroBigWinScreen>();
-				if (bigWin != null)
-					bigWin.GetComponentInChildren<tk2dUIItem>().SimulateClick();
-				LevelUpScreen levelUp = UnityEngine.Object.FindObjectOfType<LevelUpScreen>();
-				if (levelUp != null)
-					levelUp.closeButton.SimulateClick();
+				ClosePopUps();
 				return ended;
 			}, 60f);
 			view.onSpinEnd -= onEnd;
 			EngineLoop.RunSeconds(2f);
+		}
+
+		/// <summary>Closes the big win and level-up pop-ups that are open, as the player would.</summary>
+		public static void ClosePopUps()
+		{
+			RetroBigWinScreen bigWin = UnityEngine.Object.FindObjectOfType<RetroBigWinScreen>();
+			if (bigWin != null)
+				bigWin.GetComponentInChildren<tk2dUIItem>().SimulateClick();
+			LevelUpScreen levelUp = UnityEngine.Object.FindObjectOfType<LevelUpScreen>();
+			if (levelUp != null)
+				levelUp.closeButton.SimulateClick();
 		}
 
 		/// <summary>The big, mega and ultra win pop-up: the player collects the win with its button.</summary>
@@ -114,6 +129,53 @@ namespace MelriRia.Example
 			screen.bonusText = Child<tk2dTextMesh>(root, "Bonus");
 			screen.betUnlockedText = Child<tk2dTextMesh>(root, "BetUnlocked");
 			screen.betUnlockedText.gameObject.AddComponent<MeshRenderer>();
+			return root;
+		}
+
+		/// <summary>The trail that draws a line across the reels (shown when the played lines change).</summary>
+		static GameObject LineTrailPrefab()
+		{
+			GameObject root = Inactive("Effect_LineDraw_trail");
+			root.AddComponent<AnimatedLineDrawer>().builtInParticleSystem = root.AddComponent<ParticleSystem>();
+			return root;
+		}
+
+		/// <summary>The one-button alert (no more coins): its button closes it.</summary>
+		static GameObject AlertPrefab()
+		{
+			GameObject root = Inactive("Alert");
+			root.AddComponent<MelriRia.Screen>();
+			Dialog dialog = root.AddComponent<Dialog>();
+			dialog.button1 = Child<tk2dUIItem>(root, "Button1");
+			dialog.button2 = Child<tk2dUIItem>(root, "Button2");
+			dialog.button1TextObject = Child<tk2dTextMesh>(root, "Button1Text").gameObject;
+			dialog.button2TextObject = Child<tk2dTextMesh>(root, "Button2Text").gameObject;
+			dialog.messageTextObject = Child<tk2dTextMesh>(root, "Message").gameObject;
+			return root;
+		}
+
+		/// <summary>The pay table: a row for each of the eight normal symbols, filled with a three- or four-line description of its pays.</summary>
+		static GameObject InfoScreenPrefab()
+		{
+			GameObject root = Inactive("InfoScreen");
+			root.AddComponent<MelriRia.Screen>();
+			BonanzaSlotsInfoScreen screen = root.AddComponent<BonanzaSlotsInfoScreen>();
+			screen.wild = Empty(root, "wild");
+			screen.tall_wild = Empty(root, "tall_wild");
+			screen.itemsArray = new GameObject[8];
+			for (int i = 0; i < 8; i++)
+				screen.itemsArray[i] = Empty(root, "item" + (i + 1));
+			screen.descriptionThreeLinesPrefab = DescriptionPrefab("ThreeLines");
+			screen.descriptionFourLinesPrefab = DescriptionPrefab("FourLines");
+			return root;
+		}
+
+		/// <summary>A pay-table row's description: its "values" text lists the pays.</summary>
+		static GameObject DescriptionPrefab(string name)
+		{
+			GameObject root = Inactive(name);
+			Child<TMPro.TextMeshPro>(root, "values");
+			EngineLoop.RegisterPrefab(MACHINE + "/InfoScreen/" + name, root);
 			return root;
 		}
 
@@ -195,12 +257,17 @@ namespace MelriRia.Example
 			gui.betUpButtonSprite.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Sprite"));
 			gui.SparkelsOnBetUpObject = Empty(gui.betUpButton.gameObject, "Sparkles");
 			gui.betDownButton = Child<tk2dUIItem>(go, "BetDown");
+			gui.maxBetButton = Child<tk2dUIItem>(go, "MaxBet");
+			gui.linesUp = Child<tk2dUIItem>(go, "LinesUp");
+			gui.linesDown = Child<tk2dUIItem>(go, "LinesDown");
+			gui.payTableButton = Child<tk2dUIItem>(go, "PayTable");
 
 			SpinButton spin = Child<SpinButton>(go, "Spin");
 			spin.UIButton = Child<tk2dUIItem>(spin.gameObject, "Button");
 			spin.headText = Text(spin.gameObject, "Head");
 			spin.autoSpinText = Text(spin.gameObject, "AutoSpin");
 			spin.AutoSpinParticles = Child<ParticleSystem>(spin.gameObject, "AutoSpinParticles");
+			spin.btn_quick = Child<tk2dUIToggleButton>(spin.gameObject, "Quick");
 			gui.spinButton = spin;
 			return gui;
 		}

@@ -41,7 +41,7 @@ public class AdditionalFreeSpinsFromSymbolSideExperience : ISideExperience
         return false;
     }
 
-    public bool shouldRewardScatter(ResultSet resultSet) { return false; }
+    public bool shouldRewardScatter(ResultSet resultSet) { return m_additionalFreeSpins > 0; }
 
 
 

@@ -62,6 +62,7 @@ namespace MelriRia
 			// Stage loaders and the store reach the loading manager through LoadingManager.instance.
 			LoadingManager.sharedManager();
 			AdManager.instance.setPlayer(player);
+			AdManager.instance.preFetchMoreGames(player);
 			AssetBundleManager.instance.SetPlayer(player);
 			CoinStoreManager.instance.setPlayer(player);
 			FacebookManager.instance.SetFacebookData(player);

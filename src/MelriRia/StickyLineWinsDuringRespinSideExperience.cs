@@ -284,7 +284,7 @@ namespace MelriRia
             {
                 var resultSymbol = resultSet.actualSymbols[(int) winningSymbol.x][(int) winningSymbol.y];
 
-                if (!resultSymbol.itemIdentifier.EndsWith("_STICKY"))
+                if (resultSymbol.itemIdentifier != OddsData.SYMBOLS.WILD.ToString() + "_STICKY")
                 {
                     // Wild cells get their item id replaced rather than extended, so whatever
                     // symbol landed there shows as a kept wild.

@@ -28,6 +28,8 @@ namespace GameServerStandIn
 			public Dictionary<string, string[]> trailScores = new Dictionary<string, string[]>();  // trail+challenge -> { trail_id, challenge_id, score }
 			public HashSet<string> claimedMessages = new HashSet<string>();
 			public bool connectedToFacebook;
+			public string[] raceProgress;   // race_id, race_score, total_bet, total_wins as last reported
+			public HashSet<string> paidRaces = new HashSet<string>();
 		}
 
 		private class InboxEntry
@@ -44,6 +46,11 @@ namespace GameServerStandIn
 		private readonly Dictionary<string, string> m_PaidReceipts = new Dictionary<string, string>();   // receipt -> packID
 		private readonly HashSet<string> m_UsedReceipts = new HashSet<string>();
 		private int m_NextMessageId = 1;
+		private readonly Dictionary<string, Queue<string>> m_Replies = new Dictionary<string, Queue<string>>();   // script -> replies queued by a test
+		private JsonObject m_Race;       // the race getinfo answers (StartRace), with playerGroupDetails built per player
+		private bool m_RaceEnded;
+		private readonly Dictionary<string, byte[]> m_Files = new Dictionary<string, byte[]>();                   // path -> body (images, bundles)
+		private readonly List<Dictionary<string, string>> m_Events = new List<Dictionary<string, string>>();     // reportevent.php fields
 		private HttpListener m_Listener;
 		private Thread m_Thread;
 		private string m_BaseUrl;
@@ -104,12 +111,51 @@ namespace GameServerStandIn
 		}
 
 		/// <summary>
+		/// Starts a race: PandaRace.php getInfo answers these fields (raceID, raceType, raceMachines "A-B",
+		/// racePrizes as strings, timeLeftInSeconds, infoPollInterval, minRaceBet, maxRaceBet, raceTitle,
+		/// raceDescription) with the asking player alone on the board, holding the progress it last reported.
+		/// </summary>
+		public void StartRace(string raceJson)
+		{
+			lock (m_Lock) { m_Race = JsonNode.Parse(raceJson).AsObject(); m_RaceEnded = false; }
+		}
+
+		/// <summary>Ends the race: no race is found any more, and each player who reported a score in it is paid the first prize once (reward).</summary>
+		public void EndRace()
+		{
+			lock (m_Lock) m_RaceEnded = true;
+		}
+
+		/// <summary>
 		/// The store's record of a paid purchase: validatepurchase.php accepts this receipt once, for
 		/// this pack. Any other receipt, or a second use of it, is not a valid purchase.
 		/// </summary>
 		public void AddPaidReceipt(string receipt, string packId)
 		{
 			lock (m_Lock) m_PaidReceipts[receipt] = packId;
+		}
+
+		/// <summary>The next request to this script (any player) answers this JSON once; after that the usual reply.</summary>
+		public void QueueReply(string script, string json)
+		{
+			lock (m_Lock)
+			{
+				if (!m_Replies.ContainsKey(script)) m_Replies[script] = new Queue<string>();
+				m_Replies[script].Enqueue(json);
+			}
+		}
+
+		/// <summary>Serves these bytes at this path (e.g. "img/gift.png"); returns the file's URL.</summary>
+		public string HostFile(string path, byte[] body)
+		{
+			lock (m_Lock) m_Files[path] = body;
+			return m_BaseUrl + "/" + path;
+		}
+
+		/// <summary>The form fields of every reportevent.php request received so far with this event_tag.</summary>
+		public List<Dictionary<string, string>> ReceivedEvents(string eventTag)
+		{
+			lock (m_Lock) return m_Events.FindAll(e => e.TryGetValue("event_tag", out string tag) && tag == eventTag);
 		}
 
 		private void Serve()
@@ -131,6 +177,7 @@ namespace GameServerStandIn
 				string script = context.Request.Url.AbsolutePath.TrimStart('/');
 				int status = 200;
 				string reply;
+				byte[] file = null;
 				if (script.EndsWith(".php", StringComparison.Ordinal))
 				{
 					Dictionary<string, string> fields = ReadFields(context.Request);
@@ -138,10 +185,11 @@ namespace GameServerStandIn
 				}
 				else
 				{
-					status = 404;
+					lock (m_Lock) m_Files.TryGetValue(script, out file);
+					status = file != null ? 200 : 404;
 					reply = "";
 				}
-				byte[] body = Encoding.UTF8.GetBytes(reply);
+				byte[] body = file ?? Encoding.UTF8.GetBytes(reply);
 				context.Response.StatusCode = status;
 				context.Response.ContentType = "application/json; charset=utf-8";
 				context.Response.ContentLength64 = body.Length;
@@ -158,6 +206,8 @@ namespace GameServerStandIn
 		{
 			PlayerState player = Player(Field(f, "deviceId"));
 			if (Field(f, "accessToken") != "") player.connectedToFacebook = true;
+			if (script == "reportevent.php") m_Events.Add(f);
+			if (m_Replies.TryGetValue(script, out Queue<string> queued) && queued.Count > 0) return queued.Dequeue();
 			JsonObject r = new JsonObject();
 			switch (script)
 			{
@@ -170,7 +220,7 @@ namespace GameServerStandIn
 					r["override"] = false;   // no odds on the server: the game keeps its own tables
 					break;
 				case "getupdates.php":
-					// Where the stage's bundle would be downloaded; the stand-in hosts no bundles, so it answers 404.
+					// Where the stage's bundle would be downloaded; only a bundle a test hosted (HostFile) is there; others answer 404.
 					r["url"] = m_BaseUrl + "/" + Uri.EscapeDataString(Field(f, "stage")) + ".unity3d";
 					break;
 				case "getinbox.php":
@@ -179,11 +229,7 @@ namespace GameServerStandIn
 					r["isgift"] = false;
 					break;
 				case "PandaRace.php":
-					string action = Field(f, "race_action");
-					if (action == "getInfo") r["couldNotFindRace"] = true;
-					else if (action == "update") r["updateSuccess"] = false;   // no race with that race_id
-					else if (action == "reward") r["reward_type"] = -1;       // no reward (the code pays type 0 only)
-					break;
+					return Race(player, f);
 				case "trailplayerinformation.php":
 					return Trail(player, f);
 				case "fbgiftservice.php":
@@ -345,6 +391,42 @@ namespace GameServerStandIn
 			{
 				r["success"] = true;
 				r["friends"] = new JsonArray();
+			}
+			return r.ToJsonString(JsonOptions);
+		}
+
+		private string Race(PlayerState player, Dictionary<string, string> f)
+		{
+			string action = Field(f, "race_action");
+			string raceId = m_Race == null ? null : AsString(m_Race["raceID"]);
+			JsonObject r = new JsonObject();
+			if (action == "getInfo")
+			{
+				if (m_Race == null || m_RaceEnded) r["couldNotFindRace"] = true;
+				else
+				{
+					r = m_Race.DeepClone().AsObject();
+					string[] p = player.raceProgress != null && player.raceProgress[0] == raceId ? player.raceProgress : new[] { raceId, "0", "0", "0" };
+					r["playerGroupDetails"] = new JsonArray(new JsonObject { ["race_score"] = p[1], ["player_name"] = "You", ["player_image"] = "",
+						["is_player_me"] = true, ["player_id"] = 1, ["country_link"] = "", ["total_bet"] = p[2], ["total_wins"] = p[3] });
+				}
+			}
+			else if (action == "update")
+			{
+				bool running = m_Race != null && !m_RaceEnded && Field(f, "race_id") == raceId;
+				if (running) player.raceProgress = new[] { raceId, Field(f, "race_score"), Field(f, "total_bet"), Field(f, "total_wins") };
+				r["updateSuccess"] = running;
+			}
+			else if (action == "reward")
+			{
+				bool won = m_RaceEnded && player.raceProgress != null && player.raceProgress[0] == raceId && player.paidRaces.Add(raceId);
+				r["reward_type"] = won ? 0 : -1;   // the code pays type 0 (coins) only
+				if (won)
+				{
+					r["amount"] = AsString(m_Race["racePrizes"][0]);
+					r["text"] = "You won the race!";
+					r["race_id"] = raceId;
+				}
 			}
 			return r.ToJsonString(JsonOptions);
 		}

@@ -49,7 +49,7 @@ public class tk2dBaseSprite : MonoBehaviour
 
 	public tk2dSpriteCollectionData Collection
 	{
-		get { return _collection; }
+		get { return collection; }
 		set { _collection = value; }
 	}
 

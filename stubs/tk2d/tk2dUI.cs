@@ -29,6 +29,14 @@ public class tk2dUIItem : MonoBehaviour
 		release();
 	}
 
+	/// <summary>The host's press and hold: raises down; SimulateRelease lifts the finger (a click unless the press was exited).</summary>
+	public void SimulatePress()
+	{
+		if (isActiveAndEnabled) press();
+	}
+
+	public void SimulateRelease() { release(); }
+
 	/// <summary>Ends a press without a click when the finger is released.</summary>
 	public void Exit()
 	{

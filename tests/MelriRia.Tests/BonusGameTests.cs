@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using MelriRia;
 using MelriRia.Bonuses;
+using TMPro;
 using UnityEngine;
 using Xunit;
 using SYMBOLS = OddsData.SYMBOLS;
@@ -22,14 +23,35 @@ namespace MelriRia.Tests
 
 		static T Child<T>(GameObject parent, string name) where T : Component { return CardHost.Child<T>(parent, name); }
 
+		static GameObject Node(GameObject parent, string name)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.parent = parent.transform;
+			return go;
+		}
+
 		static void Inspector(object component, string field, object value)
 		{
 			component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, value);
 		}
 
-		ISpinResult SpinABonus()
+		/// <summary>An inactive object to build a prefab in (children added under it get no Awake); EngineLoop.RegisterPrefab makes it the prefab.</summary>
+		static GameObject Building(params Type[] components)
 		{
-			Load(Tag, new[] { SYMBOLS.BONUS, SYMBOLS.BONUS, SYMBOLS.BONUS, SYMBOLS.NORMAL_1, SYMBOLS.NORMAL_2 });
+			GameObject go = new GameObject("bonus");
+			go.SetActive(false);
+			foreach (Type t in components)
+				go.AddComponent(t);
+			return go;
+		}
+
+		ISpinResult SpinABonus(FixedOptionBonusType fixedOption = FixedOptionBonusType.NONE)
+		{
+			Load(Tag, new[] { SYMBOLS.BONUS, SYMBOLS.BONUS, SYMBOLS.BONUS, SYMBOLS.NORMAL_1, SYMBOLS.NORMAL_2 }, s =>
+			{
+				s.BONUS_CONFIGURATION.fixedOptionBonus = fixedOption != FixedOptionBonusType.NONE;
+				s.BONUS_CONFIGURATION.fixedOptionBonusType = fixedOption;
+			});
 			CardHost.Sound();
 			AnalyticsManager.sharedManager().setPlayer(player);
 			ISpinResult result = Spin();
@@ -37,12 +59,11 @@ namespace MelriRia.Tests
 			return result;
 		}
 
-		/// <summary>Machine.DisplayBonus's calls on the bonus the machine's prefab holds.</summary>
+		/// <summary>Machine.DisplayBonus's calls on the bonus the machine's prefab holds, all in one frame (so a bonus's Start runs after StartBonus).</summary>
 		AbstractBonus Display(ISpinResult spin)
 		{
 			GameObject bonusObject = UnityEngine.Object.Instantiate(ResourceManager.sharedManager.LoadPrefab("bonus", Tag));
 			AbstractBonus bonus = bonusObject.GetComponent<AbstractBonus>();
-			EngineLoop.RunFrames(1);
 			bonus.SetResourceRequestTag(Tag);
 			bonus.SetBonusDenominator(settings.LOWEST_BONUS_DENOMINATION);
 			bonus.SetupBonus(spin.bonusResult.bonusResultData);
@@ -109,6 +130,187 @@ namespace MelriRia.Tests
 			Assert.Equal(Tools.getNumericFormatString(spin.bonusResult.bonusScore), scoreText.text);
 			Assert.True(bonus == null);
 			AssertPaid(spin, balance);
+		}
+
+		[Fact]
+		public void FortuneFrenzyWheelSpinsToTheDrawnPrizesByClicksAndEndsWithTheSpinsScore()
+		{
+			ISpinResult spin = SpinABonus(FixedOptionBonusType.FortuneFrenzy);
+			var drawn = (FortuneFrenzyBonusResultData)spin.bonusResult.bonusResultData;
+			Assert.Equal(spin.bonusResult.bonusScore, drawn.WheelResultsList.Sum(r => r.Reward));
+			long balance = player.getBalance();
+			EngineLoop.Exceptions.Clear();
+			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(FortuneFrenzyBonusController));
+			var controller = prefab.GetComponent<FortuneFrenzyBonusController>();
+			controller.m_SpinButton = Child<tk2dUIItem>(prefab, "spin");
+			var wheel = Child<FortuneFrenzyWheelDisplayer>(prefab, "wheel");
+			Inspector(controller, "m_WheelDisplayer", wheel);
+			var slice = Child<FortuneFrenzyWheelSlice>(wheel.gameObject, "slice");
+			slice.m_Text = slice.gameObject.AddComponent<TextMeshPro>();
+			Inspector(wheel, "m_Slice", slice.gameObject);
+			Inspector(wheel, "RewardsWheel", Node(wheel.gameObject, "rewards"));
+			Inspector(wheel, "MultiplierWheel", Node(wheel.gameObject, "multipliers"));
+			Inspector(wheel, "m_MultiplierValuesText", Enumerable.Range(0, 5).Select(i => Child<TextMeshPro>(wheel.gameObject, "x" + i)).ToArray());
+			var winText = Child<TextMeshPro>(wheel.gameObject, "win");
+			Inspector(wheel, "m_WinText", winText);
+			Inspector(wheel, "m_WinTextContainter", winText.gameObject);
+			GameObject catchBonus = Building(typeof(BoxCollider), typeof(Screen), typeof(MoneyCatchController));
+			var moneyCatch = catchBonus.GetComponent<MoneyCatchController>();
+			Inspector(moneyCatch, "m_RemainingCatchesText", Child<TextMeshPro>(catchBonus, "catches"));
+			var catchScore = Child<TextMeshPro>(catchBonus, "score");
+			Inspector(moneyCatch, "m_ScoreText", catchScore);
+			Inspector(moneyCatch, "m_ScoreTextCointainer", catchScore.gameObject);
+			Inspector(moneyCatch, "m_BillPrefab", Prefab(Tag + "/bill", typeof(tk2dUIItem), typeof(Rigidbody)).GetComponent<tk2dUIItem>());
+			Inspector(moneyCatch, "m_Particles", Prefab(Tag + "/particles"));
+			GameObject points = Prefab(Tag + "/points", typeof(TextMeshPro), typeof(PointsTween));
+			points.GetComponent<PointsTween>().m_Points = points.GetComponent<TextMeshPro>();
+			Inspector(moneyCatch, "m_Points", points.GetComponent<PointsTween>());
+			Inspector(controller, "m_CatchMoneyBonus", catchBonus);
+			EngineLoop.RegisterPrefab(Tag + "/catch", catchBonus);
+			EngineLoop.RegisterPrefab(Tag + "/bonus", prefab);
+
+			var bonus = (FortuneFrenzyBonusController)Display(spin);
+			bonus.m_SpinButton.SimulateClick();
+			// A BONUS slice (the last result, if any) hands over to the money catch: one click a pick.
+			var picks = drawn.WheelResultsList.FirstOrDefault(r => r.BigWheelPrize.Type == FortuneFrenzyBonusScoreGenerator.eFortuneFrenzyRewardType.BONUS);
+			if (picks != null)
+			{
+				Assert.True(EngineLoop.RunUntil(() => bonus.GetComponentInChildren<MoneyCatchController>() != null, 60));
+				MoneyCatchController caught = bonus.GetComponentInChildren<MoneyCatchController>();
+				for (int i = 0; i < picks.Picks; i++)
+				{
+					caught.GetComponentsInChildren<tk2dUIItem>().First(b => b.enabled).SimulateClick();
+					EngineLoop.RunFrames(1);
+				}
+				EngineLoop.RunSeconds(2f);
+				Assert.Equal(picks.Reward.ToString(), caught.GetComponentsInChildren<TextMeshPro>().First(t => t.name == "score").text);
+			}
+			Assert.True(EngineLoop.RunUntil(() => endedWith != null, 20));
+			Assert.Empty(EngineLoop.Exceptions);
+			AssertPaid(spin, balance);
+		}
+
+		[Fact]
+		public void StopToMatchPaysTheSpinsScoreOverThreeRoundsOfStopClicks()
+		{
+			ISpinResult spin = SpinABonus();
+			long balance = player.getBalance();
+			EngineLoop.Exceptions.Clear();
+			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(StopToMatchBonus));
+			var game = prefab.GetComponent<StopToMatchBonus>();
+			var pictures = new List<string> { "p0", "p1", "p2", "p3", "p4" };
+			game.birdsSounds = new List<AudioClip> { null, null, null, null, null };
+			game._stopButtonItem = Child<tk2dUIItem>(prefab, "stop");
+			game._stopButtonItem.gameObject.AddComponent<tk2dSprite>();
+			game._reelsGroup = Node(prefab, "reels");
+			game._reels = new List<StopToMatchReelElement>();
+			GameObject picture = Prefab(Tag + "/picture", typeof(tk2dSprite));
+			for (int i = 0; i < 3; i++)
+			{
+				var reel = Child<StopToMatchReelElement>(game._reelsGroup, "reel" + i);
+				reel._scrollableAreaContent = Node(reel.gameObject, "content");
+				reel._imagePartPrefab = picture;
+				reel._spriteNames = pictures;
+				game._reels.Add(reel);
+			}
+			game._startDialog = Child<StopToMatchStartDialog>(prefab, "start");
+			game._startDialog._goButtonItem = Child<tk2dUIItem>(game._startDialog.gameObject, "go");
+			game._startDialog._backgroundSprite = Child<SpriteRenderer>(game._startDialog.gameObject, "background");
+			game._startDialog._popup = Node(game._startDialog.gameObject, "popup");
+			game._currentImagePanel = Child<StopToMatchCurrentImagePanel>(prefab, "targets");
+			game._currentImagePanel._spriteNames = pictures;
+			game._currentImagePanel._imagePanels = Enumerable.Range(0, 3).Select(i => new StopToMatchCurrentImagePanel.ImagePanel
+			{
+				FrameSprite = Child<tk2dSprite>(game._currentImagePanel.gameObject, "frame" + i),
+				ImageSprite = Child<tk2dSprite>(game._currentImagePanel.gameObject, "image" + i)
+			}).ToList();
+			game._scoreBoard = Child<StopToMatchScoreBoard>(prefab, "board");
+			game._scoreBoard._scoreText = game._scoreBoard.gameObject.AddComponent<TextMeshPro>();
+			game._flyingScoreTextPrefab = Prefab(Tag + "/flyingScore", typeof(TextMeshPro));
+			EngineLoop.RegisterPrefab(Tag + "/bonus", prefab);
+
+			var bonus = (StopToMatchBonus)Display(spin);
+			EngineLoop.RunFrames(1);
+			bonus._startDialog._goButtonItem.SimulateClick();
+			for (int round = 0; round < 3; round++)
+			{
+				Assert.True(EngineLoop.RunUntil(() => bonus._stopButtonItem.enabled, 10));
+				foreach (StopToMatchReelElement reel in bonus._reels)
+				{
+					bonus._stopButtonItem.SimulateClick();
+					EngineLoop.RunFrames(1);
+				}
+				Assert.False(bonus._stopButtonItem.enabled);
+			}
+			EngineLoop.RunSeconds(2f);
+			Assert.Equal(spin.bonusResult.bonusScore.ToString(), bonus._scoreBoard._scoreText.text);
+			Assert.True(EngineLoop.RunUntil(() => endedWith != null, 10));
+			Assert.Empty(EngineLoop.Exceptions);
+			AssertPaid(spin, balance);
+		}
+
+		static List<int> Values(List<BonusResultEntry> entries)
+		{
+			return entries.Where(e => e.EntryType == BonusEntryType.DecimalValue).Select(e => (int)e.EntryValue).ToList();
+		}
+
+		/// <summary>
+		/// The factory's other generator families, each asked as its bonus asks it (StopToMatch, MoneyJar, FortuneCookies,
+		/// treasureHunt, BucketFillingResultGeneratorComponet), over every win of the score range.
+		/// </summary>
+		[Fact]
+		public void GeneratorFamiliesSplitEveryWinByTheirOwnRules()
+		{
+			for (int win = 75; win <= 625; win += 25)
+			{
+				// Limited length with a minimum: the win exactly, in 3 to 9 multiples of the denominator.
+				var limited = (LimitedLengthBonusResultsGenerator)BonusResultsGeneratorFactory.GetResultsGenerator(BonusResultsGeneratorFactory.BonusResultsGeneratorType.LimitedLength);
+				limited.MinimumLengthStrip = 3;
+				limited.isMinLengthStripRequest = true;
+				List<int> split = Values(limited.GenerateBonusResults(win, 9, 25));
+				Assert.Equal(win, split.Sum());
+				Assert.InRange(split.Count, 3, 9);
+				Assert.All(split, v => Assert.True(v >= 25 && v % 25 == 0));
+
+				// With completion reward: the win exactly, ascending, never exactly the max length (completion is max + 1).
+				if (win % 50 == 0)
+				{
+					List<int> rising = Values(BonusResultsGeneratorFactory.GetResultsGenerator(BonusResultsGeneratorFactory.BonusResultsGeneratorType.LimitedLengthWithCompletionReward).GenerateBonusResults(win, 3, 50));
+					Assert.Equal(win, rising.Sum());
+					Assert.Equal(rising.OrderBy(v => v), rising);
+					Assert.Contains(rising.Count, new[] { 1, 2, 4 });
+				}
+
+				// With levels: at least the win in at most max - 2 values, and at most one LEVEL_UP with every smaller value before it.
+				List<BonusResultEntry> levels = BonusResultsGeneratorFactory.GetResultsGenerator(BonusResultsGeneratorFactory.BonusResultsGeneratorType.LimitedLengthWithLevels).GenerateBonusResults(win, 11, 25);
+				Assert.True(Values(levels).Sum() >= win);
+				Assert.InRange(Values(levels).Count, 1, 9);
+				int marker = levels.FindIndex(e => e.EntryType == BonusEntryType.EnumValue);
+				Assert.True(levels.Count(e => e.EntryType == BonusEntryType.EnumValue) <= 1);
+				if (marker >= 0)
+					Assert.True(Values(levels.Take(marker).ToList()).DefaultIfEmpty(0).Max() <= Values(levels.Skip(marker + 1).ToList()).DefaultIfEmpty(int.MaxValue).Min());
+
+				// Unlimited with inventory: the win exactly, no item twice before an AGAIN refills the items.
+				var items = new List<int> { 25, 50, 75, 125 };
+				List<BonusResultEntry> drawn = ((UnlimitedLengthWithInventoryBonusResultsGenerator)BonusResultsGeneratorFactory.GetResultsGenerator(BonusResultsGeneratorFactory.BonusResultsGeneratorType.UnlimitedLengthWithInventory)).GenerateBonusResult(win, items);
+				Assert.Equal(win, Values(drawn).Sum());
+				var sinceAgain = new List<int>();
+				foreach (BonusResultEntry e in drawn)
+				{
+					if (e.EntryType == BonusEntryType.EnumValue) { Assert.Equal(UnlimitedLengthEnum.AGAIN, e.EntryValue); sinceAgain.Clear(); continue; }
+					Assert.DoesNotContain((int)e.EntryValue, sinceAgain);
+					sinceAgain.Add((int)e.EntryValue);
+				}
+
+				// Bucket filling: the win's bucket (ratios 1:1:2 over the score range) fills last, the others never fill, within the max length.
+				var sizes = new List<int> { 3, 3, 3 };
+				List<int> buckets = Values(((LimitedLengthBucketFillingBonusResultsGenerator)BonusResultsGeneratorFactory.GetResultsGenerator(BonusResultsGeneratorFactory.BonusResultsGeneratorType.LimitedLengthWithBucketFilling)).GenerateBonusResults(win, 8, sizes, new List<int> { 1, 1, 2 }));
+				int filled = win - 75 < 137 ? 0 : win - 75 < 274 ? 1 : 2;
+				Assert.Equal(filled, buckets.Last());
+				Assert.InRange(buckets.Count, 3, 8);
+				Assert.Equal(3, buckets.Count(v => v == filled));
+				Assert.All(buckets.Where(v => v != filled).GroupBy(v => v), other => Assert.True(other.Count() < 3));
+			}
 		}
 	}
 }

@@ -98,6 +98,202 @@ namespace MelriRia.Tests
 			}
 		}
 
+		/// <summary>The head of a PNG of this size: what a downloaded image needs to load as a texture here.</summary>
+		internal static byte[] Png(int width, int height)
+		{
+			byte[] png = { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 0, 0, 0, 0, 0, 0, 8, 6, 0, 0, 0 };
+			png[18] = (byte)(width >> 8); png[19] = (byte)width;
+			png[22] = (byte)(height >> 8); png[23] = (byte)height;
+			return png;
+		}
+
+		[Fact]
+		public void SpecialGiftIsShownInTheLobbyAndPaidWhenClosed()
+		{
+			LobbyApp.Config();
+			LobbyApp.LobbyPrefab();
+			GameObject prefab = Prefab("SpecialGiftScreen", typeof(BoxCollider), typeof(Screen), typeof(SpecialGiftScreen));
+			SpecialGiftScreen gift = prefab.GetComponent<SpecialGiftScreen>();
+			gift.background = Child<SpriteRenderer>(prefab, "Background").gameObject;
+			gift.coinGraphicsObject = Child<SpriteRenderer>(prefab, "Coins").gameObject;
+			gift.closeButton = Child<tk2dUIItem>(prefab, "Close").gameObject;
+			gift.messageTextObject = Child<tk2dTextMesh>(prefab, "Message").gameObject;
+			gift.giftAmountTextObject = Child<tk2dTextMesh>(prefab, "Amount").gameObject;
+			Server.QueueReply("specialgift.php", "{\"isgift\":true,\"coinsgift\":\"2500\",\"levelsgift\":\"1\",\"gifttext\":\"Happy birthday\",\"graphicURL\":\""
+				+ Server.HostFile("gift/main.png", Png(300, 200)) + "\",\"coinGraphicsURL\":\"" + Server.HostFile("gift/coins.png", Png(64, 64)) + "\"}");
+			LobbyApp.Start();
+			Player player = AppPlayer();
+			long balance = player.getBalance();
+			int level = player.getLevel();
+
+			Assert.True(RunUntilAnswered(() => UnityEngine.Object.FindObjectOfType<SpecialGiftScreen>() != null));
+			SpecialGiftScreen shown = UnityEngine.Object.FindObjectOfType<SpecialGiftScreen>();
+			Assert.Equal("Happy birthday", shown.messageTextObject.GetComponent<tk2dTextMesh>().text);
+			Assert.Equal(Tools.getNumericFormatString(2500), shown.giftAmountTextObject.GetComponent<tk2dTextMesh>().text);
+			Assert.Equal(300f, shown.background.GetComponent<SpriteRenderer>().sprite.texture.width);
+			Assert.Equal(balance, player.getBalance());   // paid on closing
+
+			shown.closeButton.GetComponent<tk2dUIItem>().SimulateClick();
+			EngineLoop.RunFrames(2);
+			Assert.Equal(balance + 2500, player.getBalance());
+			Assert.Equal(level + 1, player.getLevel());
+			Assert.Null(UnityEngine.Object.FindObjectOfType<SpecialGiftScreen>());
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		/// <summary>The lobby opening asks for its placement's promotion; the stand-in answers this one.</summary>
+		static void QueueLobbyPromotion(string promotion, string data)
+		{
+			Server.QueueReply("getpromotionbyplacement.php", "{\"success\":true,\"promotion\":\"" + promotion + "\",\"promotion_data\":" + data + "}");
+		}
+
+		/// <summary>URL and information promotions take the same path: image loaded, screen shown, its button closes it (a URL promotion opens its link).</summary>
+		[Theory]
+		[InlineData("url_promotion", "URLPromotionScreen", "http://example.org/offer")]
+		[InlineData("information_promotion", "InformationPromotionScreen", null)]
+		public void LobbyPlacementPromotionIsShownWithItsImageAndClosedByItsButton(string promotion, string prefabName, string link)
+		{
+			LobbyApp.Config();
+			LobbyApp.LobbyPrefab();
+			GameObject prefab = Prefab(prefabName, typeof(BoxCollider), typeof(Screen), link != null ? typeof(URLPromotionScreen) : typeof(InformationPromotionScreen));
+			SpriteRenderer background = Child<SpriteRenderer>(prefab, "Background");
+			tk2dUIItem button = Child<tk2dUIItem>(prefab, "Button");
+			GameObject close = Child<tk2dUIItem>(prefab, "Close").gameObject, collider = Child<tk2dUIItem>(prefab, "Collider").gameObject;
+			if (link != null)
+			{
+				URLPromotionScreen s = prefab.GetComponent<URLPromotionScreen>();
+				s.backgroundObject = background.gameObject; s.button = button; s.closeButtonObject = close; s.closeColliderObject = collider;
+			}
+			else
+			{
+				InformationPromotionScreen s = prefab.GetComponent<InformationPromotionScreen>();
+				s.backgroundObject = background.gameObject; s.button = button; s.closeButtonObject = close; s.closeColliderObject = collider;
+			}
+			QueueLobbyPromotion(promotion, "{\"success\":true,\"pack\":{\"url\":\"" + link + "\"},\"image\":\"" + Server.HostFile("promo/" + promotion + ".png", Png(400, 300)) + "\"}");
+			LobbyApp.Start();
+
+			Assert.True(RunUntilAnswered(() => UnityEngine.Object.FindObjectOfType(prefab.GetComponent<IPromotionScreen>().GetType()) != null));
+			EngineLoop.RunFrames(2);
+			GameObject shown = ((Component)UnityEngine.Object.FindObjectOfType(prefab.GetComponent<IPromotionScreen>().GetType())).gameObject;
+			Assert.Equal(400, shown.transform.Find("Background").GetComponent<SpriteRenderer>().sprite.texture.width);
+			shown.transform.Find("Button").GetComponent<tk2dUIItem>().SimulateClick();
+			EngineLoop.RunFrames(2);
+			Assert.Null(UnityEngine.Object.FindObjectOfType(prefab.GetComponent<IPromotionScreen>().GetType()));
+			if (link != null)
+				Assert.Contains(link, EngineLoop.OpenedUrls);
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		[Fact]
+		public void EmailPromotionPaysItsPrizeForAnEmailTheServerAccepts()
+		{
+			LobbyApp.Config();
+			LobbyApp.LobbyPrefab();
+			GameObject prefab = Prefab("EmailPromotionScreen", typeof(BoxCollider), typeof(Screen), typeof(EmailPromotionScreen));
+			EmailPromotionScreen email = prefab.GetComponent<EmailPromotionScreen>();
+			email.backgroundObject = Child<SpriteRenderer>(prefab, "Background").gameObject;
+			email.submitButton = Child<tk2dUIItem>(prefab, "Submit");
+			email.closeButton = Child<tk2dUIItem>(prefab, "Close");
+			email.textinputEmail = Child<tk2dUITextInput>(prefab, "Email");
+			email.emailInsturctions = new GameObject("Instructions");
+			email.emailMessage = new GameObject("Message");
+			email.graphicsLayer = prefab;
+			LoadingScreen loading = Prefab("LoadingScreen", typeof(LoadingScreen)).GetComponent<LoadingScreen>();   // covers the sending
+			loading.loadingBarSprite = new GameObject("bar");
+			loading.loadingLabel = Child<tk2dTextMesh>(loading.gameObject, "label");
+			QueueLobbyPromotion("email_promotion", "{\"success\":true,\"pack\":{\"coins\":7000,\"premiumCoins\":3},\"image\":\"" + Server.HostFile("promo/email.png", Png(400, 300)) + "\"}");
+			LobbyApp.Start();
+			Player player = AppPlayer();
+			long balance = player.getBalance(), premium = player.getPremiumBalance();
+
+			Assert.True(RunUntilAnswered(() => UnityEngine.Object.FindObjectOfType<EmailPromotionScreen>() != null));
+			EngineLoop.RunFrames(2);
+			EmailPromotionScreen shown = UnityEngine.Object.FindObjectOfType<EmailPromotionScreen>();
+			shown.textinputEmail.Text = "not-an-email";
+			shown.submitButton.SimulateClick();
+			Assert.True(shown.emailMessage.activeSelf);   // refused on the spot
+			shown.textinputEmail.Text = "player" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.org";
+			shown.submitButton.SimulateClick();
+			Assert.True(RunUntilAnswered(() => UnityEngine.Object.FindObjectOfType<EmailPromotionScreen>() == null));
+			Assert.Equal(balance + 7000, player.getBalance());
+			Assert.Equal(premium + 3, player.getPremiumBalance());
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		[Fact]
+		public void MoreGamesFromTheServerAreShownAsTilesThatOpenTheirGame()
+		{
+			LobbyApp.Config();
+			LobbyApp.LobbyPrefab();
+			GameObject tile = new GameObject("Tile");
+			tile.SetActive(false);
+			MoreGamesTile tileScript = tile.AddComponent<MoreGamesTile>();
+			tileScript.onPressed = Child<tk2dUIItem>(tile, "Button");
+			tileScript.backgroundSprite = Child<SpriteRenderer>(tile, "Image").gameObject;
+			GameObject prefab = Prefab("MoreGamesScreen", typeof(BoxCollider), typeof(Screen), typeof(MoreGamesScreen));
+			MoreGamesScreen screen = prefab.GetComponent<MoreGamesScreen>();
+			screen.moreGamesTileSmall = tile;
+			screen.moreGamesTileWide = tile;
+			screen.closeButton = Child<tk2dUIItem>(prefab, "Close");
+			screen.backgroundSprite = Child<SpriteRenderer>(prefab, "Background").gameObject;
+			screen.graphicsLayer = prefab;
+			LoadingScreen loading = Prefab("LoadingScreen", typeof(LoadingScreen)).GetComponent<LoadingScreen>();
+			loading.loadingBarSprite = new GameObject("bar");
+			loading.loadingLabel = Child<tk2dTextMesh>(loading.gameObject, "label");
+			Server.QueueReply("getmoregames.php", "{\"more_games_data\":[{\"game_image_url\":\"" + Server.HostFile("more/tile.png", Png(180, 120))
+				+ "\",\"game_url\":\"http://example.org/poker\",\"isWide\":\"0\",\"app_id\":\"poker\"}],\"more_games_background\":[\"" + Server.HostFile("more/bg.png", Png(800, 600)) + "\"]}");
+			Lobby lobby = LobbyApp.Start();
+			Assert.True(RunUntilAnswered(() => AdManager.instance.getMoreGamesTilesList() != null));
+
+			lobby.lobbyGUI.OnMoreGamesPress();
+			Assert.True(RunUntilAnswered(() => UnityEngine.Object.FindObjectOfType<MoreGamesTile>() != null));
+			MoreGamesTile shown = UnityEngine.Object.FindObjectOfType<MoreGamesTile>();
+			Assert.Equal(180, shown.backgroundSprite.GetComponent<SpriteRenderer>().sprite.texture.width);
+			Assert.Equal(800, UnityEngine.Object.FindObjectOfType<MoreGamesScreen>().backgroundSprite.GetComponent<SpriteRenderer>().sprite.texture.width);
+			EngineLoop.RunFrames(2);
+			shown.onPressed.SimulateClick();
+			Assert.Contains("http://example.org/poker", EngineLoop.OpenedUrls);
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		[Fact]
+		public void ContactUsFormIsSentOnlyWhenCompleteAndClosesWhenAnswered()
+		{
+			LobbyApp.Config();
+			LobbyApp.LobbyPrefab();
+			GameObject prefab = Prefab("ContactUs", typeof(BoxCollider), typeof(Screen), typeof(ContactUsScreen));
+			ContactUsScreen form = prefab.GetComponent<ContactUsScreen>();
+			form.supportButton = Child<tk2dUIItem>(prefab, "Send");
+			form.closeButton = Child<tk2dUIItem>(prefab, "Close");
+			form.characterCounter = Child<tk2dTextMesh>(prefab, "Counter");
+			form.textinputName = Child<tk2dUITextInput>(prefab, "Name");
+			form.textinputEmail = Child<tk2dUITextInput>(prefab, "Email");
+			form.textinputContent = Child<tk2dUITextInput>(prefab, "Message");
+			form.textinputContent.unSelectedStateGO = Child<SpriteRenderer>(form.textinputContent.gameObject, "Frame").gameObject;
+			form.nameInstructions = new GameObject("NameHint");
+			form.emailInsturctions = new GameObject("EmailHint");
+			form.messageInstructions = Child<Transform>(prefab, "MessageHint").gameObject;
+			form.messageInstructions.SetActive(false);
+			form.graphicsLayer = prefab;
+			LoadingScreen loading = Prefab("LoadingScreen", typeof(LoadingScreen)).GetComponent<LoadingScreen>();
+			loading.loadingBarSprite = new GameObject("bar");
+			loading.loadingLabel = Child<tk2dTextMesh>(loading.gameObject, "label");
+			Lobby lobby = LobbyApp.Start();
+
+			lobby.lobbyGUI.OnContactUsPress();
+			EngineLoop.RunFrames(2);
+			ContactUsScreen shown = UnityEngine.Object.FindObjectOfType<ContactUsScreen>();
+			shown.textinputName.Text = "Ann";
+			shown.textinputEmail.Text = "ann@example.org";
+			shown.supportButton.SimulateClick();   // no message yet
+			Assert.True(shown.messageInstructions.activeSelf);
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<ContactUsScreen>());
+			shown.textinputContent.Text = "My coins are gone";
+			shown.supportButton.SimulateClick();
+			Assert.True(RunUntilAnswered(() => UnityEngine.Object.FindObjectOfType<ContactUsScreen>() == null));
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
 		static string FirstId()
 		{
 			foreach (InboxMessage m in InboxService.instance.messages)

@@ -84,13 +84,13 @@ namespace MelriRia.Tests
 		}
 
 		/// <summary>Ends the run and starts the program again on the same data folder, as a restart of the app does.</summary>
-		public static Lobby Restart(GameConfig config)
+		public static Lobby Restart(GameConfig config, Action<LobbyStageSettings> settings = null)
 		{
 			string dataPath = EngineLoop.PersistentDataPath;
 			EngineLoop.Reset();
 			EngineLoop.PersistentDataPath = dataPath;
 			GameConfig again = Config(config.stageRequirements.ToArray());
-			LobbyPrefab();
+			LobbyPrefab(settings);
 			return Start();
 		}
 
@@ -103,7 +103,7 @@ namespace MelriRia.Tests
 			new GameObject("ResourceManager").AddComponent<ResourceManager>();
 			GameObject sound = new GameObject("SoundManager");
 			sound.AddComponent<AudioSource>();
-			sound.AddComponent<SoundManager>();
+			sound.AddComponent<SoundManager>().secondarySource = Child<AudioSource>(sound, "Secondary");
 			foreach (string coin in new[] { Tools.k_coinToShootAtBalanceName, Tools.k_premiumCoinToShootAtBalanceName })
 			{
 				GameObject c = new GameObject("coin");
@@ -119,6 +119,93 @@ namespace MelriRia.Tests
 	public class ProgressTests : EngineTest
 	{
 		static long SavedBalance { get { return PlayerPreferencesWriter.GetLong(GameData.BALANCE_ENTRY_TAG); } }
+
+		static void Set(object component, string field, object value)
+		{
+			component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(component, value);
+		}
+
+		/// <summary>The lobby's daily bonus (prefab "DailyBonusScreen"): the wheel with one slice, its spin/skip buttons and the reward screen.</summary>
+		static void DailyBonus(LobbyStageSettings settings)
+		{
+			settings.hasDailyBonus = true;
+			GameObject reward = new GameObject("DailyBonusReward");
+			reward.SetActive(false);
+			reward.AddComponent<Screen>();
+			PandaDailyBonusRewardScreen rewardScreen = reward.AddComponent<PandaDailyBonusRewardScreen>();
+			foreach (string text in new[] { "m_FriendsBonusGameObject", "m_DaysBonusGameObject", "m_SpinBonusGameObject", "m_TotalRewardGameOject" })
+				Set(rewardScreen, text, LobbyApp.Child<tk2dTextMesh>(reward, text).gameObject);
+			Set(rewardScreen, "m_CollectButton", LobbyApp.Child<tk2dUIItem>(reward, "Collect"));
+			Set(rewardScreen, "m_CloseButton", LobbyApp.Child<tk2dUIItem>(reward, "Close"));
+			EngineLoop.RegisterPrefab("DailyBonusReward", reward);
+
+			GameObject root = new GameObject("DailyBonusScreen");
+			root.SetActive(false);
+			root.AddComponent<Screen>();
+			PandaDailyBonusWheel wheel = root.AddComponent<PandaDailyBonusWheel>();
+			PandaDailyBonusGUI gui = root.AddComponent<PandaDailyBonusGUI>();
+			Set(wheel, "m_PandaDailyBonusGUI", gui);
+			Set(wheel, "m_DailyBonusPrizes", new[] { new DailyBonusItem() });
+			Screen wheelScreen = LobbyApp.Child<Screen>(root, "Wheel");
+			PandaDailyBonusWheelDisplayer displayer = wheelScreen.gameObject.AddComponent<PandaDailyBonusWheelDisplayer>();
+			Set(displayer, "m_WheelGameObject", wheelScreen.gameObject);
+			displayer.m_prizesTextGameObject = new[] { LobbyApp.Child<TMPro.TextMeshPro>(root, "Prize").gameObject };
+			Set(gui, "m_PandaDailyBonusWheelDisplayer", displayer);
+			Set(gui, "m_SpinWheelScreen", wheelScreen);
+			Set(gui, "m_DaysDisplay", new PandaDailyBonusDayDisplay[0]);
+			Set(gui, "m_FacebookFriends", new PandaDailyBonusFBPlayer[0]);
+			foreach (string node in new[] { "m_NoInternetConnection", "m_InviteFriends", "m_NoFBConnection" })
+				Set(gui, node, LobbyApp.Child<Transform>(root, node).gameObject);
+			foreach (string button in new[] { "m_SkipButton", "m_SpinButton", "m_InviteButton", "m_ConnectButton" })
+				Set(gui, button, LobbyApp.Child<tk2dUIItem>(root, button));
+			Set(gui, "m_RewardScreen", reward);
+			EngineLoop.RegisterPrefab("DailyBonusScreen", root);
+		}
+
+		/// <summary>Spins the daily bonus wheel and collects on its reward screen once the counting has run.</summary>
+		static void SpinAndCollectDailyBonus()
+		{
+			PandaDailyBonusGUI gui = UnityEngine.Object.FindObjectOfType<PandaDailyBonusGUI>();
+			Assert.NotNull(gui);
+			((tk2dUIItem)typeof(PandaDailyBonusGUI).GetField("m_SpinButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(gui)).SimulateClick();
+			EngineLoop.RunSeconds(8f);
+			PandaDailyBonusRewardScreen reward = UnityEngine.Object.FindObjectOfType<PandaDailyBonusRewardScreen>();
+			EngineLoop.RunSeconds(5f);
+			((tk2dUIItem)typeof(PandaDailyBonusRewardScreen).GetField("m_CollectButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(reward)).SimulateClick();
+			EngineLoop.RunSeconds(2f);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<PandaDailyBonusGUI>());
+			Assert.Null(UnityEngine.Object.FindObjectOfType<PandaDailyBonusRewardScreen>());
+		}
+
+		[Fact]
+		public void DailyBonusWheelPaysOnceADayWithAStreakOfDays()
+		{
+			GameConfig config = LobbyApp.Config();
+			LobbyApp.LobbyPrefab(DailyBonus);
+			Player player = LobbyApp.PlayerOf(LobbyApp.Start());
+			// Level 1: collect bonus 520, average prize 4 * 520 = 2080; the slice pays ceil(2080 * 0.7) = 1456,
+			// the streak adds 2080 * days/7 * 0.2 (59 on day 1, 118 on day 2).
+			SpinAndCollectDailyBonus();
+			Assert.Equal(1000 + 1456 + 59, player.getBalance());
+			Assert.Equal(1, player.getConcurrentDaysPlayed());
+
+			player = LobbyApp.PlayerOf(LobbyApp.Restart(config, DailyBonus));   // the same day: no bonus
+			EngineLoop.RunSeconds(1f);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<PandaDailyBonusGUI>());
+			Assert.Equal(2515, player.getBalance());
+
+			player.setLastPlayedDate(DateTime.Now.AddDays(-1));   // the next day
+			player = LobbyApp.PlayerOf(LobbyApp.Restart(config, DailyBonus));
+			SpinAndCollectDailyBonus();
+			Assert.Equal(2515 + 1456 + 118, player.getBalance());
+			Assert.Equal(2, player.getConcurrentDaysPlayed());
+
+			player.setLastPlayedDate(DateTime.Now.AddDays(-2));   // a day missed: the streak starts again
+			player = LobbyApp.PlayerOf(LobbyApp.Restart(config, DailyBonus));
+			Assert.Equal(1, player.getConcurrentDaysPlayed());
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<PandaDailyBonusGUI>());
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
 
 		[Fact]
 		public void HourlyCollectPaysTheLevelAmountThenWaitsForTheInterval()
@@ -143,6 +230,92 @@ namespace MelriRia.Tests
 			Assert.True(collect.collectSprite.activeSelf);
 			collect.button.SimulateClick();
 			Assert.Equal(1600 + 600, SavedBalance);
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		[Fact]
+		public void PressingALockedMachineShowsItsRequirementAndDoesNotOpenIt()
+		{
+			MelriRia.Example.FirstScene.Build();
+			GameConfig.data.STAGES_REQUIREMENTS[0].requiredLevel = 3;
+			TurboSlotsLobbyGUI lobbyPrefab = Resources.Load<GameObject>(MelriRia.Example.FirstScene.LOBBY + "/" + MelriRia.Example.FirstScene.LOBBY).GetComponentsInChildren<TurboSlotsLobbyGUI>(true)[0];
+			GameObject popupPrefab = new GameObject("MachineLockedPopup");
+			popupPrefab.SetActive(false);
+			popupPrefab.AddComponent<Animator>();
+			popupPrefab.AddComponent<TurboSlotsLobbyMachineLockedPopup>()._textMesh = LobbyApp.Child<tk2dTextMesh>(popupPrefab, "Text");
+			EngineLoop.RegisterPrefab("MachineLockedPopup", popupPrefab);
+			lobbyPrefab._machineLockedPopupPrefab = popupPrefab;
+			TurboSlotsLobbyMachineButton buttonPrefab = lobbyPrefab.GetComponentsInChildren<TurboSlotsLobbyMachineButton>(true)[0];
+			buttonPrefab.buttonCenterPlaceholder = LobbyApp.Child<Transform>(buttonPrefab.gameObject, "Center").gameObject;
+			EngineLoop.RunSeconds(3f);
+
+			TurboSlotsLobbyMachineButton button = UnityEngine.Object.FindObjectOfType<TurboSlotsLobbyMachineButton>();
+			button.button.SimulateClick();
+			EngineLoop.RunSeconds(3f);
+			TurboSlotsLobbyMachineLockedPopup popup = UnityEngine.Object.FindObjectOfType<TurboSlotsLobbyMachineLockedPopup>();
+			Assert.NotNull(popup);
+			Assert.Contains("3", popup._textMesh.text);
+			Assert.False(button.button.enabled);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<MachineView>());
+			Assert.Equal(MelriRia.Example.FirstScene.LOBBY, AppEnvironment.instance.getStageName());
+
+			popup.PopInAnimationCompletedEvent();   // the pop-in animation's end event closes it
+			EngineLoop.RunFrames(2);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<TurboSlotsLobbyMachineLockedPopup>());
+			Assert.True(button.button.enabled);
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		[Fact]
+		public void MachineLevelUpShowsTheLevelUpScreenWhichPaysItsBonusOnClose()
+		{
+			MelriRia.Example.FirstScene.Build();
+			EngineLoop.RunSeconds(3f);
+			MelriRia.Example.FirstScene.OpenMachine();
+			Player player = InboxPromotionTests.AppPlayer();
+			MachineGUI gui = MelriRia.Example.FirstScene.MachineGUI();
+			player.addScore((long)LevelComponent.getLevelUpNeededScore(1) - 1);
+			long bonus = LevelComponent.getLevelUpBonus(1);
+
+			gui.spinButton.UIButton.SimulateClick();
+			Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<LevelUpScreen>() != null, 30f));
+			LevelUpScreen screen = UnityEngine.Object.FindObjectOfType<LevelUpScreen>();
+			long balance = player.getBalance();
+			Assert.Equal("2", screen.levelText.text);
+			Assert.Equal(1, player.getLevel());
+			EngineLoop.RunSeconds(4f);   // the bonus has counted up
+			Assert.Equal(Tools.getNumericFormatString(bonus), screen.bonusText.text);
+			screen.closeButton.SimulateClick();
+			EngineLoop.RunSeconds(2f);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<LevelUpScreen>());
+			Assert.Equal(2, player.getLevel());
+			Assert.Equal(balance + bonus, player.getBalance());
+			Assert.Equal("2", gui.levelLabel.text);
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		[Fact]
+		public void WhatsNewShowsOnceForANewVersionAndServerFeaturedMachinesAreUnlocked()
+		{
+			StageRequirements featured = new StageRequirements { stageName = "FeaturedMachine", requiredLevel = 10 };
+			GameConfig config = LobbyApp.Config(featured, new StageRequirements { stageName = "OtherMachine", requiredLevel = 10 });
+			config.hasFeaturedMachineFromServer = true;
+			Action<LobbyStageSettings> whatsNew = s => {
+				s.hasWhatsNewScreen = true;
+				Prefab("WhatsNewScreen", typeof(Screen));
+			};
+			PlayerPreferencesWriter.SetString(GameData.LAST_PLAYED_APP_VERSION, "0.1");   // the player last played an older version
+			Server.QueueReply("getfeaturedmachine.php", "{\"machines\":[\"FeaturedMachine\"]}");
+			LobbyApp.LobbyPrefab(whatsNew);
+			Player player = LobbyApp.PlayerOf(LobbyApp.Start());
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<Screen>());
+			LockNotingLobbyGUI gui = UnityEngine.Object.FindObjectOfType<LockNotingLobbyGUI>();
+			Assert.True(InboxPromotionTests.RunUntilAnswered(() => !gui.locked["FeaturedMachine"]));
+			Assert.True(gui.locked["OtherMachine"]);
+			Assert.Equal(GameConfig.data.APP_VERSION, player.getLastPlayedVersion());
+
+			LobbyApp.Restart(config, whatsNew);   // the same version: no what's-new
+			Assert.Null(UnityEngine.Object.FindObjectOfType<Screen>());
 			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
 		}
 

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using MelriRia;
 using Xunit;
@@ -7,7 +8,16 @@ namespace MelriRia.Tests
 {
 	public class RespinSideExperienceTests : SideExperienceTest
 	{
-		const SYMBOLS N1 = SYMBOLS.NORMAL_1, N2 = SYMBOLS.NORMAL_2, N3 = SYMBOLS.NORMAL_3, N4 = SYMBOLS.NORMAL_4, N5 = SYMBOLS.NORMAL_5, S = SYMBOLS.SCATTER;
+		const SYMBOLS N1 = SYMBOLS.NORMAL_1, N2 = SYMBOLS.NORMAL_2, N3 = SYMBOLS.NORMAL_3, N4 = SYMBOLS.NORMAL_4, N5 = SYMBOLS.NORMAL_5, N6 = SYMBOLS.NORMAL_6, N7 = SYMBOLS.NORMAL_7, S = SYMBOLS.SCATTER, W = SYMBOLS.WILD;
+
+		/// <summary>Free and follow-up spins draw from a table of their own: reels[i] is the only symbol drawn on reel i.</summary>
+		void FreeSpinOdds(params SYMBOLS[] reels)
+		{
+			settings.freeSpinSymbolOddsTable.useSymbolOddsTable = true;
+			for (int i = 0; i < reels.Length; i++)
+				Array.Find(settings.freeSpinSymbolOddsTable.table, row => row.symbol == reels[i]).odds[i] = 1;
+			Reload();
+		}
 
 		[Fact]
 		public void RespinTriggeredByAFullFirstReelHoldsTheRespinSymbolForItsFreeFollowUpSpins()
@@ -72,6 +82,226 @@ namespace MelriRia.Tests
 			Assert.True(added > 0);
 			Assert.Equal(scatterSpins + added, free.freeSpins);
 			Assert.Equal(scatterSpins - 1 + scatterSpins + added, service.getCurrentFreeSpins());
+		}
+
+		[Fact]
+		public void StickySymbolsHoldTheScatterSpinsStickySymbolThroughTheFreeSpins()
+		{
+			Load("SIDE_STICKY_SYMBOLS", S, S, S, N2, N3);
+			FreeSpinOdds(N4, N4, N4, N4, N4);
+
+			SpinResult paid = Spin();
+			Assert.True(paid.hasScatter);
+			long balance = player.getBalance();
+
+			// The free spin draws NORMAL_4 everywhere, yet reel 3 keeps the NORMAL_2 it stuck on.
+			SpinResult free = Spin();
+			Assert.True(free.isFreeSpin);
+			Assert.All(Column(free, 3), id => Assert.Equal("NORMAL_2", id));
+			Assert.All(free.resultSet.actualSymbols[3], s => Assert.Equal((int)N2, s.symbolIdentifier));
+			Assert.All(Column(free, 4), id => Assert.Equal("NORMAL_4", id));
+			Assert.Equal(balance + free.winAmount, player.getBalance());
+		}
+
+		[Fact]
+		public void AWildInTheMiddleHoldsTheLineWinsForFreeRespinsCountsThemDownAndRewardsTheirEnd()
+		{
+			// StickyLineWinsDuringRespin starts the respins, RespinsLeft reports them, RewardOnTrigger pays 5x the line bet at their end.
+			Load("SIDE_STICKY_LINE_WINS", N1, N1, W, N2, N3);
+			FreeSpinOdds(N4, N5, N6, N7, N4);
+			long balance = player.getBalance();
+
+			for (int spin = 0; spin < 3; spin++)
+			{
+				SpinResult result = Spin();
+				Assert.Equal(spin > 0, result.isFreeSpin);
+				balance += (spin == 0 ? -Bet * 25 : 0) + result.winAmount;
+				Assert.Equal(balance, player.getBalance());
+				RespinsLeftResultData left = Data<RespinsLeftResultData>(result);
+				if (spin < 2)
+				{
+					Assert.Equal(2 - spin, left.NumOfRespinsLeft);
+					Assert.Equal(spin == 0, left.IsFirstRespin);
+					Assert.Equal(FOLLOW_UP_SPIN_TYPE.SIDE_EXP_SPIN, service.hasFollowUpSpin());
+					Assert.Equal(0, result.sideExperincesWins);
+				}
+				else
+				{
+					Assert.Null(left);
+					Assert.Equal(Bet * 5, result.sideExperincesWins);
+					Assert.True(result.winAmount > result.sideExperincesWins);
+					Assert.Equal(FOLLOW_UP_SPIN_TYPE.NONE, service.hasFollowUpSpin());
+				}
+				if (spin > 0)
+				{
+					// The held line wins (reels 0-2) keep their symbol and the wilds; reels 3-4 are drawn anew.
+					Assert.All(result.resultSet.actualSymbols[0], s => Assert.Equal("NORMAL_4_STICKY", s.itemIdentifier));
+					Assert.All(Column(result, 2), id => Assert.Equal("WILD_STICKY", id));
+					Assert.All(Column(result, 3), id => Assert.Equal("NORMAL_7", id));
+				}
+			}
+
+			Assert.False(Spin().isFreeSpin);
+		}
+
+		[Fact]
+		public void TallSymbolLockKeepsAReelLockedForTheRestOfTheFreeSpins()
+		{
+			Load("SIDE_TALL_SYMBOL_LOCK", S, S, S, N3, N4);
+			settings.freeSpinSymbolOddsTable.table[(int)N7].odds[3] = 1;
+			FreeSpinOdds(N5, N5, N5, N2, N6);
+			UnityEngine.Random.InitState(7);
+			Assert.True(Spin().hasScatter);
+
+			// In free spins reel 3 draws NORMAL_2 or NORMAL_7 per cell; once a NORMAL_2 lands, the whole reel stays NORMAL_2.
+			SpinResult result;
+			do { result = Spin(); } while (!Data<TallSymbolLockSideExperienceResultData>(result).LockedReels.Contains(3));
+			for (int spin = 0; spin < 4; spin++)
+			{
+				Assert.All(result.resultSet.actualSymbols[3], s => Assert.Equal((int)N2, s.symbolIdentifier));
+				Assert.Equal(new[] { 3 }, Data<TallSymbolLockSideExperienceResultData>(result).LockedReels);
+				result = Spin();
+				Assert.True(result.isFreeSpin);
+			}
+		}
+
+		[Fact]
+		public void SecondStrikeGivesAFreeSpinOfTheLastReelsWithThePlacedSymbolsTurnedIntoTheWinningOne()
+		{
+			Load("SIDE_SECOND_STRIKE", N1, N1, N1, N2, N3);
+			UnityEngine.Random.InitState(3);
+
+			// About one winning spin in five places 3-5 extra NORMAL_1 for a free follow-up spin.
+			SpinResult strike;
+			do { strike = Spin(); } while (service.hasFollowUpSpin() != FOLLOW_UP_SPIN_TYPE.SIDE_EXP_SPIN);
+			SecondStrikeResultData data = Data<SecondStrikeResultData>(strike);
+			Assert.Equal((int)N1, data.winningSymbol);
+			Assert.InRange(data.symbolData.Length, 3, 5);
+			long balance = player.getBalance();
+
+			SpinResult follow = Spin();
+			Assert.True(follow.isFreeSpin);
+			Assert.Equal(balance + follow.winAmount, player.getBalance());
+			for (int reel = 0; reel < 5; reel++)
+				for (int row = 0; row < 3; row++)
+				{
+					bool placed = strike.resultSet.actualSymbols[reel][row].sideExperiences.OfType<SecondStrikeSymbolData>().Any(d => d.isPlacedSymbol);
+					Assert.Equal(placed || reel < 3 ? "NORMAL_1" : reel == 3 ? "NORMAL_2" : "NORMAL_3", follow.resultSet.actualSymbols[reel][row].itemIdentifier);
+				}
+			Assert.Equal(FOLLOW_UP_SPIN_TYPE.NONE, service.hasFollowUpSpin());
+		}
+
+		[Fact]
+		public void SymbolsRewardFreeSpinsAwardsItsSpinsWhenEnoughTargetSymbolsLand()
+		{
+			Load("SIDE_SYMBOLS_REWARD_FREE_SPINS", N2, N2, N2, N3, N4);
+
+			// Nine NORMAL_2 (the target count), no scatter: 5 free spins that the next spin uses.
+			SpinResult paid = Spin();
+			Assert.True(paid.hasScatter);
+			Assert.Equal(5, paid.freeSpins);
+			Assert.Equal(5, service.getCurrentFreeSpins());
+			Assert.True(Spin().isFreeSpin);
+		}
+
+		[Fact]
+		public void AdditionalFreeSpinsFromSymbolCreditsItsSpinsOnAFreeSpinWithoutAScatter()
+		{
+			Load("SIDE_FREE_SPINS_FROM_SYMBOL", S, S, S, N2, N2);
+			FreeSpinOdds(N1, N3, N4, N2, N5);
+			UnityEngine.Random.InitState(1);
+			int scatterSpins = Spin().freeSpins;
+
+			SpinResult free = Spin();
+
+			int added = free.resultSet.actualSymbols.SelectMany(c => c)
+				.SelectMany(s => s.sideExperiences.OfType<AdditionalFreeSpinsSymbolDataSideExperience>()).Sum(d => d.AdditionalFreeSpins - 1);
+			Assert.True(added > 0);
+			Assert.Equal(added, free.freeSpins);
+			Assert.Equal(scatterSpins - 1 + added, service.getCurrentFreeSpins());
+		}
+
+		[Fact]
+		public void JackpotEligibilityMarksTheSymbolsByTheLineBet()
+		{
+			Load("SIDE_JACKPOT_ELIGIBILITY", N1, N2, N3, N4, N5);
+
+			foreach (long bet in new long[] { 10, 20 })
+			{
+				SpinResult result = (SpinResult)service.spin(bet, (int)settings.NUMBER_OF_LINES, null);
+				Assert.All(result.resultSet.actualSymbols.SelectMany(c => c), s =>
+					Assert.Equal(bet >= 20, s.sideExperiences.OfType<JackpotEligibilitySideExperienceSymbolData>().Single().IsEligible));
+			}
+		}
+
+		[Fact]
+		public void DetectReelStateRaisesItsTriggerAndEnforceReelStateSetsTheTriggeredReel()
+		{
+			Load("SIDE_REEL_STATE", N1, N2, N3, N4, N5);
+
+			SpinResult result = Spin();
+
+			Assert.Equal("N1_ON_FIRST_REEL", Data<TriggerResultData>(result).trigger);
+			Assert.NotNull(Data<EnforceReelStateResultData>(result));
+			Assert.Equal(new[] { "NORMAL_1", "NORMAL_7", "NORMAL_1" }, Column(result, 4));
+			Assert.Equal((int)N7, result.resultSet.actualSymbols[4][1].symbolIdentifier);
+		}
+
+		[Fact]
+		public void BlankSymbolsPaddingBlanksEveryOtherRowStartingWhereEachReelsOddsSay()
+		{
+			Load("SIDE_BLANK_PADDING", N1, N1, N1, N1, N1);
+
+			SpinResult result = Spin();
+
+			// Odds 1 blanks rows 0 and 2, odds 0 blanks row 1.
+			for (int reel = 0; reel < 5; reel++)
+				for (int row = 0; row < 3; row++)
+					Assert.Equal((row + reel) % 2 == 0 ? (int)SYMBOLS.BLANK : (int)N1, result.resultSet.actualSymbols[reel][row].symbolIdentifier);
+		}
+
+		[Fact]
+		public void OddsTableChangeForFreeSpinsDrawsTheAwardedSpinsFromTheTableForTheirCount()
+		{
+			Load("SIDE_ODDS_TABLE_CHANGE", N1, N2, N3, N4, N5);
+			SymbolOddsTableData table = new SymbolOddsTableData { useSymbolOddsTable = true, symbolOddsIdentifier = "FS_4" };
+			for (int reel = 0; reel < 5; reel++)
+				table.table[(int)N6].odds[reel] = 1;
+			settings.symbolOddsTables = new[] { table };
+			Reload();
+
+			Spin();
+			service.addFreeSpinsToSpinResult(4);
+
+			// The 4 free spins awarded (by a selection screen) use table FS_4; the paid spin after them the regular one again.
+			for (int spin = 0; spin < 4; spin++)
+			{
+				SpinResult free = Spin();
+				Assert.True(free.isFreeSpin);
+				Assert.All(free.resultSet.actualSymbols.SelectMany(c => c), s => Assert.Equal("NORMAL_6", s.itemIdentifier));
+			}
+			SpinResult paid = Spin();
+			Assert.False(paid.isFreeSpin);
+			Assert.Equal(new[] { "NORMAL_1", "NORMAL_1", "NORMAL_1" }, Column(paid, 0));
+		}
+
+		[Fact]
+		public void SymbolOddsScatterChangeRaisesTheChosenSymbolsOddsDuringTheFreeSpins()
+		{
+			Load("SIDE_SYMBOL_ODDS_SCATTER_CHANGE", S, S, S, N3, N4);
+			// Only NORMAL_2 can be chosen; during free spins it is drawn as NORMAL_2_sod with weight 1000.
+			settings.data.sideExperiencesConfiguration.symbolOddsScatterChangeValues = new SymbolOddsScatterChangeValues(new[] { 0, 1, 0, 0, 0, 0, 0, 0 }, 1000);
+			FreeSpinOdds(N1, N1, N1, N1, N1);
+			UnityEngine.Random.InitState(5);
+
+			SpinResult paid = Spin();
+			Assert.True(paid.hasScatter);
+			Assert.Equal(2, Data<SymbolOddsScatterChangeSideExperienceResultData>(paid).ChosenSymbol);
+			Assert.DoesNotContain(paid.resultSet.actualSymbols.SelectMany(c => c), s => s.itemIdentifier == "NORMAL_2_sod");
+
+			SpinResult free = Spin();
+			Assert.True(free.isFreeSpin);
+			Assert.True(free.resultSet.actualSymbols.SelectMany(c => c).Count(s => s.itemIdentifier == "NORMAL_2_sod") > 10);
 		}
 	}
 }
