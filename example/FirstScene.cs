@@ -1,5 +1,6 @@
 // The host's part of the start: the first scene's objects and the prefabs the code loads by name, built in code with blank art.
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 
@@ -10,13 +11,19 @@ namespace MelriRia.Example
 		public const string LOBBY = "Lobby";
 		public const string MACHINE = "Classic5";
 
+		static string machineTag, settingsFolder;
+
 		/// <summary>
 		/// Registers the stage prefabs and builds the first scene: GameConfig (lobby first, then the
 		/// machine), ResourceManager, SoundManager, AppEnvironment and OneSignalHelper. The first
-		/// frame's Start of AppEnvironment then opens the lobby.
+		/// frame's Start of AppEnvironment then opens the lobby. machineData, a folder holding a
+		/// MachineSettings.xml (a test's data), gives the machine instead of Resources/MACHINE; its
+		/// name is the machine's tag.
 		/// </summary>
-		public static void Build()
+		public static void Build(string machineData = null)
 		{
+			machineTag = machineData == null ? MACHINE : Path.GetFileName(machineData);
+			settingsFolder = machineData == null ? null : Path.GetDirectoryName(machineData);
 			EngineLoop.RegisterPrefab(LOBBY + "/" + LOBBY, LobbyPrefab());
 
 			GameObject config = Inactive("GameConfig");
@@ -26,9 +33,9 @@ namespace MelriRia.Example
 			gameConfig.hasLobby = true;
 			gameConfig.AssetBundles = new List<AssetBundleConfiguration> {
 				new AssetBundleConfiguration { name = LOBBY, assetBundleType = AssetBundleType.Lobby },
-				new AssetBundleConfiguration { name = MACHINE, assetBundleType = AssetBundleType.Machine },
+				new AssetBundleConfiguration { name = machineTag, assetBundleType = AssetBundleType.Machine },
 			};
-			gameConfig.stageRequirements = new List<StageRequirements> { new StageRequirements { stageName = MACHINE } };
+			gameConfig.stageRequirements = new List<StageRequirements> { new StageRequirements { stageName = machineTag } };
 			gameConfig.android_admob_configuration = new List<AdMobPlacementConfiguration>();
 			gameConfig.ios_admob_configuration = new List<AdMobPlacementConfiguration>();
 			gameConfig.FBAudience_configuartion = new List<FBAudiencePlacementConfiguration>();
@@ -46,16 +53,16 @@ namespace MelriRia.Example
 			foreach (GameObject go in new[] { config, resources, sound, app, oneSignal })
 				go.SetActive(true);
 
-			EngineLoop.RegisterPrefab(MACHINE + "/" + MACHINE, MachinePrefab());
-			EngineLoop.RegisterPrefab(MACHINE + "/" + MachineSettings.PREFAB_NAME, MachineSettingsPrefab());
-			EngineLoop.RegisterPrefab(MACHINE + "/Symbol", SymbolPrefab());
-			EngineLoop.RegisterPrefab(MACHINE + "/WinBigScreen", BigWinScreenPrefab());
-			EngineLoop.RegisterPrefab(MACHINE + "/LevelUpScreen", LevelUpScreenPrefab());
-			EngineLoop.RegisterPrefab(MACHINE + "/Alert", AlertPrefab());
-			EngineLoop.RegisterPrefab(MACHINE + "/InfoScreen", InfoScreenPrefab());
+			EngineLoop.RegisterPrefab(machineTag + "/" + machineTag, MachinePrefab());
+			EngineLoop.RegisterPrefab(machineTag + "/" + MachineSettings.PREFAB_NAME, MachineSettingsPrefab());
+			EngineLoop.RegisterPrefab(machineTag + "/Symbol", SymbolPrefab());
+			EngineLoop.RegisterPrefab(machineTag + "/WinBigScreen", BigWinScreenPrefab());
+			EngineLoop.RegisterPrefab(machineTag + "/LevelUpScreen", LevelUpScreenPrefab());
+			EngineLoop.RegisterPrefab(machineTag + "/Alert", AlertPrefab());
+			EngineLoop.RegisterPrefab(machineTag + "/InfoScreen", InfoScreenPrefab());
 			EngineLoop.RegisterPrefab("Effect_LineDraw_trail", LineTrailPrefab());
 			foreach (string clip in new[] { "spin_sound", "reelstopsound1", "win_sound_1", "win_sound_2" })
-				EngineLoop.RegisterPrefab(MACHINE + "/" + clip, new AudioClip { name = clip });
+				EngineLoop.RegisterPrefab(machineTag + "/" + clip, new AudioClip { name = clip });
 			GameObject sparkles = Inactive("SparkelsOnBetUp");
 			sparkles.AddComponent<ParticleSystem>();
 			EngineLoop.RegisterPrefab("Prefabs/Effect/SparkelsOnBetUp", sparkles);
@@ -175,7 +182,7 @@ namespace MelriRia.Example
 		{
 			GameObject root = Inactive(name);
 			Child<TMPro.TextMeshPro>(root, "values");
-			EngineLoop.RegisterPrefab(MACHINE + "/InfoScreen/" + name, root);
+			EngineLoop.RegisterPrefab(machineTag + "/InfoScreen/" + name, root);
 			return root;
 		}
 
@@ -186,12 +193,15 @@ namespace MelriRia.Example
 			return root;
 		}
 
-		/// <summary>The machine's settings, as its prefabs hold them: Resources/MACHINE/MachineSettings.xml.</summary>
+		/// <summary>The machine's settings, as its prefabs hold them: Resources/MACHINE/MachineSettings.xml (or Build's machineData).</summary>
 		static void Settings(GameObject go)
 		{
 			MachineSettings settings = go.AddComponent<MachineSettings>();
-			settings.MACHINE_TAG = MACHINE;
-			settings.Deserialize();
+			settings.MACHINE_TAG = machineTag;
+			string resources = EngineLoop.ResourcesFolder;
+			EngineLoop.ResourcesFolder = settingsFolder ?? resources;
+			try { settings.Deserialize(); }
+			finally { EngineLoop.ResourcesFolder = resources; }
 		}
 
 		static GameObject SymbolPrefab()
@@ -204,11 +214,11 @@ namespace MelriRia.Example
 
 		/// <summary>
 		/// The machine stage: Machine with its MachineGUI and five reels of three symbols (100 x 100
-		/// blank sprites).
+		/// blank sprites, tagged as the reel's result symbols that stay out of the symbol pool).
 		/// </summary>
 		static GameObject MachinePrefab()
 		{
-			GameObject root = Inactive(MACHINE);
+			GameObject root = Inactive(machineTag);
 			Settings(root);
 			root.AddComponent<MachineStageSettings>();
 			Machine machine = root.AddComponent<Machine>();
@@ -222,6 +232,7 @@ namespace MelriRia.Example
 				for (int row = 0; row < 3; row++)
 				{
 					Symbol symbol = Child<Symbol>(reel.gameObject, "Symbol" + row);
+					symbol.tag = "resultSymbol";
 					symbol.gameObject.AddComponent<MeshRenderer>();
 					symbol.sprite = symbol.gameObject.AddComponent<tk2dSprite>();
 					symbol.transform.localPosition = new Vector3(0f, -100f * row, 0f);
@@ -301,8 +312,8 @@ namespace MelriRia.Example
 			gui.collectButton = collect;
 
 			gui.TurboSlotsLobbyMachineButtonsHost = Empty(gui.gameObject, "Machines");
-			TurboSlotsLobbyMachineButton machine = Child<TurboSlotsLobbyMachineButton>(gui.TurboSlotsLobbyMachineButtonsHost, MACHINE);
-			machine.machineName = MACHINE;
+			TurboSlotsLobbyMachineButton machine = Child<TurboSlotsLobbyMachineButton>(gui.TurboSlotsLobbyMachineButtonsHost, machineTag);
+			machine.machineName = machineTag;
 			machine.button = Child<tk2dUIItem>(machine.gameObject, "Button");
 			machine.enabledState = Empty(machine.gameObject, "Enabled");
 			machine.disabledState = Empty(machine.gameObject, "Disabled");

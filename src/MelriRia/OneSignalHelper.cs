@@ -30,6 +30,7 @@ namespace MelriRia
         public void setNotificationState(string notification_state)
         {
             this.notification_state = notification_state;
+            OneSignal.SendTag("notification_state", notification_state);
         }
 
         void Update()

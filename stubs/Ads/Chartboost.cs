@@ -1,4 +1,5 @@
-// Stand-in of the Chartboost SDK: nothing is ever cached; every show or cache answers at once with a NoAdFound failure.
+// Stand-in of the Chartboost SDK: nothing is ever cached; every show or cache answers at once with a NoAdFound failure,
+// except a rewarded video that a test made available (HaveRewardedVideoForTest).
 using System;
 
 namespace ChartboostSDK
@@ -43,16 +44,29 @@ namespace ChartboostSDK
         public static void showMoreApps(CBLocation location) { }
         public static void cacheMoreApps(CBLocation location) { }
 
-        public static bool hasRewardedVideo(CBLocation location) { return false; }
+        static bool rewardedVideoForTest;
+
+        /// <summary>Only tests call this: one rewarded video is cached, and showing it plays it to the end (completed, then closed).</summary>
+        public static void HaveRewardedVideoForTest() { rewardedVideoForTest = true; }
+
+        public static bool hasRewardedVideo(CBLocation location) { return rewardedVideoForTest; }
 
         public static void cacheRewardedVideo(CBLocation location)
         {
-            if (didFailToLoadRewardedVideo != null) didFailToLoadRewardedVideo(location, CBImpressionError.NoAdFound);
+            if (rewardedVideoForTest) { if (didCacheRewardedVideo != null) didCacheRewardedVideo(location); }
+            else if (didFailToLoadRewardedVideo != null) didFailToLoadRewardedVideo(location, CBImpressionError.NoAdFound);
         }
 
         public static void showRewardedVideo(CBLocation location)
         {
-            if (didFailToLoadRewardedVideo != null) didFailToLoadRewardedVideo(location, CBImpressionError.NoAdFound);
+            if (!rewardedVideoForTest)
+            {
+                if (didFailToLoadRewardedVideo != null) didFailToLoadRewardedVideo(location, CBImpressionError.NoAdFound);
+                return;
+            }
+            rewardedVideoForTest = false;
+            if (didCompleteRewardedVideo != null) didCompleteRewardedVideo(location, 0);
+            if (didCloseRewardedVideo != null) didCloseRewardedVideo(location);
         }
     }
 }

@@ -60,10 +60,11 @@ public abstract class AbstractGoTween
 		if (state == GoTweenState.Running) state = GoTweenState.Paused;
 	}
 
-	/// <summary>Jumps to the end (the end of the current loop for endless tweens) and fires the completion handler.</summary>
+	/// <summary>Jumps to the end (the end of the current loop for endless tweens) and fires the completion handler, also of a destroyed tween (destroy only stops the ticking).</summary>
 	public void complete()
 	{
-		if (state == GoTweenState.Destroyed || state == GoTweenState.Complete) return;
+		if (state == GoTweenState.Complete) return;
+		if (state == GoTweenState.Destroyed) revive();
 		if (iterations < 0) iterations = Math.Max(_lastIteration, 0) + 1;
 		_delayElapsed = delay;
 		goTo(totalDuration);
@@ -92,6 +93,8 @@ public abstract class AbstractGoTween
 	}
 
 	internal void setRunning() { state = GoTweenState.Running; }
+
+	internal virtual void revive() { state = GoTweenState.Paused; }
 
 	/// <summary>One frame for a tween that Go ticks: the delay first, then the tween's own timeline.</summary>
 	internal void update(float deltaTime)
@@ -280,6 +283,12 @@ public abstract class AbstractGoTweenCollection : AbstractGoTween
 	internal override void destroyWithTarget(object t)
 	{
 		foreach (var it in _items) it.tween.destroyWithTarget(t);
+	}
+
+	internal override void revive()
+	{
+		base.revive();
+		foreach (var it in _items) if (it.tween.state == GoTweenState.Destroyed) it.tween.revive();
 	}
 }
 

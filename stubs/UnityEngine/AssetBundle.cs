@@ -27,15 +27,16 @@ namespace UnityEngine
         public void Unload(bool unloadAllLoadedObjects) { m_Destroyed = true; }
     }
 
-    /// <summary>Remembers which (url, version) pairs WWW.LoadFromCacheOrDownload fetched.</summary>
+    /// <summary>Remembers which (bundle file name, version) pairs WWW.LoadFromCacheOrDownload fetched; as in Unity, domain and path are stripped from the url.</summary>
     public static class Caching
     {
         static readonly HashSet<string> s_Cached = new HashSet<string>();
 
         public static bool ready { get { return true; } }
-        public static bool IsVersionCached(string url, int version) { return s_Cached.Contains(url + "#" + version); }
+        public static bool IsVersionCached(string url, int version) { return s_Cached.Contains(Key(url, version)); }
 
-        internal static void Add(string url, int version) { s_Cached.Add(url + "#" + version); }
+        internal static void Add(string url, int version) { s_Cached.Add(Key(url, version)); }
+        static string Key(string url, int version) { return url.Substring(url.LastIndexOf('/') + 1) + "#" + version; }
         internal static void Clear() { s_Cached.Clear(); }
     }
 
@@ -49,7 +50,7 @@ namespace UnityEngine
         {
             this.url = url;
             m_Version = version;
-            m_Task = Fetch(url);
+            m_Task = Caching.IsVersionCached(url, version) ? Task.FromResult(new byte[0]) : Fetch(url);   // a cached bundle loads without a download
         }
 
         static async Task<byte[]> Fetch(string url)

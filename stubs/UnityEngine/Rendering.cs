@@ -142,7 +142,22 @@ namespace UnityEngine
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
-    public class MeshRenderer : Renderer { }
+    public class MeshRenderer : Renderer
+    {
+        // A tk2d sprite draws its quad through the MeshRenderer: the bounds are the quad's, in world space.
+        public override Bounds bounds
+        {
+            get
+            {
+                tk2dBaseSprite sprite = GetComponent<tk2dBaseSprite>();
+                if (sprite == null) return base.bounds;
+                Bounds local = sprite.GetBounds();
+                Bounds world = new Bounds(transform.TransformPoint(local.min), Vector3.zero);
+                world.Encapsulate(transform.TransformPoint(local.max));
+                return world;
+            }
+        }
+    }
 
     public class SpriteRenderer : Renderer
     {

@@ -249,6 +249,121 @@ namespace MelriRia.Tests
 			AssertPaid(spin, balance);
 		}
 
+		/// <summary>The money jar's prefab (three jars and the mega jar, the lion that spits the coins, the question bar with its three options) and the scene's main camera that it centres on.</summary>
+		static GameObject MoneyJarBuilding()
+		{
+			new GameObject("camera") { tag = "MainCamera" }.AddComponent<Camera>();
+			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(MoneyJar));
+			var game = prefab.GetComponent<MoneyJar>();
+			game.o_jar1 = Child<Jar>(prefab, "jar1").gameObject;
+			game.o_jar2 = Child<Jar>(prefab, "jar2").gameObject;
+			game.o_jar3 = Child<Jar>(prefab, "jar3").gameObject;
+			game.o_megaJar = Child<Jar>(prefab, "megaJar").gameObject;
+			game.o_coinSpawningPoint = Node(prefab, "mouth");
+			game.o_LionHead = Child<SpriteRenderer>(prefab, "lion").gameObject;
+			game.o_questionBar = Child<MeshRenderer>(prefab, "question").gameObject;
+			GameObject coin = Prefab(Tag + "/coin", typeof(LionCoin), typeof(Rigidbody2D), typeof(ParticleSystem));
+			game.o_BronzeCoinPref = game.o_SilverCoinPref = game.o_GoldCoinPref = coin;
+			game.o_DiamondPref = game.o_RubyPref = game.o_EmeraldPref = game.o_SaphirPref = game.o_AmethystPref = coin;
+			GameObject[] backgrounds = Enumerable.Range(0, 4).Select(i => Child<MeshRenderer>(prefab, "bg" + i)).Select(r => { r.sharedMaterial = new Material(Shader.Find("Sprite")); return r.gameObject; }).ToArray();
+			(game.o_BG_1, game.o_BG_2, game.o_BG_3, game.o_BG_MEGA) = (backgrounds[0], backgrounds[1], backgrounds[2], backgrounds[3]);
+			game.o_LeftEyeParticle = Child<ParticleSystem>(prefab, "leftEye").gameObject;
+			game.o_rightEyeParticle = Child<ParticleSystem>(prefab, "rightEye").gameObject;
+			game.o_Vanim = Child<tk2dSpriteAnimator>(prefab, "right").gameObject;
+			game.o_Xanim = Child<tk2dSpriteAnimator>(prefab, "wrong").gameObject;
+			game.o_TotalScoreText = Child<tk2dTextMesh>(prefab, "total");
+			game.o_RoundScoreText = Child<tk2dTextMesh>(prefab, "round");
+			game.o_TotalScoreText.text = game.o_RoundScoreText.text = "0";
+			game.o_option_1_text = Child<tk2dTextMesh>(game.o_questionBar, "text1");
+			game.o_option_2_text = Child<tk2dTextMesh>(game.o_questionBar, "text2");
+			game.o_option_3_text = Child<tk2dTextMesh>(game.o_questionBar, "text3");
+			game.o_option_1_btn = Child<tk2dButton>(game.o_questionBar, "option1");
+			game.o_option_2_btn = Child<tk2dButton>(game.o_questionBar, "option2");
+			game.o_option_3_btn = Child<tk2dButton>(game.o_questionBar, "option3");
+			return prefab;
+		}
+
+		/// <summary>Clicks an option of each jar until the bonus ends; returns the number of jars.</summary>
+		int PlayMoneyJar(MoneyJar bonus)
+		{
+			int jars = 0;
+			while (endedWith == null)
+			{
+				// Each jar offers three different coin counts once its coins are in; any option ends the jar.
+				Assert.True(EngineLoop.RunUntil(() => bonus.o_option_2_btn.enabled, 20));
+				var offered = new[] { bonus.o_option_1_text.text, bonus.o_option_2_text.text, bonus.o_option_3_text.text };
+				Assert.Equal(3, offered.Distinct().Count());
+				(jars++ % 2 == 0 ? bonus.o_option_2_btn : bonus.o_option_3_btn).SimulateClick();
+				Assert.False(bonus.o_option_1_btn.enabled);
+				EngineLoop.RunUntil(() => endedWith != null || bonus.o_option_2_btn.enabled, 20);
+			}
+			return jars;
+		}
+
+		[Fact]
+		public void MoneyJarPaysTheSpinsScoreOverItsJarsOfOptionClicks()
+		{
+			ISpinResult spin = SpinABonus();
+			long balance = player.getBalance();
+			EngineLoop.Exceptions.Clear();
+			EngineLoop.RegisterPrefab(Tag + "/bonus", MoneyJarBuilding());
+
+			var bonus = (MoneyJar)Display(spin);
+			tk2dTextMesh total = bonus.o_TotalScoreText;
+			Assert.InRange(PlayMoneyJar(bonus), 3, 4);
+			Assert.Equal(spin.bonusResult.bonusScore.ToString(), total.text);
+			Assert.Empty(EngineLoop.Exceptions);
+			AssertPaid(spin, balance);
+		}
+
+		/// <summary>The bonanza selection screen: a box is opened and stopped by clicks, the bonus it shows is loaded from its bundle and played, and its end pays the spin's score.</summary>
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void SelectionBoxOpensARandomBonusThatPaysTheSpinsScore(bool regular)
+		{
+			ISpinResult spin = SpinABonus();
+			long balance = player.getBalance();
+			EngineLoop.Exceptions.Clear();
+			LoadingManager.sharedManager();  // made at the program's start; the screen shows it while a bundle loads
+			GameObject jar = MoneyJarBuilding();
+			foreach (string name in Enum.GetNames(typeof(REGULAR_BONANZA_BONUS)).Concat(Enum.GetNames(typeof(QUICK_BONANZA_BONUS))))
+			{
+				((GameConfig)GameConfig.data).AssetBundles.Add(new AssetBundleConfiguration { name = name, assetBundleType = AssetBundleType.Machine });
+				EngineLoop.RegisterPrefab(name + "/" + name, jar);
+			}
+			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(BonanzaBonusSelectionScreen));
+			var screen = prefab.GetComponent<BonanzaBonusSelectionScreen>();
+			BonusSelectionBox Box(string name)
+			{
+				var box = Child<BonusSelectionBox>(prefab, name);
+				box.boxButton = Child<tk2dUIItem>(box.gameObject, "box");
+				box.stopButton = Child<tk2dUIItem>(box.gameObject, "stop");
+				box.gameIconSprite = Child<tk2dSprite>(box.gameObject, "icon");
+				box.boxSprite = box.boxButton.gameObject.AddComponent<tk2dSprite>();
+				return box;
+			}
+			screen.regularBonusBox = Box("regular");
+			screen.quickBonusBox = Box("quick");
+			EngineLoop.RegisterPrefab(Tag + "/bonus", prefab);
+
+			var selection = (BonanzaBonusSelectionScreen)Display(spin);
+			EngineLoop.RunFrames(1);
+			BonusSelectionBox picked = regular ? selection.regularBonusBox : selection.quickBonusBox;
+			BonusSelectionBox other = regular ? selection.quickBonusBox : selection.regularBonusBox;
+			picked.boxButton.SimulateClick();
+			Assert.False(other.boxButton.enabled);
+			EngineLoop.RunSeconds(1f);
+			picked.stopButton.SimulateClick();
+			Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<MoneyJar>() != null, 10));
+			string shown = picked.gameIconSprite.CurrentSprite.name;
+			Assert.Contains(shown.Replace("_BonusIcon", ""), Enum.GetNames(regular ? typeof(REGULAR_BONANZA_BONUS) : typeof(QUICK_BONANZA_BONUS)));
+			PlayMoneyJar(UnityEngine.Object.FindObjectOfType<MoneyJar>());
+			Assert.True(selection == null);
+			Assert.Empty(EngineLoop.Exceptions);
+			AssertPaid(spin, balance);
+		}
+
 		static List<int> Values(List<BonusResultEntry> entries)
 		{
 			return entries.Where(e => e.EntryType == BonusEntryType.DecimalValue).Select(e => (int)e.EntryValue).ToList();

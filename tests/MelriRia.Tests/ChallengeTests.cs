@@ -19,13 +19,318 @@ namespace MelriRia.Tests
 		public Vector3 CollectButtonPosition { get { return Vector3.zero; } }
 	}
 
+	/// <summary>The challenge bar in the machine: follows the progress that the challenge wins report.</summary>
+	public class NotingChallengeBar : MonoBehaviour, IChallengeProgressBarAnimator
+	{
+		int accumulated;
+		public void Create(ChallengeConstructorData data, MachineSettings machine_settings) { accumulated = data.accumulated; }
+		public System.Collections.IEnumerator AnimateProgress(ChallengeWin win, bool stopSpinPressed) { accumulated = win.accumulated; yield break; }
+		public int currentAccumlated { get { return accumulated; } }
+	}
+
+	/// <summary>The challenge-complete pop-up, noting the win it shows; Collect closes it as its button does.</summary>
+	public class NotingChallengeWinScreen : MonoBehaviour, IChallengeWinScreen
+	{
+		public ChallengeWin win;
+		Action onClose;
+		public Action onBalanceRefresh { get; set; }
+		public void Create(ChallengeWin win, ChallengeConstructorData data, Action onClose, Action onCloseExit) { this.win = win; this.onClose = onClose; }
+		public void lockMachinePlay() { }
+		public void setupLeaderboardForWinScreen(ChallengeConstructorData data, Player player, Action onFBConnect) { }
+		public void Collect() { onClose(); Destroy(gameObject); }
+	}
+
 	public class ChallengeTests : EngineTest
 	{
+		/// <summary>A winning-spins challenge of three milestones (1, 2 and 3 wins) opened on the example's machine, with its in-machine prefabs.</summary>
+		static void OpenChallengeMachine()
+		{
+			const string MACHINE = MelriRia.Example.FirstScene.MACHINE;
+			MelriRia.Example.FirstScene.Build();
+			Prefab(MACHINE + "/ChallengeProgressBarPrefab", typeof(NotingChallengeBar));
+			Prefab(MACHINE + "/ChallengeCompleteScreen", typeof(NotingChallengeWinScreen));
+			GameObject open = Unregistered("ChallengeOpenScreen", typeof(Screen), typeof(ChallengeOpenScreen));
+			ChallengeOpenScreen openScreen = open.GetComponent<ChallengeOpenScreen>();
+			openScreen.m_InstructionsTextObject = LobbyApp.Child<tk2dTextMesh>(open, "Text").gameObject;
+			openScreen.m_GoButton = LobbyApp.Child<tk2dUIItem>(open, "Go");
+			EngineLoop.RegisterPrefab(MACHINE + "/ChallengeOpenScreen", open);
+			EngineLoop.RunSeconds(3f);
+			ChallengeConstructorData data = new ChallengeConstructorData("challenge_1", eChallengeType.WINNING_SPINS_CHALLENGE, "Wins", "Win {0} spins");
+			data.targetMilestones = new[] {
+				new ChallengeConstructorData.ChallengeTargetMilestone { target = 1, reward = 0 },
+				new ChallengeConstructorData.ChallengeTargetMilestone { target = 2, reward = 0 },
+				new ChallengeConstructorData.ChallengeTargetMilestone { target = 3, reward = 0 } };
+			data.lobbyTag = "Trail";
+			data.prefabRequestTag = MACHINE;
+			data.challengeMachineTag = MACHINE;
+			data.regularStageRewardFactor = 1f;
+			AppEnvironment.instance.setPendingStageData(MACHINE, data);
+			MelriRia.Example.FirstScene.OpenMachine();
+		}
+
+		[Fact]
+		public void ChallengeInAMachineCountsWinningSpinsPaysTheMilestoneAndShowsTheCompleteScreen()
+		{
+			OpenChallengeMachine();
+			Player player = InboxPromotionTests.AppPlayer();
+			ChallengeOpenScreen open = UnityEngine.Object.FindObjectOfType<ChallengeOpenScreen>();
+			Assert.Equal("Win 1 spins", open.m_InstructionsTextObject.GetComponent<tk2dTextMesh>().text);
+			open.m_GoButton.SimulateClick();
+			EngineLoop.RunSeconds(1f);
+
+			MachineGUI gui = MelriRia.Example.FirstScene.MachineGUI();
+			long reward = ChallengeManager.CalculateReward(0, 0, player, 1f);
+			Assert.Equal(1500, reward);   // level 1, first stage, bronze share: 500 * 1.06 * 15 * 0.2, down to hundreds
+			long before = 0;
+			for (int spins = 0; UnityEngine.Object.FindObjectOfType<NotingChallengeWinScreen>() == null && spins < 40; spins++)
+			{
+				before = player.getBalance();
+				MelriRia.Example.FirstScene.Spin();
+			}
+			NotingChallengeWinScreen screen = UnityEngine.Object.FindObjectOfType<NotingChallengeWinScreen>();
+			Assert.NotNull(screen);
+			Assert.Equal(reward, screen.win.getWinAmount());
+			Assert.Equal(before - Number(gui.totalBetLabel) + Number(gui.winLabel) + reward, player.getBalance());
+			Assert.Equal(1, player.trailData.getTrailChallengeData("challenge_1", "Trail").accumulated);
+			Assert.Equal(1, UnityEngine.Object.FindObjectOfType<NotingChallengeBar>().currentAccumlated);
+			screen.Collect();
+			EngineLoop.RunSeconds(4f);
+			Assert.Equal(player.getBalance(), Number(gui.balanceLabel));
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
 		static void RaceLobby(LobbyStageSettings settings)
 		{
 			settings.hasRace = true;
 			Prefab("RaceManager", typeof(RaceManager));
 			Prefab("CompetitionWinScreen", typeof(NotingCompetitionWinScreen));
+		}
+
+		/// <summary>An inactive GameObject with these components, to be filled and then registered as a prefab.</summary>
+		static GameObject Unregistered(string name, params Type[] components)
+		{
+			GameObject go = new GameObject(name);
+			go.SetActive(false);
+			foreach (Type t in components)
+				go.AddComponent(t);
+			return go;
+		}
+
+		static void Set(object component, string field, object value)
+		{
+			component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(component, value);
+		}
+
+		static T Get<T>(object component, string field)
+		{
+			return (T)component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(component);
+		}
+
+		/// <summary>A trail node: its button, sprite, level text (regular nodes) and three stars.</summary>
+		static PandaTrailNode TrailNode(GameObject chapter, int id, ePandaTrailNodeType type)
+		{
+			PandaTrailNode node = LobbyApp.Child<PandaTrailNode>(chapter, "Node" + id);
+			node.transform.localPosition = new Vector3(0, 100 + 200 * id, 0);
+			node.nodeButton = LobbyApp.Child<tk2dUIItem>(node.gameObject, "Button");
+			LobbyApp.Child<tk2dSprite>(node.gameObject, "Sprite");
+			if (type == ePandaTrailNodeType.REGULAR)
+				LobbyApp.Child<TMPro.TextMeshPro>(node.gameObject, "Level");
+			node.starsArray = new GameObject[3];
+			for (int i = 0; i < 3; i++)
+			{
+				node.starsArray[i] = LobbyApp.Child<Transform>(node.gameObject, "Star" + i).gameObject;
+				node.starsArray[i].SetActive(false);
+			}
+			Set(node, "nodeID", id);
+			Set(node, "nodeType", type);
+			return node;
+		}
+
+		/// <summary>A chapter prefab of the trail holding the given node types, with its stage data.</summary>
+		static PandaTrailChapterData TrailChapter(int id, params PandaStageInChapterData[] stages)
+		{
+			GameObject root = new GameObject("Chapter" + id);
+			root.SetActive(false);
+			root.AddComponent<SpriteRenderer>();
+			PandaTrailChapter chapter = root.AddComponent<PandaTrailChapter>();
+			chapter.chapterBackgroundImage = root.GetComponent<SpriteRenderer>();
+			chapter.upperAttachmentPoint = LobbyApp.Child<Transform>(root, "Upper").gameObject;
+			chapter.upperAttachmentPoint.transform.localPosition = new Vector3(0, 1000, 0);
+			chapter.lowerAttachmentPoint = LobbyApp.Child<Transform>(root, "Lower").gameObject;
+			chapter.chapterNodes = new List<PandaTrailNode>();
+			foreach (PandaStageInChapterData stage in stages)
+				chapter.chapterNodes.Add(TrailNode(root, stage.nodeID, stage.nodeType));
+			Set(chapter, "chapterID", id);
+			EngineLoop.RegisterPrefab("Chapter" + id, root);
+			return new PandaTrailChapterData { chapterID = id, chapterPrefab = root, chapterStages = stages };
+		}
+
+		static PandaTrailChallengesData TrailChallenge(int id, ePandaTrailChallengeType type, params int[] targets)
+		{
+			PandaTrailChallengesData c = new PandaTrailChallengesData { id = PandaTrailManager.CHALLENGE_PREFIX + id, title = "Challenge " + id, info = "Win {0} spins",
+				type = eChallengeType.WINNING_SPINS_CHALLENGE, machine = MelriRia.Example.FirstScene.MACHINE, dataPack = new PandaChallengeDataPack { challengeType = type } };
+			c.rewardPerTarget = Array.ConvertAll(targets, t => new PandaChallengeRewardToTarget { target = t, rewardFactor = 0 });
+			return c;
+		}
+
+		/// <summary>
+		/// The trail lobby: PandaTrailManager with its GUI, marker, scroll and two chapters. Chapter 0 holds
+		/// challenge 1 (1, 2, 3 wins) and a treasure chest (challenge 2) that it opens; chapter 1 holds challenge 3,
+		/// opened by the chest.
+		/// </summary>
+		static void TrailLobby(LobbyStageSettings settings)
+		{
+			GameObject root = settings.gameObject;
+			PandaTrailGUI gui = LobbyApp.Child<PandaTrailGUI>(root, "TrailGUI");
+			gui.balanceTextObject = LobbyApp.Child<tk2dTextMesh>(gui.gameObject, "Balance").gameObject;
+			gui.levelLabelObject = LobbyApp.Child<tk2dTextMesh>(gui.gameObject, "Level").gameObject;
+			gui.premiumBalanceTextObject = LobbyApp.Child<tk2dTextMesh>(gui.gameObject, "Premium").gameObject;
+			gui.levelProgress = LobbyApp.Child<tk2dUIProgressBar>(gui.gameObject, "LevelBar");
+			foreach (string button in new[] { "homeButton", "openPremiumStoreButton", "coinsStoreButtonTop", "settingsButton" })
+				Set(gui, button, LobbyApp.Child<tk2dUIItem>(gui.gameObject, button));
+
+			PandaTrailManager trail = root.AddComponent<PandaTrailManager>();
+			trail.ActiveChaptersObject = LobbyApp.Child<Transform>(root, "Chapters").gameObject;
+			PandaTrailMarkerScript marker = LobbyApp.Child<PandaTrailMarkerScript>(root, "Marker");
+			marker.markerButton = LobbyApp.Child<tk2dUIItem>(marker.gameObject, "Button");
+			trail.playerMarker = marker.gameObject;
+			PandaTrailDistanceMarkerScript distance = LobbyApp.Child<PandaTrailDistanceMarkerScript>(root, "Distance");
+			distance.distanceMarkerButton = LobbyApp.Child<tk2dUIItem>(distance.gameObject, "Button");
+			distance.arrowObject = LobbyApp.Child<Transform>(distance.gameObject, "Arrow").gameObject;
+			distance.upperDistanceMarkerPosition = LobbyApp.Child<Transform>(root, "Upper").gameObject;
+			distance.lowerDistanceMarkerPosition = LobbyApp.Child<Transform>(root, "Lower").gameObject;
+			trail.playerDistanceMarker = distance.gameObject;
+			PandaTrailScrollComponent scroll = LobbyApp.Child<PandaTrailScrollComponent>(root, "Scroll");
+			scroll.activeChapters = trail.ActiveChaptersObject;
+			scroll.anchorPoint = LobbyApp.Child<Transform>(root, "Anchor").gameObject;
+			scroll.trailManager = trail;
+			Set(trail, "scrollComponent", scroll);
+			Set(trail, "lastChapterID", 1);
+			trail.trailData = new PandaTrailData {
+				chapters = new[] {
+					TrailChapter(0, new PandaStageInChapterData { nodeID = 0, challengeRequirementID = new int[0], associatedChallengeID = 1 },
+						new PandaStageInChapterData { nodeID = 1, challengeRequirementID = new[] { 1 }, associatedChallengeID = 2, nodeType = ePandaTrailNodeType.TREASURE_CHEST }),
+					TrailChapter(1, new PandaStageInChapterData { nodeID = 0, challengeRequirementID = new[] { 2 }, associatedChallengeID = 3 }) },
+				challenges = new[] { TrailChallenge(1, ePandaTrailChallengeType.ACCUMULATION, 1, 2, 3), TrailChallenge(2, ePandaTrailChallengeType.COLLECT, 1),
+					TrailChallenge(3, ePandaTrailChallengeType.ACCUMULATION, 5, 10, 15) } };
+
+			GameObject chest = Unregistered("TreasureChestScreen", typeof(Screen), typeof(PandaTrailTreasureChestScreen));
+			PandaTrailTreasureChestScreen chestScreen = chest.GetComponent<PandaTrailTreasureChestScreen>();
+			Set(chestScreen, "collectButton", LobbyApp.Child<tk2dUIItem>(chest, "Collect"));
+			Set(chestScreen, "chestObject", LobbyApp.Child<Transform>(chest, "Chest").gameObject);
+			Set(chestScreen, "chestAnimator", LobbyApp.Child<tk2dSpriteAnimator>(chest, "Animator"));
+			Set(chestScreen, "particleSystemsArray", new ParticleSystem[0]);
+			Set(chestScreen, "coinsBackground", LobbyApp.Child<Transform>(chest, "Coins").gameObject);
+			Set(chestScreen, "diamondsBackground", LobbyApp.Child<Transform>(chest, "Diamonds").gameObject);
+			Set(chestScreen, "textObject", LobbyApp.Child<tk2dTextMesh>(chest, "Win").gameObject);
+			EngineLoop.RegisterPrefab(LobbyApp.LOBBY + "/TreasureChestScreen", chest);
+			Prefab("pandatrail/NodeExplosionPrefab", typeof(tk2dSpriteAnimator));
+			Prefab("Prefabs/BlankScreen", typeof(Screen));   // blocks input while the marker moves
+
+			GameObject node = Unregistered("ChallengeNodeScreen", typeof(Screen), typeof(PandaTrailMapChallengeScreen));
+			PandaTrailMapChallengeScreen nodeScreen = node.GetComponent<PandaTrailMapChallengeScreen>();
+			nodeScreen.playButton = LobbyApp.Child<tk2dUIItem>(node, "Play");
+			nodeScreen.closeButton = LobbyApp.Child<tk2dUIItem>(node, "Close");
+			nodeScreen.starFillingArray = new GameObject[3];
+			for (int i = 0; i < 3; i++)
+			{
+				nodeScreen.starFillingArray[i] = LobbyApp.Child<Transform>(node, "Star" + i).gameObject;
+				nodeScreen.starFillingArray[i].SetActive(false);
+			}
+			nodeScreen.scoreProgressions = LobbyApp.Child<TMPro.TextMeshPro>(node, "Score");
+			nodeScreen.title = LobbyApp.Child<TMPro.TextMeshPro>(node, "Title");
+			nodeScreen.description = LobbyApp.Child<TMPro.TextMeshPro>(node, "Description");
+			nodeScreen.clippedSprite = LobbyApp.Child<tk2dClippedSprite>(node, "Bar");
+			Set(nodeScreen, "grayScaleMaterial", new Material((Shader)null));
+			nodeScreen.leaderBoard = LobbyApp.Child<PandaTrailLeaderBoard>(node, "Board");
+			PandaTrailLeaderBoardGUI board = LobbyApp.Child<PandaTrailLeaderBoardGUI>(nodeScreen.leaderBoard.gameObject, "GUI");
+			nodeScreen.leaderBoard.leaderBoardGUI = board;
+			board.UIScrollableArea = LobbyApp.Child<tk2dUIScrollableArea>(board.gameObject, "Area");
+			board.UIScrollableArea.contentContainer = LobbyApp.Child<Transform>(board.gameObject, "Content").gameObject;
+			board.noInternetConnection = LobbyApp.Child<tk2dSprite>(board.gameObject, "NoInternet");
+			board.inviteButton = LobbyApp.Child<tk2dUIItem>(board.gameObject, "Invite");
+			board.connectButton = LobbyApp.Child<tk2dUIItem>(board.gameObject, "Connect");
+			LobbyApp.Child<tk2dSprite>(board.connectButton.gameObject, "Sprite");
+			board.loader = LobbyApp.Child<Transform>(board.gameObject, "Loader").gameObject;
+			board.FBCoinsAmountGameObject = LobbyApp.Child<tk2dTextMesh>(board.gameObject, "FBCoins").gameObject;
+			board.leaderBoardTextGameObject = LobbyApp.Child<tk2dTextMesh>(board.gameObject, "Text").gameObject;
+			GameObject row = Unregistered("LeaderBoardPlayer", typeof(PandaTrailLeaderBoardPlayer));
+			PandaTrailLeaderBoardPlayer player = row.GetComponent<PandaTrailLeaderBoardPlayer>();
+			player.placeText = LobbyApp.Child<TMPro.TextMeshPro>(row, "Place");
+			player.nameText = LobbyApp.Child<TMPro.TextMeshPro>(row, "Name");
+			player.scoreText = LobbyApp.Child<TMPro.TextMeshPro>(row, "Score");
+			player.senderHighlight = LobbyApp.Child<Transform>(row, "Sender").gameObject;
+			player.fbFriendIndication = LobbyApp.Child<Transform>(row, "Friend").gameObject;
+			player.stars = new[] { LobbyApp.Child<Transform>(row, "Star0").gameObject, LobbyApp.Child<Transform>(row, "Star1").gameObject, LobbyApp.Child<Transform>(row, "Star2").gameObject };
+			board.pandaTrailLeaderBoardPlayerPrefab = row;
+			EngineLoop.RegisterPrefab("LeaderBoardPlayer", row);
+			EngineLoop.RegisterPrefab(LobbyApp.LOBBY + "/ChallengeNodeScreen", node);
+		}
+
+		static PandaTrailNode NodeOnTrail(int chapter, int node)
+		{
+			foreach (PandaTrailChapter c in UnityEngine.Object.FindObjectsOfType<PandaTrailChapter>())
+				if (c.getChapterID() == chapter)
+					return c.getNodeFromIDInChapter(node);
+			return null;
+		}
+
+		static bool Stars(PandaTrailNode node, params bool[] shown)
+		{
+			return Array.TrueForAll(new[] { 0, 1, 2 }, i => node.starsArray[i].activeSelf == shown[i]);
+		}
+
+		[Fact]
+		public void TrailShowsSavedStarsTheChestPaysItsChapterAndOpensTheNextChapter()
+		{
+			GameConfig config = LobbyApp.Config(new StageRequirements { stageName = MelriRia.Example.FirstScene.MACHINE + "trail" });
+			PlayerPreferencesWriter.SetInt(LobbyApp.LOBBY + "_challenge_1_accumulated", 2);   // two of challenge 1's three targets reached
+			Server.QueueReply("getpandatrailrewardsdata.php", "{\"stageFactor\":1,\"treasureChestFactor\":2}");
+			LobbyApp.LobbyPrefab(TrailLobby);
+			Lobby lobby = LobbyApp.Start();
+			Player player = LobbyApp.PlayerOf(lobby);
+			PandaTrailManager trail = UnityEngine.Object.FindObjectOfType<PandaTrailManager>();
+			Assert.True(InboxPromotionTests.RunUntilAnswered(() => Get<float>(trail, "treasureChestRewardFactor") == 2f));
+			PandaTrailNode first = NodeOnTrail(0, 0), chest = NodeOnTrail(0, 1), next = NodeOnTrail(1, 0);
+			Assert.True(first.nodeButton.enabled);
+			Assert.True(Stars(first, true, true, false));
+			Assert.True(chest.nodeButton.enabled);
+			Assert.False(next.nodeButton.enabled);
+			Assert.Same(chest, trail.playerMarker.GetComponent<PandaTrailMarkerScript>().currentMarkerNode);
+
+			first.nodeButton.SimulateClick();   // the challenge's screen: progress in the current band and the server's leaderboard
+			PandaTrailMapChallengeScreen challenge = UnityEngine.Object.FindObjectOfType<PandaTrailMapChallengeScreen>();
+			Assert.Equal("0 / 1", challenge.scoreProgressions.text);
+			Assert.True(InboxPromotionTests.RunUntilAnswered(() => UnityEngine.Object.FindObjectOfType<PandaTrailLeaderBoardPlayer>() != null));
+			PandaTrailLeaderBoardPlayer row = UnityEngine.Object.FindObjectOfType<PandaTrailLeaderBoardPlayer>();
+			Assert.Equal("2", row.scoreText.text);
+			Assert.True(row.stars[1].activeSelf && !row.stars[2].activeSelf);
+			challenge.closeButton.SimulateClick();
+			EngineLoop.RunSeconds(1f);
+
+			// The chest pays 0.3 of its chapter's challenge rewards (1500 + 2300 + 3900 at level 1), times the server's factor 2.
+			long balance = player.getBalance();
+			chest.nodeButton.SimulateClick();
+			Assert.Equal(balance + 4620, player.getBalance());
+			Assert.False(chest.nodeButton.enabled);
+			EngineLoop.RunSeconds(6f);
+			PandaTrailTreasureChestScreen chestScreen = UnityEngine.Object.FindObjectOfType<PandaTrailTreasureChestScreen>();
+			Assert.Equal("4,620", Get<GameObject>(chestScreen, "textObject").GetComponent<tk2dTextMesh>().text);
+			Get<tk2dUIItem>(chestScreen, "collectButton").SimulateClick();
+			EngineLoop.RunSeconds(6f);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<PandaTrailTreasureChestScreen>());
+			Assert.True(next.nodeButton.enabled);   // the marker jumped on and opened the next challenge
+			challenge = UnityEngine.Object.FindObjectOfType<PandaTrailMapChallengeScreen>();
+			Assert.Equal("Challenge 3", challenge.title.text);
+			Assert.Equal("0 / 5", challenge.scoreProgressions.text);
+
+			lobby = LobbyApp.Restart(config, TrailLobby);   // the chest stays collected and the next chapter open
+			trail = UnityEngine.Object.FindObjectOfType<PandaTrailManager>();
+			Assert.False(NodeOnTrail(0, 1).gameObject.activeSelf);
+			Assert.True(NodeOnTrail(1, 0).nodeButton.enabled);
+			Assert.Same(NodeOnTrail(1, 0), trail.playerMarker.GetComponent<PandaTrailMarkerScript>().currentMarkerNode);
+			Assert.Equal(balance + 4620, LobbyApp.PlayerOf(lobby).getBalance());
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
 		}
 
 		[Fact]
@@ -75,6 +380,11 @@ namespace MelriRia.Tests
 			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
 		}
 
+		static long Number(tk2dTextMesh label)
+		{
+			return long.Parse(label.text, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.CurrentCulture);
+		}
+
 		static string DataFolder([CallerFilePath] string file = "")
 		{
 			return Path.Combine(Path.GetDirectoryName(file), "Data", "jackpots");
@@ -94,6 +404,58 @@ namespace MelriRia.Tests
 			settings.MACHINE_TAG = machineTag;
 			go.SetActive(true);
 			return settings;
+		}
+
+		[Theory]
+		[InlineData(1, 0, 0, 1f, 1500)]    // 500 * (ln(1.02) + 1)^3 * 15 * 0.2 = 1590.9, down to hundreds
+		[InlineData(1, 0, 1, 1f, 2300)]    // silver share 0.3
+		[InlineData(1, 0, 2, 1f, 3900)]    // gold share 0.5
+		[InlineData(1, 0, 3, 1f, 0)]       // no fourth milestone
+		[InlineData(1, 1, 0, 1f, 2500)]    // stage 1: 9 * 2 + 6 = 24 parts
+		[InlineData(10, 0, 0, 1f, 2400)]   // level 10: (ln(1.2) + 1)^3 = 1.65
+		[InlineData(1, 0, 0, 0.3f, 450)]   // the trail's stage factor after the rounding
+		public void ChallengeRewardGrowsWithLevelStageAndMilestone(int level, int stage, int milestone, float factor, long reward)
+		{
+			LobbyApp.Config();
+			PlayerPreferencesWriter.SetInt(GameData.LEVEL_ENTRY_TAG, level);
+			Assert.Equal(reward, ChallengeManager.CalculateReward(stage, milestone, new Player(), factor));
+		}
+
+		[Fact]
+		public void ChallengePaysEachMilestoneOnceFromTheSavedProgressAndKeepsCountingPastTheLast()
+		{
+			LobbyApp.Config();
+			new GameObject("ResourceManager").AddComponent<ResourceManager>();
+			AppSettingsManager.Init();
+			PlayerPreferencesWriter.SetLong(GameData.BALANCE_ENTRY_TAG, 1000000);
+			Player player = new Player();
+			AnalyticsManager.sharedManager().setPlayer(player);
+			MachineSettings settings = Settings("QUICK_HIT", "MachineA");
+			ChallengeConstructorData data = new ChallengeConstructorData("challenge_1", eChallengeType.WINNING_SPINS_CHALLENGE, "Wins", "Win {0} spins");
+			data.targetMilestones = new[] {
+				new ChallengeConstructorData.ChallengeTargetMilestone { target = 1, reward = 0 },
+				new ChallengeConstructorData.ChallengeTargetMilestone { target = 2, reward = 0 },
+				new ChallengeConstructorData.ChallengeTargetMilestone { target = 3, reward = 0 } };
+			data.accumulated = 1;   // the bronze milestone was reached in an earlier session
+			data.lobbyTag = "Trail";
+			data.regularStageRewardFactor = 1f;
+			settings.data.instanceStageData.stageData = data;
+			SpinService service = new SpinService(settings, new MachineData("MachineA"));
+			service.setPlayer(player);
+
+			List<long> rewards = new List<long>();
+			while (rewards.Count < 3)
+			{
+				long balance = player.getBalance();
+				ISpinResult result = service.spin(100, 5, new SpinOptions());
+				if (result.winAmount > 0)
+					rewards.Add(player.getBalance() - balance + 500 - result.winAmount);
+				else
+					Assert.Equal(balance - 500, player.getBalance());   // a spin without a win pays nothing
+			}
+			Assert.Equal(new List<long> { 2300, 3900, 0 }, rewards);   // silver, gold, then nothing past the last target
+			Assert.Equal(4, player.trailData.getTrailChallengeData("challenge_1", "Trail").accumulated);
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
 		}
 
 		[Fact]

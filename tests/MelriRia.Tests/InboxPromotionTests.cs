@@ -294,6 +294,165 @@ namespace MelriRia.Tests
 			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
 		}
 
+		/// <summary>An offer promotion's prefab: Screen and the screen script with its background, action button (with the hit box it sizes), close button and close area.</summary>
+		internal static GameObject OfferPrefab(string name, Type screen)
+		{
+			GameObject prefab = Prefab(name, typeof(BoxCollider), typeof(Screen), screen);
+			tk2dUIItem button = Child<tk2dUIItem>(prefab, "Button");
+			button.gameObject.AddComponent<BoxCollider>();
+			Component script = prefab.GetComponent(screen);
+			screen.GetField("backgroundObject").SetValue(script, Child<SpriteRenderer>(prefab, "Background").gameObject);
+			screen.GetField("button").SetValue(script, button);
+			screen.GetField("closeButtonObject").SetValue(script, Child<tk2dUIItem>(prefab, "Close").gameObject);
+			screen.GetField("closeColliderObject").SetValue(script, Child<tk2dUIItem>(prefab, "Collider").gameObject);
+			return prefab;
+		}
+
+		/// <summary>The one-button alert that a refused purchase shows.</summary>
+		internal static void AlertPrefab()
+		{
+			GameObject alert = Prefab("Alert", typeof(Screen), typeof(Dialog));
+			Dialog dialog = alert.GetComponent<Dialog>();
+			dialog.button1 = Child<tk2dUIItem>(alert, "b1");
+			dialog.button2 = Child<tk2dUIItem>(alert, "b2");
+			dialog.button1TextObject = Child<tk2dTextMesh>(alert, "t1").gameObject;
+			dialog.button2TextObject = Child<tk2dTextMesh>(alert, "t2").gameObject;
+			dialog.messageTextObject = Child<tk2dTextMesh>(alert, "message").gameObject;
+		}
+
+		/// <summary>The single pack (bought at the billing stand-in, which answers unpaid) and the Facebook connection (whose login the stand-in cancels) take the same path: shown with the image, their button pays nothing, the screen stays until closed.</summary>
+		[Theory]
+		[InlineData("single_pack_promotion", typeof(SinglePackScreen), "SinglePackScreen", "{\"coinPackTag\":\"coinpack1\",\"dollars\":1.99,\"coins\":10000,\"freeCoins\":500,\"premiumCoins\":0}")]
+		[InlineData("fb_connection_promotion", typeof(FacebookPromotionScreen), "FBConnectionPromotionScreen", "{\"coins\":5000,\"premiumCoins\":2}")]
+		public void LobbyOfferPromotionPaysNothingWhenRefusedAndClosesByItsCloseButton(string promotion, Type screen, string prefabName, string pack)
+		{
+			LobbyApp.Config();
+			LobbyApp.LobbyPrefab();
+			OfferPrefab(prefabName, screen);
+			AlertPrefab();
+			QueueLobbyPromotion(promotion, "{\"success\":true,\"saleid\":\"sale1\",\"pack\":" + pack + ",\"image\":\"" + Server.HostFile("promo/" + promotion + ".png", Png(400, 300)) + "\"}");
+			LobbyApp.Start();
+			Player player = AppPlayer();
+			long balance = player.getBalance(), premium = player.getPremiumBalance();
+
+			Assert.True(RunUntilAnswered(() => UnityEngine.Object.FindObjectOfType(screen) != null));
+			EngineLoop.RunFrames(2);
+			Transform shown = ((Component)UnityEngine.Object.FindObjectOfType(screen)).transform;
+			Assert.Equal(400, shown.Find("Background").GetComponent<SpriteRenderer>().sprite.texture.width);
+			shown.Find("Button").GetComponent<tk2dUIItem>().SimulateClick();
+			EngineLoop.RunFrames(5);
+			Assert.Equal(balance, player.getBalance());
+			Assert.Equal(premium, player.getPremiumBalance());
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType(screen));
+			shown.Find("Close").GetComponent<tk2dUIItem>().SimulateClick();
+			EngineLoop.RunFrames(2);
+			Assert.Null(UnityEngine.Object.FindObjectOfType(screen));
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		[Fact]
+		public void VideoPromotionIsHeldBackWhileNoVideoAdIsReady()
+		{
+			LobbyApp.Config();
+			LobbyApp.LobbyPrefab();
+			QueueLobbyPromotion("video_promotion", "{\"success\":true,\"saleid\":\"v1\",\"pack\":{\"coin_reward\":500,\"gem_reward\":0,\"displayCoinsNumber\":true},\"image\":\""
+				+ Server.HostFile("promo/video.png", Png(400, 300)) + "\"}");
+			LobbyApp.Start();
+
+			VideoPromoData data = (VideoPromoData)typeof(AdManager).GetField("videoPromoData", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(AdManager.instance);
+			Assert.True(RunUntilAnswered(() => data.m_Texture != null));   // the data passed and its image loaded
+			EngineLoop.RunFrames(5);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<VideoPromoScreen>());   // the ad stand-in never has a video ready
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		[Fact]
+		public void MachinePromotionInTheLobbyOpensItsMachine()
+		{
+			GameObject prefab = Prefab("MachinePromoScreen", typeof(Screen), typeof(MachinePromoScreen));
+			MachinePromoScreen promo = prefab.GetComponent<MachinePromoScreen>();
+			foreach (var (field, value) in new (string, object)[] { ("m_PromoImageRenderer", Child<SpriteRenderer>(prefab, "Image")), ("m_PlayBtn", Child<tk2dUIItem>(prefab, "Play")),
+				("m_DownloadProgressContainer", Child<Transform>(prefab, "Progress").gameObject), ("m_DownloadTextObject", Child<tk2dTextMesh>(prefab, "ProgressText").gameObject) })
+				typeof(MachinePromoScreen).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(promo, value);
+			QueueLobbyPromotion("machine_promotion", "{\"success\":true,\"saleid\":\"m1\",\"pack\":{\"machines\":[\"" + MelriRia.Example.FirstScene.MACHINE + "\"]},\"image\":\""
+				+ Server.HostFile("promo/machine.png", Png(400, 300)) + "\"}");
+			MelriRia.Example.FirstScene.Build();
+
+			Assert.True(RunUntilAnswered(() => UnityEngine.Object.FindObjectOfType<MachinePromoScreen>() != null));
+			EngineLoop.RunFrames(2);
+			Transform shown = UnityEngine.Object.FindObjectOfType<MachinePromoScreen>().transform;
+			Assert.Equal(400, shown.Find("Image").GetComponent<SpriteRenderer>().sprite.texture.width);
+			shown.Find("Play").GetComponent<tk2dUIItem>().SimulateClick();
+			Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<MachineView>() != null, 10f));
+			Assert.Equal(MelriRia.Example.FirstScene.MACHINE, AppEnvironment.instance.getStageName());
+			Assert.Null(UnityEngine.Object.FindObjectOfType<MachinePromoScreen>());
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		[Fact]
+		public void NewsStandShowsTheServersItemsOnceLoadedAndALinkItemOpensItsLink()
+		{
+			LobbyApp.Config();
+			LobbyApp.LobbyPrefab();
+			LobbyApp.Start();
+			GameObject item = new GameObject("Item");
+			item.SetActive(false);
+			item.AddComponent<tk2dUIItem>();
+			PandaNewsStandItem itemScript = item.AddComponent<PandaNewsStandItem>();
+			itemScript.sprite = item.AddComponent<SpriteRenderer>();
+			GameObject standObject = new GameObject("NewsStand");
+			standObject.SetActive(false);
+			standObject.AddComponent<SwipeDetection>();
+			SwipeAnimationComponent strip = standObject.AddComponent<SwipeAnimationComponent>();
+			strip.m_PAGE_DISPALY_DURATION = 5f;
+			PandaNewsStand stand = standObject.AddComponent<PandaNewsStand>();
+			typeof(PandaNewsStand).GetField("m_ItemPrefab", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(stand, itemScript);
+			Server.QueueReply("getnewsstand.php", "{\"data\":[{\"type\":\"OPEN_URL\",\"imgurl\":\"" + Server.HostFile("news/url.png", Png(320, 120)) + "\",\"url\":\"http://example.org/news\",\"promoid\":\"n1\"},"
+				+ "{\"type\":\"NO_CTA\",\"imgurl\":\"" + Server.HostFile("news/info.png", Png(330, 120)) + "\",\"promoid\":\"n2\"}]}");
+			stand.Create(AppPlayer());   // as PandaLobby.Create does
+			standObject.SetActive(true);
+
+			Assert.True(RunUntilAnswered(() => strip.m_SwipePages != null && strip.m_SwipePages.Length == 2));
+			Assert.Equal(320, strip.m_SwipePages[0].GetComponent<PandaNewsStandItem>().sprite.sprite.texture.width);
+			Assert.Equal(330, strip.m_SwipePages[1].GetComponent<PandaNewsStandItem>().sprite.sprite.texture.width);
+			Assert.Single(UnityEngine.Object.FindObjectsOfType<PandaNewsStandItem>(), i => i.gameObject.activeInHierarchy);   // the default item is gone
+			strip.m_SwipePages[0].GetComponent<tk2dUIItem>().SimulateClick();
+			Assert.Contains("http://example.org/news", EngineLoop.OpenedUrls);
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		[Fact]
+		public void LobbyBannersFromTheServerArePlacedOnTheMachineButtons()
+		{
+			LobbyBannersHandler.onComplete = null;   // static: buttons of earlier runs are gone
+			LobbyBannersHandler.canBannersBePlaced = false;
+			LobbyApp.Config();
+			LobbyApp.LobbyPrefab(s => s.loadsBannersFromServer = true);
+			GameObject tile = new GameObject("Tile");
+			tile.SetActive(false);
+			SlotBonanzaLobbyMachineButton button = tile.AddComponent<SlotBonanzaLobbyMachineButton>();
+			button.button = Child<tk2dUIItem>(tile, "Button");
+			button.enabledState = Child<SpriteRenderer>(tile, "Enabled").gameObject;
+			button.disabledState = Child<SpriteRenderer>(tile, "Disabled").gameObject;
+			button.bannerPlaceHolder = Child<tk2dSprite>(tile, "Placeholder").gameObject;
+			button.bannerLoading = Child<Transform>(tile, "Loading").gameObject;
+			button.lockedIcon = Child<Transform>(tile, "Lock").gameObject;
+			button.m_VipBadge = Child<Transform>(tile, "Vip").gameObject;
+			button.m_VipIdication = Child<Transform>(tile, "VipLock").gameObject;
+			tile.SetActive(true);
+			button.SetMachineData(new SlotBonanzaMachineData("Classic5", SlotBonanzaMachineBlockSize.BlockSizeOne));   // before the path is known: the placeholder stays
+			Assert.True(button.bannerPlaceHolder.activeSelf);
+			string banner = Server.HostFile("banners/Classic5.png", Png(250, 180));
+			Server.QueueReply("getlobbybanners.php", "{\"bannerAddress\":\"" + banner.Substring(0, banner.LastIndexOf('/')) + "\"}");
+			LobbyApp.Start();
+
+			Assert.True(RunUntilAnswered(() => button.enabledState.GetComponent<SpriteRenderer>().sprite != null));
+			Assert.Equal(250, button.enabledState.GetComponent<SpriteRenderer>().sprite.texture.width);
+			Assert.Equal(250, button.disabledState.GetComponent<SpriteRenderer>().sprite.texture.width);
+			Assert.False(button.bannerPlaceHolder.activeSelf);
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
 		static string FirstId()
 		{
 			foreach (InboxMessage m in InboxService.instance.messages)

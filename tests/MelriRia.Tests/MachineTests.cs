@@ -13,12 +13,14 @@ namespace MelriRia.Tests
 		MachineView view;
 		Player player;
 
-		/// <summary>Builds the first scene, lets settings change the machine's settings prefab, then opens the machine from the lobby.</summary>
-		void Open(Action<MachineSettings> settings = null)
+		/// <summary>Builds the first scene, lets settings change the machine's settings prefab (and gui its GUI), then opens the machine from the lobby.</summary>
+		void Open(Action<MachineSettings> settings = null, Action<MachineGUI> machineGUI = null)
 		{
 			FirstScene.Build();
 			if (settings != null)
 				settings(Resources.Load<GameObject>(FirstScene.MACHINE + "/" + MachineSettings.PREFAB_NAME).GetComponent<MachineSettings>());
+			if (machineGUI != null)
+				machineGUI(Resources.Load<GameObject>(FirstScene.MACHINE + "/" + FirstScene.MACHINE).GetComponent<Machine>().machineGUI);
 			EngineLoop.RunSeconds(3f);
 			FirstScene.OpenMachine();
 			gui = FirstScene.MachineGUI();
@@ -154,6 +156,188 @@ namespace MelriRia.Tests
 			float quick = SpinAnimationSeconds();
 
 			Assert.True(quick < normal * 0.75f, $"quick {quick}, normal {normal}");
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void PressingSpinDuringASpinStopsTheReelsAtOnceAndPaysTheResult()
+		{
+			Open();
+			float normal = SpinAnimationSeconds();
+			long before = player.getBalance();
+			float start = Time.time;
+			gui.spinButton.UIButton.SimulateClick();
+			Assert.True(EngineLoop.RunUntil(() => view.IsSpinAnimationInProgress(), 5f));
+			gui.spinButton.UIButton.SimulateClick();   // at once: the reels still show the last spin's symbols
+			EngineLoop.RunUntil(() => !view.IsSpinAnimationInProgress(), 30f);
+			float stopped = Time.time - start;
+			EngineLoop.RunUntil(() => { FirstScene.ClosePopUps(); return false; }, 5f);
+
+			Assert.True(stopped < normal * 0.5f, $"stopped {stopped}, normal {normal}");
+			Assert.Equal(before - 25 + Number(gui.winLabel), player.getBalance());
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		/// <summary>A pop-up prefab under construction: an inactive Screen with the given controller.</summary>
+		static T Screen<T>(string name) where T : Component
+		{
+			GameObject go = new GameObject(name);
+			go.SetActive(false);
+			go.AddComponent<MelriRia.Screen>();
+			return go.AddComponent<T>();
+		}
+
+		/// <summary>Every reel draws only the given symbol.</summary>
+		static Action<MachineSettings> AllReels(OddsData.SYMBOLS symbol, Action<MachineSettings> more)
+		{
+			return settings => {
+				SlotTest.SetReels(settings.symbolOddsTable, new[] { symbol, symbol, symbol, symbol, symbol });
+				more(settings);
+			};
+		}
+
+		/// <summary>The jackpot win pop-up: it shows the won amount and closes by itself.</summary>
+		static void JackpotWinScreenPrefab()
+		{
+			JackpotWinScreen screen = Screen<JackpotWinScreen>("JackpotWinScreen");
+			screen.m_CloseButton = LobbyApp.Child<tk2dUIItem>(screen.gameObject, "Close");
+			screen.m_WinAmountLayer = LobbyApp.Child<tk2dTextMesh>(screen.gameObject, "Win");
+			EngineLoop.RegisterPrefab(FirstScene.MACHINE + "/JackpotWinScreen", screen.gameObject);
+		}
+
+		/// <summary>Every reel draws one jackpot (its other rows NORMAL_1); jackpot switches the machine's jackpots on.</summary>
+		static Action<MachineSettings> JackpotReels(Action<JackpotConfiguration> jackpot)
+		{
+			return AllReels(OddsData.SYMBOLS.JACKPOT, settings => {
+				settings.data.limitNumberOfSpecialSymbols = false;
+				settings.data.symbolSpritesDefinitions.symbolsList.Add(new SymbolSpriteNames { symbol = OddsData.SYMBOLS.JACKPOT, spriteNames = new() { "jackpot" } });
+				jackpot(settings.data.jackpotConfiguration);
+			});
+		}
+
+		/// <summary>Spins; the jackpot screen must show the jackpot, and the win (with the line wins of the other rows) goes to the balance.</summary>
+		void SpinPaysTheJackpot(long jackpot)
+		{
+			long before = player.getBalance();
+			long shown = 0;
+			bool ended = false;
+			view.onSpinEnd += () => ended = true;
+
+			gui.spinButton.UIButton.SimulateClick();
+			EngineLoop.RunUntil(() => {
+				FirstScene.ClosePopUps();
+				JackpotWinScreen open = UnityEngine.Object.FindObjectOfType<JackpotWinScreen>();
+				if (open != null)
+					shown = open.WinAmount;
+				return ended;
+			}, 60f);
+			EngineLoop.RunSeconds(2f);
+
+			Assert.Equal(jackpot, shown);
+			Assert.InRange(Number(gui.winLabel), jackpot, jackpot + 10000);
+			Assert.Equal(before - 25 + Number(gui.winLabel), player.getBalance());
+		}
+
+		[Fact]
+		public void JackpotRisesWithTimeFiveJackpotSymbolsPayItOnItsScreenAndItStartsAgainFromItsInitialValue()
+		{
+			Open(JackpotReels(jackpot => {
+				jackpot.hasJackpot = true;
+				jackpot.initialJackpot = 100000;
+				jackpot.jackpotRiseIntervalSeconds = 1f;
+				jackpot.jackpotRisePerTick = 100;
+			}), machineGUI => machineGUI.jackpotLabel = LobbyApp.Child<tk2dTextMesh>(machineGUI.gameObject, "Jackpot"));
+			JackpotWinScreenPrefab();
+			EngineLoop.RunSeconds(1f);
+			long risen = Number(gui.jackpotLabel);
+			EngineLoop.RunSeconds(30f);
+			long jackpot = Number(gui.jackpotLabel);
+			Assert.Equal(risen + 30 * 100, jackpot);
+			SpinPaysTheJackpot(jackpot);
+			Assert.InRange(Number(gui.jackpotLabel), 100000, 100000 + 20 * 100);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		/// <summary>The bar of the bronze, silver and gold jackpots, each item showing its amount.</summary>
+		static void ProgressiveJackpotsPrefab()
+		{
+			GameObject root = new GameObject("ProgressiveJackpots");
+			root.SetActive(false);
+			ProgressiveJackpotsGUI bar = root.AddComponent<ProgressiveJackpotsGUI>();
+			Func<eJackpotType, GameObject> item = type => {
+				ProgressiveJackpItem it = LobbyApp.Child<ProgressiveJackpItem>(root, type.ToString());
+				it.m_JackpotType = type;
+				it.indecation = LobbyApp.Child<tk2dSprite>(it.gameObject, "Qualified").gameObject;
+				it.unqualified = LobbyApp.Child<tk2dSprite>(it.gameObject, "Unqualified").gameObject;
+				it.qualifiedBanner = LobbyApp.Child<tk2dSprite>(it.gameObject, "QualifiedBanner").gameObject;
+				it.unqualifiedBanner = LobbyApp.Child<tk2dSprite>(it.gameObject, "UnqualifiedBanner").gameObject;
+				it.amountGameObject = LobbyApp.Child<tk2dTextMesh>(it.gameObject, "Amount").gameObject;
+				LobbyApp.Child<tk2dUIItem>(it.gameObject, "Button");
+				return it.gameObject;
+			};
+			bar.m_BronzeDragonGameObject = item(eJackpotType.BRONZE);
+			bar.m_SilverDragonGameObject = item(eJackpotType.SILVER);
+			bar.m_GoldDragonGameObject = item(eJackpotType.GOLD);
+			EngineLoop.RegisterPrefab(FirstScene.MACHINE + "/ProgressiveJackpots", root);
+		}
+
+		static ProgressiveJackpotParams Tier(eJackpotType type, int matches, int initial)
+		{
+			return new ProgressiveJackpotParams { jackpotType = type, numOfMatches = matches, initialJackpot = initial, jackpotRisePerTick = 40, minimumBet = 1 };
+		}
+
+		[Fact]
+		public void ProgressiveJackpotsRiseWithTimeFiveJackpotsPayAndResetGoldAndThePoolsAreKeptForTheMachine()
+		{
+			const string MACHINE = FirstScene.MACHINE;
+			ProgressiveJackpotsPrefab();
+			JackpotWinScreenPrefab();
+			Open(JackpotReels(jackpot => {
+				PlayerPreferencesWriter.SetBool(GameData.SHOW_MACHIME_PREVIEW_SCREEN_TAG, true);   // no jackpots preview screen on entering
+				jackpot.hasProgressiveJackpots = true;
+				jackpot.progressiveJackpotConfig = new ProgressiveJackpotConfiguration { hasProgressiveJackpot = true, jackpotRiseIntervalSeconds = 1f,
+					progressiveJackpots = new[] { Tier(eJackpotType.BRONZE, 3, 1000), Tier(eJackpotType.SILVER, 4, 5000), Tier(eJackpotType.GOLD, 5, 20000) } };
+			}));
+			long bronze = player.getBronzeJackpot(MACHINE), silver = player.getSilverJackpot(MACHINE), gold = player.getGoldJackpot(MACHINE);
+			EngineLoop.RunSeconds(10f);
+			// Each tier gains 40 a second: bronze 40 a second, silver 20 a half second, gold 10 a quarter second.
+			Assert.Equal(new[] { bronze + 400, silver + 400, gold + 400 }, new[] { player.getBronzeJackpot(MACHINE), player.getSilverJackpot(MACHINE), player.getGoldJackpot(MACHINE) });
+			bronze = player.getBronzeJackpot(MACHINE);
+
+			SpinPaysTheJackpot(gold + 400);
+
+			Assert.InRange(player.getGoldJackpot(MACHINE), 20000, 20000 + 40 * 20);
+			Assert.True(player.getBronzeJackpot(MACHINE) > bronze);
+			gui.moreGamesButton.SimulateClick();
+			Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<Lobby>() != null, 10f));
+			EngineLoop.RunSeconds(3f);
+			bronze = player.getBronzeJackpot(MACHINE);
+			FirstScene.OpenMachine();
+			Assert.InRange(player.getBronzeJackpot(MACHINE), bronze, bronze + 40 * 5);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void FiveOfAKindShowsItsScreenAndTheSpinEndsWhenItCloses()
+		{
+			Open(AllReels(OddsData.SYMBOLS.NORMAL_1, settings => {
+				settings.data.hasFiveOfAKindScreen = true;
+				settings.data.fiveOfAKindPrefabName = "FiveOfAKind";
+			}));
+			FiveOfAKindScreenController screen = Screen<FiveOfAKindScreenController>("FiveOfAKind");
+			screen.closeButton = LobbyApp.Child<tk2dUIItem>(screen.gameObject, "Close").gameObject;
+			screen.afterEffectsAnimationObject = LobbyApp.Child<AfterEffectAnimation>(screen.gameObject, "Animation").gameObject;
+			EngineLoop.RegisterPrefab(FirstScene.MACHINE + "/FiveOfAKind", screen.gameObject);
+			bool shown = false, ended = false;
+			view.onSpinEnd += () => ended = true;
+
+			gui.spinButton.UIButton.SimulateClick();
+			EngineLoop.RunUntil(() => { FirstScene.ClosePopUps(); shown |= UnityEngine.Object.FindObjectOfType<FiveOfAKindScreenController>() != null; return shown; }, 30f);
+			Assert.True(shown);
+			Assert.False(ended);
+			UnityEngine.Object.FindObjectOfType<FiveOfAKindScreenController>().closeButton.GetComponent<tk2dUIItem>().SimulateClick();
+			Assert.True(EngineLoop.RunUntil(() => { FirstScene.ClosePopUps(); return ended; }, 30f));
+			Assert.Null(UnityEngine.Object.FindObjectOfType<FiveOfAKindScreenController>());
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 

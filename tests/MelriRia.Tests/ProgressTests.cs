@@ -59,7 +59,7 @@ namespace MelriRia.Tests
 			if (settings != null) settings(s);
 			Lobby lobby = root.AddComponent<Lobby>();
 			LobbyGUI gui = Child<LockNotingLobbyGUI>(root, "GUI");
-			lobby.lobbyGUI = gui;
+			lobby.lobbyGUI = (AbstractLobbyGUI)System.Linq.Enumerable.FirstOrDefault(root.GetComponentsInChildren<PandaTrailGUI>(true)) ?? gui;   // a trail lobby brings its own GUI
 			gui.openStoreButton = Child<tk2dUIItem>(gui.gameObject, "Store");
 			gui.settingsButton = Child<tk2dUIItem>(gui.gameObject, "Settings");
 			gui.balanceText = Child<tk2dTextMesh>(gui.gameObject, "Balance");

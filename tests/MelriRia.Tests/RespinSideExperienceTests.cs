@@ -303,5 +303,137 @@ namespace MelriRia.Tests
 			Assert.True(free.isFreeSpin);
 			Assert.True(free.resultSet.actualSymbols.SelectMany(c => c).Count(s => s.itemIdentifier == "NORMAL_2_sod") > 10);
 		}
+
+		static string[][] Ids(SpinResult result)
+		{
+			return result.resultSet.actualSymbols.Select(c => c.Select(s => s.itemIdentifier).ToArray()).ToArray();
+		}
+
+		[Fact]
+		public void ConstReelsChangedDuringFreeSpinsDrawsTheAwardedFreeSpinsFromTheirFeatureReels()
+		{
+			// mightyzeusslots' strips hold NORMAL_1-9, WILD and SCATTER; its free-spin strips (the feature reels for 3 spins) NORMAL_1-4 only.
+			Load("mightyzeusslots");
+			UnityEngine.Random.InitState(1);
+			string[] featureSymbols = { "NORMAL_1", "NORMAL_2", "NORMAL_3", "NORMAL_4" };
+
+			SpinResult paid = Spin();
+			Assert.Contains(Ids(paid).SelectMany(c => c), id => !featureSymbols.Contains(id));
+			// The scatter selection screen awards the 3 free spins.
+			service.addFreeSpinsToSpinResult(3);
+
+			SpinResult free = Spin();
+			Assert.True(free.isFreeSpin);
+			Assert.All(Ids(free).SelectMany(c => c), id => Assert.Contains(id, featureSymbols));
+		}
+
+		[Fact]
+		public void SelectConstReelByItemTurnsTheThresholdsSymbolWildWhenTheCollectedItemsReachIt()
+		{
+			// In free spins every NORMAL_1 on reels 1-4 is collected; at 3 the NORMAL_4 on reels 1-4 turn wild, once.
+			Load("wildlionslots");
+			UnityEngine.Random.InitState(2);
+			while (!Spin().hasScatter) { }
+
+			int collected = 0;
+			for (int spin = 0; spin < 10; spin++)
+			{
+				SpinResult free = Spin();
+				Assert.True(free.isFreeSpin);
+				var cells = free.resultSet.actualSymbols.Skip(1).SelectMany(c => c).ToList();
+				int items = cells.Count(s => s.itemIdentifier == "NORMAL_1");
+				Assert.Equal(items, cells.Count(s => s.sideExperiences.OfType<SelectConstReelByItemSideExperienceSymbolData>().Any(d => d.isCollectible)));
+				bool crossed = collected < 3 && collected + items >= 3;
+				collected += items;
+				Assert.Equal(crossed, cells.Any(s => s.itemIdentifier == "NORMAL_4_WILD"));
+				Assert.All(cells.Where(s => s.itemIdentifier == "NORMAL_4_WILD"), s => Assert.Equal((int)W, s.symbolIdentifier));
+				if (crossed)
+					Assert.DoesNotContain(cells, s => s.itemIdentifier == "NORMAL_4");
+			}
+			Assert.True(collected >= 3);
+		}
+
+		[Fact]
+		public void ThunderCatExpandsItsFeatureSymbolOnAFreeFollowUpSpinAndThenShowsTheTriggeringGrid()
+		{
+			Load("thundercatslots");
+			UnityEngine.Random.InitState(3);
+
+			// A scatter picks the feature symbol NORMAL_1 (and its reels) for the free spins.
+			SpinResult result;
+			do { result = Spin(); } while (Data<ThunderCatSideExperienceResultData>(result) == null);
+			Assert.True(Data<ThunderCatSideExperienceResultData>(result).ShouldAnimateReels);
+			Assert.Equal(N1, Data<ThunderCatSideExperienceResultData>(result).FeatureSymbol);
+
+			// A free spin with NORMAL_1 on two or more reels (a paying count) gets a follow-up spin.
+			do { result = Spin(); Assert.True(result.isFreeSpin); } while (service.hasFollowUpSpin() != FOLLOW_UP_SPIN_TYPE.SIDE_EXP_SPIN);
+			string[][] trigger = Ids(result);
+			int[] reels = Enumerable.Range(0, 5).Where(r => trigger[r].Contains("NORMAL_1")).ToArray();
+			long balance = player.getBalance();
+
+			// The follow-up pays every line for NORMAL_1 on that many reels, then shows the triggering grid again.
+			SpinResult follow = Spin();
+			Assert.False(Data<ThunderCatSideExperienceResultData>(follow).ShouldAnimateReels);
+			Assert.Equal(trigger, Ids(follow));
+			for (int reel = 0; reel < 5; reel++)
+				Assert.All(follow.resultSet.actualSymbols[reel], s =>
+				{
+					ThunderCatSideExperienceSymbolData data = s.sideExperiences.OfType<ThunderCatSideExperienceSymbolData>().Single();
+					Assert.Equal("NORMAL_1", data.NewItemIdentifier);
+					Assert.Equal(reels.Contains(reel), data.ShouldExpand);
+				});
+			Assert.Equal((int)settings.NUMBER_OF_LINES, follow.lineWinsList.Count);
+			Assert.All(follow.lineWinsList, w => Assert.Equal(5, w.winningSymbols.Count));
+			Assert.Equal(balance + follow.winAmount, player.getBalance());
+			Assert.Equal(FOLLOW_UP_SPIN_TYPE.SCATTER_SPIN, service.hasFollowUpSpin());
+		}
+
+		[Fact]
+		public void SymbolSwappingMarksTheCellsItSwapsOnAPaidSpin()
+		{
+			// Odds 1, always five cells, by the non-uniform method.
+			Load("SIDE_SYMBOL_SWAPPING", N1, N2, N3, N4, N5);
+			settings.data.sideExperiencesConfiguration.oddsPerNumOfSymbolsToSwap = new[] { 0, 0, 0, 0, 1 };
+			Reload();
+
+			SpinResult result = Spin();
+
+			var swapped = result.resultSet.actualSymbols.SelectMany(c => c).Where(s => s.sideExperiences.OfType<SymbolSwappingSideExperienceSymbolData>().Any()).ToList();
+			Assert.InRange(swapped.Count, 1, 5);
+			Assert.All(swapped, s =>
+			{
+				SymbolSwappingSideExperienceSymbolData data = s.sideExperiences.OfType<SymbolSwappingSideExperienceSymbolData>().Single();
+				Assert.True(data.shouldChangeSymbol);
+				Assert.Equal(e_swappingMethod.NON_UNIFORM, data.swappingMethod);
+				Assert.Equal(s.itemIdentifier, data.originalItemIdentifier);
+			});
+		}
+
+		[Fact]
+		public void HotRoadFillsItsBarOnScatterSpinsAddsFreeSpinsAndPlaysTheSuperBonusAtTheAverageBet()
+		{
+			Load("SIDE_HOT_ROAD", S, S, S, N2, N3);
+			FreeSpinOdds(N1, N1, N1, N2, N3);
+
+			// Each paid spin has three scatters: the bar gains one and the reward adds 3 free spins.
+			SpinResult first = Spin();
+			HotRoadExperienceResultData data = Data<HotRoadExperienceResultData>(first);
+			Assert.Equal((3, 1, 5), (data.FreeSpinWon, data.CurrentCollected, data.BaseFreeSpins));
+			Assert.Equal(first.specialWins.Single(w => w.symbolType == S).winAmount, first.freeSpins);
+			Assert.Equal(first.freeSpins, service.getCurrentFreeSpins());
+			long freeWin = 0;
+			while (service.getCurrentFreeSpins() > 0)
+				freeWin = Spin().winAmount;
+
+			// The second fills the bar (target 2): the super bonus adds 20 - 5 more spins, played at the average bet of the paid spins.
+			SpinResult second = (SpinResult)service.spin(3 * Bet, (int)settings.NUMBER_OF_LINES, null);
+			data = Data<HotRoadExperienceResultData>(second);
+			Assert.Equal((3, 2, 20), (data.FreeSpinWon, data.CurrentCollected, data.BaseFreeSpins));
+			Assert.Equal(first.freeSpins + 15, second.freeSpins);
+			SpinResult super = Spin();
+			Assert.True(super.isFreeSpin);
+			Assert.Equal(2 * Bet, super.bet);
+			Assert.Equal(2 * freeWin, super.winAmount);
+		}
 	}
 }

@@ -102,6 +102,142 @@ namespace MelriRia.Tests
 			}
 		}
 
+		/// <summary>
+		/// The lobby's opening placement answers a video promotion: it shows once its image is loaded and the ad network has a
+		/// video; the player's press plays it, and the reward is paid when the network reports it watched.
+		/// </summary>
+		[Fact]
+		public void RewardedVideoPromotionPaysItsCoinsWhenTheVideoIsWatched()
+		{
+			ForgetEarlierAdManagers();
+			LobbyApp.Config();
+			LobbyApp.LobbyPrefab();
+			GameObject prefab = Prefab("VideoPromoScreen", typeof(BoxCollider), typeof(Screen), typeof(VideoPromoScreen));
+			VideoPromoScreen promo = prefab.GetComponent<VideoPromoScreen>();
+			Set(promo, "m_PromoImageRenderer", InboxPromotionTests.Child<SpriteRenderer>(prefab, "Image"));
+			Set(promo, "m_VideoBtn", InboxPromotionTests.Child<tk2dUIItem>(prefab, "Watch"));
+			Set(promo, "m_CoinsTextObject", InboxPromotionTests.Child<tk2dTextMesh>(prefab, "Coins").gameObject);
+			Set(promo, "m_CoinsSprite", InboxPromotionTests.Child<SpriteRenderer>(prefab, "CoinsIcon").gameObject);
+			Set(promo, "m_GemsTextObject", InboxPromotionTests.Child<tk2dTextMesh>(prefab, "Gems").gameObject);
+			Set(promo, "m_GemsSprite", InboxPromotionTests.Child<SpriteRenderer>(prefab, "GemsIcon").gameObject);
+			ChartboostSDK.Chartboost.HaveRewardedVideoForTest();
+			Server.QueueReply("getpromotionbyplacement.php", "{\"success\":true,\"promotion\":\"video_promotion\",\"promotion_data\":{\"success\":true,\"saleid\":\"video1\",\"image\":\""
+				+ Server.HostFile("promo/video.png", InboxPromotionTests.Png(400, 300)) + "\",\"pack\":{\"coin_reward\":750,\"gem_reward\":0,\"displayCoinsNumber\":true}}}");
+			LobbyApp.Start();
+			Player player = InboxPromotionTests.AppPlayer();
+			long before = player.getBalance();
+
+			Assert.True(InboxPromotionTests.RunUntilAnswered(() => Object.FindObjectOfType<VideoPromoScreen>() != null));
+			EngineLoop.RunFrames(2);
+			VideoPromoScreen shown = Object.FindObjectOfType<VideoPromoScreen>();
+			Assert.Equal(Tools.getNumericFormatString(750), shown.transform.Find("Coins").GetComponent<tk2dTextMesh>().text);
+			Assert.Equal(before, player.getBalance());
+			shown.transform.Find("Watch").GetComponent<tk2dUIItem>().SimulateClick();
+			EngineLoop.RunFrames(2);
+
+			Assert.Equal(before + 750, player.getBalance());
+			Assert.Null(Object.FindObjectOfType<VideoPromoScreen>());
+			Assert.True(InboxPromotionTests.RunUntilAnswered(() => Received("VIDEO_AD_SEEN", player.getDeviceId()) != null));
+			Assert.Equal("750", Received("VIDEO_AD_SEEN", player.getDeviceId())["coin_reward"]);
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		/// <summary>
+		/// The in-house network asks the server for a sliding ad every 120 seconds: the icon slides in with the server's image,
+		/// a press opens the ad's link and is reported, and the icon slides out.
+		/// </summary>
+		[Fact]
+		public void SlidingAdSlidesInEveryTwoMinutesAndItsPressOpensTheAd()
+		{
+			ForgetEarlierAdManagers();
+			Player player = CardHost.Managers();
+			GameObject camera = new GameObject("Camera");
+			camera.tag = "MainCamera";
+			camera.AddComponent<Camera>();
+			GameObject prefab = Prefab("IconSlider", typeof(AdSlider));
+			AdSlider slider = prefab.GetComponent<AdSlider>();
+			slider.btn_icon = InboxPromotionTests.Child<tk2dUIItem>(prefab, "Button");
+			slider.s_icon = InboxPromotionTests.Child<SpriteRenderer>(prefab, "Icon").gameObject;
+			slider.s_icon.AddComponent<BoxCollider>();
+			Server.QueueReply("getSlidingAd.php", "{\"ads\":[{\"ad_image_url\":\"" + Server.HostFile("ads/slide.png", InboxPromotionTests.Png(100, 50))
+				+ "\",\"ad_url\":\"http://example.org/slide\",\"ad_duration\":\"4\"}]}");
+
+			EngineLoop.RunSeconds(119f);
+			Assert.Null(Object.FindObjectOfType<AdSlider>());
+			EngineLoop.RunSeconds(1.5f);
+			Assert.True(InboxPromotionTests.RunUntilAnswered(() => Object.FindObjectOfType<AdSlider>() != null));
+			EngineLoop.RunSeconds(2.5f);
+			AdSlider shown = Object.FindObjectOfType<AdSlider>();
+			float edge = Camera.main.ViewportToWorldPoint(new Vector3(1f, 0.5f, 0f)).x;
+			Assert.Equal(edge - 50f, shown.transform.position.x, 3);   // slid in: its right side at the view's edge
+
+			shown.btn_icon.SimulateClick();
+			EngineLoop.RunSeconds(1.5f);
+			Assert.Contains("http://example.org/slide", EngineLoop.OpenedUrls);
+			Assert.Equal(edge + 50f, shown.transform.position.x, 3);   // slid out
+			Assert.True(InboxPromotionTests.RunUntilAnswered(() => Received("SLIDING_OFFER_CLICKED", player.getDeviceId()) != null));
+			Assert.Equal("4", Received("SLIDING_OFFER_SHOWN", player.getDeviceId())["duration shown"]);
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		/// <summary>
+		/// A collect schedules the local notification for the next collect; turning notifications off in the settings cancels
+		/// it and tells the push service, turning them on schedules it again.
+		/// </summary>
+		[Fact]
+		public void CollectSchedulesItsNotificationAndTheSettingsToggleCancelsAndRestoresIt()
+		{
+			Area730.Notifications.AndroidNotifications.Scheduled.Clear();   // static, as the device's list
+			LobbyApp.Config();
+			LobbyApp.LobbyPrefab(s => s.hasSpecialLobbySettingsScreen = true);
+			GameObject prefab = Prefab("LobbySettingsScreen", typeof(Screen), typeof(ControlableSettingsScreen));
+			ControlableSettingsScreen settings = prefab.GetComponent<ControlableSettingsScreen>();
+			settings.supportButton = InboxPromotionTests.Child<tk2dUIItem>(prefab, "Support");
+			settings.closeButton = InboxPromotionTests.Child<tk2dUIItem>(prefab, "Close");
+			foreach (string name in new[] { "Notifications", "Facebook" })
+			{
+				tk2dUIItem toggle = InboxPromotionTests.Child<tk2dUIItem>(prefab, name);
+				InboxPromotionTests.Child<tk2dSprite>(toggle.gameObject, "Sprite");
+				InboxPromotionTests.Child<tk2dTextMesh>(toggle.gameObject, "Text");
+				if (name == "Notifications") settings.toggleNotificationButton = toggle; else settings.toggleFacebookButton = toggle;
+			}
+			settings.FBButtonObject = settings.toggleFacebookButton.gameObject;
+			settings.versionLabelInvisibleButton = InboxPromotionTests.Child<tk2dTextMesh>(prefab, "VersionTaps");
+			settings.versionTextObject = InboxPromotionTests.Child<TMPro.TextMeshPro>(prefab, "Version").gameObject;
+			settings.musicSlider = InboxPromotionTests.Child<tk2dUIScrollbar>(prefab, "Music");
+			settings.effectsSlider = InboxPromotionTests.Child<tk2dUIScrollbar>(prefab, "Effects");
+			new GameObject("OneSignalHelper").AddComponent<OneSignalHelper>();
+			Lobby lobby = LobbyApp.Start();
+			Player player = InboxPromotionTests.AppPlayer();
+			Assert.Empty(Area730.Notifications.AndroidNotifications.Scheduled);   // the first collect is due now
+
+			((LobbyGUI)lobby.lobbyGUI).collectButton.button.SimulateClick();
+			long due = (long)(player.getNextCollectDate() - System.DateTime.Now).TotalSeconds;
+			Area730.Notifications.Notification collect = Assert.Single(Area730.Notifications.AndroidNotifications.Scheduled);
+			Assert.Equal(0, collect.Id);
+			Assert.InRange(collect.DelayMilliseconds, (due - 2) * 1000, (due + 1) * 1000);
+			Assert.InRange(due, 3 * 3600 - 5, 3 * 3600);   // the default interval, three hours
+
+			lobby.lobbyGUI.OnSettingsPress();
+			EngineLoop.RunFrames(2);
+			ControlableSettingsScreen shown = Object.FindObjectOfType<ControlableSettingsScreen>();
+			shown.toggleNotificationButton.SimulateClick();
+			Assert.False(player.getNotificationState());
+			Assert.Empty(Area730.Notifications.AndroidNotifications.Scheduled);
+			Assert.Equal("disabled", OneSignal.Tags["notification_state"]);
+			shown.toggleNotificationButton.SimulateClick();
+			Assert.True(player.getNotificationState());
+			Assert.Equal(0, Assert.Single(Area730.Notifications.AndroidNotifications.Scheduled).Id);
+			Assert.Equal("enabled", OneSignal.Tags["notification_state"]);
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		/// <summary>Sets a private [SerializeField] field, as Unity does when it loads the prefab.</summary>
+		static void Set(object target, string field, object value)
+		{
+			target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+		}
+
 		static Dictionary<string, string> Received(string eventTag, string deviceId)
 		{
 			return Server.ReceivedEvents(eventTag).Find(e => e.TryGetValue("device_id", out string id) && id == deviceId);

@@ -159,5 +159,112 @@ namespace MelriRia.Tests
 			Assert.DoesNotContain("invalid purchase", log);
 			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
 		}
+
+		[Fact]
+		public void PaidSinglePackDealAddsItsCoinsOnceAndIsValidatedByTheServer()
+		{
+			LobbyApp.Config();
+			LobbyApp.LobbyPrefab();
+			InboxPromotionTests.OfferPrefab("SinglePackScreen", typeof(SinglePackScreen));
+			Server.QueueReply("getpromotionbyplacement.php", "{\"success\":true,\"promotion\":\"single_pack_promotion\",\"promotion_data\":{\"success\":true,\"saleid\":\"deal1\","
+				+ "\"pack\":{\"coinPackTag\":\"dealpack\",\"dollars\":4.99,\"coins\":30000,\"freeCoins\":5000,\"premiumCoins\":3},\"image\":\"" + Server.HostFile("store/deal.png", InboxPromotionTests.Png(400, 300)) + "\"}}");
+			player = LobbyApp.PlayerOf(LobbyApp.Start());
+			Assert.True(InboxPromotionTests.RunUntilAnswered(() => Object.FindObjectOfType<SinglePackScreen>() != null));
+			EngineLoop.RunFrames(2);
+			long before = player.getBalance(), premium = player.getPremiumBalance();
+
+			Server.AddPaidReceipt("test-receipt-dealpack", "dealpack");
+			Unibiller.CompleteNextPurchaseForTest();
+			Object.FindObjectOfType<SinglePackScreen>().button.SimulateClick();
+			EngineLoop.RunFrames(2);
+			Assert.Equal(before + 35000, player.getBalance());
+			Assert.Equal(premium + 3, player.getPremiumBalance());
+			Assert.Null(Object.FindObjectOfType<SinglePackScreen>());
+			Assert.True(EngineLoop.RunUntil(() => log.Contains("valid purchase"), 10f));
+			Assert.DoesNotContain("invalid purchase", log);
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		/// <summary>The machine of the start, opened from the lobby, with its player's balance set below the bet.</summary>
+		static Player OpenMachineWithTooFewCoins()
+		{
+			MelriRia.Example.FirstScene.Build();
+			foreach (string coin in new[] { Tools.k_coinToShootAtBalanceName, Tools.k_premiumCoinToShootAtBalanceName })
+				Prefab(coin);   // the coins a purchase shoots at the balance
+			EngineLoop.RunSeconds(3f);
+			MelriRia.Example.FirstScene.OpenMachine();
+			Player p = InboxPromotionTests.AppPlayer();
+			p.addBalance(24 - p.getBalance());
+			return p;
+		}
+
+		[Fact]
+		public void SlidingOfferInAMachineSellsItsPackOnlyOnceSlidOut()
+		{
+			new GameObject("camera") { tag = "MainCamera" }.AddComponent<Camera>();
+			GameObject prefab = Prefab("SlidingOfferScreen", typeof(BoxCollider), typeof(tk2dUIItem), typeof(SlidingOffer));
+			SlidingOffer offer = prefab.GetComponent<SlidingOffer>();
+			offer.sliderGraphics = LobbyApp.Child<SpriteRenderer>(prefab, "Graphics").gameObject;
+			offer.sliderButton = LobbyApp.Child<tk2dUIItem>(prefab, "Tab").gameObject;
+			offer.OfferButton = LobbyApp.Child<tk2dUIItem>(prefab, "Offer").gameObject;
+			player = OpenMachineWithTooFewCoins();
+			Server.QueueReply("getpromotionbyplacement.php", "{\"success\":true,\"promotion\":\"slider_pack_promotion\",\"promotion_data\":{\"success\":true,\"saleid\":\"slide1\","
+				+ "\"pack\":{\"coinPackTag\":\"sliderpack\",\"dollars\":1.99,\"coins\":10000,\"freeCoins\":2000},\"image\":\"" + Server.HostFile("store/slider.png", InboxPromotionTests.Png(300, 100)) + "\"}}");
+			MelriRia.Example.FirstScene.MachineGUI().spinButton.UIButton.SimulateClick();   // no more coins: the machine asks for its placement's promotion
+			Assert.True(InboxPromotionTests.RunUntilAnswered(() => Object.FindObjectOfType<SlidingOffer>() != null));
+			EngineLoop.RunFrames(2);
+			SlidingOffer shown = Object.FindObjectOfType<SlidingOffer>();
+			Assert.Equal(300, shown.sliderGraphics.GetComponent<SpriteRenderer>().sprite.texture.width);
+
+			Server.AddPaidReceipt("test-receipt-sliderpack", "sliderpack");
+			Unibiller.CompleteNextPurchaseForTest();
+			shown.OfferButton.GetComponent<tk2dUIItem>().SimulateClick();   // still slid in: no purchase
+			EngineLoop.RunFrames(2);
+			Assert.Equal(24, player.getBalance());
+			float x = shown.sliderGraphics.transform.localPosition.x;
+			shown.sliderButton.GetComponent<tk2dUIItem>().SimulateClick();
+			EngineLoop.RunSeconds(1f);
+			Assert.Equal(x - 240f, shown.sliderGraphics.transform.localPosition.x, 1);   // the 300 wide offer slides out, 60 kept off screen
+			shown.OfferButton.GetComponent<tk2dUIItem>().SimulateClick();
+			EngineLoop.RunFrames(2);
+			Assert.Equal(24 + 12000, player.getBalance());
+			Assert.True(EngineLoop.RunUntil(() => log.Contains("valid purchase"), 10f));
+			Assert.DoesNotContain("invalid purchase", log);
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		[Fact]
+		public void DynamicNoMoreCoinsOffersTheServersPacksInsteadOfTheAlertAndSellsOneWhenPaid()
+		{
+			GameObject prefab = Prefab("DynamicNoMoreCoins", typeof(Screen), typeof(DynamicNoMoreCoinsScreen));
+			DynamicNoMoreCoinsScreen screen = prefab.GetComponent<DynamicNoMoreCoinsScreen>();
+			screen.backgroundObject = LobbyApp.Child<SpriteRenderer>(prefab, "Background").gameObject;
+			screen.closeButtonObject = LobbyApp.Child<tk2dUIItem>(prefab, "Close").gameObject;
+			screen.coinsAmountText = LobbyApp.Child<TMPro.TextMeshPro>(prefab, "Coins");
+			screen.priceText = LobbyApp.Child<TMPro.TextMeshPro>(prefab, "Price");
+			screen.UIItemPrefab = Prefab("HitArea", typeof(BoxCollider), typeof(tk2dUIItem));
+			Server.QueueReply("getdynamicnomorecoins.php", "{\"success\":true,\"saleid\":\"nmc1\",\"showCoinsAmountText\":true,\"image\":\"" + Server.HostFile("store/nomorecoins.png", InboxPromotionTests.Png(600, 480))
+				+ "\",\"packs\":[{\"coinPackTag\":\"nomorecoinsoffer\",\"dollars\":1.99,\"coins\":10000,\"freeCoins\":0},{\"coinPackTag\":\"nomorecoinspack\",\"dollars\":9.99,\"coins\":70000,\"freeCoins\":15000,\"premiumCoins\":0}]}");
+			player = OpenMachineWithTooFewCoins();
+
+			MelriRia.Example.FirstScene.MachineGUI().spinButton.UIButton.SimulateClick();
+			EngineLoop.RunFrames(3);
+			DynamicNoMoreCoinsScreen shown = Object.FindObjectOfType<DynamicNoMoreCoinsScreen>();
+			Assert.NotNull(shown);
+			Assert.Null(Object.FindObjectOfType<Dialog>());
+			Assert.Equal(Tools.getNumericFormatString(10000), shown.coinsAmountText.text);
+			Assert.Equal(Tools.getPriceString(1.99), shown.priceText.text);
+
+			Vector3 packPosition = shown.getPurchasedItemPoistion("nomorecoinspack");
+			tk2dUIItem pack = System.Array.Find(shown.GetComponentsInChildren<tk2dUIItem>(), i => i.transform.position == packPosition);
+			Server.AddPaidReceipt("test-receipt-nomorecoinspack", "nomorecoinspack");
+			Unibiller.CompleteNextPurchaseForTest();
+			pack.SimulateClick();
+			EngineLoop.RunFrames(2);
+			Assert.Equal(24 + 85000, player.getBalance());
+			Assert.True(EngineLoop.RunUntil(() => log.Contains("valid purchase"), 10f));
+			Assert.DoesNotContain("invalid purchase", log);
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
 	}
 }

@@ -41,10 +41,11 @@ namespace MelriRia.Tests
 		static void ResetProcessSingletons()
 		{
 			foreach (var (type, field) in new[] { (typeof(AppSettingsManager), "instance"), (typeof(CoinStoreManager), "_instance"),
-				(typeof(LobbyPersistentData), "m_instance"), (typeof(LoadingManager), "instance") })
+				(typeof(LobbyPersistentData), "m_instance"), (typeof(LoadingManager), "instance"), (typeof(AssetBundleManager), "_instance") })
 				type.GetField(field, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(null, null);
 			((System.Collections.IDictionary)typeof(DialogManager).GetField("dialogsDictonary", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 				.GetValue(DialogManager.sharedManager())).Clear();
+			AssetBundleManager.wasDestroyed = false;
 		}
 
 		/// <summary>This test project's folder, found from this source file so that any build output folder works.</summary>

@@ -49,11 +49,7 @@ namespace MelriRia.Tests
 		[Fact]
 		public void CascadeCollapsesTheWinsRefillsAndPaysEachStepUntilNoWinIsLeft()
 		{
-			Load("SLOT_CASCADE", new SYMBOLS[0], s =>
-			{
-				foreach (SYMBOLS symbol in new[] { N1, N2, SYMBOLS.NORMAL_3, SYMBOLS.NORMAL_4 })
-					System.Array.Find(s.symbolOddsTable.table, row => row.symbol == symbol).odds = new[] { 1, 1, 1, 1, 1, 0 };
-			});
+			Load("SLOT_CASCADE", new SYMBOLS[0], FourSymbols);
 			Assert.IsType<CascadingSpinService>(service);
 
 			for (int attempt = 0; attempt < 200; attempt++)
@@ -89,6 +85,60 @@ namespace MelriRia.Tests
 				return;
 			}
 			Assert.Fail("no cascade of two paying steps in 200 spins");
+		}
+
+		/// <summary>Every reel draws NORMAL_1 to NORMAL_4 alike, so that cascades of several steps come often.</summary>
+		static void FourSymbols(MachineSettings s)
+		{
+			foreach (SYMBOLS symbol in new[] { N1, N2, SYMBOLS.NORMAL_3, SYMBOLS.NORMAL_4 })
+				System.Array.Find(s.symbolOddsTable.table, row => row.symbol == symbol).odds = new[] { 1, 1, 1, 1, 1, 0 };
+		}
+
+		/// <summary>
+		/// The cascade machine in the running program (the start's machine built from Data/slots/SLOT_CASCADE):
+		/// one click of spin runs every step on the reels through CascadingSpinDirector and CascadingSpinAnimator,
+		/// and each step pays the balance as it is shown.
+		/// </summary>
+		[Fact]
+		public void CascadeMachineShowsEachStepOnItsReelsAndPaysItAsShown()
+		{
+			const string tag = "SLOT_CASCADE";
+			MelriRia.Example.FirstScene.Build(System.IO.Path.Combine(TestsFolder(), "Data", "slots", tag));
+			MachineSettings prefab = Resources.Load<GameObject>(tag + "/" + MachineSettings.PREFAB_NAME).GetComponent<MachineSettings>();
+			SetReels(prefab.symbolOddsTable, new SYMBOLS[0]);
+			FourSymbols(prefab);
+			Prefab(tag + "/smokePuff");
+			foreach (string clip in new[] { "cascade_hit", "collapse_sound" })
+				EngineLoop.RegisterPrefab(tag + "/" + clip, new AudioClip { name = clip });
+			EngineLoop.RunSeconds(3f);
+			MelriRia.Example.FirstScene.OpenMachine();
+			MachineView view = Object.FindObjectOfType<MachineView>();
+			Player player = InboxPromotionTests.AppPlayer();
+			var steps = new List<(CascadingSpinResult result, long balance)>();
+			view.onSpinStart += r => steps.Add(((CascadingSpinResult)r, player.getBalance()));
+
+			for (int attempt = 0; attempt < 100; attempt++)
+			{
+				steps.Clear();
+				MelriRia.Example.FirstScene.Spin();
+				Assert.Empty(EngineLoop.Exceptions);
+				Assert.True(steps.Last().result.isLastInSequence);
+				Assert.All(steps.Take(steps.Count - 1), s => Assert.True(s.result.hasCascade && !s.result.isLastInSequence));
+				if (steps.Count < 3)
+					continue;
+				// Each step after the first was paid its own line win when it came on the reels.
+				for (int k = 1; k < steps.Count; k++)
+					Assert.Equal(steps[k - 1].balance + steps[k].result.lineWinAmount, steps[k].balance);
+				Assert.Equal(steps.Last().balance, player.getBalance());
+				Assert.Equal(steps.Take(steps.Count - 1).Sum(s => s.result.winAmount) + steps.Last().result.lineWinAmount, steps.Last().result.winAmount);
+				// The reels show the last step's symbols.
+				ReelSystem reels = view.getReelSystem();
+				string[][] shown = reels.reelsList.Select(r => r.symbolList.Select(s => ((SYMBOLS)s.symbolIndex).ToString()).ToArray()).ToArray();
+				Assert.Equal(Ids(steps.Last().result), shown);
+				Assert.All(reels.reelsList.SelectMany(r => r.symbolList), s => Assert.True(s.gameObject.activeSelf));
+				return;
+			}
+			Assert.Fail("no cascade of two paying steps in 100 spins");
 		}
 
 		static string[][] Ids(ISpinResult result)

@@ -324,5 +324,32 @@ namespace MelriRia.Tests
 			Assert.True(data.shouldTurnWild);
 			Assert.StartsWith("NORMAL_", data.originalItemIdentifier);
 		}
+
+		[Fact]
+		public void DragonChiliCascadesTheWholeColumnOfAJackpotInTheBottomRowOnASpinWithoutLineWins()
+		{
+			// 6 reels of 5 rows; reel 0 all JACKPOT, the others ordinary symbols that make no line.
+			Load("SIDE_DRAGON_CHILI", SYMBOLS.JACKPOT, N2, N3, N4, N5, N8);
+			CascadingSpinService cascading = new CascadingSpinService(settings, new MachineData(settings.MACHINE_TAG));
+			cascading.setPlayer(player);
+			long balance = player.getBalance();
+
+			CascadingSpinResult first = (CascadingSpinResult)cascading.spin(Bet, (int)settings.NUMBER_OF_LINES, null);
+			Assert.Empty(first.lineWinsList);
+			Assert.True(first.hasCascade);
+			DragonChiliSideExperienceData data = first.resultSet.GetSideExperiencesResultData().OfType<DragonChiliSideExperienceData>().Single();
+			Assert.False(data.useBigDragon);
+			var pattern = Assert.Single(data.cascadePatterns);
+			Assert.Equal(Enumerable.Range(0, 5).Select(row => (0, row)).OrderBy(c => c), pattern.Select(p => (p.x, p.y)).OrderBy(c => c));
+			Assert.Equal(balance - Bet * 25 + first.winAmount, player.getBalance());
+			balance = player.getBalance();
+
+			// The cascade step clears that column and refills it; the other reels stay, and nothing is charged.
+			CascadingSpinResult next = (CascadingSpinResult)cascading.spin(Bet, (int)settings.NUMBER_OF_LINES, null);
+			Assert.Equal(Enumerable.Range(0, 5).Select(row => new Vector2(0, row)), next.resultSet.GetSideExperiencesResultData().OfType<CascadeSideExperienceData>().Single().symbolsToCascade.OrderBy(v => v.y));
+			for (int reel = 1; reel < 6; reel++)
+				Assert.Equal(first.resultSet.actualSymbols[reel].Select(s => s.itemIdentifier), next.resultSet.actualSymbols[reel].Select(s => s.itemIdentifier));
+			Assert.Equal(balance + next.winAmount, player.getBalance());
+		}
 	}
 }
