@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using MelriRia;
 using UnityEngine;
 using Xunit;
@@ -21,29 +20,10 @@ namespace MelriRia.Tests
 		protected Player player;
 		protected SpinService service;
 
-		static string SourceFolder([CallerFilePath] string file = null)
-		{
-			return Path.GetDirectoryName(file);
-		}
-
 		/// <summary>reels[i] is the only symbol drawn on reel i (a reel whose special symbol hit its limit gets NORMAL_1).</summary>
 		protected void Load(string tag, params SYMBOLS[] reels)
 		{
-			new GameObject("GameConfig").AddComponent<GameConfig>();
-			new GameObject("ResourceManager").AddComponent<ResourceManager>();
-			AppSettingsManager.Init();
-			string resources = EngineLoop.ResourcesFolder;
-			EngineLoop.ResourcesFolder = Path.Combine(SourceFolder(), "Data", "side");
-			GameObject go = new GameObject(MachineSettings.PREFAB_NAME);
-			go.SetActive(false);
-			settings = go.AddComponent<MachineSettings>();
-			settings.MACHINE_TAG = tag;
-			try { settings.Deserialize(); }
-			finally { EngineLoop.ResourcesFolder = resources; }
-			settings.symbolOddsTable.useSymbolOddsTable = true;
-			for (int i = 0; i < reels.Length; i++)
-				Array.Find(settings.symbolOddsTable.table, row => row.symbol == reels[i]).odds[i] = 1;
-			go.SetActive(true);
+			settings = SlotTest.ReadSettings(Path.Combine(TestsFolder(), "Data", "side"), tag, reels);
 			Reload();
 		}
 
