@@ -165,6 +165,7 @@ public class VegasSlotsLobbyGUI : AbstractLobbyGUI
 	void Awake ()
 	{
 		FacebookManager.instance.onDidConnectFacebookRequestAnswer += onDidConnectToFacebookRequestAnswer;
+		_inOutAnimationController = (ILobbyInOutAnimationController)GetComponent(typeof(ILobbyInOutAnimationController));
 		initialXValueOfContainer = VegasSlotsMachineButtonsHost.transform.localPosition.x;
 		scrollArea.OnScroll += onScrollingAreaScroll;
 		scrollArea.OnSwipeScrollEnd += onScrollingAreaStopScroll;

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// The host's side of the engine stand-in. The example program and the tests call it; nothing in src/ does.
-    /// One frame (Step) runs, in order: Start of new scripts, FixedUpdate, Update, due Invokes, coroutines,
+    /// One frame (Step) runs, in order: the mouse as the host set it, Start of new scripts, FixedUpdate, Update, due Invokes, coroutines,
     /// LateUpdate, WaitForEndOfFrame coroutines, then the destructions requested during the frame.
     /// </summary>
     public static class EngineLoop
@@ -56,6 +56,7 @@ namespace UnityEngine
         public static void Step(float deltaSeconds = DefaultDelta)
         {
             Time.Advance(deltaSeconds);
+            Input.NextFrame();
             foreach (var mb in Snapshot()) if (mb.IsRunnable && !mb.m_Started) { mb.m_Started = true; Send(mb, "Start"); }
             foreach (var mb in Snapshot()) if (mb.IsRunnable && mb.m_Started) Send(mb, "FixedUpdate");
             Coroutines.Run(Coroutines.Phase.Fixed);
@@ -92,7 +93,7 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>Destroys every object at once (OnDisable/OnDestroy are sent), and clears coroutines, invokes, time, prefabs, scenes, PlayerPrefs (memory only) and the lists above. Log callbacks stay.</summary>
+        /// <summary>Destroys every object at once (OnDisable/OnDestroy are sent), and clears coroutines, invokes, time, the mouse, prefabs, scenes, PlayerPrefs (memory only) and the lists above. Log callbacks stay.</summary>
         public static void Reset()
         {
             foreach (var go in new List<GameObject>(s_Objects)) if (go.transform.parent == null) Object.DestroyNow(go);
@@ -102,6 +103,7 @@ namespace UnityEngine
             MonoBehaviour.ClearInvokes();
             Object.ClearPendingDestroys();
             Time.Reset();
+            Input.Reset();
             s_Prefabs.Clear();
             s_Scenes.Clear();
             PlayerPrefs.Clear();

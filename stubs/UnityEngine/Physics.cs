@@ -1,4 +1,6 @@
-// Stand-in of Unity's physics (colliders, rigidbodies, joints, collisions, raycasts): holds the values set; nothing moves, collides or is hit by a ray.
+// Stand-in of Unity's physics (colliders, rigidbodies, joints, collisions, raycasts): holds the values set; nothing moves or collides; raycasts hit collider bounds (2D: boxes and circles).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public enum ForceMode2D { Force = 0, Impulse = 1 }
@@ -20,16 +22,24 @@ namespace UnityEngine
     {
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
+        // World bounds that 2D raycasts test (z ignored); null for shapes that rays don't hit.
+        internal virtual Bounds? area => null;
+        internal Vector3 centre => transform.position + (Vector3)offset;
     }
 
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = Vector2.one;
+        internal override Bounds? area => new Bounds(centre, Vector3.Scale(size, transform.localScale));
     }
 
     public class CircleCollider2D : Collider2D
     {
         public float radius { get; set; } = 0.5f;
+        internal override Bounds? area
+        {
+            get { Vector3 s = transform.localScale; return new Bounds(centre, Vector3.one * 2f * radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y))); }
+        }
     }
 
     public class PolygonCollider2D : Collider2D { }
@@ -76,23 +86,81 @@ namespace UnityEngine
         public Vector3 point { get; }
         public Collider collider { get; }
         public Transform transform => collider != null ? collider.transform : null;
+        internal RaycastHit(Vector3 point, Collider collider) { this.point = point; this.collider = collider; }
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider { get; }
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
+        internal RaycastHit2D(Collider2D collider) { this.collider = collider; }
     }
 
     public static class Physics
     {
-        public static bool Raycast(Ray ray, out RaycastHit hit) { hit = default; return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { hit = default; return false; }
+        public static bool Raycast(Ray ray, out RaycastHit hit) => Raycast(ray, out hit, float.PositiveInfinity);
+
+        // The nearest enabled collider whose bounds the ray enters within maxDistance; as in Unity, not one the ray starts inside.
+        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
+        {
+            hit = default;
+            float nearest = maxDistance;
+            foreach (var c in Object.FindObjectsOfType<Collider>())
+            {
+                float t;
+                if (c.enabled && Entry(ray.origin, ray.direction, c.bounds, 3, out t) && t > 0f && t <= nearest)
+                {
+                    nearest = t;
+                    hit = new RaycastHit(ray.origin + ray.direction * t, c);
+                }
+            }
+            return hit.collider != null;
+        }
+
+        // Slab test over the first axes: the distance (in direction units) at which the ray enters b, negative when it starts inside.
+        internal static bool Entry(Vector3 o, Vector3 d, Bounds b, int axes, out float t)
+        {
+            float near = float.NegativeInfinity, far = float.PositiveInfinity;
+            Vector3 min = b.min, max = b.max;
+            for (int i = 0; i < axes; i++)
+            {
+                float oi = At(o, i), di = At(d, i);
+                if (di == 0f)
+                {
+                    if (oi < At(min, i) || oi > At(max, i)) { t = 0f; return false; }
+                    continue;
+                }
+                float t1 = (At(min, i) - oi) / di, t2 = (At(max, i) - oi) / di;
+                near = Mathf.Max(near, Mathf.Min(t1, t2));
+                far = Mathf.Min(far, Mathf.Max(t1, t2));
+            }
+            t = near;
+            return far >= Mathf.Max(near, 0f);
+        }
+
+        static float At(Vector3 v, int i) => i == 0 ? v.x : i == 1 ? v.y : v.z;
     }
 
     public static class Physics2D
     {
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => default;
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction) => new RaycastHit2D[0];
+        // The first enabled box or circle collider along the ray (a zero direction: the one under the point); one containing the origin is hit at once.
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
+        {
+            RaycastHit2D[] hits = RaycastAll(origin, direction);
+            return hits.Length > 0 ? hits[0] : default;
+        }
+
+        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction)
+        {
+            var hits = new List<KeyValuePair<float, Collider2D>>();
+            foreach (var c in Object.FindObjectsOfType<Collider2D>())
+            {
+                float t;
+                if (c.enabled && c.area.HasValue && Physics.Entry(origin, direction, c.area.Value, 2, out t))
+                    hits.Add(new KeyValuePair<float, Collider2D>(Mathf.Max(t, 0f), c));
+            }
+            hits.Sort((a, b) => a.Key.CompareTo(b.Key));
+            return hits.ConvertAll(h => new RaycastHit2D(h.Value)).ToArray();
+        }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in of 2D Toolkit's UI: items raise their press/click events when the host clicks them (SimulateClick); controls hold their values.
+// Stand-in of 2D Toolkit's UI: items raise their press/click events when the host clicks them (SimulateClick) and drag items move where the host drags them (SimulateDrag); controls hold their values.
 using System;
 using UnityEngine;
 
@@ -96,6 +96,16 @@ public class tk2dUIToggleButton : tk2dUIItem
 public class tk2dUIDragItem : tk2dUIItem
 {
 	public event Action OnButtonDownStartAction, OnReleaseAction;
+
+	/// <summary>The host's drag: presses the item, carries it to the world point's x and y (the finger keeps it under itself) and releases it there; a drag is no tap, so no click.</summary>
+	public void SimulateDrag(Vector3 to)
+	{
+		if (!isActiveAndEnabled) return;
+		SimulatePress();
+		transform.position = new Vector3(to.x, to.y, transform.position.z);
+		Exit();
+		SimulateRelease();
+	}
 
 	internal override void pressed() { if (OnButtonDownStartAction != null) OnButtonDownStartAction(); }
 	internal override void released() { if (OnReleaseAction != null) OnReleaseAction(); }

@@ -316,6 +316,126 @@ namespace MelriRia.Tests
 			AssertPaid(spin, balance);
 		}
 
+		/// <summary>The host's tap: the mouse pressed for a frame at the main camera's screen point of a world point, then released.</summary>
+		static void Tap(Vector3 world)
+		{
+			Vector3 screen = Camera.main.WorldToScreenPoint(world);
+			Input.SetMouse(screen, true);
+			EngineLoop.Step();
+			Input.SetMouse(screen, false);
+			EngineLoop.Step();
+		}
+
+		/// <summary>The roulette starts only by a tap on its spin button; its rings then show the spin's score split into a score and the multiplier whose spikes open, and it pays the spin's score.</summary>
+		[Fact]
+		public void RoulletteStartsByATapOnItsButtonShowsTheScoreSplitAndPaysTheSpinsScore()
+		{
+			ISpinResult spin = SpinABonus();
+			long balance = player.getBalance();
+			EngineLoop.Exceptions.Clear();
+			new GameObject("camera") { tag = "MainCamera" }.AddComponent<Camera>();
+			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(Animator), typeof(RoulletteBonus));
+			var game = prefab.GetComponent<RoulletteBonus>();
+			game.Spikes = Node(prefab, "spikes");
+			game.Numbers = Node(prefab, "numbers");
+			game.OuterRing = Node(prefab, "ring");
+			var ball = Child<RoulletteBall>(prefab, "ball");
+			ball.ObjectBody = ball.gameObject.AddComponent<Rigidbody2D>();
+			ball.ObjectCenterOfGravity = Node(prefab, "centre");
+			game.BallController = ball.gameObject;
+			game.MiddleProtection = Child<CircleCollider2D>(prefab, "middle").gameObject;
+			game.RoullletteSpinButton = Child<CircleCollider2D>(prefab, "spin").gameObject;
+			game.RoullletteSpinButton.transform.position = new Vector3(2, -3, 0);
+			game.ScoreTextObject = Child<tk2dTextMesh>(prefab, "score").gameObject;
+			game.NeedleEmitter = Child<ParticleSystem>(prefab, "needle").gameObject;
+			GameObject Spike(int times, string side)
+			{
+				GameObject spike = Child<PolygonCollider2D>(game.Spikes, times + side).gameObject;
+				Child<ParticleSystem>(spike, "sparks");
+				return spike;
+			}
+			(game.SpikeX1Lower, game.SpikeX2Lower, game.SpikeX3Lower, game.SpikeX4Lower) = (Spike(1, "lower"), Spike(2, "lower"), Spike(3, "lower"), Spike(4, "lower"));
+			(game.SpikeX1Upper, game.SpikeX2Upper, game.SpikeX3Upper, game.SpikeX4Upper) = (Spike(1, "upper"), Spike(2, "upper"), Spike(3, "upper"), Spike(4, "upper"));
+			EngineLoop.RegisterPrefab(Tag + "/bonus", prefab);
+
+			var bonus = (RoulletteBonus)Display(spin);
+			EngineLoop.RunFrames(1);
+			Tap(Vector3.zero);
+			EngineLoop.RunSeconds(25f);
+			Assert.Null(endedWith);
+			Assert.False(bonus.BallController.activeSelf);
+
+			Tap(bonus.RoullletteSpinButton.transform.position);
+			EngineLoop.RunSeconds(16f);
+			var open = bonus.Spikes.GetComponentsInChildren<PolygonCollider2D>().Where(c => c.isTrigger).Select(c => c.name).ToList();
+			Assert.Equal(2, open.Count);
+			int times = open[0][0] - '0';
+			Assert.Equal(times + "upper", open.Single(n => n.EndsWith("upper")));
+			int score = spin.bonusResult.bonusScore;
+			Assert.Equal(0, score % times);
+			Assert.Equal(Tools.getNumericFormatString(score / times), bonus.ScoreTextObject.GetComponent<tk2dTextMesh>().text);
+			Assert.True(EngineLoop.RunUntil(() => endedWith != null, 10));
+			Assert.Empty(EngineLoop.Exceptions);
+			AssertPaid(spin, balance);
+		}
+
+		/// <summary>Cut the rope: a swipe under the chests' height or over no rope cuts nothing; a swipe across a rope above them drops that chest only, and the bonus pays the spin's score.</summary>
+		[Fact]
+		public void CutTheRopeOpensTheChestWhoseRopeASwipeCrossesAndPaysTheSpinsScore()
+		{
+			ISpinResult spin = SpinABonus();
+			long balance = player.getBalance();
+			EngineLoop.Exceptions.Clear();
+			new GameObject("camera").AddComponent<tk2dCamera>().gameObject.AddComponent<Camera>();
+			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(CutTheRopeBonusController));
+			var game = prefab.GetComponent<CutTheRopeBonusController>();
+			game.m_instructions = Child<SpriteRenderer>(prefab, "instructions");
+			game.m_touchParticle = Child<ParticleSystem>(prefab, "touch").gameObject;
+			game.m_cutTheRopeParticle = Child<ParticleSystem>(prefab, "cut").gameObject;
+			game.m_winScreen = Node(prefab, "win");
+			Child<tk2dTextMesh>(game.m_winScreen, "amount");
+			game.m_bush = Node(prefab, "bush");
+			game.m_chests = Enumerable.Range(-1, 3).Select(x =>
+			{
+				var chest = Child<CutTheRopeChestItem>(prefab, "chest" + x);
+				chest.m_Chest = Child<tk2dSpriteAnimator>(chest.gameObject, "box");
+				chest.m_Chest.gameObject.AddComponent<Rigidbody2D>();
+				chest.m_Chest.transform.position = new Vector3(2 * x, 0, 0);
+				chest.m_Rope = Child<HingeJoint2D>(chest.gameObject, "rope").gameObject;
+				chest.m_Rope.transform.position = new Vector3(2 * x, 2, 0);
+				chest.m_coinsParticle = Child<ParticleSystem>(chest.gameObject, "coins").gameObject;
+				chest.m_ropeNormalStateSpriteRenderer = Child<SpriteRenderer>(chest.m_Rope, "normal");
+				chest.m_ropeGlowSpriteRenderer = Child<SpriteRenderer>(chest.m_Rope, "glow");
+				return chest;
+			}).ToArray();
+			EngineLoop.RegisterPrefab(Tag + "/bonus", prefab);
+
+			var bonus = (CutTheRopeBonusController)Display(spin);
+			EngineLoop.RunFrames(2);
+			void Swipe(float y, float fromX, float toX)
+			{
+				Camera camera = tk2dCamera.Instance.ScreenCamera;
+				Input.SetMouse(camera.WorldToScreenPoint(new Vector3(fromX, y, 0)), true);
+				EngineLoop.Step();
+				Input.SetMouse(camera.WorldToScreenPoint(new Vector3(toX, y, 0)), true);
+				EngineLoop.Step();
+				Input.SetMouse(Input.mousePosition, false);
+				EngineLoop.RunSeconds(4f);
+			}
+			Swipe(-1, -1, 1);
+			Swipe(1, 0.5f, 1.5f);
+			Assert.All(bonus.m_chests, c => Assert.True(c.m_Rope.activeSelf));
+			Assert.False(bonus.m_winScreen.activeSelf);
+
+			Swipe(1, -1, 1);
+			Assert.Equal(new[] { true, false, true }, bonus.m_chests.Select(c => c.m_Rope.activeSelf));
+			Assert.True(bonus.m_winScreen.activeSelf);
+			Assert.Equal(Tools.getNumericFormatString(spin.bonusResult.bonusScore), bonus.m_winScreen.GetComponentInChildren<tk2dTextMesh>().text);
+			Assert.True(EngineLoop.RunUntil(() => endedWith != null, 10));
+			Assert.Empty(EngineLoop.Exceptions);
+			AssertPaid(spin, balance);
+		}
+
 		/// <summary>The bonanza selection screen: a box is opened and stopped by clicks, the bonus it shows is loaded from its bundle and played, and its end pays the spin's score.</summary>
 		[Theory]
 		[InlineData(true)]

@@ -356,6 +356,86 @@ namespace MelriRia.Tests
 			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
 		}
 
+		/// <summary>
+		/// The lobby's machine preview (prefab "PreviewScreen"): a popup with the holder of the machine's "MachineDescription"
+		/// and its bet list of four bets and the last bet (built as its own prefab, as Unity nests them).
+		/// </summary>
+		static void PreviewScreen()
+		{
+			GameObject list = new GameObject("DefaultBets");
+			list.SetActive(false);
+			PandaPreviewScreenButtonList bets = list.AddComponent<PandaPreviewScreenButtonList>();
+			bets.buttonList = new PandaPreviewScreenButton[4];
+			for (int i = 0; i <= 4; i++)
+			{
+				PandaPreviewScreenButton button = LobbyApp.Child<PandaPreviewScreenButton>(list, "Bet" + i);
+				button.buttonSprite = button.gameObject.AddComponent<tk2dSprite>();
+				button.coinSprite = LobbyApp.Child<tk2dSprite>(button.gameObject, "Coin");
+				button.m_UiItem = button.gameObject.AddComponent<tk2dUIItem>();
+				Set(button, "m_TextObject", LobbyApp.Child<tk2dTextMesh>(button.gameObject, "Text").gameObject);
+				Set(button, "m_BetTextObject", LobbyApp.Child<tk2dTextMesh>(button.gameObject, "BetText").gameObject);
+				if (i < 4) bets.buttonList[i] = button; else bets.lastBetButton = button;
+			}
+			EngineLoop.RegisterPrefab("PreviewScreenBets", list);
+
+			GameObject root = new GameObject("PreviewScreen");
+			root.SetActive(false);
+			root.AddComponent<Screen>();
+			root.AddComponent<Popup>().closeButton = LobbyApp.Child<tk2dUIItem>(root, "Close");
+			PandaPreviewScreen preview = root.AddComponent<PandaPreviewScreen>();
+			Set(preview, "m_ButtonsHolder", LobbyApp.Child<Transform>(root, "Buttons").gameObject);
+			Set(preview, "m_MachineDescriptionHolder", LobbyApp.Child<Transform>(root, "Description").gameObject);
+			Set(preview, "m_DefaultButtonListPrefab", bets);
+			EngineLoop.RegisterPrefab(MelriRia.Example.FirstScene.LOBBY + "/PreviewScreen", root);
+
+			GameObject description = new GameObject("MachineDescription");
+			description.SetActive(false);
+			description.AddComponent<tk2dTextMesh>().text = "Classic five reels";
+			EngineLoop.RegisterPrefab(MelriRia.Example.FirstScene.MACHINE + "/MachineDescription", description);
+		}
+
+		/// <summary>
+		/// From the start, with the lobby's machine preview: opening the machine shows its preview with the machine's
+		/// description and the bets of the player's level (level 1: 5, 10, 20, and 50 locked); picking a bet opens the machine
+		/// at that bet. A player who turned the preview off goes straight into the machine, and the setting is kept.
+		/// </summary>
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void OpeningAMachineShowsItsPreviewUnlessThePlayerTurnedItOff(bool showPreview)
+		{
+			MelriRia.Example.FirstScene.Build();
+			PlayerPreferencesWriter.SetBool(GameData.SHOW_MACHIME_PREVIEW_SCREEN_TAG, showPreview);   // before the player loads on the first frame
+			LobbyStageSettings lobby = Resources.Load<GameObject>(MelriRia.Example.FirstScene.LOBBY + "/" + MelriRia.Example.FirstScene.LOBBY).GetComponent<LobbyStageSettings>();
+			lobby.hasMachinePreviewScreen = true;
+			lobby.excludedPreviewScreenStages = new List<string>();
+			PreviewScreen();
+			EngineLoop.RunSeconds(3f);
+
+			UnityEngine.Object.FindObjectOfType<TurboSlotsLobbyMachineButton>().button.SimulateClick();
+			EngineLoop.RunSeconds(2f);
+			PandaPreviewScreen preview = UnityEngine.Object.FindObjectOfType<PandaPreviewScreen>();
+			if (showPreview)
+			{
+				Assert.Null(UnityEngine.Object.FindObjectOfType<MachineView>());
+				GameObject description = ((GameObject)typeof(PandaPreviewScreen).GetField("m_MachineDescriptionHolder", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(preview));
+				Assert.Equal("Classic five reels", description.GetComponentInChildren<tk2dTextMesh>().text);
+				PandaPreviewScreenButton[] bets = preview.GetComponentInChildren<PandaPreviewScreenButtonList>().buttonList;
+				Assert.Equal("UNLOCKS AT LV.2", bets[3].transform.Find("Text").GetComponent<tk2dTextMesh>().text);
+				Assert.Equal("10", bets[1].transform.Find("BetText").GetComponent<tk2dTextMesh>().text);
+				bets[1].m_UiItem.SimulateClick();
+				EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<MachineView>() != null, 10f);
+				EngineLoop.RunSeconds(1f);
+				Assert.Equal("10", MelriRia.Example.FirstScene.MachineGUI().betLabel.text);
+			}
+			else
+				Assert.Null(preview);
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<MachineView>());
+			Assert.Null(UnityEngine.Object.FindObjectOfType<PandaPreviewScreen>());
+			Assert.Equal(showPreview, PlayerPreferencesWriter.GetBool(GameData.SHOW_MACHIME_PREVIEW_SCREEN_TAG));
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
 		[Fact]
 		public void BalanceLevelAndScoreAreSavedAndLoadedOnTheNextStart()
 		{

@@ -5,6 +5,14 @@ using Xunit;
 
 namespace MelriRia.Tests
 {
+	/// <summary>A lobby's enter and exit animation (the lobby prefab's part) that ends at once.</summary>
+	public class InstantInOutAnimation : MonoBehaviour, ILobbyInOutAnimationController
+	{
+		public void Init(List<PandaSlotsLobbyMachineButton> machineButtons) { }
+		public void RunStageEnterAnimationSequence(System.Action onCompletion) { onCompletion(); }
+		public void RunStageExitAnimationSequence(System.Action onCompletion) { onCompletion(); }
+	}
+
 	public class SocialAdsTests : EngineTest
 	{
 		[Fact]
@@ -230,6 +238,94 @@ namespace MelriRia.Tests
 			Assert.Equal(0, Assert.Single(Area730.Notifications.AndroidNotifications.Scheduled).Id);
 			Assert.Equal("enabled", OneSignal.Tags["notification_state"]);
 			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		/// <summary>
+		/// The gift button of the Vegas lobby for a player who is not logged in to Facebook: the lobby asks for the friends
+		/// permission (prefab "PermissionScreen"), its OK starts the login, the stand-in answers cancelled, and so no friends
+		/// are asked for, no gift screen opens and no gift is sent.
+		/// </summary>
+		[Fact]
+		public void GiftsButtonWithoutFacebookAsksForTheLoginAndSendsNothingWhenItIsCancelled()
+		{
+			LobbyApp.Config();
+			VegasLobbyPrefab();
+			GameObject permission = Prefab(LobbyApp.LOBBY + "/PermissionScreen", typeof(Screen), typeof(FBGiftsNoPermissonScreen));
+			Fill(permission.GetComponent<FBGiftsNoPermissonScreen>());
+			Prefab(LobbyApp.LOBBY + "/FBGiftScreen", typeof(Screen), typeof(VegasFBGiftServiceScreen));
+			LobbyApp.Start();
+			VegasSlotsLobbyGUI gui = Object.FindObjectOfType<VegasSlotsLobbyGUI>();
+
+			gui.giftsButton.SimulateClick();
+			EngineLoop.RunFrames(2);
+			FBGiftsNoPermissonScreen ask = Object.FindObjectOfType<FBGiftsNoPermissonScreen>();
+			Assert.NotNull(ask);
+			((tk2dUIItem)typeof(FBGiftsNoPermissonScreen).GetField("m_OKButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(ask)).SimulateClick();
+			EngineLoop.RunSeconds(2f);
+
+			Assert.Null(Object.FindObjectOfType<FBGiftsNoPermissonScreen>());
+			Assert.False(FacebookManager.instance.isLoggedIn());
+			Assert.False(FBGiftsService.instance.GotResponse);   // the friends were never asked for
+			gui.giftsButton.SimulateClick();   // asked again, as nothing changed
+			EngineLoop.RunFrames(2);
+			Assert.NotNull(Object.FindObjectOfType<FBGiftsNoPermissonScreen>());
+			Assert.Null(Object.FindObjectOfType<VegasFBGiftServiceScreen>());
+			Assert.Empty(Server.ReceivedEvents("GIFT_SENT"));
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		/// <summary>The Vegas lobby stage: VegasSlotsLobbyGUI (three empty pages, settings menu, collect button), Lobby and VegasSlotsLobby.</summary>
+		static void VegasLobbyPrefab()
+		{
+			GameObject root = new GameObject(LobbyApp.LOBBY);
+			root.SetActive(false);
+			LobbyStageSettings settings = root.AddComponent<LobbyStageSettings>();
+			settings.lobbyTag = LobbyApp.LOBBY;
+			settings.excludedPreviewScreenStages = new List<string>();
+			VegasSlotsLobbyGUI gui = root.AddComponent<VegasSlotsLobbyGUI>();   // started before Lobby, which reads what the GUI's Start sets
+			Lobby lobby = root.AddComponent<Lobby>();
+			VegasSlotsLobby vegas = root.AddComponent<VegasSlotsLobby>();
+			lobby.lobbyGUI = gui;
+			Set(vegas, "m_GUI", gui);
+			gui.m_Pages = new GameObject[3];
+			for (int i = 0; i < 3; i++)
+			{
+				gui.m_Pages[i] = new GameObject("Page" + i);
+				gui.m_Pages[i].SetActive(false);
+				EngineLoop.RegisterPrefab("VegasPage" + i, gui.m_Pages[i]);
+			}
+			gui.m_PageIndicator = new[] { LobbyApp.Child<tk2dSprite>(gui.gameObject, "Indicator").gameObject };
+			gui.dropDownMenu = Fill(LobbyApp.Child<VegasSlotsSettingsDropDownMenu>(gui.gameObject, "Menu"));
+			gui.collectButton = Fill(LobbyApp.Child<VegasSlotsCollectButton>(gui.gameObject, "Collect"));
+			gui.gameObject.AddComponent<InstantInOutAnimation>();
+			Fill(gui);
+			gui.inboxButton.AddComponent<tk2dUIItem>();
+			gui.coinStoreCollectIndication.AddComponent<CoinStoreCollectIndicationAnimation>().indication = gui.coinStoreCollectIndication;
+			EngineLoop.RegisterPrefab(LobbyApp.LOBBY, root);
+		}
+
+		/// <summary>Gives each empty object field of the component (its engine and tk2d parts, as a prefab holds them) a child of its own.</summary>
+		static T Fill<T>(T component) where T : Component
+		{
+			for (System.Type type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+				foreach (System.Reflection.FieldInfo f in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+				{
+					if ((!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || f.GetValue(component) != null)
+						continue;
+					if (f.FieldType.IsArray)
+						f.SetValue(component, System.Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					else if (f.FieldType == typeof(GameObject))
+						f.SetValue(component, LobbyApp.Child<tk2dTextMesh>(component.gameObject, f.Name).gameObject);
+					else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && (f.FieldType.Namespace == "UnityEngine" || f.FieldType.Namespace == "TMPro" || f.FieldType.Name.StartsWith("tk2d")))
+					{
+						Component child = new GameObject(f.Name).AddComponent(f.FieldType);
+						child.transform.parent = component.transform;
+						if (child is tk2dUIItem)
+							child.gameObject.AddComponent<tk2dSprite>();
+						f.SetValue(component, child);
+					}
+				}
+			return component;
 		}
 
 		/// <summary>Sets a private [SerializeField] field, as Unity does when it loads the prefab.</summary>

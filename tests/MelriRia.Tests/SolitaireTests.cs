@@ -54,12 +54,14 @@ namespace MelriRia.Tests
 
 		static T Child<T>(GameObject parent, string name) where T : Component { return CardHost.Child<T>(parent, name); }
 
-		/// <summary>The solitaire stage as its scene holds it (blank art), with the given number of tableau piles.</summary>
-		void Open(int piles = 7)
+		/// <summary>The solitaire stage as its scene holds it (blank art), with the given number of tableau piles; spread > 0 lays the piles out that far apart (from x = spread) with cards of 60 x 90 colliders, so that drops find them.</summary>
+		void Open(int piles = 7, float spread = 0)
 		{
 			Player player = CardHost.Managers();
 
 			GameObject card = Prefab("solitaire/card", typeof(tk2dSprite), typeof(tk2dUIDragItem), typeof(BoxCollider), typeof(SolitaireCardGUI));
+			if (spread > 0)
+				card.GetComponent<BoxCollider>().size = new Vector3(60, 90, 1);
 			GameObject popup = Prefab("SolitaireWinPopup", typeof(BoxCollider), typeof(Screen), typeof(SolitaireWinPopUp));
 			SolitaireWinPopUp win = popup.GetComponent<SolitaireWinPopUp>();
 			win.m_ScoreGameObject = Child<tk2dTextMesh>(popup, "score").gameObject;
@@ -87,6 +89,8 @@ namespace MelriRia.Tests
 			foreach (eCardsSuit suit in new[] { eCardsSuit.HEARTS, eCardsSuit.DIAMONDS, eCardsSuit.CLUBS, eCardsSuit.SPADES })
 				Child<FoundationGUI>(view.m_FoundationPilesGameObject, suit.ToString()).m_eCardsSuit = suit;
 			view.m_SolitaireCardPileGUI = Enumerable.Range(0, piles).Select(i => Child<SolitaireCardPileGUI>(root, "pile" + i)).ToArray();
+			for (int i = 0; i < piles; i++)
+				view.m_SolitaireCardPileGUI[i].transform.position = new Vector3((i + 1) * spread, 0, 0);
 			view.m_StockGUI = Child<StockGUI>(root, "stock");
 			game.setPlayer(player);
 			root.SetActive(true);
@@ -103,6 +107,12 @@ namespace MelriRia.Tests
 		void Click(SolitaireCard card)
 		{
 			Gui(card).GetComponent<tk2dUIDragItem>().SimulateClick();
+			EngineLoop.RunSeconds(1f);
+		}
+
+		void Drag(SolitaireCard card, SolitaireCard onto)
+		{
+			Gui(card).GetComponent<tk2dUIDragItem>().SimulateDrag(Gui(onto).transform.position);
 			EngineLoop.RunSeconds(1f);
 		}
 
@@ -168,6 +178,33 @@ namespace MelriRia.Tests
 			view.m_UndoButton.SimulateClick();
 			EngineLoop.RunSeconds(1f);
 			Assert.Same(from, mover.CardPile);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void DragMovesACardOnlyOntoAPileWhoseMoveIsLegal()
+		{
+			Open(7, 100);
+			SolitaireCardPileGUI[] piles = view.m_SolitaireCardPileGUI;
+			var (mover, to) = (from p in piles from c in new[] { p.GetTopCard() } from q in piles where q != p && q.IsLegalMove(c) select (c, q)).First();
+			SolitaireCardPileGUI from = (SolitaireCardPileGUI)mover.CardPile;
+			SolitaireCardPileGUI wrong = piles.First(p => p != from && !p.IsLegalMove(mover));
+			Vector3 start = Gui(mover).transform.position;
+			int[] counts = piles.Select(p => p.numOfCardsInPile).ToArray();
+
+			Drag(mover, wrong.GetTopCard());
+			Assert.Same(from, mover.CardPile);
+			Assert.Equal(start, Gui(mover).transform.position);
+			Assert.Equal(counts, piles.Select(p => p.numOfCardsInPile));
+			Assert.Equal("0", Score);
+
+			SolitaireCard under = to.GetTopCard();
+			Drag(mover, under);
+			Assert.Same(to, mover.CardPile);
+			Assert.Equal(mover, to.GetTopCard());
+			Assert.True(Gui(mover).transform.position.y < Gui(under).transform.position.y);
+			Assert.True(from.GetTopCard().IsCardShown);
+			Assert.Equal("1", Score);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
