@@ -92,6 +92,7 @@ namespace MelriRia
 
 		private void Awake()
 		{
+			_inOutAnimationController = (ILobbyInOutAnimationController)GetComponent(typeof(ILobbyInOutAnimationController));
 			this.scrollArea.OnScroll += new Action<tk2dUIScrollableArea>(this.onScrollingAreaScroll);
 			base.CurrentTabType = eTabType.POPULAR;
 			this.machineInstantiationOriginalPoint = this.machineInstantiationPoint.transform.position;

@@ -54,6 +54,7 @@ public class SlotMachineCasinoLobbyGUI : AbstractLobbyGUI
 
 	void Awake()
 	{
+		_inOutAnimationController = (ILobbyInOutAnimationController)GetComponent(typeof(ILobbyInOutAnimationController));
 		balanceText = (ITextComponent)balanceTextObject.GetComponent(typeof(ITextComponent));
 		levelLabel = (ITextComponent)levelLabelObject.GetComponent(typeof(ITextComponent));
 		guiBalanceComponent = GUIBalanceComponent.Create(balanceText, gameObject);

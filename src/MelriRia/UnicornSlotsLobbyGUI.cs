@@ -75,6 +75,7 @@ namespace MelriRia {
 		}
 
 		void Awake() {
+			_inOutAnimationController = (ILobbyInOutAnimationController)GetComponent(typeof(ILobbyInOutAnimationController));
 			m_featuredMachineButton = m_FeaturedMachine.GetComponentInChildren<UnicornSlotsLobbyMachineButton>();
 
 			balanceText = balanceTextObject.GetComponent(typeof(ITextComponent)) as ITextComponent;

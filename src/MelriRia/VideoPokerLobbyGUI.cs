@@ -102,6 +102,7 @@ namespace MelriRia
 
 		void Awake ()
 		{
+			_inOutAnimationController = (ILobbyInOutAnimationController)GetComponent(typeof(ILobbyInOutAnimationController));
 			balanceText = balanceTextObject.GetComponent<TextMeshPro>();
 			
 			levelProgressLabel  = (ITextComponent)levelProgressLabelObject.GetComponent(typeof(ITextComponent));
