@@ -16,7 +16,7 @@ namespace MelriRia.Tests
 	/// request tag, lowest denomination, result data, StartBonus with the spin's score) and paid as
 	/// Machine.onBonusEnded pays it (SpinService.addBonusToSpinResult).
 	/// </summary>
-	public class BonusGameTests : SlotTest
+	public partial class BonusGameTests : SlotTest
 	{
 		const string Tag = "SLOT_LINES";
 		int? endedWith;
