@@ -328,10 +328,10 @@ namespace MelriRia.Example
 			return text;
 		}
 
-		/// <summary>Sets a private [SerializeField] field, as Unity does when it loads the prefab.</summary>
-		static void Serialized(object target, string field, object value)
+		/// <summary>Sets a [SerializeField] field, as Unity does when it loads the prefab.</summary>
+		public static void Serialized(object target, string field, object value)
 		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 		}
 
 		static GameObject Inactive(string name)
@@ -348,7 +348,8 @@ namespace MelriRia.Example
 			return go;
 		}
 
-		static T Child<T>(GameObject parent, string name) where T : Component
+		/// <summary>A child GameObject of parent holding a new T.</summary>
+		public static T Child<T>(GameObject parent, string name) where T : Component
 		{
 			GameObject go = new GameObject(name);
 			go.transform.parent = parent.transform;

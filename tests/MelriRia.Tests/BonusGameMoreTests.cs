@@ -3,6 +3,7 @@ using MelriRia.Bonuses;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static MelriRia.Example.FirstScene;
 
 namespace MelriRia.Tests
 {
@@ -39,18 +40,18 @@ namespace MelriRia.Tests
 			game.stopButton.gameObject.AddComponent<tk2dSprite>();
 			GameObject[] Row(string name, int n, System.Type component) =>
 				Enumerable.Range(0, n).Select(i => Node(prefab, name + i)).Select(g => { if (component != null) g.AddComponent(component); return g; }).ToArray();
-			Inspector(game, "scoreTextObject", Child<tk2dTextMesh>(prefab, "score").gameObject);
-			Inspector(game, "livesObjects", Row("life", 4, typeof(tk2dSprite)));
-			Inspector(game, "sliceIndicators", Row("indicator", 6, typeof(tk2dSprite)));
-			Inspector(game, "slices", Row("slice", 4, null));
-			Inspector(game, "levelScoresIndicators", Row("level", 4, null));
-			Inspector(game, "levelScoresTextGameObjects", Row("levelText", 4, typeof(tk2dTextMesh)));
-			Inspector(game, "levelScores", new[] { 100, 200, 300, 400 });
-			Inspector(game, "scoreSystemOne", Child<ParticleSystem>(prefab, "sparks1"));
-			Inspector(game, "scoreSystemTwo", Child<ParticleSystem>(prefab, "sparks2"));
+			Serialized(game, "scoreTextObject", Child<tk2dTextMesh>(prefab, "score").gameObject);
+			Serialized(game, "livesObjects", Row("life", 4, typeof(tk2dSprite)));
+			Serialized(game, "sliceIndicators", Row("indicator", 6, typeof(tk2dSprite)));
+			Serialized(game, "slices", Row("slice", 4, null));
+			Serialized(game, "levelScoresIndicators", Row("level", 4, null));
+			Serialized(game, "levelScoresTextGameObjects", Row("levelText", 4, typeof(tk2dTextMesh)));
+			Serialized(game, "levelScores", new[] { 100, 200, 300, 400 });
+			Serialized(game, "scoreSystemOne", Child<ParticleSystem>(prefab, "sparks1"));
+			Serialized(game, "scoreSystemTwo", Child<ParticleSystem>(prefab, "sparks2"));
 			GameObject end = Prefab(Tag + "/end", typeof(BoxCollider), typeof(Screen), typeof(HighVoltageEndScreen));
 			Child<tk2dTextMesh>(end, "total");
-			Inspector(end.GetComponent<HighVoltageEndScreen>(), "collectButton", Child<tk2dUIItem>(end, "collect"));
+			Serialized(end.GetComponent<HighVoltageEndScreen>(), "collectButton", Child<tk2dUIItem>(end, "collect"));
 			game.endScreen = end;
 			EngineLoop.RegisterPrefab(Tag + "/bonus", prefab);
 
@@ -203,7 +204,7 @@ namespace MelriRia.Tests
 			game.bonusCamera.transform.position = new Vector3(100, 0, -10000);
 			var screenMesh = Child<MeshRenderer>(prefab, "screenMesh");
 			screenMesh.sharedMaterial = new Material(Shader.Find("Sprite"));
-			Inspector(game, "m_RenderScreen", screenMesh);
+			Serialized(game, "m_RenderScreen", screenMesh);
 			game.background = Node(prefab, "background");
 			GameObject disc = Prefab(Tag + "/disc", typeof(BoxCollider), typeof(Discus));
 			Node(disc, "body");
@@ -324,11 +325,11 @@ namespace MelriRia.Tests
 				}
 				GameObject reel = Building(typeof(BoxCollider), typeof(Screen), typeof(PandaBonusSelectionBonus));
 				var panda = reel.GetComponent<PandaBonusSelectionBonus>();
-				Inspector(panda, "m_Reel", Node(reel, "reel").transform);
-				Inspector(panda, "m_SpinBtn", Child<tk2dUIItem>(reel, "spin"));
-				Inspector(panda, "m_ReelItem", Child<tk2dSprite>(reel, "item"));
-				Inspector(panda, "m_SpinCurve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
-				Inspector(panda, "m_Sounds", new AudioClip[3]);
+				Serialized(panda, "m_Reel", Node(reel, "reel").transform);
+				Serialized(panda, "m_SpinBtn", Child<tk2dUIItem>(reel, "spin"));
+				Serialized(panda, "m_ReelItem", Child<tk2dSprite>(reel, "item"));
+				Serialized(panda, "m_SpinCurve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
+				Serialized(panda, "m_Sounds", new AudioClip[3]);
 				EngineLoop.RegisterPrefab(Tag + "/bonus", reel);
 			}
 			else
@@ -629,18 +630,18 @@ namespace MelriRia.Tests
 			EngineLoop.Exceptions.Clear();
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(PandaGameShowBonus));
 			var game = prefab.GetComponent<PandaGameShowBonus>();
-			Inspector(game, "m_TakeWinBtn", Child<tk2dUIItem>(prefab, "take"));
-			Inspector(game, "m_NextDoorBtn", Child<tk2dUIItem>(prefab, "next"));
-			Inspector(game, "m_WelcomePlayBtn", Child<tk2dUIItem>(prefab, "play"));
-			Inspector(game, "m_EndRewardCollectBtn", Child<tk2dUIItem>(prefab, "collect"));
-			Inspector(game, "m_PandaAnimator", Child<Animator>(prefab, "panda"));
-			Inspector(game, "m_GuiAnimation", Child<Animation>(prefab, "gui"));
-			Inspector(game, "m_SectionAnimations", Enumerable.Range(0, 3).Select(i => Child<Animation>(prefab, "door" + i)).ToArray());
-			Inspector(game, "m_MovingContentObject", Node(prefab, "content"));
-			Inspector(game, "m_PreviousRewardsHolder", Node(prefab, "previous"));
-			Inspector(game, "m_DoorsLeftTextObject", Child<tk2dTextMesh>(prefab, "doorsLeft").gameObject);
-			Inspector(game, "m_BigRewardTextObject", Child<tk2dTextMesh>(prefab, "reward").gameObject);
-			Inspector(game, "m_EndRewardTextObject", Child<tk2dTextMesh>(prefab, "endReward").gameObject);
+			Serialized(game, "m_TakeWinBtn", Child<tk2dUIItem>(prefab, "take"));
+			Serialized(game, "m_NextDoorBtn", Child<tk2dUIItem>(prefab, "next"));
+			Serialized(game, "m_WelcomePlayBtn", Child<tk2dUIItem>(prefab, "play"));
+			Serialized(game, "m_EndRewardCollectBtn", Child<tk2dUIItem>(prefab, "collect"));
+			Serialized(game, "m_PandaAnimator", Child<Animator>(prefab, "panda"));
+			Serialized(game, "m_GuiAnimation", Child<Animation>(prefab, "gui"));
+			Serialized(game, "m_SectionAnimations", Enumerable.Range(0, 3).Select(i => Child<Animation>(prefab, "door" + i)).ToArray());
+			Serialized(game, "m_MovingContentObject", Node(prefab, "content"));
+			Serialized(game, "m_PreviousRewardsHolder", Node(prefab, "previous"));
+			Serialized(game, "m_DoorsLeftTextObject", Child<tk2dTextMesh>(prefab, "doorsLeft").gameObject);
+			Serialized(game, "m_BigRewardTextObject", Child<tk2dTextMesh>(prefab, "reward").gameObject);
+			Serialized(game, "m_EndRewardTextObject", Child<tk2dTextMesh>(prefab, "endReward").gameObject);
 			System.Type prizes = typeof(PandaGameShowBonus).GetNestedType("RewardPrefabs", System.Reflection.BindingFlags.NonPublic);
 			System.Array rewards = System.Array.CreateInstance(prizes, 4);
 			for (int i = 0; i < 4; i++)
@@ -652,7 +653,7 @@ namespace MelriRia.Tests
 				prizes.GetField("small").SetValue(prize, small.GetComponent<tk2dSprite>());
 				rewards.SetValue(prize, i);
 			}
-			Inspector(game, "m_Rewards", rewards);
+			Serialized(game, "m_Rewards", rewards);
 			EngineLoop.RegisterPrefab(Tag + "/bonus", prefab);
 
 			var bonus = (PandaGameShowBonus)Display(spin);

@@ -7,6 +7,7 @@ using MelriRia.Bonuses;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static MelriRia.Example.FirstScene;
 using SYMBOLS = OddsData.SYMBOLS;
 
 namespace MelriRia.Tests
@@ -21,8 +22,6 @@ namespace MelriRia.Tests
 		const string Tag = "SLOT_LINES";
 		int? endedWith;
 
-		static T Child<T>(GameObject parent, string name) where T : Component { return CardHost.Child<T>(parent, name); }
-
 		static GameObject Node(GameObject parent, string name)
 		{
 			GameObject go = new GameObject(name);
@@ -30,10 +29,6 @@ namespace MelriRia.Tests
 			return go;
 		}
 
-		static void Inspector(object component, string field, object value)
-		{
-			component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, value);
-		}
 
 		/// <summary>An inactive object to build a prefab in (children added under it get no Awake); EngineLoop.RegisterPrefab makes it the prefab.</summary>
 		static GameObject Building(params Type[] components)
@@ -91,8 +86,8 @@ namespace MelriRia.Tests
 				typeof(FixedLengthResultsGeneratorComponent), typeof(FixedLengthItemSelectionAnimator));
 			var generator = prefab.GetComponent<FixedLengthResultsGeneratorComponent>();
 			int d = settings.LOWEST_BONUS_DENOMINATION;
-			Inspector(generator, "stripLength", 5);
-			Inspector(generator, "possibleItemResults", new List<int> { d, 2 * d, 4 * d, 8 * d });
+			Serialized(generator, "stripLength", 5);
+			Serialized(generator, "possibleItemResults", new List<int> { d, 2 * d, 4 * d, 8 * d });
 			var animator = prefab.GetComponent<FixedLengthItemSelectionAnimator>();
 			animator.spriteNames = new List<string> { "x1", "x2", "x4", "x8" };
 			animator.soundsPerItem = new List<AudioClip> { null, null, null, null };
@@ -144,28 +139,28 @@ namespace MelriRia.Tests
 			var controller = prefab.GetComponent<FortuneFrenzyBonusController>();
 			controller.m_SpinButton = Child<tk2dUIItem>(prefab, "spin");
 			var wheel = Child<FortuneFrenzyWheelDisplayer>(prefab, "wheel");
-			Inspector(controller, "m_WheelDisplayer", wheel);
+			Serialized(controller, "m_WheelDisplayer", wheel);
 			var slice = Child<FortuneFrenzyWheelSlice>(wheel.gameObject, "slice");
 			slice.m_Text = slice.gameObject.AddComponent<TextMeshPro>();
-			Inspector(wheel, "m_Slice", slice.gameObject);
-			Inspector(wheel, "RewardsWheel", Node(wheel.gameObject, "rewards"));
-			Inspector(wheel, "MultiplierWheel", Node(wheel.gameObject, "multipliers"));
-			Inspector(wheel, "m_MultiplierValuesText", Enumerable.Range(0, 5).Select(i => Child<TextMeshPro>(wheel.gameObject, "x" + i)).ToArray());
+			Serialized(wheel, "m_Slice", slice.gameObject);
+			Serialized(wheel, "RewardsWheel", Node(wheel.gameObject, "rewards"));
+			Serialized(wheel, "MultiplierWheel", Node(wheel.gameObject, "multipliers"));
+			Serialized(wheel, "m_MultiplierValuesText", Enumerable.Range(0, 5).Select(i => Child<TextMeshPro>(wheel.gameObject, "x" + i)).ToArray());
 			var winText = Child<TextMeshPro>(wheel.gameObject, "win");
-			Inspector(wheel, "m_WinText", winText);
-			Inspector(wheel, "m_WinTextContainter", winText.gameObject);
+			Serialized(wheel, "m_WinText", winText);
+			Serialized(wheel, "m_WinTextContainter", winText.gameObject);
 			GameObject catchBonus = Building(typeof(BoxCollider), typeof(Screen), typeof(MoneyCatchController));
 			var moneyCatch = catchBonus.GetComponent<MoneyCatchController>();
-			Inspector(moneyCatch, "m_RemainingCatchesText", Child<TextMeshPro>(catchBonus, "catches"));
+			Serialized(moneyCatch, "m_RemainingCatchesText", Child<TextMeshPro>(catchBonus, "catches"));
 			var catchScore = Child<TextMeshPro>(catchBonus, "score");
-			Inspector(moneyCatch, "m_ScoreText", catchScore);
-			Inspector(moneyCatch, "m_ScoreTextCointainer", catchScore.gameObject);
-			Inspector(moneyCatch, "m_BillPrefab", Prefab(Tag + "/bill", typeof(tk2dUIItem), typeof(Rigidbody)).GetComponent<tk2dUIItem>());
-			Inspector(moneyCatch, "m_Particles", Prefab(Tag + "/particles"));
+			Serialized(moneyCatch, "m_ScoreText", catchScore);
+			Serialized(moneyCatch, "m_ScoreTextCointainer", catchScore.gameObject);
+			Serialized(moneyCatch, "m_BillPrefab", Prefab(Tag + "/bill", typeof(tk2dUIItem), typeof(Rigidbody)).GetComponent<tk2dUIItem>());
+			Serialized(moneyCatch, "m_Particles", Prefab(Tag + "/particles"));
 			GameObject points = Prefab(Tag + "/points", typeof(TextMeshPro), typeof(PointsTween));
 			points.GetComponent<PointsTween>().m_Points = points.GetComponent<TextMeshPro>();
-			Inspector(moneyCatch, "m_Points", points.GetComponent<PointsTween>());
-			Inspector(controller, "m_CatchMoneyBonus", catchBonus);
+			Serialized(moneyCatch, "m_Points", points.GetComponent<PointsTween>());
+			Serialized(controller, "m_CatchMoneyBonus", catchBonus);
 			EngineLoop.RegisterPrefab(Tag + "/catch", catchBonus);
 			EngineLoop.RegisterPrefab(Tag + "/bonus", prefab);
 

@@ -4,7 +4,9 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using MelriRia;
 using UnityEngine;
+using MelriRia.Example;
 using Xunit;
+using static MelriRia.Example.FirstScene;
 
 namespace MelriRia.Tests
 {
@@ -51,8 +53,8 @@ namespace MelriRia.Tests
 			Prefab(MACHINE + "/ChallengeCompleteScreen", typeof(NotingChallengeWinScreen));
 			GameObject open = Unregistered("ChallengeOpenScreen", typeof(Screen), typeof(ChallengeOpenScreen));
 			ChallengeOpenScreen openScreen = open.GetComponent<ChallengeOpenScreen>();
-			openScreen.m_InstructionsTextObject = LobbyApp.Child<tk2dTextMesh>(open, "Text").gameObject;
-			openScreen.m_GoButton = LobbyApp.Child<tk2dUIItem>(open, "Go");
+			openScreen.m_InstructionsTextObject = FirstScene.Child<tk2dTextMesh>(open, "Text").gameObject;
+			openScreen.m_GoButton = FirstScene.Child<tk2dUIItem>(open, "Go");
 			EngineLoop.RegisterPrefab(MACHINE + "/ChallengeOpenScreen", open);
 			EngineLoop.RunSeconds(3f);
 			ChallengeConstructorData data = new ChallengeConstructorData("challenge_1", eChallengeType.WINNING_SPINS_CHALLENGE, "Wins", "Win {0} spins");
@@ -116,10 +118,6 @@ namespace MelriRia.Tests
 			return go;
 		}
 
-		static void Set(object component, string field, object value)
-		{
-			component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(component, value);
-		}
 
 		static T Get<T>(object component, string field)
 		{
@@ -129,20 +127,20 @@ namespace MelriRia.Tests
 		/// <summary>A trail node: its button, sprite, level text (regular nodes) and three stars.</summary>
 		static PandaTrailNode TrailNode(GameObject chapter, int id, ePandaTrailNodeType type)
 		{
-			PandaTrailNode node = LobbyApp.Child<PandaTrailNode>(chapter, "Node" + id);
+			PandaTrailNode node = FirstScene.Child<PandaTrailNode>(chapter, "Node" + id);
 			node.transform.localPosition = new Vector3(0, 100 + 200 * id, 0);
-			node.nodeButton = LobbyApp.Child<tk2dUIItem>(node.gameObject, "Button");
-			LobbyApp.Child<tk2dSprite>(node.gameObject, "Sprite");
+			node.nodeButton = FirstScene.Child<tk2dUIItem>(node.gameObject, "Button");
+			FirstScene.Child<tk2dSprite>(node.gameObject, "Sprite");
 			if (type == ePandaTrailNodeType.REGULAR)
-				LobbyApp.Child<TMPro.TextMeshPro>(node.gameObject, "Level");
+				FirstScene.Child<TMPro.TextMeshPro>(node.gameObject, "Level");
 			node.starsArray = new GameObject[3];
 			for (int i = 0; i < 3; i++)
 			{
-				node.starsArray[i] = LobbyApp.Child<Transform>(node.gameObject, "Star" + i).gameObject;
+				node.starsArray[i] = FirstScene.Child<Transform>(node.gameObject, "Star" + i).gameObject;
 				node.starsArray[i].SetActive(false);
 			}
-			Set(node, "nodeID", id);
-			Set(node, "nodeType", type);
+			Serialized(node, "nodeID", id);
+			Serialized(node, "nodeType", type);
 			return node;
 		}
 
@@ -154,13 +152,13 @@ namespace MelriRia.Tests
 			root.AddComponent<SpriteRenderer>();
 			PandaTrailChapter chapter = root.AddComponent<PandaTrailChapter>();
 			chapter.chapterBackgroundImage = root.GetComponent<SpriteRenderer>();
-			chapter.upperAttachmentPoint = LobbyApp.Child<Transform>(root, "Upper").gameObject;
+			chapter.upperAttachmentPoint = FirstScene.Child<Transform>(root, "Upper").gameObject;
 			chapter.upperAttachmentPoint.transform.localPosition = new Vector3(0, 1000, 0);
-			chapter.lowerAttachmentPoint = LobbyApp.Child<Transform>(root, "Lower").gameObject;
+			chapter.lowerAttachmentPoint = FirstScene.Child<Transform>(root, "Lower").gameObject;
 			chapter.chapterNodes = new List<PandaTrailNode>();
 			foreach (PandaStageInChapterData stage in stages)
 				chapter.chapterNodes.Add(TrailNode(root, stage.nodeID, stage.nodeType));
-			Set(chapter, "chapterID", id);
+			Serialized(chapter, "chapterID", id);
 			EngineLoop.RegisterPrefab("Chapter" + id, root);
 			return new PandaTrailChapterData { chapterID = id, chapterPrefab = root, chapterStages = stages };
 		}
@@ -181,31 +179,31 @@ namespace MelriRia.Tests
 		static void TrailLobby(LobbyStageSettings settings)
 		{
 			GameObject root = settings.gameObject;
-			PandaTrailGUI gui = LobbyApp.Child<PandaTrailGUI>(root, "TrailGUI");
-			gui.balanceTextObject = LobbyApp.Child<tk2dTextMesh>(gui.gameObject, "Balance").gameObject;
-			gui.levelLabelObject = LobbyApp.Child<tk2dTextMesh>(gui.gameObject, "Level").gameObject;
-			gui.premiumBalanceTextObject = LobbyApp.Child<tk2dTextMesh>(gui.gameObject, "Premium").gameObject;
-			gui.levelProgress = LobbyApp.Child<tk2dUIProgressBar>(gui.gameObject, "LevelBar");
+			PandaTrailGUI gui = FirstScene.Child<PandaTrailGUI>(root, "TrailGUI");
+			gui.balanceTextObject = FirstScene.Child<tk2dTextMesh>(gui.gameObject, "Balance").gameObject;
+			gui.levelLabelObject = FirstScene.Child<tk2dTextMesh>(gui.gameObject, "Level").gameObject;
+			gui.premiumBalanceTextObject = FirstScene.Child<tk2dTextMesh>(gui.gameObject, "Premium").gameObject;
+			gui.levelProgress = FirstScene.Child<tk2dUIProgressBar>(gui.gameObject, "LevelBar");
 			foreach (string button in new[] { "homeButton", "openPremiumStoreButton", "coinsStoreButtonTop", "settingsButton" })
-				Set(gui, button, LobbyApp.Child<tk2dUIItem>(gui.gameObject, button));
+				Serialized(gui, button, FirstScene.Child<tk2dUIItem>(gui.gameObject, button));
 
 			PandaTrailManager trail = root.AddComponent<PandaTrailManager>();
-			trail.ActiveChaptersObject = LobbyApp.Child<Transform>(root, "Chapters").gameObject;
-			PandaTrailMarkerScript marker = LobbyApp.Child<PandaTrailMarkerScript>(root, "Marker");
-			marker.markerButton = LobbyApp.Child<tk2dUIItem>(marker.gameObject, "Button");
+			trail.ActiveChaptersObject = FirstScene.Child<Transform>(root, "Chapters").gameObject;
+			PandaTrailMarkerScript marker = FirstScene.Child<PandaTrailMarkerScript>(root, "Marker");
+			marker.markerButton = FirstScene.Child<tk2dUIItem>(marker.gameObject, "Button");
 			trail.playerMarker = marker.gameObject;
-			PandaTrailDistanceMarkerScript distance = LobbyApp.Child<PandaTrailDistanceMarkerScript>(root, "Distance");
-			distance.distanceMarkerButton = LobbyApp.Child<tk2dUIItem>(distance.gameObject, "Button");
-			distance.arrowObject = LobbyApp.Child<Transform>(distance.gameObject, "Arrow").gameObject;
-			distance.upperDistanceMarkerPosition = LobbyApp.Child<Transform>(root, "Upper").gameObject;
-			distance.lowerDistanceMarkerPosition = LobbyApp.Child<Transform>(root, "Lower").gameObject;
+			PandaTrailDistanceMarkerScript distance = FirstScene.Child<PandaTrailDistanceMarkerScript>(root, "Distance");
+			distance.distanceMarkerButton = FirstScene.Child<tk2dUIItem>(distance.gameObject, "Button");
+			distance.arrowObject = FirstScene.Child<Transform>(distance.gameObject, "Arrow").gameObject;
+			distance.upperDistanceMarkerPosition = FirstScene.Child<Transform>(root, "Upper").gameObject;
+			distance.lowerDistanceMarkerPosition = FirstScene.Child<Transform>(root, "Lower").gameObject;
 			trail.playerDistanceMarker = distance.gameObject;
-			PandaTrailScrollComponent scroll = LobbyApp.Child<PandaTrailScrollComponent>(root, "Scroll");
+			PandaTrailScrollComponent scroll = FirstScene.Child<PandaTrailScrollComponent>(root, "Scroll");
 			scroll.activeChapters = trail.ActiveChaptersObject;
-			scroll.anchorPoint = LobbyApp.Child<Transform>(root, "Anchor").gameObject;
+			scroll.anchorPoint = FirstScene.Child<Transform>(root, "Anchor").gameObject;
 			scroll.trailManager = trail;
-			Set(trail, "scrollComponent", scroll);
-			Set(trail, "lastChapterID", 1);
+			Serialized(trail, "scrollComponent", scroll);
+			Serialized(trail, "lastChapterID", 1);
 			trail.trailData = new PandaTrailData {
 				chapters = new[] {
 					TrailChapter(0, new PandaStageInChapterData { nodeID = 0, challengeRequirementID = new int[0], associatedChallengeID = 1 },
@@ -216,52 +214,52 @@ namespace MelriRia.Tests
 
 			GameObject chest = Unregistered("TreasureChestScreen", typeof(Screen), typeof(PandaTrailTreasureChestScreen));
 			PandaTrailTreasureChestScreen chestScreen = chest.GetComponent<PandaTrailTreasureChestScreen>();
-			Set(chestScreen, "collectButton", LobbyApp.Child<tk2dUIItem>(chest, "Collect"));
-			Set(chestScreen, "chestObject", LobbyApp.Child<Transform>(chest, "Chest").gameObject);
-			Set(chestScreen, "chestAnimator", LobbyApp.Child<tk2dSpriteAnimator>(chest, "Animator"));
-			Set(chestScreen, "particleSystemsArray", new ParticleSystem[0]);
-			Set(chestScreen, "coinsBackground", LobbyApp.Child<Transform>(chest, "Coins").gameObject);
-			Set(chestScreen, "diamondsBackground", LobbyApp.Child<Transform>(chest, "Diamonds").gameObject);
-			Set(chestScreen, "textObject", LobbyApp.Child<tk2dTextMesh>(chest, "Win").gameObject);
+			Serialized(chestScreen, "collectButton", FirstScene.Child<tk2dUIItem>(chest, "Collect"));
+			Serialized(chestScreen, "chestObject", FirstScene.Child<Transform>(chest, "Chest").gameObject);
+			Serialized(chestScreen, "chestAnimator", FirstScene.Child<tk2dSpriteAnimator>(chest, "Animator"));
+			Serialized(chestScreen, "particleSystemsArray", new ParticleSystem[0]);
+			Serialized(chestScreen, "coinsBackground", FirstScene.Child<Transform>(chest, "Coins").gameObject);
+			Serialized(chestScreen, "diamondsBackground", FirstScene.Child<Transform>(chest, "Diamonds").gameObject);
+			Serialized(chestScreen, "textObject", FirstScene.Child<tk2dTextMesh>(chest, "Win").gameObject);
 			EngineLoop.RegisterPrefab(LobbyApp.LOBBY + "/TreasureChestScreen", chest);
 			Prefab("pandatrail/NodeExplosionPrefab", typeof(tk2dSpriteAnimator));
 			Prefab("Prefabs/BlankScreen", typeof(Screen));   // blocks input while the marker moves
 
 			GameObject node = Unregistered("ChallengeNodeScreen", typeof(Screen), typeof(PandaTrailMapChallengeScreen));
 			PandaTrailMapChallengeScreen nodeScreen = node.GetComponent<PandaTrailMapChallengeScreen>();
-			nodeScreen.playButton = LobbyApp.Child<tk2dUIItem>(node, "Play");
-			nodeScreen.closeButton = LobbyApp.Child<tk2dUIItem>(node, "Close");
+			nodeScreen.playButton = FirstScene.Child<tk2dUIItem>(node, "Play");
+			nodeScreen.closeButton = FirstScene.Child<tk2dUIItem>(node, "Close");
 			nodeScreen.starFillingArray = new GameObject[3];
 			for (int i = 0; i < 3; i++)
 			{
-				nodeScreen.starFillingArray[i] = LobbyApp.Child<Transform>(node, "Star" + i).gameObject;
+				nodeScreen.starFillingArray[i] = FirstScene.Child<Transform>(node, "Star" + i).gameObject;
 				nodeScreen.starFillingArray[i].SetActive(false);
 			}
-			nodeScreen.scoreProgressions = LobbyApp.Child<TMPro.TextMeshPro>(node, "Score");
-			nodeScreen.title = LobbyApp.Child<TMPro.TextMeshPro>(node, "Title");
-			nodeScreen.description = LobbyApp.Child<TMPro.TextMeshPro>(node, "Description");
-			nodeScreen.clippedSprite = LobbyApp.Child<tk2dClippedSprite>(node, "Bar");
-			Set(nodeScreen, "grayScaleMaterial", new Material((Shader)null));
-			nodeScreen.leaderBoard = LobbyApp.Child<PandaTrailLeaderBoard>(node, "Board");
-			PandaTrailLeaderBoardGUI board = LobbyApp.Child<PandaTrailLeaderBoardGUI>(nodeScreen.leaderBoard.gameObject, "GUI");
+			nodeScreen.scoreProgressions = FirstScene.Child<TMPro.TextMeshPro>(node, "Score");
+			nodeScreen.title = FirstScene.Child<TMPro.TextMeshPro>(node, "Title");
+			nodeScreen.description = FirstScene.Child<TMPro.TextMeshPro>(node, "Description");
+			nodeScreen.clippedSprite = FirstScene.Child<tk2dClippedSprite>(node, "Bar");
+			Serialized(nodeScreen, "grayScaleMaterial", new Material((Shader)null));
+			nodeScreen.leaderBoard = FirstScene.Child<PandaTrailLeaderBoard>(node, "Board");
+			PandaTrailLeaderBoardGUI board = FirstScene.Child<PandaTrailLeaderBoardGUI>(nodeScreen.leaderBoard.gameObject, "GUI");
 			nodeScreen.leaderBoard.leaderBoardGUI = board;
-			board.UIScrollableArea = LobbyApp.Child<tk2dUIScrollableArea>(board.gameObject, "Area");
-			board.UIScrollableArea.contentContainer = LobbyApp.Child<Transform>(board.gameObject, "Content").gameObject;
-			board.noInternetConnection = LobbyApp.Child<tk2dSprite>(board.gameObject, "NoInternet");
-			board.inviteButton = LobbyApp.Child<tk2dUIItem>(board.gameObject, "Invite");
-			board.connectButton = LobbyApp.Child<tk2dUIItem>(board.gameObject, "Connect");
-			LobbyApp.Child<tk2dSprite>(board.connectButton.gameObject, "Sprite");
-			board.loader = LobbyApp.Child<Transform>(board.gameObject, "Loader").gameObject;
-			board.FBCoinsAmountGameObject = LobbyApp.Child<tk2dTextMesh>(board.gameObject, "FBCoins").gameObject;
-			board.leaderBoardTextGameObject = LobbyApp.Child<tk2dTextMesh>(board.gameObject, "Text").gameObject;
+			board.UIScrollableArea = FirstScene.Child<tk2dUIScrollableArea>(board.gameObject, "Area");
+			board.UIScrollableArea.contentContainer = FirstScene.Child<Transform>(board.gameObject, "Content").gameObject;
+			board.noInternetConnection = FirstScene.Child<tk2dSprite>(board.gameObject, "NoInternet");
+			board.inviteButton = FirstScene.Child<tk2dUIItem>(board.gameObject, "Invite");
+			board.connectButton = FirstScene.Child<tk2dUIItem>(board.gameObject, "Connect");
+			FirstScene.Child<tk2dSprite>(board.connectButton.gameObject, "Sprite");
+			board.loader = FirstScene.Child<Transform>(board.gameObject, "Loader").gameObject;
+			board.FBCoinsAmountGameObject = FirstScene.Child<tk2dTextMesh>(board.gameObject, "FBCoins").gameObject;
+			board.leaderBoardTextGameObject = FirstScene.Child<tk2dTextMesh>(board.gameObject, "Text").gameObject;
 			GameObject row = Unregistered("LeaderBoardPlayer", typeof(PandaTrailLeaderBoardPlayer));
 			PandaTrailLeaderBoardPlayer player = row.GetComponent<PandaTrailLeaderBoardPlayer>();
-			player.placeText = LobbyApp.Child<TMPro.TextMeshPro>(row, "Place");
-			player.nameText = LobbyApp.Child<TMPro.TextMeshPro>(row, "Name");
-			player.scoreText = LobbyApp.Child<TMPro.TextMeshPro>(row, "Score");
-			player.senderHighlight = LobbyApp.Child<Transform>(row, "Sender").gameObject;
-			player.fbFriendIndication = LobbyApp.Child<Transform>(row, "Friend").gameObject;
-			player.stars = new[] { LobbyApp.Child<Transform>(row, "Star0").gameObject, LobbyApp.Child<Transform>(row, "Star1").gameObject, LobbyApp.Child<Transform>(row, "Star2").gameObject };
+			player.placeText = FirstScene.Child<TMPro.TextMeshPro>(row, "Place");
+			player.nameText = FirstScene.Child<TMPro.TextMeshPro>(row, "Name");
+			player.scoreText = FirstScene.Child<TMPro.TextMeshPro>(row, "Score");
+			player.senderHighlight = FirstScene.Child<Transform>(row, "Sender").gameObject;
+			player.fbFriendIndication = FirstScene.Child<Transform>(row, "Friend").gameObject;
+			player.stars = new[] { FirstScene.Child<Transform>(row, "Star0").gameObject, FirstScene.Child<Transform>(row, "Star1").gameObject, FirstScene.Child<Transform>(row, "Star2").gameObject };
 			board.pandaTrailLeaderBoardPlayerPrefab = row;
 			EngineLoop.RegisterPrefab("LeaderBoardPlayer", row);
 			EngineLoop.RegisterPrefab(LobbyApp.LOBBY + "/ChallengeNodeScreen", node);

@@ -2,7 +2,9 @@ using System;
 using System.Diagnostics;
 using MelriRia;
 using UnityEngine;
+using MelriRia.Example;
 using Xunit;
+using static MelriRia.Example.FirstScene;
 
 namespace MelriRia.Tests
 {
@@ -27,12 +29,6 @@ namespace MelriRia.Tests
 			return (Player)typeof(AppEnvironment).GetField("player", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(AppEnvironment.instance);
 		}
 
-		internal static T Child<T>(GameObject parent, string name) where T : Component
-		{
-			GameObject go = new GameObject(name);
-			go.transform.parent = parent.transform;
-			return go.AddComponent<T>();
-		}
 
 		[Fact]
 		public void InboxGiftFetchedShownAndClaimedAddsItsCoinsOnce()

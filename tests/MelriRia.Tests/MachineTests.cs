@@ -200,8 +200,8 @@ namespace MelriRia.Tests
 		static void JackpotWinScreenPrefab()
 		{
 			JackpotWinScreen screen = Screen<JackpotWinScreen>("JackpotWinScreen");
-			screen.m_CloseButton = LobbyApp.Child<tk2dUIItem>(screen.gameObject, "Close");
-			screen.m_WinAmountLayer = LobbyApp.Child<tk2dTextMesh>(screen.gameObject, "Win");
+			screen.m_CloseButton = FirstScene.Child<tk2dUIItem>(screen.gameObject, "Close");
+			screen.m_WinAmountLayer = FirstScene.Child<tk2dTextMesh>(screen.gameObject, "Win");
 			EngineLoop.RegisterPrefab(FirstScene.MACHINE + "/JackpotWinScreen", screen.gameObject);
 		}
 
@@ -246,7 +246,7 @@ namespace MelriRia.Tests
 				jackpot.initialJackpot = 100000;
 				jackpot.jackpotRiseIntervalSeconds = 1f;
 				jackpot.jackpotRisePerTick = 100;
-			}), machineGUI => machineGUI.jackpotLabel = LobbyApp.Child<tk2dTextMesh>(machineGUI.gameObject, "Jackpot"));
+			}), machineGUI => machineGUI.jackpotLabel = FirstScene.Child<tk2dTextMesh>(machineGUI.gameObject, "Jackpot"));
 			JackpotWinScreenPrefab();
 			EngineLoop.RunSeconds(1f);
 			long risen = Number(gui.jackpotLabel);
@@ -265,14 +265,14 @@ namespace MelriRia.Tests
 			root.SetActive(false);
 			ProgressiveJackpotsGUI bar = root.AddComponent<ProgressiveJackpotsGUI>();
 			Func<eJackpotType, GameObject> item = type => {
-				ProgressiveJackpItem it = LobbyApp.Child<ProgressiveJackpItem>(root, type.ToString());
+				ProgressiveJackpItem it = FirstScene.Child<ProgressiveJackpItem>(root, type.ToString());
 				it.m_JackpotType = type;
-				it.indecation = LobbyApp.Child<tk2dSprite>(it.gameObject, "Qualified").gameObject;
-				it.unqualified = LobbyApp.Child<tk2dSprite>(it.gameObject, "Unqualified").gameObject;
-				it.qualifiedBanner = LobbyApp.Child<tk2dSprite>(it.gameObject, "QualifiedBanner").gameObject;
-				it.unqualifiedBanner = LobbyApp.Child<tk2dSprite>(it.gameObject, "UnqualifiedBanner").gameObject;
-				it.amountGameObject = LobbyApp.Child<tk2dTextMesh>(it.gameObject, "Amount").gameObject;
-				LobbyApp.Child<tk2dUIItem>(it.gameObject, "Button");
+				it.indecation = FirstScene.Child<tk2dSprite>(it.gameObject, "Qualified").gameObject;
+				it.unqualified = FirstScene.Child<tk2dSprite>(it.gameObject, "Unqualified").gameObject;
+				it.qualifiedBanner = FirstScene.Child<tk2dSprite>(it.gameObject, "QualifiedBanner").gameObject;
+				it.unqualifiedBanner = FirstScene.Child<tk2dSprite>(it.gameObject, "UnqualifiedBanner").gameObject;
+				it.amountGameObject = FirstScene.Child<tk2dTextMesh>(it.gameObject, "Amount").gameObject;
+				FirstScene.Child<tk2dUIItem>(it.gameObject, "Button");
 				return it.gameObject;
 			};
 			bar.m_BronzeDragonGameObject = item(eJackpotType.BRONZE);
@@ -325,8 +325,8 @@ namespace MelriRia.Tests
 				settings.data.fiveOfAKindPrefabName = "FiveOfAKind";
 			}));
 			FiveOfAKindScreenController screen = Screen<FiveOfAKindScreenController>("FiveOfAKind");
-			screen.closeButton = LobbyApp.Child<tk2dUIItem>(screen.gameObject, "Close").gameObject;
-			screen.afterEffectsAnimationObject = LobbyApp.Child<AfterEffectAnimation>(screen.gameObject, "Animation").gameObject;
+			screen.closeButton = FirstScene.Child<tk2dUIItem>(screen.gameObject, "Close").gameObject;
+			screen.afterEffectsAnimationObject = FirstScene.Child<AfterEffectAnimation>(screen.gameObject, "Animation").gameObject;
 			EngineLoop.RegisterPrefab(FirstScene.MACHINE + "/FiveOfAKind", screen.gameObject);
 			bool shown = false, ended = false;
 			view.onSpinEnd += () => ended = true;

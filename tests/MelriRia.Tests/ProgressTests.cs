@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using MelriRia;
 using UnityEngine;
+using MelriRia.Example;
 using Xunit;
+using static MelriRia.Example.FirstScene;
 
 namespace MelriRia.Tests
 {
@@ -41,12 +43,6 @@ namespace MelriRia.Tests
 			return config;
 		}
 
-		public static T Child<T>(GameObject parent, string name) where T : Component
-		{
-			GameObject go = new GameObject(name);
-			go.transform.parent = parent.transform;
-			return go.AddComponent<T>();
-		}
 
 		/// <summary>The lobby stage prefab: LobbyStageSettings, Lobby and the plain LobbyGUI with its collect button.</summary>
 		public static GameObject LobbyPrefab(Action<LobbyStageSettings> settings = null)
@@ -120,10 +116,6 @@ namespace MelriRia.Tests
 	{
 		static long SavedBalance { get { return PlayerPreferencesWriter.GetLong(GameData.BALANCE_ENTRY_TAG); } }
 
-		static void Set(object component, string field, object value)
-		{
-			component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(component, value);
-		}
 
 		/// <summary>The lobby's daily bonus (prefab "DailyBonusScreen"): the wheel with one slice, its spin/skip buttons and the reward screen.</summary>
 		static void DailyBonus(LobbyStageSettings settings)
@@ -134,9 +126,9 @@ namespace MelriRia.Tests
 			reward.AddComponent<Screen>();
 			PandaDailyBonusRewardScreen rewardScreen = reward.AddComponent<PandaDailyBonusRewardScreen>();
 			foreach (string text in new[] { "m_FriendsBonusGameObject", "m_DaysBonusGameObject", "m_SpinBonusGameObject", "m_TotalRewardGameOject" })
-				Set(rewardScreen, text, LobbyApp.Child<tk2dTextMesh>(reward, text).gameObject);
-			Set(rewardScreen, "m_CollectButton", LobbyApp.Child<tk2dUIItem>(reward, "Collect"));
-			Set(rewardScreen, "m_CloseButton", LobbyApp.Child<tk2dUIItem>(reward, "Close"));
+				Serialized(rewardScreen, text, FirstScene.Child<tk2dTextMesh>(reward, text).gameObject);
+			Serialized(rewardScreen, "m_CollectButton", FirstScene.Child<tk2dUIItem>(reward, "Collect"));
+			Serialized(rewardScreen, "m_CloseButton", FirstScene.Child<tk2dUIItem>(reward, "Close"));
 			EngineLoop.RegisterPrefab("DailyBonusReward", reward);
 
 			GameObject root = new GameObject("DailyBonusScreen");
@@ -144,21 +136,21 @@ namespace MelriRia.Tests
 			root.AddComponent<Screen>();
 			PandaDailyBonusWheel wheel = root.AddComponent<PandaDailyBonusWheel>();
 			PandaDailyBonusGUI gui = root.AddComponent<PandaDailyBonusGUI>();
-			Set(wheel, "m_PandaDailyBonusGUI", gui);
-			Set(wheel, "m_DailyBonusPrizes", new[] { new DailyBonusItem() });
-			Screen wheelScreen = LobbyApp.Child<Screen>(root, "Wheel");
+			Serialized(wheel, "m_PandaDailyBonusGUI", gui);
+			Serialized(wheel, "m_DailyBonusPrizes", new[] { new DailyBonusItem() });
+			Screen wheelScreen = FirstScene.Child<Screen>(root, "Wheel");
 			PandaDailyBonusWheelDisplayer displayer = wheelScreen.gameObject.AddComponent<PandaDailyBonusWheelDisplayer>();
-			Set(displayer, "m_WheelGameObject", wheelScreen.gameObject);
-			displayer.m_prizesTextGameObject = new[] { LobbyApp.Child<TMPro.TextMeshPro>(root, "Prize").gameObject };
-			Set(gui, "m_PandaDailyBonusWheelDisplayer", displayer);
-			Set(gui, "m_SpinWheelScreen", wheelScreen);
-			Set(gui, "m_DaysDisplay", new PandaDailyBonusDayDisplay[0]);
-			Set(gui, "m_FacebookFriends", new PandaDailyBonusFBPlayer[0]);
+			Serialized(displayer, "m_WheelGameObject", wheelScreen.gameObject);
+			displayer.m_prizesTextGameObject = new[] { FirstScene.Child<TMPro.TextMeshPro>(root, "Prize").gameObject };
+			Serialized(gui, "m_PandaDailyBonusWheelDisplayer", displayer);
+			Serialized(gui, "m_SpinWheelScreen", wheelScreen);
+			Serialized(gui, "m_DaysDisplay", new PandaDailyBonusDayDisplay[0]);
+			Serialized(gui, "m_FacebookFriends", new PandaDailyBonusFBPlayer[0]);
 			foreach (string node in new[] { "m_NoInternetConnection", "m_InviteFriends", "m_NoFBConnection" })
-				Set(gui, node, LobbyApp.Child<Transform>(root, node).gameObject);
+				Serialized(gui, node, FirstScene.Child<Transform>(root, node).gameObject);
 			foreach (string button in new[] { "m_SkipButton", "m_SpinButton", "m_InviteButton", "m_ConnectButton" })
-				Set(gui, button, LobbyApp.Child<tk2dUIItem>(root, button));
-			Set(gui, "m_RewardScreen", reward);
+				Serialized(gui, button, FirstScene.Child<tk2dUIItem>(root, button));
+			Serialized(gui, "m_RewardScreen", reward);
 			EngineLoop.RegisterPrefab("DailyBonusScreen", root);
 		}
 
@@ -242,11 +234,11 @@ namespace MelriRia.Tests
 			GameObject popupPrefab = new GameObject("MachineLockedPopup");
 			popupPrefab.SetActive(false);
 			popupPrefab.AddComponent<Animator>();
-			popupPrefab.AddComponent<TurboSlotsLobbyMachineLockedPopup>()._textMesh = LobbyApp.Child<tk2dTextMesh>(popupPrefab, "Text");
+			popupPrefab.AddComponent<TurboSlotsLobbyMachineLockedPopup>()._textMesh = FirstScene.Child<tk2dTextMesh>(popupPrefab, "Text");
 			EngineLoop.RegisterPrefab("MachineLockedPopup", popupPrefab);
 			lobbyPrefab._machineLockedPopupPrefab = popupPrefab;
 			TurboSlotsLobbyMachineButton buttonPrefab = lobbyPrefab.GetComponentsInChildren<TurboSlotsLobbyMachineButton>(true)[0];
-			buttonPrefab.buttonCenterPlaceholder = LobbyApp.Child<Transform>(buttonPrefab.gameObject, "Center").gameObject;
+			buttonPrefab.buttonCenterPlaceholder = FirstScene.Child<Transform>(buttonPrefab.gameObject, "Center").gameObject;
 			EngineLoop.RunSeconds(3f);
 
 			TurboSlotsLobbyMachineButton button = UnityEngine.Object.FindObjectOfType<TurboSlotsLobbyMachineButton>();
@@ -368,12 +360,12 @@ namespace MelriRia.Tests
 			bets.buttonList = new PandaPreviewScreenButton[4];
 			for (int i = 0; i <= 4; i++)
 			{
-				PandaPreviewScreenButton button = LobbyApp.Child<PandaPreviewScreenButton>(list, "Bet" + i);
+				PandaPreviewScreenButton button = FirstScene.Child<PandaPreviewScreenButton>(list, "Bet" + i);
 				button.buttonSprite = button.gameObject.AddComponent<tk2dSprite>();
-				button.coinSprite = LobbyApp.Child<tk2dSprite>(button.gameObject, "Coin");
+				button.coinSprite = FirstScene.Child<tk2dSprite>(button.gameObject, "Coin");
 				button.m_UiItem = button.gameObject.AddComponent<tk2dUIItem>();
-				Set(button, "m_TextObject", LobbyApp.Child<tk2dTextMesh>(button.gameObject, "Text").gameObject);
-				Set(button, "m_BetTextObject", LobbyApp.Child<tk2dTextMesh>(button.gameObject, "BetText").gameObject);
+				Serialized(button, "m_TextObject", FirstScene.Child<tk2dTextMesh>(button.gameObject, "Text").gameObject);
+				Serialized(button, "m_BetTextObject", FirstScene.Child<tk2dTextMesh>(button.gameObject, "BetText").gameObject);
 				if (i < 4) bets.buttonList[i] = button; else bets.lastBetButton = button;
 			}
 			EngineLoop.RegisterPrefab("PreviewScreenBets", list);
@@ -381,11 +373,11 @@ namespace MelriRia.Tests
 			GameObject root = new GameObject("PreviewScreen");
 			root.SetActive(false);
 			root.AddComponent<Screen>();
-			root.AddComponent<Popup>().closeButton = LobbyApp.Child<tk2dUIItem>(root, "Close");
+			root.AddComponent<Popup>().closeButton = FirstScene.Child<tk2dUIItem>(root, "Close");
 			PandaPreviewScreen preview = root.AddComponent<PandaPreviewScreen>();
-			Set(preview, "m_ButtonsHolder", LobbyApp.Child<Transform>(root, "Buttons").gameObject);
-			Set(preview, "m_MachineDescriptionHolder", LobbyApp.Child<Transform>(root, "Description").gameObject);
-			Set(preview, "m_DefaultButtonListPrefab", bets);
+			Serialized(preview, "m_ButtonsHolder", FirstScene.Child<Transform>(root, "Buttons").gameObject);
+			Serialized(preview, "m_MachineDescriptionHolder", FirstScene.Child<Transform>(root, "Description").gameObject);
+			Serialized(preview, "m_DefaultButtonListPrefab", bets);
 			EngineLoop.RegisterPrefab(MelriRia.Example.FirstScene.LOBBY + "/PreviewScreen", root);
 
 			GameObject description = new GameObject("MachineDescription");

@@ -4,13 +4,12 @@ using MelriRia;
 using MelriRia.Example;
 using UnityEngine;
 using Xunit;
+using static MelriRia.Example.FirstScene;
 
 namespace MelriRia.Tests
 {
 	public class SettingsLocalisationTests : EngineTest
 	{
-		static T Child<T>(GameObject parent, string name) where T : Component { return InboxPromotionTests.Child<T>(parent, name); }
-
 		/// <summary>The lobby's settings screen: mute, support and close buttons and the version label.</summary>
 		static void SettingsPrefab()
 		{

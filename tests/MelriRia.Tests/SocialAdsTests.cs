@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using MelriRia;
 using UnityEngine;
+using MelriRia.Example;
 using Xunit;
+using static MelriRia.Example.FirstScene;
 
 namespace MelriRia.Tests
 {
@@ -22,9 +24,9 @@ namespace MelriRia.Tests
 			LobbyApp.LobbyPrefab(s => s.hasFacebookConnect = true);
 			GameObject prefab = Prefab("FacebookConnectRewardScreen", typeof(FacebookConnectRewardScreen));
 			FacebookConnectRewardScreen offer = prefab.GetComponent<FacebookConnectRewardScreen>();
-			offer.connectButton = InboxPromotionTests.Child<tk2dUIItem>(prefab, "Connect");
-			offer.closeButton = InboxPromotionTests.Child<tk2dUIItem>(prefab, "Close");
-			offer.rewardTextObject = InboxPromotionTests.Child<tk2dTextMesh>(prefab, "Reward").gameObject;
+			offer.connectButton = FirstScene.Child<tk2dUIItem>(prefab, "Connect");
+			offer.closeButton = FirstScene.Child<tk2dUIItem>(prefab, "Close");
+			offer.rewardTextObject = FirstScene.Child<tk2dTextMesh>(prefab, "Reward").gameObject;
 			Lobby lobby = LobbyApp.Start();
 			Player player = InboxPromotionTests.AppPlayer();
 			long before = player.getBalance();
@@ -122,12 +124,12 @@ namespace MelriRia.Tests
 			LobbyApp.LobbyPrefab();
 			GameObject prefab = Prefab("VideoPromoScreen", typeof(BoxCollider), typeof(Screen), typeof(VideoPromoScreen));
 			VideoPromoScreen promo = prefab.GetComponent<VideoPromoScreen>();
-			Set(promo, "m_PromoImageRenderer", InboxPromotionTests.Child<SpriteRenderer>(prefab, "Image"));
-			Set(promo, "m_VideoBtn", InboxPromotionTests.Child<tk2dUIItem>(prefab, "Watch"));
-			Set(promo, "m_CoinsTextObject", InboxPromotionTests.Child<tk2dTextMesh>(prefab, "Coins").gameObject);
-			Set(promo, "m_CoinsSprite", InboxPromotionTests.Child<SpriteRenderer>(prefab, "CoinsIcon").gameObject);
-			Set(promo, "m_GemsTextObject", InboxPromotionTests.Child<tk2dTextMesh>(prefab, "Gems").gameObject);
-			Set(promo, "m_GemsSprite", InboxPromotionTests.Child<SpriteRenderer>(prefab, "GemsIcon").gameObject);
+			Serialized(promo, "m_PromoImageRenderer", FirstScene.Child<SpriteRenderer>(prefab, "Image"));
+			Serialized(promo, "m_VideoBtn", FirstScene.Child<tk2dUIItem>(prefab, "Watch"));
+			Serialized(promo, "m_CoinsTextObject", FirstScene.Child<tk2dTextMesh>(prefab, "Coins").gameObject);
+			Serialized(promo, "m_CoinsSprite", FirstScene.Child<SpriteRenderer>(prefab, "CoinsIcon").gameObject);
+			Serialized(promo, "m_GemsTextObject", FirstScene.Child<tk2dTextMesh>(prefab, "Gems").gameObject);
+			Serialized(promo, "m_GemsSprite", FirstScene.Child<SpriteRenderer>(prefab, "GemsIcon").gameObject);
 			ChartboostSDK.Chartboost.HaveRewardedVideoForTest();
 			Server.QueueReply("getpromotionbyplacement.php", "{\"success\":true,\"promotion\":\"video_promotion\",\"promotion_data\":{\"success\":true,\"saleid\":\"video1\",\"image\":\""
 				+ Server.HostFile("promo/video.png", InboxPromotionTests.Png(400, 300)) + "\",\"pack\":{\"coin_reward\":750,\"gem_reward\":0,\"displayCoinsNumber\":true}}}");
@@ -164,8 +166,8 @@ namespace MelriRia.Tests
 			camera.AddComponent<Camera>();
 			GameObject prefab = Prefab("IconSlider", typeof(AdSlider));
 			AdSlider slider = prefab.GetComponent<AdSlider>();
-			slider.btn_icon = InboxPromotionTests.Child<tk2dUIItem>(prefab, "Button");
-			slider.s_icon = InboxPromotionTests.Child<SpriteRenderer>(prefab, "Icon").gameObject;
+			slider.btn_icon = FirstScene.Child<tk2dUIItem>(prefab, "Button");
+			slider.s_icon = FirstScene.Child<SpriteRenderer>(prefab, "Icon").gameObject;
 			slider.s_icon.AddComponent<BoxCollider>();
 			Server.QueueReply("getSlidingAd.php", "{\"ads\":[{\"ad_image_url\":\"" + Server.HostFile("ads/slide.png", InboxPromotionTests.Png(100, 50))
 				+ "\",\"ad_url\":\"http://example.org/slide\",\"ad_duration\":\"4\"}]}");
@@ -200,20 +202,20 @@ namespace MelriRia.Tests
 			LobbyApp.LobbyPrefab(s => s.hasSpecialLobbySettingsScreen = true);
 			GameObject prefab = Prefab("LobbySettingsScreen", typeof(Screen), typeof(ControlableSettingsScreen));
 			ControlableSettingsScreen settings = prefab.GetComponent<ControlableSettingsScreen>();
-			settings.supportButton = InboxPromotionTests.Child<tk2dUIItem>(prefab, "Support");
-			settings.closeButton = InboxPromotionTests.Child<tk2dUIItem>(prefab, "Close");
+			settings.supportButton = FirstScene.Child<tk2dUIItem>(prefab, "Support");
+			settings.closeButton = FirstScene.Child<tk2dUIItem>(prefab, "Close");
 			foreach (string name in new[] { "Notifications", "Facebook" })
 			{
-				tk2dUIItem toggle = InboxPromotionTests.Child<tk2dUIItem>(prefab, name);
-				InboxPromotionTests.Child<tk2dSprite>(toggle.gameObject, "Sprite");
-				InboxPromotionTests.Child<tk2dTextMesh>(toggle.gameObject, "Text");
+				tk2dUIItem toggle = FirstScene.Child<tk2dUIItem>(prefab, name);
+				FirstScene.Child<tk2dSprite>(toggle.gameObject, "Sprite");
+				FirstScene.Child<tk2dTextMesh>(toggle.gameObject, "Text");
 				if (name == "Notifications") settings.toggleNotificationButton = toggle; else settings.toggleFacebookButton = toggle;
 			}
 			settings.FBButtonObject = settings.toggleFacebookButton.gameObject;
-			settings.versionLabelInvisibleButton = InboxPromotionTests.Child<tk2dTextMesh>(prefab, "VersionTaps");
-			settings.versionTextObject = InboxPromotionTests.Child<TMPro.TextMeshPro>(prefab, "Version").gameObject;
-			settings.musicSlider = InboxPromotionTests.Child<tk2dUIScrollbar>(prefab, "Music");
-			settings.effectsSlider = InboxPromotionTests.Child<tk2dUIScrollbar>(prefab, "Effects");
+			settings.versionLabelInvisibleButton = FirstScene.Child<tk2dTextMesh>(prefab, "VersionTaps");
+			settings.versionTextObject = FirstScene.Child<TMPro.TextMeshPro>(prefab, "Version").gameObject;
+			settings.musicSlider = FirstScene.Child<tk2dUIScrollbar>(prefab, "Music");
+			settings.effectsSlider = FirstScene.Child<tk2dUIScrollbar>(prefab, "Effects");
 			new GameObject("OneSignalHelper").AddComponent<OneSignalHelper>();
 			Lobby lobby = LobbyApp.Start();
 			Player player = InboxPromotionTests.AppPlayer();
@@ -286,7 +288,7 @@ namespace MelriRia.Tests
 			Lobby lobby = root.AddComponent<Lobby>();
 			VegasSlotsLobby vegas = root.AddComponent<VegasSlotsLobby>();
 			lobby.lobbyGUI = gui;
-			Set(vegas, "m_GUI", gui);
+			Serialized(vegas, "m_GUI", gui);
 			gui.m_Pages = new GameObject[3];
 			for (int i = 0; i < 3; i++)
 			{
@@ -294,9 +296,9 @@ namespace MelriRia.Tests
 				gui.m_Pages[i].SetActive(false);
 				EngineLoop.RegisterPrefab("VegasPage" + i, gui.m_Pages[i]);
 			}
-			gui.m_PageIndicator = new[] { LobbyApp.Child<tk2dSprite>(gui.gameObject, "Indicator").gameObject };
-			gui.dropDownMenu = Fill(LobbyApp.Child<VegasSlotsSettingsDropDownMenu>(gui.gameObject, "Menu"));
-			gui.collectButton = Fill(LobbyApp.Child<VegasSlotsCollectButton>(gui.gameObject, "Collect"));
+			gui.m_PageIndicator = new[] { FirstScene.Child<tk2dSprite>(gui.gameObject, "Indicator").gameObject };
+			gui.dropDownMenu = Fill(FirstScene.Child<VegasSlotsSettingsDropDownMenu>(gui.gameObject, "Menu"));
+			gui.collectButton = Fill(FirstScene.Child<VegasSlotsCollectButton>(gui.gameObject, "Collect"));
 			gui.gameObject.AddComponent<InstantInOutAnimation>();
 			Fill(gui);
 			gui.inboxButton.AddComponent<tk2dUIItem>();
@@ -315,7 +317,7 @@ namespace MelriRia.Tests
 					if (f.FieldType.IsArray)
 						f.SetValue(component, System.Array.CreateInstance(f.FieldType.GetElementType(), 0));
 					else if (f.FieldType == typeof(GameObject))
-						f.SetValue(component, LobbyApp.Child<tk2dTextMesh>(component.gameObject, f.Name).gameObject);
+						f.SetValue(component, FirstScene.Child<tk2dTextMesh>(component.gameObject, f.Name).gameObject);
 					else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && (f.FieldType.Namespace == "UnityEngine" || f.FieldType.Namespace == "TMPro" || f.FieldType.Name.StartsWith("tk2d")))
 					{
 						Component child = new GameObject(f.Name).AddComponent(f.FieldType);
@@ -328,11 +330,6 @@ namespace MelriRia.Tests
 			return component;
 		}
 
-		/// <summary>Sets a private [SerializeField] field, as Unity does when it loads the prefab.</summary>
-		static void Set(object target, string field, object value)
-		{
-			target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
-		}
 
 		static Dictionary<string, string> Received(string eventTag, string deviceId)
 		{

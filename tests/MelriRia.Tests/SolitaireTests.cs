@@ -3,6 +3,7 @@ using System.Linq;
 using MelriRia;
 using UnityEngine;
 using Xunit;
+using static MelriRia.Example.FirstScene;
 
 namespace MelriRia.Tests
 {
@@ -38,21 +39,12 @@ namespace MelriRia.Tests
 			sound.AddComponent<SoundManager>().secondarySource = Child<AudioSource>(sound, "secondary");
 			sound.SetActive(true);
 		}
-
-		public static T Child<T>(GameObject parent, string name) where T : Component
-		{
-			GameObject go = new GameObject(name);
-			go.transform.parent = parent.transform;
-			return go.AddComponent<T>();
-		}
 	}
 
 	public class SolitaireTests : EngineTest
 	{
 		Solitaire game;
 		SolitaireDisplayer view;
-
-		static T Child<T>(GameObject parent, string name) where T : Component { return CardHost.Child<T>(parent, name); }
 
 		/// <summary>The solitaire stage as its scene holds it (blank art), with the given number of tableau piles; spread > 0 lays the piles out that far apart (from x = spread) with cards of 60 x 90 colliders, so that drops find them.</summary>
 		void Open(int piles = 7, float spread = 0)

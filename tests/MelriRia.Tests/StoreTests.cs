@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using MelriRia;
 using UnityEngine;
+using MelriRia.Example;
 using Xunit;
 
 namespace MelriRia.Tests
@@ -36,7 +37,7 @@ namespace MelriRia.Tests
 
 		static tk2dTextMesh Text(GameObject parent, string name)
 		{
-			return LobbyApp.Child<tk2dTextMesh>(parent, name);
+			return FirstScene.Child<tk2dTextMesh>(parent, name);
 		}
 
 		/// <summary>The lobby started with the regular coin store, the loading screen and the alert dialog as code-built prefabs.</summary>
@@ -51,8 +52,8 @@ namespace MelriRia.Tests
 
 			GameObject alert = Prefab("Alert", typeof(Screen), typeof(Dialog));
 			Dialog dialog = alert.GetComponent<Dialog>();
-			dialog.button1 = LobbyApp.Child<tk2dUIItem>(alert, "b1");
-			dialog.button2 = LobbyApp.Child<tk2dUIItem>(alert, "b2");
+			dialog.button1 = FirstScene.Child<tk2dUIItem>(alert, "b1");
+			dialog.button2 = FirstScene.Child<tk2dUIItem>(alert, "b2");
 			dialog.button1TextObject = Text(alert, "t1").gameObject;
 			dialog.button2TextObject = Text(alert, "t2").gameObject;
 			dialog.messageTextObject = Text(alert, "message").gameObject;
@@ -60,12 +61,12 @@ namespace MelriRia.Tests
 			GameObject store = Prefab("CoinStoreScreen", typeof(Screen), typeof(CoinStoreScreen), typeof(CoinStoreCollectComponent));
 			CoinStoreScreen screen = store.GetComponent<CoinStoreScreen>();
 			CoinStoreCollectComponent collect = store.GetComponent<CoinStoreCollectComponent>();
-			collect.collectButton = LobbyApp.Child<tk2dUIItem>(store, "collect");
+			collect.collectButton = FirstScene.Child<tk2dUIItem>(store, "collect");
 			collect.amountText = Text(store, "amount");
 			collect.readyIndication = Child(store, "ready");
 			collect.firstBonusIndication = Child(store, "first");
-			screen.closeButton = LobbyApp.Child<tk2dUIItem>(store, "close");
-			screen.buyButton = LobbyApp.Child<tk2dUIItem>(store, "buy");
+			screen.closeButton = FirstScene.Child<tk2dUIItem>(store, "close");
+			screen.buyButton = FirstScene.Child<tk2dUIItem>(store, "buy");
 			screen.coinPackButtons = new tk2dUIItem[3];
 			for (int i = 0; i < 3; i++)
 			{
@@ -204,9 +205,9 @@ namespace MelriRia.Tests
 			new GameObject("camera") { tag = "MainCamera" }.AddComponent<Camera>();
 			GameObject prefab = Prefab("SlidingOfferScreen", typeof(BoxCollider), typeof(tk2dUIItem), typeof(SlidingOffer));
 			SlidingOffer offer = prefab.GetComponent<SlidingOffer>();
-			offer.sliderGraphics = LobbyApp.Child<SpriteRenderer>(prefab, "Graphics").gameObject;
-			offer.sliderButton = LobbyApp.Child<tk2dUIItem>(prefab, "Tab").gameObject;
-			offer.OfferButton = LobbyApp.Child<tk2dUIItem>(prefab, "Offer").gameObject;
+			offer.sliderGraphics = FirstScene.Child<SpriteRenderer>(prefab, "Graphics").gameObject;
+			offer.sliderButton = FirstScene.Child<tk2dUIItem>(prefab, "Tab").gameObject;
+			offer.OfferButton = FirstScene.Child<tk2dUIItem>(prefab, "Offer").gameObject;
 			player = OpenMachineWithTooFewCoins();
 			Server.QueueReply("getpromotionbyplacement.php", "{\"success\":true,\"promotion\":\"slider_pack_promotion\",\"promotion_data\":{\"success\":true,\"saleid\":\"slide1\","
 				+ "\"pack\":{\"coinPackTag\":\"sliderpack\",\"dollars\":1.99,\"coins\":10000,\"freeCoins\":2000},\"image\":\"" + Server.HostFile("store/slider.png", InboxPromotionTests.Png(300, 100)) + "\"}}");
@@ -238,10 +239,10 @@ namespace MelriRia.Tests
 		{
 			GameObject prefab = Prefab("DynamicNoMoreCoins", typeof(Screen), typeof(DynamicNoMoreCoinsScreen));
 			DynamicNoMoreCoinsScreen screen = prefab.GetComponent<DynamicNoMoreCoinsScreen>();
-			screen.backgroundObject = LobbyApp.Child<SpriteRenderer>(prefab, "Background").gameObject;
-			screen.closeButtonObject = LobbyApp.Child<tk2dUIItem>(prefab, "Close").gameObject;
-			screen.coinsAmountText = LobbyApp.Child<TMPro.TextMeshPro>(prefab, "Coins");
-			screen.priceText = LobbyApp.Child<TMPro.TextMeshPro>(prefab, "Price");
+			screen.backgroundObject = FirstScene.Child<SpriteRenderer>(prefab, "Background").gameObject;
+			screen.closeButtonObject = FirstScene.Child<tk2dUIItem>(prefab, "Close").gameObject;
+			screen.coinsAmountText = FirstScene.Child<TMPro.TextMeshPro>(prefab, "Coins");
+			screen.priceText = FirstScene.Child<TMPro.TextMeshPro>(prefab, "Price");
 			screen.UIItemPrefab = Prefab("HitArea", typeof(BoxCollider), typeof(tk2dUIItem));
 			Server.QueueReply("getdynamicnomorecoins.php", "{\"success\":true,\"saleid\":\"nmc1\",\"showCoinsAmountText\":true,\"image\":\"" + Server.HostFile("store/nomorecoins.png", InboxPromotionTests.Png(600, 480))
 				+ "\",\"packs\":[{\"coinPackTag\":\"nomorecoinsoffer\",\"dollars\":1.99,\"coins\":10000,\"freeCoins\":0},{\"coinPackTag\":\"nomorecoinspack\",\"dollars\":9.99,\"coins\":70000,\"freeCoins\":15000,\"premiumCoins\":0}]}");

@@ -3,6 +3,7 @@ using System.Linq;
 using MelriRia;
 using UnityEngine;
 using Xunit;
+using static MelriRia.Example.FirstScene;
 
 namespace MelriRia.Tests
 {
@@ -12,8 +13,6 @@ namespace MelriRia.Tests
 		Player player;
 		VideoPokerService service;
 		VideoPokerCardController[] cards;
-
-		static T Child<T>(GameObject parent, string name) where T : Component { return CardHost.Child<T>(parent, name); }
 
 		static GameObject Button(GameObject parent, string name, bool controller = true)
 		{
