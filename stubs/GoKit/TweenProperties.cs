@@ -191,86 +191,55 @@ public class MaterialColorTweenProperty : AbstractTweenProperty
 	public override void tick(float totalElapsedTime) { _material.SetColor(_colorName, lerp(_start, _end, progress(totalElapsedTime))); }
 }
 
-public class ColorTweenProperty : AbstractTweenProperty, IGenericProperty
+/// <summary>A tween of a named property of the target (read and written by reflection), given the type's sum and interpolation.</summary>
+public abstract class GenericTweenProperty<T> : AbstractTweenProperty, IGenericProperty
 {
 	public string propertyName { get; private set; }
-	readonly Color _value;
-	Action<Color> _setter;
-	Color _start, _end;
+	readonly T _value;
+	Action<T> _setter;
+	T _start, _end;
 
-	public ColorTweenProperty(string propertyName, Color endValue, bool isRelative = false) : base(isRelative)
+	protected GenericTweenProperty(string propertyName, T endValue, bool isRelative) : base(isRelative)
 	{
 		this.propertyName = propertyName; _value = endValue;
 	}
 
-	public override bool validateTarget(object target) { _setter = GoTweenUtils.setterForProperty<Action<Color>>(target, propertyName); return _setter != null; }
+	protected abstract T add(T a, T b);
+	protected abstract T interpolate(T start, T end, float p);
+
+	public override bool validateTarget(object target) { _setter = GoTweenUtils.setterForProperty<Action<T>>(target, propertyName); return _setter != null; }
 	public override void prepareForUse()
 	{
-		var current = GoTweenUtils.getterForProperty<Func<Color>>(_ownerTween.target, propertyName)();
-		GoTweenUtils.startAndEnd(_ownerTween, _isRelative, _value, current, (a, b) => a + b, out _start, out _end);
+		var current = GoTweenUtils.getterForProperty<Func<T>>(_ownerTween.target, propertyName)();
+		GoTweenUtils.startAndEnd(_ownerTween, _isRelative, _value, current, add, out _start, out _end);
 	}
-	public override void tick(float totalElapsedTime) { _setter(lerp(_start, _end, progress(totalElapsedTime))); }
+	public override void tick(float totalElapsedTime) { _setter(interpolate(_start, _end, progress(totalElapsedTime))); }
 }
 
-public class FloatTweenProperty : AbstractTweenProperty, IGenericProperty
+public class ColorTweenProperty : GenericTweenProperty<Color>
 {
-	public string propertyName { get; private set; }
-	readonly float _value;
-	Action<float> _setter;
-	float _start, _end;
-
-	public FloatTweenProperty(string propertyName, float endValue, bool isRelative = false) : base(isRelative)
-	{
-		this.propertyName = propertyName; _value = endValue;
-	}
-
-	public override bool validateTarget(object target) { _setter = GoTweenUtils.setterForProperty<Action<float>>(target, propertyName); return _setter != null; }
-	public override void prepareForUse()
-	{
-		var current = GoTweenUtils.getterForProperty<Func<float>>(_ownerTween.target, propertyName)();
-		GoTweenUtils.startAndEnd(_ownerTween, _isRelative, _value, current, (a, b) => a + b, out _start, out _end);
-	}
-	public override void tick(float totalElapsedTime) { _setter(_start + (_end - _start) * progress(totalElapsedTime)); }
+	public ColorTweenProperty(string propertyName, Color endValue, bool isRelative = false) : base(propertyName, endValue, isRelative) { }
+	protected override Color add(Color a, Color b) { return a + b; }
+	protected override Color interpolate(Color start, Color end, float p) { return lerp(start, end, p); }
 }
 
-public class Vector2TweenProperty : AbstractTweenProperty, IGenericProperty
+public class FloatTweenProperty : GenericTweenProperty<float>
 {
-	public string propertyName { get; private set; }
-	readonly Vector2 _value;
-	Action<Vector2> _setter;
-	Vector2 _start, _end;
-
-	public Vector2TweenProperty(string propertyName, Vector2 endValue, bool isRelative = false) : base(isRelative)
-	{
-		this.propertyName = propertyName; _value = endValue;
-	}
-
-	public override bool validateTarget(object target) { _setter = GoTweenUtils.setterForProperty<Action<Vector2>>(target, propertyName); return _setter != null; }
-	public override void prepareForUse()
-	{
-		var current = GoTweenUtils.getterForProperty<Func<Vector2>>(_ownerTween.target, propertyName)();
-		GoTweenUtils.startAndEnd(_ownerTween, _isRelative, _value, current, (a, b) => a + b, out _start, out _end);
-	}
-	public override void tick(float totalElapsedTime) { _setter(_start + (_end - _start) * progress(totalElapsedTime)); }
+	public FloatTweenProperty(string propertyName, float endValue, bool isRelative = false) : base(propertyName, endValue, isRelative) { }
+	protected override float add(float a, float b) { return a + b; }
+	protected override float interpolate(float start, float end, float p) { return start + (end - start) * p; }
 }
 
-public class IntTweenProperty : AbstractTweenProperty, IGenericProperty
+public class Vector2TweenProperty : GenericTweenProperty<Vector2>
 {
-	public string propertyName { get; private set; }
-	readonly int _value;
-	Action<int> _setter;
-	int _start, _end;
+	public Vector2TweenProperty(string propertyName, Vector2 endValue, bool isRelative = false) : base(propertyName, endValue, isRelative) { }
+	protected override Vector2 add(Vector2 a, Vector2 b) { return a + b; }
+	protected override Vector2 interpolate(Vector2 start, Vector2 end, float p) { return start + (end - start) * p; }
+}
 
-	public IntTweenProperty(string propertyName, int endValue, bool isRelative = false) : base(isRelative)
-	{
-		this.propertyName = propertyName; _value = endValue;
-	}
-
-	public override bool validateTarget(object target) { _setter = GoTweenUtils.setterForProperty<Action<int>>(target, propertyName); return _setter != null; }
-	public override void prepareForUse()
-	{
-		var current = GoTweenUtils.getterForProperty<Func<int>>(_ownerTween.target, propertyName)();
-		GoTweenUtils.startAndEnd(_ownerTween, _isRelative, _value, current, (a, b) => a + b, out _start, out _end);
-	}
-	public override void tick(float totalElapsedTime) { _setter((int)Math.Round(_start + (double)(_end - _start) * progress(totalElapsedTime))); }
+public class IntTweenProperty : GenericTweenProperty<int>
+{
+	public IntTweenProperty(string propertyName, int endValue, bool isRelative = false) : base(propertyName, endValue, isRelative) { }
+	protected override int add(int a, int b) { return a + b; }
+	protected override int interpolate(int start, int end, float p) { return (int)Math.Round(start + (double)(end - start) * p); }
 }
