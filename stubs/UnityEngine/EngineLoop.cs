@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// The host's side of the engine stand-in. The example program and the tests call it; nothing in src/ does.
-    /// One frame (Step) runs, in order: the mouse as the host set it, Start of new scripts, FixedUpdate, Update, due Invokes, coroutines,
+    /// One frame (Step) runs, in order: the mouse as the host set it, Start of new scripts, FixedUpdate, the 2D physics step, Update, due Invokes, coroutines,
     /// LateUpdate, WaitForEndOfFrame coroutines, then the destructions requested during the frame.
     /// </summary>
     public static class EngineLoop
@@ -59,6 +59,7 @@ namespace UnityEngine
             Input.NextFrame();
             foreach (var mb in Snapshot()) if (mb.IsRunnable && !mb.m_Started) { mb.m_Started = true; Send(mb, "Start"); }
             foreach (var mb in Snapshot()) if (mb.IsRunnable && mb.m_Started) Send(mb, "FixedUpdate");
+            Physics2D.Simulate(Time.deltaTime);
             Coroutines.Run(Coroutines.Phase.Fixed);
             foreach (var mb in Snapshot()) if (mb.IsRunnable && mb.m_Started) Send(mb, "Update");
             MonoBehaviour.RunInvokes();
@@ -100,6 +101,7 @@ namespace UnityEngine
             s_Objects.Clear();
             s_Behaviours.Clear();
             Coroutines.Clear();
+            Physics2D.Reset();
             MonoBehaviour.ClearInvokes();
             Object.ClearPendingDestroys();
             Time.Reset();

@@ -1,4 +1,6 @@
-// Stand-in of Unity's physics (colliders, rigidbodies, joints, collisions, raycasts): holds the values set; nothing moves or collides; raycasts hit collider bounds (2D: boxes and circles).
+// Stand-in of Unity's physics (colliders, rigidbodies, joints, collisions, raycasts): 3D holds the values set; 2D bodies move by
+// gravity, forces and velocity without turning or bouncing, and overlapping box and circle bounds send the trigger and collision
+// messages; raycasts hit collider bounds (2D: boxes and circles).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -54,12 +56,27 @@ namespace UnityEngine
 
     public class Rigidbody2D : Component
     {
+        Vector2 force;
         public bool isKinematic { get; set; }
         public float mass { get; set; } = 1f;
         public Vector2 velocity { get; set; }
         public CollisionDetectionMode2D collisionDetectionMode { get; set; }
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) { }
-        public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode = ForceMode2D.Force) { }
+        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+        {
+            if (isKinematic) return;
+            if (mode == ForceMode2D.Impulse) velocity += force / mass;
+            else this.force += force;
+        }
+        // Nothing turns: the force acts as if at the centre.
+        public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode = ForceMode2D.Force) => AddForce(force, mode);
+
+        // A kinematic body keeps its velocity; a dynamic one also falls and takes the forces added since the last step.
+        internal void Integrate(float dt)
+        {
+            if (!isKinematic) velocity += (Physics2D.gravity + force / mass) * dt;
+            force = Vector2.zero;
+            transform.position += (Vector3)(velocity * dt);
+        }
     }
 
     public class Joint : Component
@@ -76,6 +93,7 @@ namespace UnityEngine
 
     public class Collision2D
     {
+        internal Collision2D(Collider2D collider) { this.collider = collider; }
         public Collider2D collider { get; }
         public GameObject gameObject => collider != null ? collider.gameObject : null;
         public ContactPoint2D[] contacts { get; } = new ContactPoint2D[0];
@@ -143,6 +161,51 @@ namespace UnityEngine
 
     public static class Physics2D
     {
+        internal static readonly Vector2 gravity = new Vector2(0f, -9.81f);
+        static HashSet<(Collider2D, Collider2D)> s_Touching = new HashSet<(Collider2D, Collider2D)>();
+
+        internal static void Reset() => s_Touching.Clear();
+
+        // One physics step after FixedUpdate: bodies move, then pairs that began or stopped overlapping get Enter or Exit
+        // (OnTrigger…2D with the other collider when either is a trigger, else OnCollision…2D); as in Unity, a pair needs a
+        // body on one side and none shared.
+        internal static void Simulate(float dt)
+        {
+            Rigidbody2D[] bodies = Object.FindObjectsOfType<Rigidbody2D>();
+            if (bodies.Length == 0 && s_Touching.Count == 0) return;
+            foreach (var body in bodies) body.Integrate(dt);
+            var colliders = new List<Collider2D>();
+            foreach (var c in Object.FindObjectsOfType<Collider2D>()) if (c.enabled && c.area.HasValue) colliders.Add(c);
+            var touching = new HashSet<(Collider2D, Collider2D)>();
+            for (int i = 0; i < colliders.Count; i++)
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Collider2D a = colliders[i], b = colliders[j];
+                    Rigidbody2D ra = a.GetComponentInParent<Rigidbody2D>(), rb = b.GetComponentInParent<Rigidbody2D>();
+                    if ((ra != null || rb != null) && ra != rb && a.area.Value.Intersects2D(b.area.Value)) touching.Add((a, b));
+                }
+            foreach (var pair in touching) if (!s_Touching.Contains(pair)) Contact(pair.Item1, pair.Item2, "Enter");
+            foreach (var pair in s_Touching) if (!touching.Contains(pair) && pair.Item1 != null && pair.Item2 != null) Contact(pair.Item1, pair.Item2, "Exit");
+            s_Touching = touching;
+        }
+
+        static bool Intersects2D(this Bounds a, Bounds b) =>
+            a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y;
+
+        static void Contact(Collider2D a, Collider2D b, string phase)
+        {
+            bool trigger = a.isTrigger || b.isTrigger;
+            Deliver(a, b, trigger ? "OnTrigger" + phase + "2D" : "OnCollision" + phase + "2D", trigger ? (object)b : new Collision2D(b));
+            Deliver(b, a, trigger ? "OnTrigger" + phase + "2D" : "OnCollision" + phase + "2D", trigger ? (object)a : new Collision2D(a));
+        }
+
+        static void Deliver(Collider2D self, Collider2D other, string message, object arg)
+        {
+            if (self == null || !self.gameObject.activeInHierarchy) return;
+            foreach (var mb in self.GetComponents<MonoBehaviour>())
+                if (mb.isActiveAndEnabled) EngineLoop.Send(mb, message, arg, true);
+        }
+
         // The first enabled box or circle collider along the ray (a zero direction: the one under the point); one containing the origin is hit at once.
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
         {
