@@ -88,15 +88,17 @@ namespace UnityEngine
 
     public struct ContactPoint2D
     {
+        internal ContactPoint2D(Vector2 point) { this.point = point; }
         public Vector2 point { get; }
     }
 
+    // One contact, at the centre of the overlap.
     public class Collision2D
     {
-        internal Collision2D(Collider2D collider) { this.collider = collider; }
+        internal Collision2D(Collider2D collider, Vector2 point) { this.collider = collider; contacts = new[] { new ContactPoint2D(point) }; }
         public Collider2D collider { get; }
         public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public ContactPoint2D[] contacts { get; } = new ContactPoint2D[0];
+        public ContactPoint2D[] contacts { get; }
     }
 
     public struct RaycastHit
@@ -195,8 +197,10 @@ namespace UnityEngine
         static void Contact(Collider2D a, Collider2D b, string phase)
         {
             bool trigger = a.isTrigger || b.isTrigger;
-            Deliver(a, b, trigger ? "OnTrigger" + phase + "2D" : "OnCollision" + phase + "2D", trigger ? (object)b : new Collision2D(b));
-            Deliver(b, a, trigger ? "OnTrigger" + phase + "2D" : "OnCollision" + phase + "2D", trigger ? (object)a : new Collision2D(a));
+            Bounds p = a.area.Value, q = b.area.Value;
+            Vector2 point = new Vector2(Mathf.Max(p.min.x, q.min.x) + Mathf.Min(p.max.x, q.max.x), Mathf.Max(p.min.y, q.min.y) + Mathf.Min(p.max.y, q.max.y)) / 2f;
+            Deliver(a, b, trigger ? "OnTrigger" + phase + "2D" : "OnCollision" + phase + "2D", trigger ? (object)b : new Collision2D(b, point));
+            Deliver(b, a, trigger ? "OnTrigger" + phase + "2D" : "OnCollision" + phase + "2D", trigger ? (object)a : new Collision2D(a, point));
         }
 
         static void Deliver(Collider2D self, Collider2D other, string message, object arg)

@@ -371,7 +371,7 @@ namespace MelriRia.Bonuses
 				{
 					queue.Enqueue(new CardData((int)entry.EntryValue, CardType.SCORE));
 				}
-				else if (entry.EntryType == BonusEntryType.EnumValue && (int)entry.EntryValue == (int)CardType.AGAIN)
+				else if (entry.EntryType == BonusEntryType.EnumValue && (int)entry.EntryValue == (int)UnlimitedLengthEnum.AGAIN)
 				{
 					queue.Enqueue(new CardData(0, CardType.AGAIN));
 				}
