@@ -176,15 +176,16 @@ namespace UnityEngine
             Rigidbody2D[] bodies = Object.FindObjectsOfType<Rigidbody2D>();
             if (bodies.Length == 0 && s_Touching.Count == 0) return;
             foreach (var body in bodies) body.Integrate(dt);
-            var colliders = new List<Collider2D>();
-            foreach (var c in Object.FindObjectsOfType<Collider2D>()) if (c.enabled && c.area.HasValue) colliders.Add(c);
+            // Each collider's bounds and body, found once per step.
+            var colliders = new List<(Collider2D collider, Bounds area, Rigidbody2D body)>();
+            foreach (var c in Object.FindObjectsOfType<Collider2D>())
+                if (c.enabled && c.area.HasValue) colliders.Add((c, c.area.Value, c.GetComponentInParent<Rigidbody2D>()));
             var touching = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
-                    Collider2D a = colliders[i], b = colliders[j];
-                    Rigidbody2D ra = a.GetComponentInParent<Rigidbody2D>(), rb = b.GetComponentInParent<Rigidbody2D>();
-                    if ((ra != null || rb != null) && ra != rb && a.area.Value.Intersects2D(b.area.Value)) touching.Add((a, b));
+                    var (a, b) = (colliders[i], colliders[j]);
+                    if ((a.body != null || b.body != null) && a.body != b.body && a.area.Intersects2D(b.area)) touching.Add((a.collider, b.collider));
                 }
             foreach (var pair in touching) if (!s_Touching.Contains(pair)) Contact(pair.Item1, pair.Item2, "Enter");
             foreach (var pair in s_Touching) if (!touching.Contains(pair) && pair.Item1 != null && pair.Item2 != null) Contact(pair.Item1, pair.Item2, "Exit");
