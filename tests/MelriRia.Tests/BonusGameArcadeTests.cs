@@ -21,7 +21,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			Camera camera = new GameObject("camera") { tag = "MainCamera" }.AddComponent<Camera>();
 			camera.orthographicSize = 600;
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(VaultController));
@@ -86,7 +85,6 @@ namespace MelriRia.Tests
 			Assert.Equal(-300f, boxNow.position.y);
 			Assert.Equal("00:00", time.text);
 			Assert.Equal(caught.ToString(), win.text);
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaidOwn(spin, balance, caught);
 		}
 
@@ -100,7 +98,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(MegaBallBonus));
 			var game = prefab.GetComponent<MegaBallBonus>();
 			game.m_BallObject = Prefab(Tag + "/ball", typeof(CircleCollider2D), typeof(Rigidbody2D));
@@ -156,7 +153,6 @@ namespace MelriRia.Tests
 			Assert.Null(endedWith);
 			FireAt("chest50", "650", "0");
 			Assert.True(EngineLoop.RunUntil(() => endedWith != null, 5));
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaidOwn(spin, balance, 650);
 		}
 	
@@ -171,7 +167,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			new GameObject("camera") { tag = "MainCamera" }.AddComponent<Camera>();
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(MonsterTruckBonusScript));
 			var game = prefab.GetComponent<MonsterTruckBonusScript>();
@@ -235,7 +230,6 @@ namespace MelriRia.Tests
 			Assert.NotNull(endedWith);
 			Assert.Equal(spin.bonusResult.bonusScore.ToString(), shown);
 			Assert.True(hit.Count >= 9);  // at least eight parts, then the hit that ends it
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaid(spin, balance);
 		}
 	
@@ -250,7 +244,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			Camera camera = new GameObject("camera") { tag = "MainCamera" }.AddComponent<Camera>();
 			camera.transform.position = new Vector3(0, 0, -100);
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(CauldronFillingBonus));
@@ -314,7 +307,6 @@ namespace MelriRia.Tests
 			Assert.Equal(score, caught.Sum(p => int.Parse(p.m_Points.text.TrimStart('+'))));
 			Assert.Equal(score.ToString(), shown);
 			Assert.Equal("cauldron3", fill.CurrentSprite.name);
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaid(spin, balance);
 		}
 
@@ -328,7 +320,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			GameObject camera = new GameObject("camera") { tag = "MainCamera" };
 			camera.AddComponent<Camera>().orthographicSize = 384;
 			camera.AddComponent<tk2dCamera>();
@@ -410,7 +401,6 @@ namespace MelriRia.Tests
 			int total = drops.Sum(t => int.Parse(t.text.TrimStart('+')));
 			Assert.True(total > 0);
 			Assert.Equal(total.ToString(), won);
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaidOwn(spin, balance, total);
 		}
 	
@@ -425,7 +415,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(PinataGameController));
 			var game = prefab.GetComponent<PinataGameController>();
 			game._pinata = Child<PinataScript>(prefab, "pinata");
@@ -485,7 +474,6 @@ namespace MelriRia.Tests
 			Assert.Equal(spin.bonusResult.bonusScore, won);
 			Assert.Same(bonus._pinata.GetComponent<SpriteRenderer>().sprite, bonus._pinata._finalStageSprite);
 			Assert.True(EngineLoop.RunUntil(() => endedWith != null, 10));
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaid(spin, balance);
 		}
 
@@ -499,7 +487,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			new GameObject("camera") { tag = "MainCamera" }.AddComponent<Camera>();
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(LuckyRainbowsController));
 			var game = prefab.GetComponent<LuckyRainbowsController>();
@@ -569,7 +556,6 @@ namespace MelriRia.Tests
 			Assert.InRange(catches, 1, 20);
 			Assert.Equal(spin.bonusResult.bonusScore, won);
 			Assert.True(EngineLoop.RunUntil(() => { Caught(); return endedWith != null; }, 10));
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaid(spin, balance);
 		}
 	
@@ -584,7 +570,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			new GameObject("camera") { tag = "MainCamera" }.AddComponent<Camera>();
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(SkeletonSmashBonus));
 			var game = prefab.GetComponent<SkeletonSmashBonus>();
@@ -653,7 +638,6 @@ namespace MelriRia.Tests
 			Assert.InRange(crushed, spin.bonusResult.bonusScore / 75 + 1, spin.bonusResult.bonusScore / 25 + 1);
 			Assert.Equal(spin.bonusResult.bonusScore.ToString(), score);
 			Assert.Equal(Tools.getNumericFormatString(spin.bonusResult.bonusScore), bonus.finalScoreTextObject.text);
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaid(spin, balance);
 		}
 
@@ -667,7 +651,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(Animator), typeof(SixCardBonus));
 			var game = prefab.GetComponent<SixCardBonus>();
 			game.animator = prefab.GetComponent<Animator>();
@@ -727,7 +710,6 @@ namespace MelriRia.Tests
 			Assert.Equal(Tools.getNumericFormatString(won), bonus.scoreText.text);
 			Assert.True(EngineLoop.RunUntil(() => endedWith != null, 10));
 			Assert.True(boards > 1);
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaid(spin, balance);
 		}
 	
@@ -742,7 +724,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			new GameObject("camera") { tag = "MainCamera" }.AddComponent<Camera>();
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(GoldenGobletBonus), typeof(GoldenGobletAnimationScript));
 			var game = prefab.GetComponent<GoldenGobletBonus>();
@@ -808,7 +789,6 @@ namespace MelriRia.Tests
 			Assert.InRange(turns, 4, 7);
 			Assert.Equal(spin.bonusResult.bonusScore.ToString(), score.text);
 			Assert.All(skulls, skull => Assert.Equal(Vector3.zero, skull.transform.localScale));
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaid(spin, balance);
 		}
 	

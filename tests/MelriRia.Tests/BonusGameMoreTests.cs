@@ -10,9 +10,10 @@ namespace MelriRia.Tests
 	/// <summary>The other bonus games played to their end by clicks or taps, started and paid as in BonusGameTests (some pay a total of their own).</summary>
 	public partial class BonusGameTests
 	{
-		/// <summary>Machine.onBonusEnded pays the score the bonus ended with as score x multiplier x bet.</summary>
+		/// <summary>No script threw during the bonus, and Machine.onBonusEnded pays the score the bonus ended with as score x multiplier x bet.</summary>
 		void AssertPaidOwn(ISpinResult spin, long balanceBefore, int total)
 		{
+			Assert.Empty(EngineLoop.Exceptions);
 			Assert.Equal(total, endedWith);
 			long win = (long)total * spin.bonusResult.bonusMultiplier * Bet;
 			Assert.Equal(win, service.addBonusToSpinResult(total).bonusResult.bonusWin);
@@ -31,7 +32,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(HighVoltageBonus));
 			var game = prefab.GetComponent<HighVoltageBonus>();
 			game.instructionScreen = Node(prefab, "instructions");
@@ -75,7 +75,6 @@ namespace MelriRia.Tests
 			Assert.Null(endedWith);
 			shown.GetComponentInChildren<tk2dUIItem>().SimulateClick();
 			Assert.True(EngineLoop.RunUntil(() => endedWith != null, 10));
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaidOwn(spin, balance, total);
 		}
 
@@ -85,7 +84,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(MoneyCountBonusController));
 			var game = prefab.GetComponent<MoneyCountBonusController>();
 			game.m_TakeWinButton = Child<tk2dUIItem>(prefab, "take");
@@ -125,7 +123,6 @@ namespace MelriRia.Tests
 			Assert.Equal("", RowText(2));
 			bonus.m_TakeWinButton.SimulateClick();
 			Assert.True(EngineLoop.RunUntil(() => endedWith != null, 10));
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaidOwn(spin, balance, counted);
 		}
 
@@ -135,7 +132,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(BubbleBonusController));
 			var game = prefab.GetComponent<BubbleBonusController>();
 			game.playButton = Child<tk2dUIItem>(prefab, "play");
@@ -181,7 +177,6 @@ namespace MelriRia.Tests
 			}
 			Assert.Equal(popped.ToString(), bonus.winText.GetComponent<TextMeshPro>().text);
 			Assert.True(EngineLoop.RunUntil(() => endedWith != null, 35));
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaidOwn(spin, balance, popped);
 		}
 
@@ -195,7 +190,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			new GameObject("camera") { tag = "MainCamera" }.AddComponent<Camera>();
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(DiscusBonus));
 			var game = prefab.GetComponent<DiscusBonus>();
@@ -264,7 +258,6 @@ namespace MelriRia.Tests
 			Assert.InRange(hits, 14, 20);
 			Assert.True(EngineLoop.RunUntil(() => endedWith != null, 15));
 			Assert.Equal(Tools.getNumericFormatString(spin.bonusResult.bonusScore), bonus.finalScoreTextObject.text);
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaid(spin, balance);
 		}
 
@@ -306,7 +299,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			GameObject prefab = TwoButtonsBuilding();
 			if (start == "emperor")
 			{
@@ -361,7 +353,6 @@ namespace MelriRia.Tests
 			Assert.Equal(spin.bonusResult.bonusScore.ToString(), bonus.scoreTextObject.GetComponent<TextMeshPro>().text);
 			Assert.True(presses >= spin.bonusResult.bonusScore / 25);
 			Assert.True(EngineLoop.RunUntil(() => endedWith != null, 10));
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaid(spin, balance);
 		}
 
@@ -371,7 +362,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(CatBonus));
 			var game = prefab.GetComponent<CatBonus>();
 			game.scoreText = Child<tk2dTextMesh>(prefab, "score");
@@ -405,7 +395,6 @@ namespace MelriRia.Tests
 			EngineLoop.RunSeconds(1.5f);
 			Assert.Equal(Tools.getNumericFormatString(won), bonus.scoreText.text);
 			Assert.True(EngineLoop.RunUntil(() => endedWith != null, 10));
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaid(spin, balance);
 		}
 
@@ -415,7 +404,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(FortuneCookies));
 			var game = prefab.GetComponent<FortuneCookies>();
 			game.scoreText = Child<tk2dTextMesh>(prefab, "score");
@@ -455,7 +443,6 @@ namespace MelriRia.Tests
 			Assert.True(won >= spin.bonusResult.bonusScore);
 			Assert.Equal(Tools.getNumericFormatString(won), bonus.scoreText.text);
 			Assert.True(EngineLoop.RunUntil(() => endedWith != null, 10));
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaid(spin, balance);
 		}
 
@@ -465,7 +452,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(TreasureHunt));
 			var game = prefab.GetComponent<TreasureHunt>();
 			game.scoreText = Child<tk2dTextMesh>(prefab, "score");
@@ -502,7 +488,6 @@ namespace MelriRia.Tests
 			Assert.Equal(spin.bonusResult.bonusScore, won);
 			Assert.Equal(Tools.getNumericFormatString(won), bonus.scoreText.text);
 			Assert.True(EngineLoop.RunUntil(() => endedWith != null, 10));
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaid(spin, balance);
 		}
 
@@ -512,7 +497,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(MultiSelectionItemBonus));
 			var game = prefab.GetComponent<MultiSelectionItemBonus>();
 			game.scoreTextObject = Child<tk2dTextMesh>(prefab, "score").gameObject;
@@ -547,7 +531,6 @@ namespace MelriRia.Tests
 			Assert.Equal(spin.bonusResult.bonusScore, won);
 			Assert.Equal(Tools.getNumericFormatString(won), bonus.scoreTextObject.GetComponent<tk2dTextMesh>().text);
 			Assert.True(EngineLoop.RunUntil(() => endedWith != null, 10));
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaid(spin, balance);
 		}
 
@@ -561,7 +544,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			new GameObject("camera") { tag = "MainCamera" }.AddComponent<Camera>();
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(MythologyBonus));
 			var game = prefab.GetComponent<MythologyBonus>();
@@ -611,7 +593,6 @@ namespace MelriRia.Tests
 			Assert.True(EngineLoop.RunUntil(() => { if (bonus != null) shown = bonus.scoreText.text; return endedWith != null; }, 25));
 			Assert.True(picks == 4 || won == spin.bonusResult.bonusScore);
 			Assert.Equal(spin.bonusResult.bonusScore.ToString(), shown);
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaid(spin, balance);
 		}
 
@@ -627,7 +608,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(PandaGameShowBonus));
 			var game = prefab.GetComponent<PandaGameShowBonus>();
 			Serialized(game, "m_TakeWinBtn", Child<tk2dUIItem>(prefab, "take"));
@@ -682,7 +662,6 @@ namespace MelriRia.Tests
 			Assert.Null(endedWith);
 			Button("collect").SimulateClick();
 			Assert.True(EngineLoop.RunUntil(() => endedWith != null, 10));
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaidOwn(spin, balance, int.Parse(ended));
 		}
 	}

@@ -51,6 +51,7 @@ namespace MelriRia.Tests
 			AnalyticsManager.sharedManager().setPlayer(player);
 			ISpinResult result = Spin();
 			Assert.True(result.hasBonus);
+			EngineLoop.Exceptions.Clear();  // from here on a script's exception fails the bonus's test (AssertPaid)
 			return result;
 		}
 
@@ -66,9 +67,10 @@ namespace MelriRia.Tests
 			return bonus;
 		}
 
-		/// <summary>Machine.onBonusEnded: the score the bonus ended with is paid as score x multiplier x bet.</summary>
+		/// <summary>No script threw during the bonus, and Machine.onBonusEnded pays the score the bonus ended with as score x multiplier x bet.</summary>
 		void AssertPaid(ISpinResult spin, long balanceBefore)
 		{
+			Assert.Empty(EngineLoop.Exceptions);
 			Assert.Equal(spin.bonusResult.bonusScore, endedWith);
 			ISpinResult paid = service.addBonusToSpinResult(endedWith.Value);
 			long win = (long)spin.bonusResult.bonusScore * spin.bonusResult.bonusMultiplier * Bet;
@@ -134,7 +136,6 @@ namespace MelriRia.Tests
 			var drawn = (FortuneFrenzyBonusResultData)spin.bonusResult.bonusResultData;
 			Assert.Equal(spin.bonusResult.bonusScore, drawn.WheelResultsList.Sum(r => r.Reward));
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(FortuneFrenzyBonusController));
 			var controller = prefab.GetComponent<FortuneFrenzyBonusController>();
 			controller.m_SpinButton = Child<tk2dUIItem>(prefab, "spin");
@@ -181,7 +182,6 @@ namespace MelriRia.Tests
 				Assert.Equal(picks.Reward.ToString(), caught.GetComponentsInChildren<TextMeshPro>().First(t => t.name == "score").text);
 			}
 			Assert.True(EngineLoop.RunUntil(() => endedWith != null, 20));
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaid(spin, balance);
 		}
 
@@ -190,7 +190,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(StopToMatchBonus));
 			var game = prefab.GetComponent<StopToMatchBonus>();
 			var pictures = new List<string> { "p0", "p1", "p2", "p3", "p4" };
@@ -240,7 +239,6 @@ namespace MelriRia.Tests
 			EngineLoop.RunSeconds(2f);
 			Assert.Equal(spin.bonusResult.bonusScore.ToString(), bonus._scoreBoard._scoreText.text);
 			Assert.True(EngineLoop.RunUntil(() => endedWith != null, 10));
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaid(spin, balance);
 		}
 
@@ -300,14 +298,12 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			EngineLoop.RegisterPrefab(Tag + "/bonus", MoneyJarBuilding());
 
 			var bonus = (MoneyJar)Display(spin);
 			tk2dTextMesh total = bonus.o_TotalScoreText;
 			Assert.InRange(PlayMoneyJar(bonus), 3, 4);
 			Assert.Equal(spin.bonusResult.bonusScore.ToString(), total.text);
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaid(spin, balance);
 		}
 
@@ -327,7 +323,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			new GameObject("camera") { tag = "MainCamera" }.AddComponent<Camera>();
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(Animator), typeof(RoulletteBonus));
 			var game = prefab.GetComponent<RoulletteBonus>();
@@ -370,7 +365,6 @@ namespace MelriRia.Tests
 			Assert.Equal(0, score % times);
 			Assert.Equal(Tools.getNumericFormatString(score / times), bonus.ScoreTextObject.GetComponent<tk2dTextMesh>().text);
 			Assert.True(EngineLoop.RunUntil(() => endedWith != null, 10));
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaid(spin, balance);
 		}
 
@@ -380,7 +374,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			new GameObject("camera").AddComponent<tk2dCamera>().gameObject.AddComponent<Camera>();
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(CutTheRopeBonusController));
 			var game = prefab.GetComponent<CutTheRopeBonusController>();
@@ -427,7 +420,6 @@ namespace MelriRia.Tests
 			Assert.True(bonus.m_winScreen.activeSelf);
 			Assert.Equal(Tools.getNumericFormatString(spin.bonusResult.bonusScore), bonus.m_winScreen.GetComponentInChildren<tk2dTextMesh>().text);
 			Assert.True(EngineLoop.RunUntil(() => endedWith != null, 10));
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaid(spin, balance);
 		}
 
@@ -439,7 +431,6 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			EngineLoop.Exceptions.Clear();
 			LoadingManager.sharedManager();  // made at the program's start; the screen shows it while a bundle loads
 			GameObject jar = MoneyJarBuilding();
 			foreach (string name in Enum.GetNames(typeof(REGULAR_BONANZA_BONUS)).Concat(Enum.GetNames(typeof(QUICK_BONANZA_BONUS))))
@@ -475,7 +466,6 @@ namespace MelriRia.Tests
 			Assert.Contains(shown.Replace("_BonusIcon", ""), Enum.GetNames(regular ? typeof(REGULAR_BONANZA_BONUS) : typeof(QUICK_BONANZA_BONUS)));
 			PlayMoneyJar(UnityEngine.Object.FindObjectOfType<MoneyJar>());
 			Assert.True(selection == null);
-			Assert.Empty(EngineLoop.Exceptions);
 			AssertPaid(spin, balance);
 		}
 
