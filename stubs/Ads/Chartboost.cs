@@ -1,6 +1,7 @@
-// Stand-in of the Chartboost SDK: nothing is ever cached; every show or cache answers at once with a NoAdFound failure,
-// except a rewarded video that a test made available (HaveRewardedVideoForTest).
+// Stand-in of the Chartboost SDK: caching a rewarded video for a location caches one at once, and showing it plays it to the
+// end (completed, then closed) and uses it up; an interstitial, or a video shown with none cached, answers at once with a NoAdFound failure.
 using System;
+using System.Collections.Generic;
 
 namespace ChartboostSDK
 {
@@ -44,27 +45,23 @@ namespace ChartboostSDK
         public static void showMoreApps(CBLocation location) { }
         public static void cacheMoreApps(CBLocation location) { }
 
-        static bool rewardedVideoForTest;
+        static readonly HashSet<string> cachedRewardedVideos = new HashSet<string>();
 
-        /// <summary>Only tests call this: one rewarded video is cached, and showing it plays it to the end (completed, then closed).</summary>
-        public static void HaveRewardedVideoForTest() { rewardedVideoForTest = true; }
-
-        public static bool hasRewardedVideo(CBLocation location) { return rewardedVideoForTest; }
+        public static bool hasRewardedVideo(CBLocation location) { return cachedRewardedVideos.Contains(location.ToString()); }
 
         public static void cacheRewardedVideo(CBLocation location)
         {
-            if (rewardedVideoForTest) { if (didCacheRewardedVideo != null) didCacheRewardedVideo(location); }
-            else if (didFailToLoadRewardedVideo != null) didFailToLoadRewardedVideo(location, CBImpressionError.NoAdFound);
+            cachedRewardedVideos.Add(location.ToString());
+            if (didCacheRewardedVideo != null) didCacheRewardedVideo(location);
         }
 
         public static void showRewardedVideo(CBLocation location)
         {
-            if (!rewardedVideoForTest)
+            if (!cachedRewardedVideos.Remove(location.ToString()))
             {
                 if (didFailToLoadRewardedVideo != null) didFailToLoadRewardedVideo(location, CBImpressionError.NoAdFound);
                 return;
             }
-            rewardedVideoForTest = false;
             if (didCompleteRewardedVideo != null) didCompleteRewardedVideo(location, 0);
             if (didCloseRewardedVideo != null) didCloseRewardedVideo(location);
         }

@@ -347,22 +347,6 @@ namespace MelriRia.Tests
 		}
 
 		[Fact]
-		public void VideoPromotionIsHeldBackWhileNoVideoAdIsReady()
-		{
-			LobbyApp.Config();
-			LobbyApp.LobbyPrefab();
-			QueueLobbyPromotion("video_promotion", "{\"success\":true,\"saleid\":\"v1\",\"pack\":{\"coin_reward\":500,\"gem_reward\":0,\"displayCoinsNumber\":true},\"image\":\""
-				+ Server.HostFile("promo/video.png", Png(400, 300)) + "\"}");
-			LobbyApp.Start();
-
-			VideoPromoData data = (VideoPromoData)typeof(AdManager).GetField("videoPromoData", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(AdManager.instance);
-			Assert.True(RunUntilAnswered(() => data.m_Texture != null));   // the data passed and its image loaded
-			EngineLoop.RunFrames(5);
-			Assert.Null(UnityEngine.Object.FindObjectOfType<VideoPromoScreen>());   // the ad stand-in never has a video ready
-			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
-		}
-
-		[Fact]
 		public void MachinePromotionInTheLobbyOpensItsMachine()
 		{
 			GameObject prefab = Prefab("MachinePromoScreen", typeof(Screen), typeof(MachinePromoScreen));

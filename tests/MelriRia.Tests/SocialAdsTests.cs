@@ -113,8 +113,8 @@ namespace MelriRia.Tests
 		}
 
 		/// <summary>
-		/// The lobby's opening placement answers a video promotion: it shows once its image is loaded and the ad network has a
-		/// video; the player's press plays it, and the reward is paid when the network reports it watched.
+		/// The lobby's opening placement answers a video promotion: it shows once its image is loaded and the game has cached a
+		/// video; the player's press plays it, and the reward is paid once, when the network reports it watched.
 		/// </summary>
 		[Fact]
 		public void RewardedVideoPromotionPaysItsCoinsWhenTheVideoIsWatched()
@@ -130,7 +130,6 @@ namespace MelriRia.Tests
 			Serialized(promo, "m_CoinsSprite", FirstScene.Child<SpriteRenderer>(prefab, "CoinsIcon").gameObject);
 			Serialized(promo, "m_GemsTextObject", FirstScene.Child<tk2dTextMesh>(prefab, "Gems").gameObject);
 			Serialized(promo, "m_GemsSprite", FirstScene.Child<SpriteRenderer>(prefab, "GemsIcon").gameObject);
-			ChartboostSDK.Chartboost.HaveRewardedVideoForTest();
 			Server.QueueReply("getpromotionbyplacement.php", "{\"success\":true,\"promotion\":\"video_promotion\",\"promotion_data\":{\"success\":true,\"saleid\":\"video1\",\"image\":\""
 				+ Server.HostFile("promo/video.png", InboxPromotionTests.Png(400, 300)) + "\",\"pack\":{\"coin_reward\":750,\"gem_reward\":0,\"displayCoinsNumber\":true}}}");
 			LobbyApp.Start();
@@ -143,6 +142,7 @@ namespace MelriRia.Tests
 			Assert.Equal(Tools.getNumericFormatString(750), shown.transform.Find("Coins").GetComponent<tk2dTextMesh>().text);
 			Assert.Equal(before, player.getBalance());
 			shown.transform.Find("Watch").GetComponent<tk2dUIItem>().SimulateClick();
+			shown.transform.Find("Watch").GetComponent<tk2dUIItem>().SimulateClick();   // a second press finds the video used up
 			EngineLoop.RunFrames(2);
 
 			Assert.Equal(before + 750, player.getBalance());

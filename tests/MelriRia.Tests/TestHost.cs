@@ -46,6 +46,7 @@ namespace MelriRia.Tests
 			((System.Collections.IDictionary)typeof(DialogManager).GetField("dialogsDictonary", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 				.GetValue(DialogManager.sharedManager())).Clear();
 			AssetBundleManager.wasDestroyed = false;
+			((System.Collections.Generic.HashSet<string>)typeof(ChartboostSDK.Chartboost).GetField("cachedRewardedVideos", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Clear();
 		}
 
 		/// <summary>This test project's folder, found from this source file so that any build output folder works.</summary>
