@@ -21,6 +21,7 @@ namespace GameServerStandIn
 	public class GameServer
 	{
 		private static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+		private static readonly byte[] BlankPicture = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAAAAAA6fptVAAAACklEQVR42mP4DwABAQEAHLCMmQAAAABJRU5ErkJggg==");   // a 1x1 white PNG
 
 		private class PlayerState
 		{
@@ -49,7 +50,7 @@ namespace GameServerStandIn
 		private readonly Dictionary<string, Queue<string>> m_Replies = new Dictionary<string, Queue<string>>();   // script -> replies queued by a test
 		private JsonObject m_Race;       // the race getinfo answers (StartRace), with playerGroupDetails built per player
 		private bool m_RaceEnded;
-		private readonly Dictionary<string, byte[]> m_Files = new Dictionary<string, byte[]>();                   // path -> body (images, bundles)
+		private readonly Dictionary<string, byte[]> m_Files = new Dictionary<string, byte[]> { ["img/blank.png"] = BlankPicture };   // path -> body (images, bundles)
 		private readonly List<Dictionary<string, string>> m_Events = new List<Dictionary<string, string>>();     // reportevent.php fields
 		private HttpListener m_Listener;
 		private Thread m_Thread;
@@ -113,7 +114,8 @@ namespace GameServerStandIn
 		/// <summary>
 		/// Starts a race: PandaRace.php getInfo answers these fields (raceID, raceType, raceMachines "A-B",
 		/// racePrizes as strings, timeLeftInSeconds, infoPollInterval, minRaceBet, maxRaceBet, raceTitle,
-		/// raceDescription) with the asking player alone on the board, holding the progress it last reported.
+		/// raceDescription) with the asking player alone on the board, holding the progress it last reported,
+		/// with a blank picture served here (img/blank.png) as picture and flag.
 		/// </summary>
 		public void StartRace(string raceJson)
 		{
@@ -407,8 +409,9 @@ namespace GameServerStandIn
 				{
 					r = m_Race.DeepClone().AsObject();
 					string[] p = player.raceProgress != null && player.raceProgress[0] == raceId ? player.raceProgress : new[] { raceId, "0", "0", "0" };
-					r["playerGroupDetails"] = new JsonArray(new JsonObject { ["race_score"] = p[1], ["player_name"] = "You", ["player_image"] = "",
-						["is_player_me"] = true, ["player_id"] = 1, ["country_link"] = "", ["total_bet"] = p[2], ["total_wins"] = p[3] });
+					string picture = m_BaseUrl + "/img/blank.png";   // the player's picture and flag
+					r["playerGroupDetails"] = new JsonArray(new JsonObject { ["race_score"] = p[1], ["player_name"] = "You", ["player_image"] = picture,
+						["is_player_me"] = true, ["player_id"] = 1, ["country_link"] = picture, ["total_bet"] = p[2], ["total_wins"] = p[3] });
 				}
 			}
 			else if (action == "update")

@@ -360,6 +360,9 @@ namespace MelriRia.Tests
 			Assert.Equal(12 * 500, race.totalBetProperty);
 			race.pollInfoManualy();   // the board shows the progress the server got
 			Assert.True(InboxPromotionTests.RunUntilAnswered(() => race.getSortedLeaderBoardDesc()[0].playerScore == wins));
+			foreach (RaceManager.PlayerInLeaderBoard row in race.getSortedLeaderBoardDesc())   // the picture and flag each leaderboard row shows
+				Assert.True(InboxPromotionTests.RunUntilAnswered(() => race.IDToSpriteDict[row.playerID].currentSprite != null && race.IDToSpriteDict[row.playerID].countrySprite != null));
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
 
 			Server.EndRace();
 			long balance = player.getBalance();

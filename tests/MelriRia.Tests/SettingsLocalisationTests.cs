@@ -1,5 +1,8 @@
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
 using MelriRia;
 using MelriRia.Example;
 using UnityEngine;
@@ -69,16 +72,21 @@ namespace MelriRia.Tests
 			CultureInfo.CurrentUICulture = new CultureInfo("en-US");
 			try
 			{
+				Dictionary<string, string> english = JsonSerializer.Deserialize<Dictionary<string, string>>(
+					File.ReadAllText(Path.Combine(EngineLoop.ResourcesFolder, "SmartLocalization", "Language.en.json")));
 				LobbyApp.Config();
 				LobbyApp.LobbyPrefab(s =>
 				{
-					tk2dTextMesh title = Child<tk2dTextMesh>(s.gameObject, "Title");
-					title.text = "Version";
-					title.gameObject.AddComponent<LocalisedText>().localisedMesh = title;
+					foreach (string key in english.Keys)   // the lobby shows each text that the English file holds
+					{
+						tk2dTextMesh text = Child<tk2dTextMesh>(s.gameObject, key);
+						text.text = key;
+						text.gameObject.AddComponent<LocalisedText>().localisedMesh = text;
+					}
 				});
 				SettingsPrefab();
 				Lobby lobby = LobbyApp.Start();
-				tk2dTextMesh shownTitle = lobby.transform.Find("Title").GetComponent<tk2dTextMesh>();
+				tk2dTextMesh shownTitle = lobby.transform.Find("Version").GetComponent<tk2dTextMesh>();
 				Assert.Equal("en", LocalizationManager.sharedManager.LoadedLanguage);
 				Assert.Equal("Version", shownTitle.text);
 
@@ -86,6 +94,9 @@ namespace MelriRia.Tests
 				EngineLoop.RunFrames(1);
 				Assert.Equal("es", LocalizationManager.sharedManager.LoadedLanguage);
 				Assert.Equal("Versión", shownTitle.text);
+				foreach (KeyValuePair<string, string> text in english)   // in Spanish: neither the English text nor its bare key, where it has words
+					if (text.Value.Any(char.IsLetter))
+						Assert.DoesNotContain(lobby.transform.Find(text.Key).GetComponent<tk2dTextMesh>().text, new[] { text.Key, text.Value });
 
 				lobby.lobbyGUI.OnSettingsPress();
 				EngineLoop.RunFrames(2);
