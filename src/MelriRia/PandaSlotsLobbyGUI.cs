@@ -93,6 +93,7 @@ namespace MelriRia
 		private void Awake()
 		{
 			_inOutAnimationController = (ILobbyInOutAnimationController)GetComponent(typeof(ILobbyInOutAnimationController));
+			_inOutAnimationController.Init(new List<PandaSlotsLobbyMachineButton>());	// none is built yet: populateMachines hands on those it shows
 			this.scrollArea.OnScroll += new Action<tk2dUIScrollableArea>(this.onScrollingAreaScroll);
 			base.CurrentTabType = eTabType.POPULAR;
 			this.machineInstantiationOriginalPoint = this.machineInstantiationPoint.transform.position;
@@ -488,6 +489,7 @@ namespace MelriRia
 			// Order matters: the dictionary must be filled before requirements, lock states and
 			// race indicators are applied, since each of those walks machineButtonsDictionary.
 			this.SetupMachineButtons(instances);
+			this._inOutAnimationController.Init(new List<PandaSlotsLobbyMachineButton>(instances));
 			this.setupMachinesUsingRequirements(listOfRequirements);
 			this.UpdateLockStates();
 			this.SetupCompetitionMachines(tabProvider.getCompetitionMachines());

@@ -19,6 +19,20 @@ namespace MelriRia.Tests
 		}
 	}
 
+	/// <summary>The Panda lobby's tabs (the lobby prefab's ITabProvider): every tab shows the given machine buttons, and nothing is fetched.</summary>
+	public class OneListTabs : MonoBehaviour, ITabProvider
+	{
+		public List<GameObject> machines;
+		public List<GameObject> getMachinesForTab(eTabType tabType) { return machines; }
+		public string[] getCompetitionMachines() { return null; }
+		public void setCompetitionMachinesManually(List<string> machinesList) { }
+		public List<string> getMachinesListForTab(eTabType tabType) { return new List<string>(); }
+		public void setupTabProvider(RaceManager raceManager, LobbyPlayerPreferencesData lobbyPlayerPrefrenceData) { }
+		public void fetchPopularMachines(IPlayer player, Action onFetchingComplete, Action onFetchingFailed) { }
+		public void overridePrefsPopularMachines() { }
+		public int getNumOfComingSoonMachinesForAllTab() { return 0; }
+	}
+
 	/// <summary>The first scene (GameConfig, ResourceManager, AppEnvironment) and a code-built lobby stage, as the program joins them.</summary>
 	static class LobbyApp
 	{
@@ -425,6 +439,99 @@ namespace MelriRia.Tests
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<MachineView>());
 			Assert.Null(UnityEngine.Object.FindObjectOfType<PandaPreviewScreen>());
 			Assert.Equal(showPreview, PlayerPreferencesWriter.GetBool(GameData.SHOW_MACHIME_PREVIEW_SCREEN_TAG));
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		/// <summary>
+		/// The Panda lobby stage: Lobby, PandaSlotsLobbyGUI (blank art) with its PandaSlotsLobbyInOutAnimationController,
+		/// and tabs showing one machine button.
+		/// </summary>
+		static void PandaLobbyPrefab(string machine)
+		{
+			GameObject button = Prefab(machine, typeof(PandaSlotsLobbyMachineButton), typeof(BlockSize), typeof(BoxCollider));
+			PandaSlotsLobbyMachineButton machineButton = button.GetComponent<PandaSlotsLobbyMachineButton>();
+			machineButton.machineName = machine;
+			machineButton.button = FirstScene.Child<tk2dUIItem>(button, "Button");
+			FirstScene.Child<tk2dSprite>(button, "Theme");
+			machineButton.machineLockLayer = FirstScene.Child<PandaSlotsLobbyMachineLockLayer>(button, "Lock");
+
+			GameObject root = new GameObject(LobbyApp.LOBBY);
+			root.SetActive(false);
+			LobbyStageSettings settings = root.AddComponent<LobbyStageSettings>();
+			settings.lobbyTag = LobbyApp.LOBBY;
+			settings.excludedPreviewScreenStages = new List<string>();
+			PandaSlotsLobbyGUI gui = root.AddComponent<PandaSlotsLobbyGUI>();   // started before Lobby, which reads what the GUI's Start sets
+			PandaSlotsLobbyInOutAnimationController animation = root.AddComponent<PandaSlotsLobbyInOutAnimationController>();
+			root.AddComponent<Lobby>().lobbyGUI = gui;
+			root.AddComponent<OneListTabs>().machines = new List<GameObject> { button };
+			foreach (string text in new[] { "balanceTextObject", "premiumBalanceTextObject", "levelLabelObject", "levelProgressLabelObject" })
+				Serialized(gui, text, FirstScene.Child<tk2dTextMesh>(root, text).gameObject);
+			foreach (string item in new[] { "openStoreButton", "openPremiumStoreButton", "settingsButton", "m_VideoPromotionBtn", "homeAllButton",
+				"popularTabButton", "allTabButton", "recentTabButton", "raceTabButton", "favoritesTabButton" })
+			{
+				tk2dUIItem uiItem = FirstScene.Child<tk2dUIItem>(root, item);
+				uiItem.gameObject.AddComponent<BoxCollider>();
+				FirstScene.Child<tk2dSprite>(uiItem.gameObject, "Sprite");
+				Serialized(gui, item, uiItem);
+			}
+			gui.levelProgress = FirstScene.Child<tk2dUIProgressBar>(root, "LevelBar");
+			gui.scrollArea = FirstScene.Child<tk2dUIScrollableArea>(root, "Scroll");
+			gui.machineInstantiationPoint = FirstScene.Child<Transform>(root, "Point").gameObject;
+			gui.machineButtonsContainer = FirstScene.Child<Transform>(root, "Machines").gameObject;
+			Serialized(gui, "raceTabDisableLayer", FirstScene.Child<Transform>(root, "RaceOff").gameObject);
+			gui.competitionInfoButtonObject = FirstScene.Child<tk2dTextMesh>(root, "Competition").gameObject;
+			gui.competitionInfoButtonObject.AddComponent<tk2dUIItem>();
+			gui.coinStoreCollectIndication = FirstScene.Child<SpriteRenderer>(root, "StoreCollect").gameObject;
+			gui.coinStoreCollectIndication.AddComponent<CoinStoreCollectIndicationAnimation>().indication = gui.coinStoreCollectIndication;
+			PandaSlotsLobbyCollectButton collect = gui.collectButton = FirstScene.Child<PandaSlotsLobbyCollectButton>(root, "Collect");
+			collect.button = FirstScene.Child<tk2dUIItem>(collect.gameObject, "Button");
+			collect.timeText = FirstScene.Child<TMPro.TextMeshPro>(collect.gameObject, "Time");
+			collect.collectSprite = FirstScene.Child<tk2dSprite>(collect.gameObject, "Sprite").gameObject;
+			collect.collectTextObject = FirstScene.Child<Transform>(collect.gameObject, "Text").gameObject;
+			collect.timerObject = FirstScene.Child<Transform>(collect.gameObject, "Timer").gameObject;
+			collect.onCollectSystem = FirstScene.Child<ParticleSystem>(collect.gameObject, "Collected");
+			collect.onCollectReadySystem = FirstScene.Child<ParticleSystem>(collect.gameObject, "Ready");
+
+			animation._backgroundObj = FirstScene.Child<Transform>(root, "Background").gameObject;
+			animation._backgroundTopImageObj = FirstScene.Child<SpriteRenderer>(root, "Top");
+			animation._backgroundBottomImageObj = FirstScene.Child<SpriteRenderer>(root, "Bottom");
+			animation._moreGamesLanternObj = FirstScene.Child<AfterEffectAnimation>(root, "Lantern");
+			animation._pandaObj = FirstScene.Child<AfterEffectAnimation>(root, "Panda");
+			animation._medal1Obj = FirstScene.Child<AfterEffectAnimation>(root, "Medal1");
+			animation._medal2Obj = FirstScene.Child<AfterEffectAnimation>(root, "Medal2");
+			animation._lanternSmoke = FirstScene.Child<ParticleSystem>(root, "Smoke");
+			animation._fortuneCookieParticles = FirstScene.Child<ParticleSystem>(root, "CookieParticles");
+			animation._fortuneCookieObj = FirstScene.Child<SpriteRenderer>(root, "Cookie");
+			animation._moreGamesText = FirstScene.Child<TMPro.TextMeshPro>(root, "MoreGames");
+			animation._moreGamesMirroredText = FirstScene.Child<TMPro.TextMeshPro>(root, "MoreGamesMirrored");
+			animation._nextChapterSignText = FirstScene.Child<TMPro.TextMeshPro>(root, "SignText");
+			animation._nextChapterSignSprite = FirstScene.Child<tk2dSprite>(root, "Sign");
+			animation._butterfly1Obj = FirstScene.Child<tk2dSprite>(root, "Butterfly1");
+			animation._butterfly2Obj = FirstScene.Child<tk2dSprite>(root, "Butterfly2");
+			animation._leftBambooObj = FirstScene.Child<tk2dCameraAnchor>(root, "LeftBamboo").gameObject;
+			animation._rightBambooObj = FirstScene.Child<tk2dCameraAnchor>(root, "RightBamboo").gameObject;
+			animation._leftBambooObj.AddComponent<SpriteRenderer>();
+			animation._rightBambooObj.AddComponent<SpriteRenderer>();
+			animation._menu = FirstScene.Child<Transform>(root, "Menu").gameObject;
+			EngineLoop.RegisterPrefab(LobbyApp.LOBBY, root);
+		}
+
+		[Fact]
+		public void PandaLobbyOpensAndLeavesThroughItsAnimationShowingItsMachineButtons()
+		{
+			LobbyApp.Config(new StageRequirements { stageName = "PandaMachine" });
+			PandaLobbyPrefab("PandaMachine");
+			Lobby lobby = LobbyApp.Start();
+			EngineLoop.RunSeconds(2f);
+			PandaSlotsLobbyMachineButton button = UnityEngine.Object.FindObjectOfType<PandaSlotsLobbyMachineButton>();
+			Assert.True(button.gameObject.activeInHierarchy);
+			Assert.Equal(Vector3.one, button.transform.localScale);   // popped out
+
+			bool left = false;
+			lobby.close(() => left = true);
+			EngineLoop.RunSeconds(1f);
+			Assert.True(left);
+			Assert.Equal(Vector3.zero, button.transform.localScale);   // popped in
 			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
 		}
 

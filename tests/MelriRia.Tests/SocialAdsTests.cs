@@ -7,14 +7,6 @@ using static MelriRia.Example.FirstScene;
 
 namespace MelriRia.Tests
 {
-	/// <summary>A lobby's enter and exit animation (the lobby prefab's part) that ends at once.</summary>
-	public class InstantInOutAnimation : MonoBehaviour, ILobbyInOutAnimationController
-	{
-		public void Init(List<PandaSlotsLobbyMachineButton> machineButtons) { }
-		public void RunStageEnterAnimationSequence(System.Action onCompletion) { onCompletion(); }
-		public void RunStageExitAnimationSequence(System.Action onCompletion) { onCompletion(); }
-	}
-
 	public class SocialAdsTests : EngineTest
 	{
 		[Fact]
@@ -299,7 +291,7 @@ namespace MelriRia.Tests
 			gui.m_PageIndicator = new[] { FirstScene.Child<tk2dSprite>(gui.gameObject, "Indicator").gameObject };
 			gui.dropDownMenu = Fill(FirstScene.Child<VegasSlotsSettingsDropDownMenu>(gui.gameObject, "Menu"));
 			gui.collectButton = Fill(FirstScene.Child<VegasSlotsCollectButton>(gui.gameObject, "Collect"));
-			gui.gameObject.AddComponent<InstantInOutAnimation>();
+			gui.gameObject.AddComponent<InstantLobbyInOutAnimationController>();
 			Fill(gui);
 			gui.inboxButton.AddComponent<tk2dUIItem>();
 			gui.coinStoreCollectIndication.AddComponent<CoinStoreCollectIndicationAnimation>().indication = gui.coinStoreCollectIndication;

@@ -23,10 +23,20 @@ namespace MelriRia.Tests
 			return item.gameObject;
 		}
 
-		/// <summary>The video poker stage as its scene holds it (blank art), for the player; its debug button set so that a draw with no card held gives a royal flush.</summary>
+		/// <summary>The video poker stage opened for the player; its debug button set so that a draw with no card held gives a royal flush.</summary>
 		void Open(string stageName)
 		{
 			player = CardHost.Managers();
+			GameObject root = Table(stageName);
+			service.setPlayer(player);
+			root.SetActive(true);
+			EngineLoop.RunFrames(2);
+			Click(service.m_DebugRoyalFlushButton, 0f);
+		}
+
+		/// <summary>The video poker stage as its scene holds it (blank art), inactive, with the prefabs it loads.</summary>
+		GameObject Table(string stageName)
+		{
 			new GameObject("camera").AddComponent<Camera>().gameObject.AddComponent<tk2dCamera>();
 			Prefab(Tools.k_coinToShootAtBalanceName);
 			GameObject alert = Prefab("Alert", typeof(BoxCollider), typeof(Screen), typeof(Dialog));
@@ -82,10 +92,40 @@ namespace MelriRia.Tests
 			service.m_levelLabel = Child<tk2dTextMesh>(root, "level").gameObject;
 			service.m_scoreLabel = Child<tk2dTextMesh>(root, "score").gameObject;
 			service.m_dealer = new GameObject("dealer");
-			service.setPlayer(player);
-			root.SetActive(true);
-			EngineLoop.RunFrames(2);
-			Click(service.m_DebugRoyalFlushButton, 0f);
+			return root;
+		}
+
+		/// <summary>The video poker lobby stage: Lobby, VideoPokerLobbyGUI with one table's button (blank art) and the lobby's InstantLobbyInOutAnimationController.</summary>
+		static void PokerLobbyPrefab(string stageName)
+		{
+			GameObject root = new GameObject(LobbyApp.LOBBY);
+			root.SetActive(false);
+			LobbyStageSettings settings = root.AddComponent<LobbyStageSettings>();
+			settings.lobbyTag = LobbyApp.LOBBY;
+			settings.excludedPreviewScreenStages = new System.Collections.Generic.List<string>();
+			VideoPokerLobbyGUI gui = root.AddComponent<VideoPokerLobbyGUI>();
+			root.AddComponent<InstantLobbyInOutAnimationController>();
+			root.AddComponent<Lobby>().lobbyGUI = gui;
+			gui.balanceTextObject = Child<TMPro.TextMeshPro>(root, "balance").gameObject;
+			gui.levelLabelObject = Child<tk2dTextMesh>(root, "level").gameObject;
+			gui.levelProgressLabelObject = Child<tk2dTextMesh>(root, "levelProgress").gameObject;
+			gui.levelProgress = Child<tk2dUIProgressBar>(root, "levelBar");
+			gui.openStoreButtonLobby = Child<tk2dUIItem>(root, "store");
+			gui.openStoreButtonTopBar = Child<tk2dUIItem>(root, "topStore");
+			gui.settingsButton = Child<tk2dUIItem>(root, "settings");
+			gui.moreGamesButton = Child<tk2dUIItem>(root, "moreGames");
+			VideoPokerLobbyCollectButton collect = gui.collectButton = Child<VideoPokerLobbyCollectButton>(root, "collect");
+			collect.button = Child<tk2dUIItem>(collect.gameObject, "button");
+			collect.timeText = Child<TMPro.TextMeshPro>(collect.gameObject, "time");
+			collect.collectSprite = Child<tk2dSprite>(collect.gameObject, "sprite").gameObject;
+			collect.collectTextObject = Child<Transform>(collect.gameObject, "text").gameObject;
+			collect.timerObject = Child<Transform>(collect.gameObject, "timer").gameObject;
+			collect.m_coin = Child<Transform>(collect.gameObject, "coin").gameObject;
+			gui.VideoPokerLobbyMachineButtonsHost = Child<Transform>(root, "tables").gameObject;
+			VideoPokerLobbyMachineButton table = Child<VideoPokerLobbyMachineButton>(gui.VideoPokerLobbyMachineButtonsHost, stageName);
+			table.machineName = stageName;
+			table.button = Button(table.gameObject, "button", false).GetComponent<tk2dUIItem>();
+			EngineLoop.RegisterPrefab(LobbyApp.LOBBY, root);
 		}
 
 		long Bet { get { return LevelComponent.getBetsUnlockedForLevel(player.getLevel())[player.getLastBetIndex()] * BetFactor; } }
@@ -190,6 +230,23 @@ namespace MelriRia.Tests
 				Assert.Equal(balance, player.getBalance());
 			}
 			Assert.True(doubled > 0 && userAces > 0 && dealerAces > 0);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void TheLobbyOpensAtStartAndAgainFromATablesHomeButton()
+		{
+			LobbyApp.Config(new StageRequirements { stageName = "jacksorbetter" });
+			EngineLoop.RegisterPrefab("jacksorbetter/jacksorbetter", Table("jacksorbetter"));
+			PokerLobbyPrefab("jacksorbetter");
+			LobbyApp.Start();
+			Assert.Empty(EngineLoop.Exceptions);
+
+			UnityEngine.Object.FindObjectOfType<VideoPokerLobbyMachineButton>().button.SimulateClick();
+			EngineLoop.RunSeconds(2f);
+			Click(UnityEngine.Object.FindObjectOfType<VideoPokerService>().m_homeButton);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<VideoPokerService>());
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<VideoPokerLobbyGUI>());
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
