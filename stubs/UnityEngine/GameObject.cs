@@ -203,10 +203,10 @@ namespace UnityEngine
             foreach (var ch in m_Transform.m_Children.ToArray()) ch.m_GameObject.Refresh();
         }
 
-        internal void DestroyComponent(Component c)
+        internal void DestroyComponent(Component c, bool destroySent = false)
         {
             var b = c as Behaviour;
-            if (b != null) { b.Refresh(false); b.SendDestroy(); }
+            if (b != null) { b.Refresh(false); if (!destroySent) b.SendDestroy(); }
             m_Components.Remove(c);
             var mb = c as MonoBehaviour;
             if (mb != null) { EngineLoop.s_Behaviours.Remove(mb); Coroutines.StopOwnedBy(mb); MonoBehaviour.CancelAllInvokes(mb); }
@@ -222,13 +222,16 @@ namespace UnityEngine
             m_ActiveSelf = false;
             Refresh();
             m_ActiveSelf = wasActive;
-            DestroyRecursive(this);
+            DestroyRecursive(this, true);
+            DestroyRecursive(this, false);
         }
 
-        static void DestroyRecursive(GameObject go)
+        // As Unity does: first OnDestroy to every script of the hierarchy while all its components are there (send), then they are removed.
+        static void DestroyRecursive(GameObject go, bool send)
         {
-            foreach (var c in go.m_Components.ToArray()) if (!(c is Transform)) go.DestroyComponent(c);
-            foreach (var ch in go.m_Transform.m_Children.ToArray()) DestroyRecursive(ch.m_GameObject);
+            foreach (var c in go.m_Components.ToArray()) if (!(c is Transform)) { if (send) (c as Behaviour)?.SendDestroy(); else go.DestroyComponent(c, true); }
+            foreach (var ch in go.m_Transform.m_Children.ToArray()) DestroyRecursive(ch.m_GameObject, send);
+            if (send) return;
             go.m_Transform.m_Destroyed = true;
             go.m_Destroyed = true;
             if (go.m_InScene) EngineLoop.s_Objects.Remove(go);

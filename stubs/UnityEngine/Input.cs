@@ -1,4 +1,4 @@
-// Stand-in of Unity's Input: the mouse is where the host puts it (SetMouse), its left button pressed or released one frame at a time (a press over a 2D collider sends OnMouseDown); one finger where the host puts it (SetTouch).
+// Stand-in of Unity's Input: the mouse is where the host puts it (SetMouse), its left button pressed or released one frame at a time (a press over a 2D collider sends OnMouseDown, then OnMouseDrag each frame it stays down and OnMouseUp on release, to the same scripts); one finger where the host puts it (SetTouch).
 namespace UnityEngine
 {
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -15,6 +15,7 @@ namespace UnityEngine
         static bool s_Held, s_Down, s_Up, s_Next;
         static bool s_Touching, s_TouchNext;
         static Touch[] s_Touches = new Touch[0];
+        static MonoBehaviour[] s_Pressed = new MonoBehaviour[0];
 
         public static Vector3 mousePosition { get; private set; }
         public static bool GetMouseButton(int button) => button == 0 && s_Held;
@@ -48,15 +49,17 @@ namespace UnityEngine
             s_Down = s_Next && !s_Held;
             s_Up = !s_Next && s_Held;
             s_Held = s_Next;
-            if (s_Down) SendMouseDown();
+            if (s_Down) s_Pressed = PressedScripts();
+            foreach (var mb in s_Pressed) if (mb.isActiveAndEnabled) EngineLoop.Send(mb, s_Down ? "OnMouseDown" : s_Held ? "OnMouseDrag" : "OnMouseUp");
+            if (!s_Held) s_Pressed = new MonoBehaviour[0];
         }
 
-        // As Unity does on a press over a collider that the main camera sees: OnMouseDown to the scripts of the 2D collider under the pointer.
-        static void SendMouseDown()
+        // As Unity does on a press over a collider that the main camera sees: the scripts of the 2D collider under the pointer get OnMouseDown, then OnMouseDrag while the button stays down and OnMouseUp on release (wherever the pointer is).
+        static MonoBehaviour[] PressedScripts()
         {
             Camera camera = Camera.main;
             RaycastHit2D hit = camera != null ? Physics2D.Raycast(camera.ScreenToWorldPoint(mousePosition), Vector2.zero) : default;
-            if (hit) foreach (var mb in hit.collider.GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) EngineLoop.Send(mb, "OnMouseDown");
+            return hit ? System.Array.FindAll(hit.collider.GetComponents<MonoBehaviour>(), mb => mb.isActiveAndEnabled) : new MonoBehaviour[0];
         }
 
         internal static void Reset()
@@ -64,6 +67,7 @@ namespace UnityEngine
             mousePosition = Vector3.zero;
             s_Held = s_Down = s_Up = s_Next = s_Touching = s_TouchNext = false;
             s_Touches = new Touch[0];
+            s_Pressed = new MonoBehaviour[0];
         }
     }
 }

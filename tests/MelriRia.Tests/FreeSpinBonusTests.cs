@@ -7,7 +7,7 @@ namespace MelriRia.Tests
 {
 	public class FreeSpinBonusTests : SlotTest
 	{
-		const SYMBOLS N1 = SYMBOLS.NORMAL_1, N2 = SYMBOLS.NORMAL_2, N3 = SYMBOLS.NORMAL_3, N7 = SYMBOLS.NORMAL_7, N8 = SYMBOLS.NORMAL_8;
+		const SYMBOLS N2 = SYMBOLS.NORMAL_2, N3 = SYMBOLS.NORMAL_3, N7 = SYMBOLS.NORMAL_7, N8 = SYMBOLS.NORMAL_8;
 		const SYMBOLS SC = SYMBOLS.SCATTER, B = SYMBOLS.BONUS, J = SYMBOLS.JACKPOT;
 
 		[Fact]
@@ -104,22 +104,6 @@ namespace MelriRia.Tests
 		{
 			Load("SLOT_FEATURES", reels);
 			Assert.Equal(tier, Spin().bigWinType);
-		}
-
-		[Fact]
-		public void GambleTakesTheBetAndAWinPaysBetTimesPayoutOverOdds()
-		{
-			Load("SLOT_FEATURES", R(N1, N1, N1, N1, N1));
-			Spin();
-			long balance = player.getBalance();
-
-			IGambleResult won = service.gamble(1f, 100);
-			Assert.Equal(200, won.winAmount);
-			Assert.Equal(balance + 100, player.getBalance());
-
-			IGambleResult lost = service.gamble(0f, 100);
-			Assert.Equal(0, lost.winAmount);
-			Assert.Equal(balance, player.getBalance());
 		}
 	}
 }

@@ -341,6 +341,119 @@ namespace MelriRia.Tests
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
+		/// <summary>
+		/// The gamble screen on blank art: a wheel of four slices and a slider of three ticks (x 0, 100 and 200); at tick
+		/// i, i + 1 slices are green, so the odds are (i + 1) / 4. The slider starts on the first tick.
+		/// </summary>
+		static void GambleScreenPrefab()
+		{
+			PandaGambleScreen screen = Screen<PandaGambleScreen>("GambleScreen");
+			GameObject go = screen.gameObject;
+			Func<string, float, GameObject> at = (name, x) => {
+				GameObject o = new GameObject(name);
+				o.transform.parent = go.transform;
+				o.transform.localPosition = new Vector3(x, 0f, 0f);
+				return o;
+			};
+			Func<string, tk2dUIItem> button = name => {
+				tk2dUIItem item = FirstScene.Child<tk2dUIItem>(go, name);
+				item.gameObject.AddComponent<tk2dSprite>();
+				return item;
+			};
+			screen.topLeft = screen.topRight = screen.bottomBar = FirstScene.Child<tk2dCameraAnchor>(go, "Anchor");
+			screen.spinButton = button("Spin");
+			screen.wheelSpinButton = button("WheelSpin");
+			screen.increaseBetButton = button("BetUp");
+			screen.decreaseBetButton = button("BetDown");
+			screen.backButton = button("Back");
+			screen.infoButton = button("Info");
+			screen.collectButton = button("Collect");
+			screen.infoCheckBoxButton = button("InfoCheckBox");
+			screen.infoContinueButton = button("InfoContinue");
+			screen.increaseBetButtonSprite = screen.increaseBetButton.GetComponent<tk2dSprite>();
+			screen.decreaseBetButtonSprite = screen.decreaseBetButton.GetComponent<tk2dSprite>();
+			screen.wheelSpinButtonSprite = screen.wheelSpinButton.GetComponent<tk2dSprite>();
+			screen.spinButtonText = FirstScene.Child<TMPro.TextMeshPro>(go, "SpinText");
+			screen.riskedAmount = FirstScene.Child<TMPro.TextMeshPro>(go, "Risked");
+			screen.potentialWinAmount = FirstScene.Child<TMPro.TextMeshPro>(go, "PotentialWin");
+			screen.winScreenFinalAmount = FirstScene.Child<TMPro.TextMeshPro>(go, "FinalWin");
+			screen.coinPile = at("CoinPile", 0f);
+			screen.lowestCoinPosition = at("LowestCoin", 0f);
+			screen.highestCoinPosition = at("HighestCoin", 0f);
+			screen.pandaAnimation = FirstScene.Child<SkeletonAnimation>(go, "Panda").gameObject.AddComponent<PandaAnimationController>();
+			screen.dragon = FirstScene.Child<PandaGambleDragonController>(go, "Dragon");
+			screen.wheel = at("Wheel", 0f);
+			screen.slices = new();
+			for (int i = 0; i < 4; i++)
+				screen.slices.Add(FirstScene.Child<tk2dSprite>(FirstScene.Child<tk2dSprite>(screen.wheel, "Slice" + i).gameObject, "Sprite"));
+			screen.spinSparkles = FirstScene.Child<ParticleSystem>(go, "Sparkles");
+			screen.coinWinParticle = FirstScene.Child<ParticleSystem>(go, "CoinWin");
+			screen.winScreen = at("WinScreen", 0f);
+			screen.infoScreen = at("InfoScreen", 0f);
+			screen.winScreen.SetActive(false);
+			screen.infoScreen.SetActive(false);
+			screen.infoCheck = FirstScene.Child<tk2dSprite>(go, "InfoCheck");
+			screen.darkBG = FirstScene.Child<SpriteRenderer>(go, "DarkBG");
+			screen.sliderClickSounds = new() { null, null, null };
+
+			SliderController slider = FirstScene.Child<SliderController>(go, "Slider");
+			slider.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(40f, 40f);
+			slider.greenProgress = FirstScene.Child<tk2dClippedSprite>(go, "Green");
+			slider.arrowsLeft = FirstScene.Child<ParticleSystem>(go, "ArrowsLeft");
+			slider.arrowsRight = FirstScene.Child<ParticleSystem>(go, "ArrowsRight");
+			slider.leftBoundryForButton = at("Left", -50f);
+			slider.rightBoundryForButton = at("Right", 250f);
+			slider.tickPointsForSlider = new() { at("Tick0", 0f), at("Tick1", 100f), at("Tick2", 200f) };
+			screen.slider = slider;
+			EngineLoop.RegisterPrefab(FirstScene.MACHINE + "/GambleScreen", go);
+		}
+
+		/// <summary>
+		/// After a win the gamble button opens the gamble screen, which stakes the whole win. Dragging the slider to the
+		/// second tick (it snaps there on release) halves the potential win (payout 2 over odds 1/4, then 2/4); the gamble
+		/// at those odds takes the bet and pays bet x 2 / (2/4).
+		/// </summary>
+		[Fact]
+		public void GambleTakesTheBetAndAWinPaysBetTimesPayoutOverOdds()
+		{
+			GambleScreenPrefab();
+			Open(AllReels(OddsData.SYMBOLS.NORMAL_1, settings => {
+				settings.data.enable_gamble = true;
+				settings.data.constant_gamble_payout = 2f;
+			}), machineGUI => {
+				machineGUI.gambleButton = FirstScene.Child<GambleButton>(machineGUI.gameObject, "Gamble");
+				machineGUI.gambleButton.UIButton = FirstScene.Child<tk2dUIItem>(machineGUI.gambleButton.gameObject, "Button");
+			});
+			Camera camera = new GameObject("camera") { tag = "MainCamera" }.AddComponent<Camera>();
+			camera.orthographicSize = 360f;
+			FirstScene.Spin();
+			long win = Number(gui.winLabel), balance = player.getBalance();
+			gui.gambleButton.UIButton.SimulateClick();
+			EngineLoop.RunSeconds(2f);
+			PandaGambleScreen screen = UnityEngine.Object.FindObjectOfType<PandaGambleScreen>();
+			Assert.Equal(Tools.getNumericFormatString(8 * win), screen.potentialWinAmount.text);
+
+			Transform slider = screen.slider.transform, tick = screen.slider.tickPointsForSlider[1].transform;
+			Input.SetMouse(camera.WorldToScreenPoint(slider.position), true);
+			EngineLoop.Step();
+			Input.SetMouse(camera.WorldToScreenPoint(tick.position - new Vector3(10f, 0f, 0f)), true);
+			EngineLoop.Step();
+			Input.SetMouse(Input.mousePosition, false);
+			EngineLoop.Step();
+			Assert.Equal(tick.position.x, slider.position.x);
+			Assert.Equal(Tools.getNumericFormatString(4 * win), screen.potentialWinAmount.text);
+
+			UnityEngine.Random.InitState(5);   // the gamble draws 0.34: a loss at the first tick's odds, a win at the second's
+			screen.spinButton.SimulateClick();
+			EngineLoop.RunSeconds(15f);
+			screen.collectButton.SimulateClick();
+			EngineLoop.RunSeconds(3f);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<PandaGambleScreen>());
+			Assert.Equal(balance - win + 4 * win, player.getBalance());
+			Assert.Equal(4 * win, Number(gui.winLabel));
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
 		[Fact]
 		public void PayTableButtonShowsEachSymbolsPays()
 		{

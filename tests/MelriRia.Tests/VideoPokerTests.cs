@@ -72,6 +72,7 @@ namespace MelriRia.Tests
 			service.m_moreCoinsButton = Button(root, "more");
 			service.m_homeButton = Button(root, "home");
 			service.m_payTableButon = Button(root, "payTable", false);
+			service.m_payTable = PayTablePrefab(stageName);
 			service.m_DebugRoyalFlushButton = Button(root, "debugRoyal", false);
 			service.m_betText = Child<TMPro.TextMeshPro>(root, "bet");
 			service.m_winAmountLabel = new GameObject("winAmount");
@@ -86,6 +87,26 @@ namespace MelriRia.Tests
 			root.SetActive(true);
 			EngineLoop.RunFrames(2);
 			Click(service.m_DebugRoyalFlushButton, 0f);
+		}
+
+		/// <summary>The stage's pay table: a button for each hand it pays (tk2dUIItem before its controller, as in the prefab) and a close button.</summary>
+		static GameObject PayTablePrefab(string stageName)
+		{
+			bool wild = stageName == "duceswild";
+			GameObject payTable = new GameObject("payTable");
+			payTable.SetActive(false);
+			Component table = payTable.AddComponent(wild ? typeof(DeucesWildPayTable) : typeof(JacksOrBetterPayTable));
+			var rows = new VideoPokerPayTableAttributeButtonController[wild ? 10 : 9];
+			for (int i = 0; i < rows.Length; i++)
+			{
+				rows[i] = Button(payTable, "row" + i, false).AddComponent<VideoPokerPayTableAttributeButtonController>();
+				rows[i].m_buttonText = Child<TMPro.TextMeshPro>(rows[i].gameObject, "text");
+				rows[i].m_buttonMultiplayer = Child<TMPro.TextMeshPro>(rows[i].gameObject, "multiplier");
+			}
+			Serialized(table, "payTableButtons", rows);
+			Button(payTable, "close", false).AddComponent<videoPokerPayTableCloseButtonController>().m_payTable = payTable;
+			EngineLoop.RegisterPrefab("poker/payTable", payTable);
+			return payTable;
 		}
 
 		long Bet { get { return LevelComponent.getBetsUnlockedForLevel(player.getLevel())[player.getLastBetIndex()] * BetFactor; } }
@@ -156,6 +177,10 @@ namespace MelriRia.Tests
 
 			Click(service.drawButton);
 			Assert.Equal(start - bet + bet * 250, player.getBalance());
+
+			Click(service.m_payTableButon);
+			Click(UnityEngine.Object.FindObjectOfType<videoPokerPayTableCloseButtonController>().gameObject);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<VideoPokerPayTableAttributeButtonController>());
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
