@@ -4,6 +4,7 @@ namespace GameServerStandIn
 	using System;
 	using System.Collections.Generic;
 	using System.IO;
+	using System.Linq;
 	using System.Net;
 	using System.Net.Sockets;
 	using System.Text;
@@ -261,6 +262,11 @@ namespace GameServerStandIn
 					break;
 				case "getfeaturedmachine.php":
 					r["machines"] = new JsonArray();
+					break;
+				case "getpopularmachines.php":
+					// The machines entered from a lobby (its STAGE_ENTER_FROM_LOBBY reports), the most entered first.
+					r["machines"] = new JsonArray(m_Events.FindAll(e => Field(e, "event_tag") == "STAGE_ENTER_FROM_LOBBY").GroupBy(e => Field(e, "stage_entered"))
+						.OrderByDescending(g => g.Count()).Select(g => (JsonNode)g.Key).ToArray());
 					break;
 				case "getdailysale.php":
 					// The store of the day: the regular layout, three coin packs (the middle one preselected) and a premium pack.

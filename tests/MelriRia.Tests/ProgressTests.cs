@@ -19,20 +19,6 @@ namespace MelriRia.Tests
 		}
 	}
 
-	/// <summary>The Panda lobby's tabs (the lobby prefab's ITabProvider): every tab shows the given machine buttons, and nothing is fetched.</summary>
-	public class OneListTabs : MonoBehaviour, ITabProvider
-	{
-		public List<GameObject> machines;
-		public List<GameObject> getMachinesForTab(eTabType tabType) { return machines; }
-		public string[] getCompetitionMachines() { return null; }
-		public void setCompetitionMachinesManually(List<string> machinesList) { }
-		public List<string> getMachinesListForTab(eTabType tabType) { return new List<string>(); }
-		public void setupTabProvider(RaceManager raceManager, LobbyPlayerPreferencesData lobbyPlayerPrefrenceData) { }
-		public void fetchPopularMachines(IPlayer player, Action onFetchingComplete, Action onFetchingFailed) { }
-		public void overridePrefsPopularMachines() { }
-		public int getNumOfComingSoonMachinesForAllTab() { return 0; }
-	}
-
 	/// <summary>The first scene (GameConfig, ResourceManager, AppEnvironment) and a code-built lobby stage, as the program joins them.</summary>
 	static class LobbyApp
 	{
@@ -444,26 +430,31 @@ namespace MelriRia.Tests
 
 		/// <summary>
 		/// The Panda lobby stage: Lobby, PandaSlotsLobbyGUI (blank art) with its PandaSlotsLobbyInOutAnimationController,
-		/// and tabs showing one machine button.
+		/// and its tabs holding a button for each machine and the more games button.
 		/// </summary>
-		static void PandaLobbyPrefab(string machine)
+		static void PandaLobbyPrefab(params string[] machines)
 		{
-			GameObject button = Prefab(machine, typeof(PandaSlotsLobbyMachineButton), typeof(BlockSize), typeof(BoxCollider));
-			PandaSlotsLobbyMachineButton machineButton = button.GetComponent<PandaSlotsLobbyMachineButton>();
-			machineButton.machineName = machine;
-			machineButton.button = FirstScene.Child<tk2dUIItem>(button, "Button");
-			FirstScene.Child<tk2dSprite>(button, "Theme");
-			machineButton.machineLockLayer = FirstScene.Child<PandaSlotsLobbyMachineLockLayer>(button, "Lock");
-
 			GameObject root = new GameObject(LobbyApp.LOBBY);
 			root.SetActive(false);
+			PandaSlotsLobbyTabProvider tabs = root.AddComponent<PandaSlotsLobbyTabProvider>();
+			foreach (string machine in machines)
+			{
+				GameObject button = Prefab(machine, typeof(PandaSlotsLobbyMachineButton), typeof(BlockSize), typeof(BoxCollider));
+				PandaSlotsLobbyMachineButton machineButton = button.GetComponent<PandaSlotsLobbyMachineButton>();
+				machineButton.machineName = machine;
+				machineButton.button = FirstScene.Child<tk2dUIItem>(button, "Button");
+				FirstScene.Child<tk2dSprite>(button, "Theme");
+				machineButton.machineLockLayer = FirstScene.Child<PandaSlotsLobbyMachineLockLayer>(button, "Lock");
+				tabs.machineButtons.Add(button);
+			}
+			tabs.moreGamesButton = Prefab("moregames", typeof(tk2dUIItem), typeof(BlockSize));
+
 			LobbyStageSettings settings = root.AddComponent<LobbyStageSettings>();
 			settings.lobbyTag = LobbyApp.LOBBY;
 			settings.excludedPreviewScreenStages = new List<string>();
 			PandaSlotsLobbyGUI gui = root.AddComponent<PandaSlotsLobbyGUI>();   // started before Lobby, which reads what the GUI's Start sets
 			PandaSlotsLobbyInOutAnimationController animation = root.AddComponent<PandaSlotsLobbyInOutAnimationController>();
 			root.AddComponent<Lobby>().lobbyGUI = gui;
-			root.AddComponent<OneListTabs>().machines = new List<GameObject> { button };
 			foreach (string text in new[] { "balanceTextObject", "premiumBalanceTextObject", "levelLabelObject", "levelProgressLabelObject" })
 				Serialized(gui, text, FirstScene.Child<tk2dTextMesh>(root, text).gameObject);
 			foreach (string item in new[] { "openStoreButton", "openPremiumStoreButton", "settingsButton", "m_VideoPromotionBtn", "homeAllButton",
@@ -521,7 +512,9 @@ namespace MelriRia.Tests
 		{
 			LobbyApp.Config(new StageRequirements { stageName = "PandaMachine" });
 			PandaLobbyPrefab("PandaMachine");
+			Server.QueueReply("getpopularmachines.php", "{\"machines\":[\"PandaMachine\"]}");   // the popular tab, shown first
 			Lobby lobby = LobbyApp.Start();
+			Assert.True(InboxPromotionTests.RunUntilAnswered(() => UnityEngine.Object.FindObjectOfType<PandaSlotsLobbyMachineButton>() != null));   // once fetched
 			EngineLoop.RunSeconds(2f);
 			PandaSlotsLobbyMachineButton button = UnityEngine.Object.FindObjectOfType<PandaSlotsLobbyMachineButton>();
 			Assert.True(button.gameObject.activeInHierarchy);
@@ -532,6 +525,51 @@ namespace MelriRia.Tests
 			EngineLoop.RunSeconds(1f);
 			Assert.True(left);
 			Assert.Equal(Vector3.zero, button.transform.localScale);   // popped in
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		/// <summary>
+		/// The Panda lobby's tabs: the popular tab shows the machines the server names; a machine the player marks on the
+		/// all tab (a long press opens the favourites pop-up) shows on the favourites tab, and the recent tab shows the
+		/// machines played, the last first.
+		/// </summary>
+		[Fact]
+		public void PandaLobbyTabsShowThePopularFavouriteAndRecentMachines()
+		{
+			LobbyApp.Config(new StageRequirements { stageName = "A" }, new StageRequirements { stageName = "B" });
+			PandaLobbyPrefab("A", "B");
+			GameObject popup = new GameObject("AddToFavorite");   // the favourites pop-up
+			popup.SetActive(false);
+			popup.AddComponent<Screen>();
+			PandaSlotsLobbyFavoritesScreen favourites = popup.AddComponent<PandaSlotsLobbyFavoritesScreen>();
+			foreach (string button in new[] { "m_CloseButton", "m_OkButton", "m_AddButton", "m_RemoveButton" })
+				Serialized(favourites, button, FirstScene.Child<tk2dUIItem>(popup, button));
+			foreach (string node in new[] { "m_AddDialogGameObject", "m_RemoveDialogGameObject" })
+				Serialized(favourites, node, FirstScene.Child<Transform>(popup, node).gameObject);
+			Serialized(favourites, "m_BannerSprite", FirstScene.Child<tk2dSprite>(popup, "Banner"));
+			Serialized(favourites, "m_TextGameObject", FirstScene.Child<tk2dTextMesh>(popup, "Text").gameObject);
+			EngineLoop.RegisterPrefab(LobbyApp.LOBBY + "/AddToFavorite", popup);
+			Server.QueueReply("getpopularmachines.php", "{\"machines\":[\"B\"]}");
+			new LobbyPlayerPreferencesData().addMachineToRecent("A");   // played in an earlier run: A, then B
+			new LobbyPlayerPreferencesData().addMachineToRecent("B");
+			LobbyApp.Start();
+			Func<string, PandaSlotsLobbyMachineButton[]> tab = (string tabButton) => {
+				GameObject.Find(tabButton).GetComponent<tk2dUIItem>().SimulateClick();
+				EngineLoop.RunSeconds(1f);
+				return UnityEngine.Object.FindObjectOfType<PandaSlotsLobbyGUI>().machineButtonsContainer.GetComponentsInChildren<PandaSlotsLobbyMachineButton>();
+			};
+			Func<string, string[]> machines = (string tabButton) => Array.ConvertAll(tab(tabButton), b => b.machineName);
+			Assert.True(InboxPromotionTests.RunUntilAnswered(() => string.Join(",", machines("popularTabButton")) == "B"));   // once the server answered
+
+			tk2dUIItem a = tab("allTabButton")[0].button;   // A, B
+			a.SimulatePress();
+			EngineLoop.RunSeconds(1f);
+			a.Exit();   // the pop-up is under the finger
+			a.SimulateRelease();
+			foreach (string button in new[] { "m_AddButton", "m_OkButton" })
+				GameObject.Find(button).GetComponent<tk2dUIItem>().SimulateClick();
+			Assert.Equal(new[] { "A" }, machines("favoritesTabButton"));
+			Assert.Equal(new[] { "B", "A" }, machines("recentTabButton"));
 			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
 		}
 
