@@ -1,6 +1,6 @@
-// Stand-in of Unity's physics (colliders, rigidbodies, joints, collisions, raycasts): 3D holds the values set; 2D bodies move by
-// gravity, forces and velocity without turning or bouncing, and overlapping box and circle bounds send the trigger and collision
-// messages; raycasts hit collider bounds (2D: boxes and circles).
+// Stand-in of Unity's physics (colliders, rigidbodies, joints, collisions, raycasts): 3D bodies hold the values set and
+// overlapping 3D collider bounds send OnTriggerEnter; 2D bodies move by gravity, forces and velocity without turning or bouncing,
+// and overlapping box and circle bounds send the trigger and collision messages; raycasts hit collider bounds (2D: boxes and circles).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,6 +11,7 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
@@ -118,6 +119,29 @@ namespace UnityEngine
 
     public static class Physics
     {
+        static HashSet<(Collider, Collider)> s_Triggering = new HashSet<(Collider, Collider)>();
+
+        // The 3D step, run with the 2D one (3D bodies move only as the scripts move them): pairs that began overlapping, with a
+        // trigger on either side, a body on one side and none shared, get OnTriggerEnter with the other collider.
+        internal static void Simulate()
+        {
+            if (Object.FindObjectsOfType<Rigidbody>().Length == 0 && s_Triggering.Count == 0) return;
+            var colliders = new List<(Collider collider, Bounds area, Rigidbody body)>();
+            foreach (var c in Object.FindObjectsOfType<Collider>())
+                if (c.enabled) colliders.Add((c, c.bounds, c.GetComponentInParent<Rigidbody>()));
+            var touching = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < colliders.Count; i++)
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    var (a, b) = (colliders[i], colliders[j]);
+                    if ((a.collider.isTrigger || b.collider.isTrigger) && (a.body != null || b.body != null) && a.body != b.body
+                        && a.area.Intersects2D(b.area) && a.area.min.z <= b.area.max.z && b.area.min.z <= a.area.max.z) touching.Add((a.collider, b.collider));
+                }
+            foreach (var (a, b) in touching)
+                if (!s_Triggering.Contains((a, b))) { Physics2D.Deliver(a, b, "OnTriggerEnter", b); Physics2D.Deliver(b, a, "OnTriggerEnter", a); }
+            s_Triggering = touching;
+        }
+
         public static bool Raycast(Ray ray, out RaycastHit hit) => Raycast(ray, out hit, float.PositiveInfinity);
 
         // The nearest enabled collider whose bounds the ray enters within maxDistance; as in Unity, not one the ray starts inside.
@@ -173,6 +197,7 @@ namespace UnityEngine
         // body on one side and none shared.
         internal static void Simulate(float dt)
         {
+            Physics.Simulate();  // the 3D step
             Rigidbody2D[] bodies = Object.FindObjectsOfType<Rigidbody2D>();
             if (bodies.Length == 0 && s_Touching.Count == 0) return;
             foreach (var body in bodies) body.Integrate(dt);
@@ -192,7 +217,7 @@ namespace UnityEngine
             s_Touching = touching;
         }
 
-        static bool Intersects2D(this Bounds a, Bounds b) =>
+        internal static bool Intersects2D(this Bounds a, Bounds b) =>
             a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y;
 
         static void Contact(Collider2D a, Collider2D b, string phase)
@@ -204,7 +229,7 @@ namespace UnityEngine
             Deliver(b, a, trigger ? "OnTrigger" + phase + "2D" : "OnCollision" + phase + "2D", trigger ? (object)a : new Collision2D(a, point));
         }
 
-        static void Deliver(Collider2D self, Collider2D other, string message, object arg)
+        internal static void Deliver(Component self, Component other, string message, object arg)
         {
             if (self == null || !self.gameObject.activeInHierarchy) return;
             foreach (var mb in self.GetComponents<MonoBehaviour>())

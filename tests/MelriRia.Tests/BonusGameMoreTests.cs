@@ -182,8 +182,9 @@ namespace MelriRia.Tests
 
 		/// <summary>
 		/// Discus: the game is drawn by its own camera onto a screen mesh, so a tap goes through the main camera and then
-		/// the bonus camera to a raycast. A tap on Go opens the head's mouth, which starts the discs; each disc tapped pays
-		/// the next part of the spin's score (14 to 20 parts), and the last one ends the bonus with the spin's score.
+		/// the bonus camera to a raycast. A tap on Go opens the head's mouth, which starts the discs; a disc missed flies into
+		/// a catch barrier, which removes it and shakes the head; each disc tapped pays the next part of the spin's score
+		/// (14 to 20 parts), and the last one ends the bonus with the spin's score.
 		/// </summary>
 		[Fact]
 		public void DiscusPaysTheSpinsScoreOverTheDiscsHitByTaps()
@@ -200,13 +201,18 @@ namespace MelriRia.Tests
 			screenMesh.sharedMaterial = new Material(Shader.Find("Sprite"));
 			Serialized(game, "m_RenderScreen", screenMesh);
 			game.background = Node(prefab, "background");
-			GameObject disc = Prefab(Tag + "/disc", typeof(BoxCollider), typeof(Discus));
+			GameObject disc = Prefab(Tag + "/disc", typeof(BoxCollider), typeof(Rigidbody), typeof(Discus));
 			Node(disc, "body");
 			game.discPrefabs = new System.Collections.Generic.List<GameObject> { disc };
 			var spawner = Child<DiscSpawner>(prefab, "spawner");
 			spawner.cameraObject = game.bonusCamera.gameObject;
 			spawner.transform.position = new Vector3(100, 0, 0);
 			spawner.projectileSpeed = 6;
+			foreach (int x in new[] { -5, 5 })  // the catch barriers left and right of the discs' flight, clear of the Go button
+			{
+				var barrier = Child<BoxCollider>(spawner.gameObject, "barrier");
+				(barrier.tag, barrier.isTrigger, barrier.size, barrier.transform.localPosition) = ("catchall", true, new Vector3(2, 10, 1000), new Vector3(x, 0, 0));
+			}
 			game.discSpawnerprefab = spawner.gameObject;
 			game.maxDiscsToExplode = 20;
 			game.lightningPrefab = Prefab(Tag + "/lightning");
@@ -244,6 +250,12 @@ namespace MelriRia.Tests
 			EngineLoop.RunSeconds(3f);
 			Assert.Empty(bonus.GetComponentsInChildren<Discus>());
 			BonusTap(bonus.goButton.transform.position);
+			Assert.True(EngineLoop.RunUntil(() => bonus.GetComponentsInChildren<Discus>().Length > 0, 5));
+			Discus missed = bonus.GetComponentsInChildren<Discus>().Single();
+			Vector3 headAt = bonus.headObject.transform.position;
+			Assert.True(EngineLoop.RunUntil(() => missed == null, 20));
+			Assert.NotEqual(headAt, bonus.headObject.transform.position);
+			Assert.Equal("0", bonus.scoreTextObject.text);
 			int hits = 0;
 			string score = spin.bonusResult.bonusScore.ToString();
 			while (bonus.scoreTextObject.text != score && hits < 30)
