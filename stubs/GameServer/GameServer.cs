@@ -161,6 +161,12 @@ namespace GameServerStandIn
 			lock (m_Lock) return m_Events.FindAll(e => e.TryGetValue("event_tag", out string tag) && tag == eventTag);
 		}
 
+		/// <summary>The prefs (key -> value) that playerprefssync.php sendPlayerPrefs stored for the player with this deviceId.</summary>
+		public Dictionary<string, string> StoredPrefs(string deviceId)
+		{
+			lock (m_Lock) return Player(deviceId).prefs.ToDictionary(p => p.Key, p => p.Value[0]);
+		}
+
 		private void Serve()
 		{
 			HttpListener listener = m_Listener;

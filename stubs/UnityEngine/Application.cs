@@ -1,4 +1,4 @@
-// Stand-in of Unity's Application and SystemInfo: a desktop player with a real persistent data folder; scene loads run the host's registered builders.
+// Stand-in of Unity's Application and SystemInfo: a desktop player with a real persistent data folder; scene loads run the host's registered builders; Quit sends OnApplicationQuit.
 using System;
 using System.Runtime.InteropServices;
 
@@ -29,8 +29,8 @@ namespace UnityEngine
         /// <summary>Recorded in EngineLoop.OpenedUrls; nothing is opened.</summary>
         public static void OpenURL(string url) { EngineLoop.OpenedUrls.Add(url); }
 
-        /// <summary>Sets EngineLoop.QuitRequested; the host decides what to do.</summary>
-        public static void Quit() { EngineLoop.QuitRequested = true; }
+        /// <summary>Sends OnApplicationQuit to every active script, as Unity does when the application quits, and sets EngineLoop.QuitRequested; the host decides what to do.</summary>
+        public static void Quit() { EngineLoop.SendToAll("OnApplicationQuit"); EngineLoop.QuitRequested = true; }
 
         /// <summary>Replaces the one log handler (Unity's older API).</summary>
         public static void RegisterLogCallback(LogCallback handler) { s_Callback = handler; }

@@ -1,4 +1,4 @@
-// Stand-in of Unity's player loop: the host's entry (frames, reset, registered prefabs and scenes) plus the engine's internal bookkeeping.
+// Stand-in of Unity's player loop: the host's entry (frames, the app going to the background and back, reset, registered prefabs and scenes) plus the engine's internal bookkeeping.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,7 +28,7 @@ namespace UnityEngine
         /// <summary>URLs passed to Application.OpenURL.</summary>
         public static readonly List<string> OpenedUrls = new List<string>();
 
-        /// <summary>Set by Application.Quit.</summary>
+        /// <summary>Set by Application.Quit (which first sends OnApplicationQuit to every active script).</summary>
         public static bool QuitRequested;
 
         /// <summary>Folder of the data files that Resources.Load reads. Default: the nearest "Resources" folder next to MelriRia.csproj above the working or base directory.</summary>
@@ -94,6 +94,16 @@ namespace UnityEngine
             return true;
         }
 
+        /// <summary>
+        /// Puts the application in the background (true) or brings it back (false), as a phone does: every active script gets
+        /// OnApplicationFocus(false) then OnApplicationPause(true), or OnApplicationPause(false) then OnApplicationFocus(true).
+        /// </summary>
+        public static void SetInBackground(bool inBackground)
+        {
+            SendToAll(inBackground ? "OnApplicationFocus" : "OnApplicationPause", false, true);
+            SendToAll(inBackground ? "OnApplicationPause" : "OnApplicationFocus", true, true);
+        }
+
         /// <summary>Destroys every object at once (OnDisable/OnDestroy are sent), and clears coroutines, invokes, time, the mouse, prefabs, scenes, PlayerPrefs (memory only) and the lists above. Log callbacks stay.</summary>
         public static void Reset()
         {
@@ -152,6 +162,11 @@ namespace UnityEngine
         }
 
         static List<MonoBehaviour> Snapshot() { return new List<MonoBehaviour>(s_Behaviours); }
+
+        internal static void SendToAll(string name, object arg = null, bool withArg = false)
+        {
+            foreach (var mb in Snapshot()) if (mb.IsRunnable) Send(mb, name, arg, withArg);
+        }
 
         static string FindResourcesFolder()
         {

@@ -38,6 +38,10 @@ namespace MelriRia.Tests
 				Lobby lobby = LobbyApp.Start();
 				Assert.Equal("en", LocalizationManager.sharedManager.LoadedLanguage);
 				Assert.Equal(1f, AudioListener.volume);
+				EngineLoop.SetInBackground(true);   // the app in the background is silent, and sounds again when back
+				Assert.Equal(0f, AudioListener.volume);
+				EngineLoop.SetInBackground(false);
+				Assert.Equal(1f, AudioListener.volume);
 
 				lobby.lobbyGUI.OnSettingsPress();
 				EngineLoop.RunFrames(2);

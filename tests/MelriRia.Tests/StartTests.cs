@@ -43,6 +43,31 @@ namespace MelriRia.Tests
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
+		/// <summary>
+		/// The server refuses the login at the start: the connection stage shows the exit alert, whose button quits the
+		/// program, and the quit saves the player's prefs on the server.
+		/// </summary>
+		[Fact]
+		public void RefusedLoginQuitsAndTheQuitSavesThePlayersPrefsOnTheServer()
+		{
+			FirstScene.Build();
+			PlayerPreferencesWriter.SetLong(GameData.BALANCE_ENTRY_TAG, 123456);   // the coins of earlier runs
+			((GameConfig)GameConfig.data).AssetBundles.Insert(0, new AssetBundleConfiguration { name = "connectionstage" });
+			GameObject stage = Prefab("connectionstage", typeof(ConnectionStage));
+			stage.GetComponent<ConnectionStage>().m_TextObject = FirstScene.Child<tk2dTextMesh>(stage, "Text").gameObject;
+			EngineLoop.RegisterPrefab("Alert", Resources.Load<GameObject>(FirstScene.MACHINE + "/Alert"));
+			Server.QueueReply("login.php", "{\"isvalid\":false,\"text\":\"Please update\",\"buttontext\":\"Quit\"}");
+			Assert.True(InboxPromotionTests.RunUntilAnswered(() => Object.FindObjectOfType<Dialog>() != null));
+			EngineLoop.RunFrames(2);
+			string deviceId = InboxPromotionTests.AppPlayer().getDeviceId();
+
+			Object.FindObjectOfType<Dialog>().button1.SimulateClick();
+			Assert.True(EngineLoop.QuitRequested);
+			Assert.True(InboxPromotionTests.RunUntilAnswered(() => Server.StoredPrefs(deviceId).ContainsKey(GameData.BALANCE_ENTRY_TAG)));
+			Assert.Equal("123456", Server.StoredPrefs(deviceId)[GameData.BALANCE_ENTRY_TAG]);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
 		/// <summary>The repository's Resources/, wherever the test's build output lies.</summary>
 		static string RepositoryResources([CallerFilePath] string file = "")
 		{
