@@ -63,6 +63,8 @@ namespace MelriRia
 			LoadingManager.sharedManager();
 			AdManager.instance.setPlayer(player);
 			AdManager.instance.preFetchMoreGames(player);
+			AdManager.instance.LoadAdUrl(player);
+			AdManager.instance.LoadShouldDisplayAds(player);
 			AssetBundleManager.instance.SetPlayer(player);
 			CoinStoreManager.instance.setPlayer(player);
 			FacebookManager.instance.SetFacebookData(player);

@@ -26,6 +26,7 @@ namespace MelriRia
 
         private GameObject icewindLTRClone;
         private GameObject icewindRTLClone;
+        private AudioSource blizardLoopSource;
 
         public AudioClip blizardLoop;
         public AudioClip explotionSound;
@@ -70,13 +71,18 @@ namespace MelriRia
 			icewindRTLClone = (GameObject)GameObject.Instantiate (icewindRTL);
 			icewindLTRClone.GetComponent<ParticleSystem> ().Play ();
 			icewindRTLClone.GetComponent<ParticleSystem> ().Play ();
-			SoundManager.sharedManager().playEffectFromClip(blizardLoop);
+			blizardLoopSource = SoundManager.sharedManager().playEffectFromClip(blizardLoop);
 			// The wind clones are destroyed after 5 seconds, the same delay used for
 			// stopBlizzardSound.
 			Destroy (icewindLTRClone.gameObject, 5);
 			Destroy (icewindRTLClone.gameObject, 5);
 			Invoke ("stopBlizzardSound", 5f);
         }
+
+		private void stopBlizzardSound()
+		{
+			SoundManager.sharedManager().StopEffect(blizardLoopSource);
+		}
 
         private void setSelectedSymbol(tk2dUIItem symbol)
         {

@@ -80,20 +80,27 @@ namespace MelriRia.Tests
 			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
 		}
 	
-		/// <summary>A more-games press without more-games data reports both events to reportevent.php with the standard and shared parameters.</summary>
+		/// <summary>
+		/// A more-games press without more-games data opens the ad URL that the start asked getAdUrl.php for, and reports both
+		/// events to reportevent.php with the standard and shared parameters.
+		/// </summary>
 		[Fact]
 		public void MoreGamesPressIsReportedToTheServerWithStandardAndSharedParameters()
 		{
 			LobbyApp.Config();
 			LobbyApp.LobbyPrefab();
+			Server.QueueReply("getAdUrl.php", "{\"adUrl\":\"http://example.org/more\",\"app_id\":\"other\"}");
 			Lobby lobby = LobbyApp.Start();
 			string deviceId = InboxPromotionTests.AppPlayer().getDeviceId();
 			AnalyticsManager.sharedManager().setSharedParameter("ab_group", "B");
 			try
 			{
+				Assert.True(InboxPromotionTests.RunUntilAnswered(() => AdManager.instance.adUrl != ""));
 				lobby.lobbyGUI.OnMoreGamesPress();
 				Assert.True(InboxPromotionTests.RunUntilAnswered(() => Received("MORE_GAMES", deviceId) != null && Received("MORE_GAMES_OPENED", deviceId) != null));
 				Dictionary<string, string> press = Received("MORE_GAMES", deviceId);
+				Assert.Contains("http://example.org/more", EngineLoop.OpenedUrls);
+				Assert.Equal("other", press["to_app_id"]);
 				Assert.Equal("link", press["source"]);
 				Assert.Equal("B", press["ab_group"]);
 				Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
