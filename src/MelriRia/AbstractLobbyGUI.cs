@@ -132,6 +132,7 @@ namespace MelriRia {
 		}
 
 		public virtual void runStageEnterAnimationSequence(System.Action onCompletion){
+			onCompletion();
 		}
 
 		public virtual void runStageExitAnimationSequence(System.Action onCompletion){

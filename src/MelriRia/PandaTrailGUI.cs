@@ -64,10 +64,9 @@ namespace MelriRia
             balanceText = balanceTextObject.GetComponent(typeof(ITextComponent)) as ITextComponent;
             levelLabel = levelLabelObject.GetComponent(typeof(ITextComponent)) as ITextComponent;
             premiumBalanceText = premiumBalanceTextObject.GetComponent(typeof(ITextComponent)) as ITextComponent;
+            levelProgressLabel = levelProgressLabelObject.GetComponent(typeof(ITextComponent)) as ITextComponent;
             guiPremiumBalanceComponent = GUIBalanceComponent.Create(premiumBalanceText, gameObject);
             guiBalanceComponent = GUIBalanceComponent.Create(balanceText, gameObject);
-            // levelProgressLabel is never assigned here, so the level component receives null for
-            // it.
             guiLevelComponent = new GUILevelComponent(levelProgress, levelLabel, levelProgressLabel);
         }
 

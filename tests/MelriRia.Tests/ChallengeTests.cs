@@ -183,6 +183,7 @@ namespace MelriRia.Tests
 			gui.balanceTextObject = FirstScene.Child<tk2dTextMesh>(gui.gameObject, "Balance").gameObject;
 			gui.levelLabelObject = FirstScene.Child<tk2dTextMesh>(gui.gameObject, "Level").gameObject;
 			gui.premiumBalanceTextObject = FirstScene.Child<tk2dTextMesh>(gui.gameObject, "Premium").gameObject;
+			gui.levelProgressLabelObject = FirstScene.Child<tk2dTextMesh>(gui.gameObject, "LevelProgress").gameObject;
 			gui.levelProgress = FirstScene.Child<tk2dUIProgressBar>(gui.gameObject, "LevelBar");
 			foreach (string button in new[] { "homeButton", "openPremiumStoreButton", "coinsStoreButtonTop", "settingsButton" })
 				Serialized(gui, button, FirstScene.Child<tk2dUIItem>(gui.gameObject, button));
@@ -322,7 +323,9 @@ namespace MelriRia.Tests
 			Assert.Equal("Challenge 3", challenge.title.text);
 			Assert.Equal("0 / 5", challenge.scoreProgressions.text);
 
-			lobby = LobbyApp.Restart(config, TrailLobby);   // the chest stays collected and the next chapter open
+			player.addScore((long)LevelComponent.getLevelUpNeededScore(1) / 4);
+			lobby = LobbyApp.Restart(config, TrailLobby);   // the chest stays collected and the next chapter open; the level shows a quarter done
+			Assert.Equal("25%", UnityEngine.Object.FindObjectOfType<PandaTrailGUI>().levelProgressLabelObject.GetComponent<tk2dTextMesh>().text);
 			trail = UnityEngine.Object.FindObjectOfType<PandaTrailManager>();
 			Assert.False(NodeOnTrail(0, 1).gameObject.activeSelf);
 			Assert.True(NodeOnTrail(1, 0).nodeButton.enabled);

@@ -528,6 +528,48 @@ namespace MelriRia.Tests
 			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
 		}
 
+		/// <summary>The Cleopatra lobby stage in place of the first scene's: Lobby and CleopatraSlotsLobbyGUI (blank art) with a button for the machine.</summary>
+		static void CleopatraLobbyPrefab()
+		{
+			GameObject root = new GameObject(LobbyApp.LOBBY);
+			root.SetActive(false);
+			root.AddComponent<LobbyStageSettings>().lobbyTag = LobbyApp.LOBBY;
+			CleopatraSlotsLobbyGUI gui = FirstScene.Child<CleopatraSlotsLobbyGUI>(root, "GUI");
+			root.AddComponent<Lobby>().lobbyGUI = gui;
+			foreach (string text in new[] { "balanceTextObject", "premiumBalanceTextObject", "levelLabelObject" })
+				Serialized(gui, text, FirstScene.Child<tk2dTextMesh>(root, text).gameObject);
+			foreach (string item in new[] { "coinsStoreButton", "settingsButton", "moreGamesButton", "m_VideoPromotionBtn" })
+				Serialized(gui, item, FirstScene.Child<tk2dUIItem>(root, item));
+			gui.levelProgress = FirstScene.Child<tk2dUIProgressBar>(root, "LevelBar");
+			gui.CleopatraSlotsLobbyMachineButtonsHost = FirstScene.Child<Transform>(root, "Machines").gameObject;
+			Serialized(gui, "m_MachineButtonsContainer", gui.CleopatraSlotsLobbyMachineButtonsHost);
+			CleopatraSlotsLobbyCollectButton collect = gui.collectButton = FirstScene.Child<CleopatraSlotsLobbyCollectButton>(root, "Collect");
+			collect.button = FirstScene.Child<tk2dUIItem>(collect.gameObject, "Button");
+			Serialized(collect, "m_Animator", collect.gameObject.AddComponent<Animator>());
+			collect.enableCollectObject = FirstScene.Child<Transform>(collect.gameObject, "On").gameObject;
+			collect.disableCollectObject = FirstScene.Child<Transform>(collect.gameObject, "Off").gameObject;
+			CleopatraSlotsLobbyMachineButton machine = FirstScene.Child<CleopatraSlotsLobbyMachineButton>(gui.CleopatraSlotsLobbyMachineButtonsHost, FirstScene.MACHINE);
+			machine.machineName = FirstScene.MACHINE;
+			machine.button = FirstScene.Child<tk2dUIItem>(machine.gameObject, "Button");
+			FirstScene.Child<tk2dSprite>(machine.gameObject, "Theme");
+			machine.machineLockLayer = FirstScene.Child<CleopatraSlotsLobbyMachineLockLayer>(machine.gameObject, "Lock");
+			Serialized(machine.machineLockLayer, "m_lockedToolTipText", FirstScene.Child<TMPro.TextMeshPro>(machine.gameObject, "ToolTip"));
+			EngineLoop.RegisterPrefab(LobbyApp.LOBBY + "/" + LobbyApp.LOBBY, root);
+		}
+
+		/// <summary>From the start with the Cleopatra lobby, which has no enter animation: a click on its machine button enters the machine.</summary>
+		[Fact]
+		public void CleopatraLobbyOpensAndEntersTheMachineClicked()
+		{
+			FirstScene.Build();
+			CleopatraLobbyPrefab();
+			EngineLoop.RunSeconds(3f);
+			UnityEngine.Object.FindObjectOfType<CleopatraSlotsLobbyMachineButton>().button.SimulateClick();
+			EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<MachineView>() != null, 10f);
+			Assert.Equal(FirstScene.MACHINE, AppEnvironment.instance.getStageName());
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
 		/// <summary>
 		/// The Panda lobby's tabs: the popular tab shows the machines the server names; a machine the player marks on the
 		/// all tab (a long press opens the favourites pop-up) shows on the favourites tab, and the recent tab shows the
