@@ -229,6 +229,7 @@ namespace MelriRia
         public void ModifyResultSetAfterCalculation(ResultSet resultSet, long spentTotalBet, bool stickyWilds, long winAmount, long totalBet, long totalBetWithFeatureTax)
         {
             m_Challenge.handleSpinAfterCalculation(resultSet, spentTotalBet, stickyWilds, winAmount, totalBet);
+            m_Challenge.handleResultSet(resultSet);
 
             updateChallengeProgress(resultSet);
         }
@@ -388,6 +389,9 @@ namespace MelriRia
 
         public void onSpinEnded(ISpinResult spinResult)
         {
+            m_Challenge.handleSpinResult(spinResult);
+
+            updateChallengeProgress(spinResult.resultSet);
         }
 
         public void ModifyResultBeforeCascadeCalculation(ResultSet resultSet, long betInCoins, List<ResultSymbolData> cascadedSymbols)

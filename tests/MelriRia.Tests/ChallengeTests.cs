@@ -44,11 +44,12 @@ namespace MelriRia.Tests
 
 	public class ChallengeTests : EngineTest
 	{
-		/// <summary>A winning-spins challenge of three milestones (1, 2 and 3 wins) opened on the example's machine, with its in-machine prefabs.</summary>
-		static void OpenChallengeMachine()
+		/// <summary>A challenge of the given type and milestone targets opened on the example's machine (its reel odds changed by reels), with its in-machine prefabs.</summary>
+		static void OpenChallengeMachine(eChallengeType type, int[] targets, Action<SymbolOddsTableData> reels = null)
 		{
 			const string MACHINE = MelriRia.Example.FirstScene.MACHINE;
 			MelriRia.Example.FirstScene.Build();
+			reels?.Invoke(Resources.Load<GameObject>(MACHINE + "/" + MachineSettings.PREFAB_NAME).GetComponent<MachineSettings>().symbolOddsTable);
 			Prefab(MACHINE + "/ChallengeProgressBarPrefab", typeof(NotingChallengeBar));
 			Prefab(MACHINE + "/ChallengeCompleteScreen", typeof(NotingChallengeWinScreen));
 			GameObject open = Unregistered("ChallengeOpenScreen", typeof(Screen), typeof(ChallengeOpenScreen));
@@ -57,11 +58,8 @@ namespace MelriRia.Tests
 			openScreen.m_GoButton = FirstScene.Child<tk2dUIItem>(open, "Go");
 			EngineLoop.RegisterPrefab(MACHINE + "/ChallengeOpenScreen", open);
 			EngineLoop.RunSeconds(3f);
-			ChallengeConstructorData data = new ChallengeConstructorData("challenge_1", eChallengeType.WINNING_SPINS_CHALLENGE, "Wins", "Win {0} spins");
-			data.targetMilestones = new[] {
-				new ChallengeConstructorData.ChallengeTargetMilestone { target = 1, reward = 0 },
-				new ChallengeConstructorData.ChallengeTargetMilestone { target = 2, reward = 0 },
-				new ChallengeConstructorData.ChallengeTargetMilestone { target = 3, reward = 0 } };
+			ChallengeConstructorData data = new ChallengeConstructorData("challenge_1", type, "Wins", "Win {0} spins");
+			data.targetMilestones = Array.ConvertAll(targets, t => new ChallengeConstructorData.ChallengeTargetMilestone { target = t, reward = 0 });
 			data.lobbyTag = "Trail";
 			data.prefabRequestTag = MACHINE;
 			data.challengeMachineTag = MACHINE;
@@ -73,7 +71,7 @@ namespace MelriRia.Tests
 		[Fact]
 		public void ChallengeInAMachineCountsWinningSpinsPaysTheMilestoneAndShowsTheCompleteScreen()
 		{
-			OpenChallengeMachine();
+			OpenChallengeMachine(eChallengeType.WINNING_SPINS_CHALLENGE, new[] { 1, 2, 3 });
 			Player player = InboxPromotionTests.AppPlayer();
 			ChallengeOpenScreen open = UnityEngine.Object.FindObjectOfType<ChallengeOpenScreen>();
 			Assert.Equal("Win 1 spins", open.m_InstructionsTextObject.GetComponent<tk2dTextMesh>().text);
@@ -98,6 +96,40 @@ namespace MelriRia.Tests
 			screen.Collect();
 			EngineLoop.RunSeconds(4f);
 			Assert.Equal(player.getBalance(), Number(gui.balanceLabel));
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		[Fact]
+		public void BigWinChallengeCountsOnlyBigWinSpinsAndPaysOnceAtItsTarget()
+		{
+			// Reels 1-3 king, reel 4 mostly bell, reel 5 bell: 10 to 30 x the bet, a big win only below 16 x.
+			OpenChallengeMachine(eChallengeType.BIG_WIN_CHALLENGE, new[] { 2, 4, 6 }, table => {
+				SlotTest.SetReels(table, new[] { OddsData.SYMBOLS.NORMAL_7, OddsData.SYMBOLS.NORMAL_7, OddsData.SYMBOLS.NORMAL_7, OddsData.SYMBOLS.NORMAL_3, OddsData.SYMBOLS.NORMAL_3 });
+				table.table[(int)OddsData.SYMBOLS.NORMAL_3].odds[3] = 3;
+				table.table[(int)OddsData.SYMBOLS.NORMAL_7].odds[3] = 1;
+			});
+			UnityEngine.Random.InitState(2);   // a mega or ultra win comes before the second big win
+			Player player = InboxPromotionTests.AppPlayer();
+			UnityEngine.Object.FindObjectOfType<ChallengeOpenScreen>().m_GoButton.SimulateClick();
+			EngineLoop.RunSeconds(1f);
+
+			MachineGUI gui = MelriRia.Example.FirstScene.MachineGUI();
+			int bigWins = 0, others = 0;
+			long before = 0;
+			while (UnityEngine.Object.FindObjectOfType<NotingChallengeWinScreen>() == null && bigWins + others < 40)
+			{
+				before = player.getBalance();
+				MelriRia.Example.FirstScene.Spin();
+				long ratio = Number(gui.winLabel) / Number(gui.totalBetLabel);
+				if (ratio < 16) bigWins++; else others++;
+				Assert.Equal(bigWins, UnityEngine.Object.FindObjectOfType<NotingChallengeBar>().currentAccumlated);
+			}
+			Assert.Equal(2, bigWins);
+			Assert.True(others > 0);   // mega and ultra wins went by uncounted
+			NotingChallengeWinScreen screen = UnityEngine.Object.FindObjectOfType<NotingChallengeWinScreen>();
+			Assert.Equal(1500, screen.win.getWinAmount());
+			Assert.Equal(before - Number(gui.totalBetLabel) + Number(gui.winLabel) + 1500, player.getBalance());
+			Assert.Equal(2, player.trailData.getTrailChallengeData("challenge_1", "Trail").accumulated);
 			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
 		}
 
