@@ -1,4 +1,4 @@
-// Stand-in of 2D Toolkit's UI: items raise their press/click events when the host clicks them (SimulateClick) and drag items move where the host drags them (SimulateDrag); controls hold their values.
+// Stand-in of 2D Toolkit's UI: items raise their press/click events when the host clicks them (SimulateClick) and drag items move where the host drags them (SimulateDrag); a scrollable area raises its swipe start/end events when the host's mouse or finger drags over it (Input.SetMouse/SetTouch); controls hold their values.
 using System;
 using UnityEngine;
 
@@ -191,6 +191,8 @@ public class tk2dUIScrollableArea : MonoBehaviour
 	public event Action<tk2dUIScrollableArea> OnScroll, OnSwipeScrollStart, OnSwipeScrollEnd;
 
 	[SerializeField] float _contentLength, _visibleAreaLength = 1f, _value;
+	[NonSerialized] Vector3? _pressedAt;
+	[NonSerialized] bool _swiping;
 
 	public float ContentLength
 	{
@@ -218,6 +220,25 @@ public class tk2dUIScrollableArea : MonoBehaviour
 	}
 
 	public void SetScrollPercentWithoutEvent(float percent) { _value = Mathf.Clamp01(percent); }
+
+	// The host's mouse or finger: a press over a collider of the area (its background or content, hit by the main camera's ray) that then moves raises OnSwipeScrollStart; its release raises OnSwipeScrollEnd.
+	void Update()
+	{
+		RaycastHit hit;
+		if (Input.GetMouseButtonDown(0))
+			_pressedAt = Camera.main != null && Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit) && hit.collider.GetComponentInParent<tk2dUIScrollableArea>() == this ? Input.mousePosition : (Vector3?)null;
+		else if (Input.GetMouseButton(0) && _pressedAt.HasValue && _pressedAt.Value != Input.mousePosition)
+		{
+			_pressedAt = null;
+			_swiping = true;
+			if (OnSwipeScrollStart != null) OnSwipeScrollStart(this);
+		}
+		else if (Input.GetMouseButtonUp(0) && _swiping)
+		{
+			_swiping = false;
+			if (OnSwipeScrollEnd != null) OnSwipeScrollEnd(this);
+		}
+	}
 }
 
 public class tk2dUITextInput : MonoBehaviour

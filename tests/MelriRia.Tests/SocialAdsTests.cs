@@ -244,7 +244,8 @@ namespace MelriRia.Tests
 		/// <summary>
 		/// The gift button of the Vegas lobby for a player who is not logged in to Facebook: the lobby asks for the friends
 		/// permission (prefab "PermissionScreen"), its OK starts the login, the stand-in answers cancelled, and so no friends
-		/// are asked for, no gift screen opens and no gift is sent.
+		/// are asked for, no gift screen opens and no gift is sent. First, a quick swipe to the left over the lobby's scroll area
+		/// turns to the next page.
 		/// </summary>
 		[Fact]
 		public void GiftsButtonWithoutFacebookAsksForTheLoginAndSendsNothingWhenItIsCancelled()
@@ -256,6 +257,16 @@ namespace MelriRia.Tests
 			Prefab(LobbyApp.LOBBY + "/FBGiftScreen", typeof(Screen), typeof(VegasFBGiftServiceScreen));
 			LobbyApp.Start();
 			VegasSlotsLobbyGUI gui = Object.FindObjectOfType<VegasSlotsLobbyGUI>();
+
+			Camera camera = new GameObject("camera") { tag = "MainCamera" }.AddComponent<Camera>();
+			camera.transform.position = new Vector3(0f, 0f, -10f);
+			foreach (float x in new[] { 2f, 1.5f, -2f })
+			{
+				Input.SetMouse(camera.WorldToScreenPoint(new Vector3(x, 0f, 0f)), x > 0f);
+				EngineLoop.Step();
+			}
+			EngineLoop.RunSeconds(1f);
+			Assert.Equal("indicator_on", gui.m_PageIndicator[1].GetComponent<tk2dSprite>().CurrentSprite.name);
 
 			gui.giftsButton.SimulateClick();
 			EngineLoop.RunFrames(2);
@@ -295,11 +306,12 @@ namespace MelriRia.Tests
 				gui.m_Pages[i].SetActive(false);
 				EngineLoop.RegisterPrefab("VegasPage" + i, gui.m_Pages[i]);
 			}
-			gui.m_PageIndicator = new[] { FirstScene.Child<tk2dSprite>(gui.gameObject, "Indicator").gameObject };
+			gui.m_PageIndicator = System.Array.ConvertAll(new[] { 0, 1, 2 }, i => FirstScene.Child<tk2dSprite>(gui.gameObject, "Indicator" + i).gameObject);
 			gui.dropDownMenu = Fill(FirstScene.Child<VegasSlotsSettingsDropDownMenu>(gui.gameObject, "Menu"));
 			gui.collectButton = Fill(FirstScene.Child<VegasSlotsCollectButton>(gui.gameObject, "Collect"));
 			gui.gameObject.AddComponent<InstantLobbyInOutAnimationController>();
 			Fill(gui);
+			gui.scrollArea.gameObject.AddComponent<BoxCollider>().size = new Vector3(20f, 10f, 1f);
 			gui.inboxButton.AddComponent<tk2dUIItem>();
 			gui.coinStoreCollectIndication.AddComponent<CoinStoreCollectIndicationAnimation>().indication = gui.coinStoreCollectIndication;
 			EngineLoop.RegisterPrefab(LobbyApp.LOBBY, root);
