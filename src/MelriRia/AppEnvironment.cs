@@ -67,6 +67,10 @@ namespace MelriRia
 			AdManager.instance.LoadShouldDisplayAds(player);
 			AssetBundleManager.instance.SetPlayer(player);
 			CoinStoreManager.instance.setPlayer(player);
+			CoinStoreManager.instance.getDailySale(url => {
+				AdManager.instance.setSalePromoImageURL(url);
+				AdManager.instance.openSalePromo();
+			});
 			FacebookManager.instance.SetFacebookData(player);
 			InboxService.instance.Setup(player);
 			featuredMachineManager = new FeaturedMachineManager();

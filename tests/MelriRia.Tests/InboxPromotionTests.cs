@@ -347,6 +347,29 @@ namespace MelriRia.Tests
 		}
 
 		[Fact]
+		public void DaysSaleIsShownInTheLobbyFromTheStartWithItsImageAndClosedByItsCloseButton()
+		{
+			LobbyApp.Config();
+			LobbyApp.LobbyPrefab();
+			new GameObject("camera") { tag = "MainCamera" }.AddComponent<Camera>();
+			SalePromoScreen sale = Prefab("SalePromoScreen", typeof(Screen), typeof(SalePromoScreen)).GetComponent<SalePromoScreen>();
+			sale.backgroundSprite = Child<SpriteRenderer>(sale.gameObject, "Background").gameObject;
+			sale.closeButton = Child<tk2dUIItem>(sale.gameObject, "Close");
+			sale.buyButton = Child<tk2dUIItem>(sale.gameObject, "Buy");
+			Server.QueueReply("getdailysale.php", "{\"success\":true,\"storeType\":\"REGULAR_STORE_TYPE\",\"image\":\"" + Server.HostFile("sale/day.png", Png(500, 400)) + "\"}");
+			LobbyApp.Start();
+
+			Assert.True(RunUntilAnswered(() => UnityEngine.Object.FindObjectOfType<SalePromoScreen>() != null));
+			EngineLoop.RunFrames(2);
+			SalePromoScreen shown = UnityEngine.Object.FindObjectOfType<SalePromoScreen>();
+			Assert.Equal(500, shown.backgroundSprite.GetComponent<SpriteRenderer>().sprite.texture.width);
+			shown.closeButton.SimulateClick();
+			EngineLoop.RunFrames(2);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<SalePromoScreen>());
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		[Fact]
 		public void MachinePromotionInTheLobbyOpensItsMachine()
 		{
 			GameObject prefab = Prefab("MachinePromoScreen", typeof(Screen), typeof(MachinePromoScreen));

@@ -112,6 +112,7 @@ namespace MelriRia.Tests
 		[Fact]
 		public void SpinWithTooFewCoinsOpensTheNoMoreCoinsAlertAndTakesNothing()
 		{
+			Server.QueueReply("getdailysale.php", "{\"success\":false}");   // the store did not load (a loaded one opens instead of the alert)
 			Open();
 			player.addBalance(24 - player.getBalance());
 			gui.spinButton.UIButton.SimulateClick();

@@ -473,6 +473,7 @@ namespace MelriRia.Tests
 			gui.competitionInfoButtonObject = FirstScene.Child<tk2dTextMesh>(root, "Competition").gameObject;
 			gui.competitionInfoButtonObject.AddComponent<tk2dUIItem>();
 			gui.coinStoreCollectIndication = FirstScene.Child<SpriteRenderer>(root, "StoreCollect").gameObject;
+			gui.coinStoreCollectIndication.GetComponent<SpriteRenderer>().sharedMaterial = new Material(Shader.Find("Sprite"));   // its shine
 			gui.coinStoreCollectIndication.AddComponent<CoinStoreCollectIndicationAnimation>().indication = gui.coinStoreCollectIndication;
 			PandaSlotsLobbyCollectButton collect = gui.collectButton = FirstScene.Child<PandaSlotsLobbyCollectButton>(root, "Collect");
 			collect.button = FirstScene.Child<tk2dUIItem>(collect.gameObject, "Button");

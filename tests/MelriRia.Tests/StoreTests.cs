@@ -186,9 +186,10 @@ namespace MelriRia.Tests
 			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
 		}
 
-		/// <summary>The machine of the start, opened from the lobby, with its player's balance set below the bet.</summary>
+		/// <summary>The machine of the start, opened from the lobby, with its player's balance set below the bet and the store not loaded (no more coins shows the alert, not the store).</summary>
 		static Player OpenMachineWithTooFewCoins()
 		{
+			Server.QueueReply("getdailysale.php", "{\"success\":false}");
 			MelriRia.Example.FirstScene.Build();
 			foreach (string coin in new[] { Tools.k_coinToShootAtBalanceName, Tools.k_premiumCoinToShootAtBalanceName })
 				Prefab(coin);   // the coins a purchase shoots at the balance
