@@ -313,6 +313,7 @@ namespace MelriRia.Tests
 			Fill(gui);
 			gui.scrollArea.gameObject.AddComponent<BoxCollider>().size = new Vector3(20f, 10f, 1f);
 			gui.inboxButton.AddComponent<tk2dUIItem>();
+			gui.coinStoreCollectIndication.AddComponent<SpriteRenderer>().sharedMaterial = new Material(Shader.Find("Sprite"));   // its shine
 			gui.coinStoreCollectIndication.AddComponent<CoinStoreCollectIndicationAnimation>().indication = gui.coinStoreCollectIndication;
 			EngineLoop.RegisterPrefab(LobbyApp.LOBBY, root);
 		}
