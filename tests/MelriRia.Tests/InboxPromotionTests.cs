@@ -30,6 +30,20 @@ namespace MelriRia.Tests
 		}
 
 
+		/// <summary>The inbox screen (prefab "Inbox"): a row (prefab "InboxRow") with its text and claim button for each message, and its close button.</summary>
+		internal static void InboxPrefab()
+		{
+			GameObject row = Prefab("InboxRow", typeof(InboxMessageDisplay));
+			InboxMessageDisplay rowDisplay = row.GetComponent<InboxMessageDisplay>();
+			rowDisplay.messageTextObject = Child<tk2dTextMesh>(row, "text").gameObject;
+			rowDisplay.claimButton = Child<tk2dUIItem>(row, "claim");
+			GameObject inbox = Prefab("Inbox", typeof(InboxServiceUser));
+			InboxServiceUser inboxUser = inbox.GetComponent<InboxServiceUser>();
+			inboxUser.messageDisplayPrefab = row;
+			inboxUser.messagesParent = inbox.transform;
+			inboxUser.closeButton = Child<tk2dUIItem>(inbox, "close");
+		}
+
 		[Fact]
 		public void InboxGiftFetchedShownAndClaimedAddsItsCoinsOnce()
 		{
@@ -42,15 +56,7 @@ namespace MelriRia.Tests
 			InboxService.instance.onBalanceAdd += onBalanceAdd;
 			try
 			{
-				GameObject row = Prefab("InboxRow", typeof(InboxMessageDisplay));
-				InboxMessageDisplay rowDisplay = row.GetComponent<InboxMessageDisplay>();
-				rowDisplay.messageTextObject = Child<tk2dTextMesh>(row, "text").gameObject;
-				rowDisplay.claimButton = Child<tk2dUIItem>(row, "claim");
-				GameObject inbox = Prefab("Inbox", typeof(InboxServiceUser));
-				InboxServiceUser inboxUser = inbox.GetComponent<InboxServiceUser>();
-				inboxUser.messageDisplayPrefab = row;
-				inboxUser.messagesParent = inbox.transform;
-				inboxUser.closeButton = Child<tk2dUIItem>(inbox, "close");
+				InboxPrefab();
 
 				Server.QueueInboxMessage(player.getDeviceId(),
 					"{\"type\":\"gift\",\"text\":\"A gift for you\",\"actions\":[{\"type\":\"coin_gift\",\"coins\":\"500\"}]}");

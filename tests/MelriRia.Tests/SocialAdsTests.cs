@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using MelriRia;
 using UnityEngine;
 using MelriRia.Example;
@@ -283,6 +284,65 @@ namespace MelriRia.Tests
 			Assert.NotNull(Object.FindObjectOfType<FBGiftsNoPermissonScreen>());
 			Assert.Null(Object.FindObjectOfType<VegasFBGiftServiceScreen>());
 			Assert.Empty(Server.ReceivedEvents("GIFT_SENT"));
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		/// <summary>
+		/// A friend's free-spins gift for nine machines, claimed in the Vegas lobby's inbox, opens the machine selection
+		/// (prefab "FreeSpinsMachinesSelection") with two pages: its next button turns to the second, and a swipe to the left
+		/// over it turns back (the screen's own mapping), moving the machines and the page's dot with it.
+		/// </summary>
+		[Fact]
+		public void FreeSpinsGiftOpensTheMachineSelectionWhosePagesTurnByButtonAndSwipe()
+		{
+			string[] machines = Enumerable.Range(0, 9).Select(i => "Machine" + i).ToArray();
+			LobbyApp.Config(System.Array.ConvertAll(machines, m => new StageRequirements { stageName = m }));
+			string device = System.Guid.NewGuid().ToString();
+			PlayerPreferencesWriter.SetString(GameData.DEVICE_ID_ENTRY_TAG, device);
+			VegasLobbyPrefab();
+			InboxPromotionTests.InboxPrefab();
+			GameObject prefab = new GameObject("FreeSpinsMachinesSelection");
+			prefab.SetActive(false);
+			prefab.AddComponent<Screen>();
+			FreeSpinsMachineSelection selection = Fill(prefab.AddComponent<FreeSpinsMachineSelection>());
+			VegasSlotsMachineButton machine = Fill(FirstScene.Child<VegasSlotsMachineButton>(prefab.transform.Find("m_Container").gameObject, "Machine"));
+			machine.gameObject.AddComponent<BoxCollider>();
+			machine.machineLockLayer = FirstScene.Child<VegasSlotsMachineLockLayer>(machine.gameObject, "Lock");
+			Serialized(selection, "machineButton", machine);
+			Transform swipe = prefab.transform.Find("m_tk2dSwipe");
+			swipe.gameObject.AddComponent<BoxCollider>().size = new Vector3(20f, 10f, 1f);
+			EngineLoop.RegisterPrefab(LobbyApp.LOBBY + "/FreeSpinsMachinesSelection", prefab);
+			Server.QueueInboxMessage(device, "{\"type\":\"gift\",\"text\":\"Free spins from a friend\",\"actions\":[{\"type\":\"fb_gift\",\"gift_type\":\"FREESPINS\",\"sender_id\":\"7\",\"amount\":\"10\",\"bet\":\"100\",\"stages\":[\""
+				+ string.Join("\",\"", machines) + "\"]}]}");
+			LobbyApp.Start();
+			Assert.True(InboxPromotionTests.RunUntilAnswered(() => InboxService.instance.messageCount == 1));
+
+			Object.FindObjectOfType<VegasSlotsLobbyGUI>().inboxButton.GetComponent<tk2dUIItem>().SimulateClick();
+			EngineLoop.RunFrames(2);
+			Object.FindObjectOfType<InboxMessageDisplay>().claimButton.SimulateClick();
+			Assert.True(InboxPromotionTests.RunUntilAnswered(() => Object.FindObjectOfType<FreeSpinsMachineSelection>() != null));
+			GameObject shown = Object.FindObjectOfType<FreeSpinsMachineSelection>().gameObject;
+			Transform container = shown.transform.Find("m_Container");
+			float start = container.position.x;
+			System.Action<int> assertPage = page =>
+			{
+				Assert.Equal(start - 400f * page, container.position.x, 3);
+				Assert.Equal(new[] { "indicator_on", "indicator_off" }[page], shown.transform.Find("indicationSprite").GetComponent<tk2dSprite>().CurrentSprite.name);
+			};
+			assertPage(0);
+			shown.transform.Find("m_NextPage").GetComponent<tk2dUIItem>().SimulateClick();
+			EngineLoop.RunSeconds(1f);
+			assertPage(1);
+
+			Camera camera = new GameObject("camera") { tag = "MainCamera" }.AddComponent<Camera>();
+			camera.transform.position = new Vector3(0f, 0f, -100f);   // behind the screens, which ScreenManager stacks from z -30
+			foreach (float x in new[] { 2f, 1.5f, -2f })
+			{
+				Input.SetMouse(camera.WorldToScreenPoint(new Vector3(x, 0f, 0f)), x > 0f);
+				EngineLoop.Step();
+			}
+			EngineLoop.RunSeconds(1f);
+			assertPage(0);
 			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
 		}
 
