@@ -58,6 +58,7 @@ namespace MelriRia.Example
 			EngineLoop.RegisterPrefab(machineTag + "/Symbol", SymbolPrefab());
 			EngineLoop.RegisterPrefab(machineTag + "/WinBigScreen", BigWinScreenPrefab());
 			EngineLoop.RegisterPrefab(machineTag + "/LevelUpScreen", LevelUpScreenPrefab());
+			EngineLoop.RegisterPrefab(machineTag + "/RateWindow", RateWindowPrefab());
 			EngineLoop.RegisterPrefab(machineTag + "/Alert", AlertPrefab());
 			EngineLoop.RegisterPrefab(machineTag + "/InfoScreen", InfoScreenPrefab());
 			EngineLoop.RegisterPrefab("Effect_LineDraw_trail", LineTrailPrefab());
@@ -102,7 +103,7 @@ namespace MelriRia.Example
 			EngineLoop.RunSeconds(2f);
 		}
 
-		/// <summary>Closes the big win and level-up pop-ups that are open, as the player would.</summary>
+		/// <summary>Closes the big win, level-up and rate pop-ups that are open, as the player would (no rating, thanks).</summary>
 		public static void ClosePopUps()
 		{
 			RetroBigWinScreen bigWin = UnityEngine.Object.FindObjectOfType<RetroBigWinScreen>();
@@ -111,6 +112,9 @@ namespace MelriRia.Example
 			LevelUpScreen levelUp = UnityEngine.Object.FindObjectOfType<LevelUpScreen>();
 			if (levelUp != null)
 				levelUp.closeButton.SimulateClick();
+			RateWindow rate = UnityEngine.Object.FindObjectOfType<RateWindow>();
+			if (rate != null)
+				rate.closeBtn.SimulateClick();
 		}
 
 		/// <summary>The big, mega and ultra win pop-up: the player collects the win with its button.</summary>
@@ -136,6 +140,18 @@ namespace MelriRia.Example
 			screen.bonusText = Child<tk2dTextMesh>(root, "Bonus");
 			screen.betUnlockedText = Child<tk2dTextMesh>(root, "BetUnlocked");
 			screen.betUnlockedText.gameObject.AddComponent<MeshRenderer>();
+			return root;
+		}
+
+		/// <summary>The rate prompt shown after a big win: rate, remind me later, or no thanks (close).</summary>
+		static GameObject RateWindowPrefab()
+		{
+			GameObject root = Inactive("RateWindow");
+			root.AddComponent<MelriRia.Screen>();
+			RateWindow window = root.AddComponent<RateWindow>();
+			window.rateBtn = Child<tk2dUIItem>(root, "Rate");
+			window.remindBtn = Child<tk2dUIItem>(root, "Remind");
+			window.closeBtn = Child<tk2dUIItem>(root, "NoThanks");
 			return root;
 		}
 

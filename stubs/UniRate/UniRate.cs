@@ -1,4 +1,5 @@
-// Stand-in of the UniRate app-rating prompt: keeps its texts and counts events; never prompts.
+// Stand-in of the UniRate app-rating prompt: keeps its texts; an event that can prompt raises OnPromptedForRating until the
+// player has rated or declined (kept in memory); remind me later leaves the next event free to prompt again.
 using System;
 using UnityEngine;
 
@@ -15,10 +16,10 @@ public class UniRate : MonoBehaviour
     public string remindButtonLabel;
     public string rateButtonLabel;
 
-    /// <summary>Raised when the player should be asked to rate; this stand-in never raises it.</summary>
+    /// <summary>Raised when the player should be asked to rate.</summary>
     public event Action OnPromptedForRating;
 
-    internal int eventCount;
+    bool ratedOrDeclined;
 
     /// <summary>The shared instance, made on a kept GameObject on first use.</summary>
     public static UniRate Instance
@@ -35,16 +36,17 @@ public class UniRate : MonoBehaviour
         }
     }
 
-    /// <summary>Counts a significant event; a real prompt could follow when canPrompt is true.</summary>
+    /// <summary>A significant event; when canPrompt is true it prompts, unless the player already rated or declined.</summary>
     public void LogEvent(bool canPrompt)
     {
-        eventCount++;
+        if (canPrompt && !ratedOrDeclined && OnPromptedForRating != null)
+            OnPromptedForRating();
     }
 
-    // Answers from the rate window, sent with SendMessage.
-    void UniRateUserWantToRate() { }
+    // Answers from the rate window, sent with SendMessage: rating and declining stop later prompts.
+    void UniRateUserWantToRate() { ratedOrDeclined = true; }
     void UniRateUserWantRemind() { }
-    void UniRateUserDeclinedPrompt() { }
+    void UniRateUserDeclinedPrompt() { ratedOrDeclined = true; }
 
     void OnDestroy()
     {

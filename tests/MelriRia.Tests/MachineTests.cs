@@ -466,6 +466,46 @@ namespace MelriRia.Tests
 			Assert.Equal("200\\n80\\n20", pays(3));
 		}
 
+		/// <summary>Clicks spin, collects its big win as the player would and runs until the rate window shows or the spin has ended.</summary>
+		RateWindow SpinBigWinUntilTheRateWindow()
+		{
+			bool ended = false, bigWin = false;
+			MachineView.spinEndCallback onEnd = () => ended = true;
+			view.onSpinEnd += onEnd;
+			gui.spinButton.UIButton.SimulateClick();
+			EngineLoop.RunUntil(() => {
+				RetroBigWinScreen shown = UnityEngine.Object.FindObjectOfType<RetroBigWinScreen>();
+				if (shown != null)
+					shown.GetComponentInChildren<tk2dUIItem>().SimulateClick();
+				bigWin |= shown != null;
+				return UnityEngine.Object.FindObjectOfType<RateWindow>() != null || ended;
+			}, 60f);
+			view.onSpinEnd -= onEnd;
+			Assert.True(bigWin);
+			return UnityEngine.Object.FindObjectOfType<RateWindow>();
+		}
+
+		[Fact]
+		public void AfterABigWinTheRateWindowAsksAndNoThanksStopsLaterPrompts()
+		{
+			Open(AllReels(OddsData.SYMBOLS.NORMAL_4, settings => { }));
+
+			RateWindow rate = SpinBigWinUntilTheRateWindow();
+			Assert.NotNull(rate);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<RetroBigWinScreen>());
+			Assert.Equal("Rate MelriRia", UniRate.Instance.messageTitle);
+			Assert.Equal("No, Thanks", UniRate.Instance.cancelButtonLabel);
+			EngineLoop.RunSeconds(1f);
+			rate.closeBtn.SimulateClick();
+			EngineLoop.RunSeconds(2f);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<RateWindow>());
+
+			Assert.Null(SpinBigWinUntilTheRateWindow());
+			EngineLoop.RunSeconds(2f);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<RateWindow>());
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
 		[Fact]
 		public void BackButtonLeavesTheMachineForTheLobby()
 		{
