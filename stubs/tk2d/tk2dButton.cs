@@ -23,9 +23,8 @@ public class tk2dSwipe : MonoBehaviour
 	// The host's mouse or finger: a press over a collider of the swipe (hit by the main camera's ray) released 50 pixels or more to the left or right raises OnSwipeLeft or OnSwipeRight.
 	void Update()
 	{
-		RaycastHit hit;
 		if (Input.GetMouseButtonDown(0))
-			_pressedAt = Camera.main != null && Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit) && hit.collider.GetComponentInParent<tk2dSwipe>() == this ? Input.mousePosition : (Vector3?)null;
+			_pressedAt = tk2dHostPointer.PressedOver(this);
 		else if (Input.GetMouseButtonUp(0) && _pressedAt.HasValue)
 		{
 			float moved = Input.mousePosition.x - _pressedAt.Value.x;

@@ -224,9 +224,8 @@ public class tk2dUIScrollableArea : MonoBehaviour
 	// The host's mouse or finger: a press over a collider of the area (its background or content, hit by the main camera's ray) that then moves raises OnSwipeScrollStart; its release raises OnSwipeScrollEnd.
 	void Update()
 	{
-		RaycastHit hit;
 		if (Input.GetMouseButtonDown(0))
-			_pressedAt = Camera.main != null && Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit) && hit.collider.GetComponentInParent<tk2dUIScrollableArea>() == this ? Input.mousePosition : (Vector3?)null;
+			_pressedAt = tk2dHostPointer.PressedOver(this);
 		else if (Input.GetMouseButton(0) && _pressedAt.HasValue && _pressedAt.Value != Input.mousePosition)
 		{
 			_pressedAt = null;
@@ -238,6 +237,16 @@ public class tk2dUIScrollableArea : MonoBehaviour
 			_swiping = false;
 			if (OnSwipeScrollEnd != null) OnSwipeScrollEnd(this);
 		}
+	}
+}
+
+// Where the host's mouse or finger was pressed (Input.SetMouse/SetTouch), when the main camera's ray hits a collider of the owner or of its children.
+static class tk2dHostPointer
+{
+	internal static Vector3? PressedOver<T>(T owner) where T : Component
+	{
+		RaycastHit hit;
+		return Camera.main != null && Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit) && hit.collider.GetComponentInParent<T>() == owner ? Input.mousePosition : (Vector3?)null;
 	}
 }
 
