@@ -59,6 +59,7 @@ namespace UnityEngine
             Input.NextFrame();
             foreach (var mb in Snapshot()) if (mb.IsRunnable && !mb.m_Started) { mb.m_Started = true; Send(mb, "Start"); }
             foreach (var mb in Snapshot()) if (mb.IsRunnable && mb.m_Started) Send(mb, "FixedUpdate");
+            Physics.Simulate();
             Physics2D.Simulate(Time.deltaTime);
             Coroutines.Run(Coroutines.Phase.Fixed);
             foreach (var mb in Snapshot()) if (mb.IsRunnable && mb.m_Started) Send(mb, "Update");
@@ -111,6 +112,7 @@ namespace UnityEngine
             s_Objects.Clear();
             s_Behaviours.Clear();
             Coroutines.Clear();
+            Physics.Reset();
             Physics2D.Reset();
             MonoBehaviour.ClearInvokes();
             Object.ClearPendingDestroys();

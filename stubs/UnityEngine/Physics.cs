@@ -121,7 +121,7 @@ namespace UnityEngine
     {
         static HashSet<(Collider, Collider)> s_Triggering = new HashSet<(Collider, Collider)>();
 
-        // The 3D step, run with the 2D one (3D bodies move only as the scripts move them): pairs that began overlapping, with a
+        // The 3D step, run before the 2D one (3D bodies move only as the scripts move them): pairs that began overlapping, with a
         // trigger on either side, a body on one side and none shared, get OnTriggerEnter with the other collider.
         internal static void Simulate()
         {
@@ -141,6 +141,8 @@ namespace UnityEngine
                 if (!s_Triggering.Contains((a, b))) { Physics2D.Deliver(a, b, "OnTriggerEnter", b); Physics2D.Deliver(b, a, "OnTriggerEnter", a); }
             s_Triggering = touching;
         }
+
+        internal static void Reset() => s_Triggering.Clear();
 
         public static bool Raycast(Ray ray, out RaycastHit hit) => Raycast(ray, out hit, float.PositiveInfinity);
 
@@ -197,7 +199,6 @@ namespace UnityEngine
         // body on one side and none shared.
         internal static void Simulate(float dt)
         {
-            Physics.Simulate();  // the 3D step
             Rigidbody2D[] bodies = Object.FindObjectsOfType<Rigidbody2D>();
             if (bodies.Length == 0 && s_Touching.Count == 0) return;
             foreach (var body in bodies) body.Integrate(dt);
