@@ -44,15 +44,22 @@ namespace MelriRia.Tests
 		}
 
 
-		/// <summary>The lobby stage prefab: LobbyStageSettings, Lobby and the plain LobbyGUI with its collect button.</summary>
-		public static GameObject LobbyPrefab(Action<LobbyStageSettings> settings = null)
+		/// <summary>The lobby stage's root, inactive, with its LobbyStageSettings (this lobby's tag, no stage excluded from the preview screen).</summary>
+		public static GameObject Root()
 		{
 			GameObject root = new GameObject(LOBBY);
 			root.SetActive(false);
 			LobbyStageSettings s = root.AddComponent<LobbyStageSettings>();
 			s.lobbyTag = LOBBY;
 			s.excludedPreviewScreenStages = new List<string>();
-			if (settings != null) settings(s);
+			return root;
+		}
+
+		/// <summary>The lobby stage prefab: LobbyStageSettings, Lobby and the plain LobbyGUI with its collect button.</summary>
+		public static GameObject LobbyPrefab(Action<LobbyStageSettings> settings = null)
+		{
+			GameObject root = Root();
+			if (settings != null) settings(root.GetComponent<LobbyStageSettings>());
 			Lobby lobby = root.AddComponent<Lobby>();
 			LobbyGUI gui = Child<LockNotingLobbyGUI>(root, "GUI");
 			lobby.lobbyGUI = (AbstractLobbyGUI)System.Linq.Enumerable.FirstOrDefault(root.GetComponentsInChildren<PandaTrailGUI>(true)) ?? gui;   // a trail lobby brings its own GUI
@@ -434,8 +441,7 @@ namespace MelriRia.Tests
 		/// </summary>
 		static void PandaLobbyPrefab(params string[] machines)
 		{
-			GameObject root = new GameObject(LobbyApp.LOBBY);
-			root.SetActive(false);
+			GameObject root = LobbyApp.Root();
 			PandaSlotsLobbyTabProvider tabs = root.AddComponent<PandaSlotsLobbyTabProvider>();
 			foreach (string machine in machines)
 			{
@@ -449,9 +455,6 @@ namespace MelriRia.Tests
 			}
 			tabs.moreGamesButton = Prefab("moregames", typeof(tk2dUIItem), typeof(BlockSize));
 
-			LobbyStageSettings settings = root.AddComponent<LobbyStageSettings>();
-			settings.lobbyTag = LobbyApp.LOBBY;
-			settings.excludedPreviewScreenStages = new List<string>();
 			PandaSlotsLobbyGUI gui = root.AddComponent<PandaSlotsLobbyGUI>();   // started before Lobby, which reads what the GUI's Start sets
 			PandaSlotsLobbyInOutAnimationController animation = root.AddComponent<PandaSlotsLobbyInOutAnimationController>();
 			root.AddComponent<Lobby>().lobbyGUI = gui;
@@ -532,9 +535,7 @@ namespace MelriRia.Tests
 		/// <summary>The Cleopatra lobby stage in place of the first scene's: Lobby and CleopatraSlotsLobbyGUI (blank art) with a button for the machine.</summary>
 		static void CleopatraLobbyPrefab()
 		{
-			GameObject root = new GameObject(LobbyApp.LOBBY);
-			root.SetActive(false);
-			root.AddComponent<LobbyStageSettings>().lobbyTag = LobbyApp.LOBBY;
+			GameObject root = LobbyApp.Root();
 			CleopatraSlotsLobbyGUI gui = FirstScene.Child<CleopatraSlotsLobbyGUI>(root, "GUI");
 			root.AddComponent<Lobby>().lobbyGUI = gui;
 			foreach (string text in new[] { "balanceTextObject", "premiumBalanceTextObject", "levelLabelObject" })

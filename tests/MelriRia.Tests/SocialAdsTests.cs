@@ -349,11 +349,7 @@ namespace MelriRia.Tests
 		/// <summary>The Vegas lobby stage: VegasSlotsLobbyGUI (three empty pages, settings menu, collect button), Lobby and VegasSlotsLobby.</summary>
 		static void VegasLobbyPrefab()
 		{
-			GameObject root = new GameObject(LobbyApp.LOBBY);
-			root.SetActive(false);
-			LobbyStageSettings settings = root.AddComponent<LobbyStageSettings>();
-			settings.lobbyTag = LobbyApp.LOBBY;
-			settings.excludedPreviewScreenStages = new List<string>();
+			GameObject root = LobbyApp.Root();
 			VegasSlotsLobbyGUI gui = root.AddComponent<VegasSlotsLobbyGUI>();   // started before Lobby, which reads what the GUI's Start sets
 			Lobby lobby = root.AddComponent<Lobby>();
 			VegasSlotsLobby vegas = root.AddComponent<VegasSlotsLobby>();

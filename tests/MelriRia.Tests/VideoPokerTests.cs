@@ -99,11 +99,7 @@ namespace MelriRia.Tests
 		/// <summary>The video poker lobby stage: Lobby, VideoPokerLobbyGUI with one table's button (blank art) and the lobby's InstantLobbyInOutAnimationController.</summary>
 		static void PokerLobbyPrefab(string stageName)
 		{
-			GameObject root = new GameObject(LobbyApp.LOBBY);
-			root.SetActive(false);
-			LobbyStageSettings settings = root.AddComponent<LobbyStageSettings>();
-			settings.lobbyTag = LobbyApp.LOBBY;
-			settings.excludedPreviewScreenStages = new System.Collections.Generic.List<string>();
+			GameObject root = LobbyApp.Root();
 			VideoPokerLobbyGUI gui = root.AddComponent<VideoPokerLobbyGUI>();
 			root.AddComponent<InstantLobbyInOutAnimationController>();
 			root.AddComponent<Lobby>().lobbyGUI = gui;
