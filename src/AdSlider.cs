@@ -24,8 +24,8 @@ public class AdSlider : MonoBehaviour {
     
     public void loadAd(Texture2D texture, AdData adData, System.Action onImageClicked)
     {   
-        // Handlers are added with +=, so loading a second ad keeps the earlier click callbacks.
-        onClicked += onImageClicked;
+        // Loading a second ad replaces the earlier click callback.
+        onClicked = onImageClicked;
         
         BoxCollider bc = s_icon.GetComponent<BoxCollider>();
         // With a pixels-per-unit of 1 the sprite is texture-sized in world units, so the collider
@@ -44,6 +44,7 @@ public class AdSlider : MonoBehaviour {
         // width 4 give x 12, vertically centred in the view.
         transform.position = new Vector3(o_rightEdgeOfView.x + o_BGBounds.extents.x, Camera.main.ViewportToWorldPoint(new Vector3(0, 0.5f, 0)).y, transform.position.z);
         
+        btn_icon.OnClick -= onIconPressed;
         btn_icon.OnClick += onIconPressed;
     }
     
@@ -73,7 +74,7 @@ public class AdSlider : MonoBehaviour {
             moveConfig.addTweenProperty(posTweenProps);
             moveConfig.setEaseType(GoEaseType.ExpoOut);
             // The icon button is switched off only when the slide-out finishes.
-            GoTween trayTween = new GoTween(transform, duration, moveConfig, delegate(AbstractGoTween tween) {btn_icon.gameObject.SetActive(false);});
+            GoTween trayTween = new GoTween(transform, duration, moveConfig, delegate(AbstractGoTween tween) {if (isHidden) btn_icon.gameObject.SetActive(false);});
             
             
             Go.addTween(trayTween);
@@ -85,6 +86,7 @@ public class AdSlider : MonoBehaviour {
         if (isHidden) 
         {
             isHidden = false;
+            btn_icon.gameObject.SetActive(true);
             
             // Slides left so the right side of the banner lines up with the view edge, e.g. edge
             // 10 and half-width 2 give x 8.
