@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Force is added every rendered frame, not in the physics step, so the total push depends on frame
-/// rate.
+/// Force is added in the physics step, not every rendered frame, so the total push does not depend on
+/// frame rate.
 /// </summary>
 [RequireComponent (typeof (Rigidbody))]
 
@@ -16,7 +16,7 @@ public class AddConstantForce : MonoBehaviour {
         m_RigidBody = GetComponent<Rigidbody>();
     }
 
-    void Update () {
+    void FixedUpdate () {
         m_RigidBody.AddForce (CONSTANT_FORCE);
     }
 }
