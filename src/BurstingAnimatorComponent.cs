@@ -110,8 +110,8 @@ public class BurstingAnimatorComponent : ICascadingAnimatorComponent
 
 	/// <summary>
 	/// Waits for every main explosion warm up under the marked symbols to finish before the
-	/// collapse begins. If no marked symbol carries a BurstingMainExplosionAnimation, the counter
-	/// is never raised, so the collapse and OnComplete never run.
+	/// collapse begins. If no marked symbol carries a BurstingMainExplosionAnimation, the collapse
+	/// starts right away.
 	/// </summary>
 	public void CascadeCollapsingSymbols(ReelSystem reelSystem, MachineSettings machineSettings, ISpinResult previouspSpinResult, ISpinResult nextSpinResult, Action<Symbol> onSymbolStopped, Action OnComplete)
 	{
@@ -145,6 +145,10 @@ public class BurstingAnimatorComponent : ICascadingAnimatorComponent
 
 				
 			}
+		}
+		if(numberOfSymbolsLeft == 0)
+		{
+			cascadeAfterExplosion(reelSystem,machineSettings,symbolsToCascade,nextSpinResult,onSymbolStopped, OnComplete);
 		}
 	}
 
