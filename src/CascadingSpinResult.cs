@@ -12,6 +12,8 @@ public class CascadingSpinResult : ISpinResult
     {
         spinResultType = SPIN_RESULT_TYPE.CASCADE;
         this.resultSet = resultSet;
+        lineWinsList = new List<WinningSymbolsCombination>();
+        specialWins = new List<WinningSymbolsCombination>();
     }
 
     //COPY CONSTRUCTOR
