@@ -8,6 +8,20 @@ public class Dragging : MonoBehaviour {
 	private Transform toDrag;
 	public GameObject rightBound;
 	public GameObject leftBound;
+	private bool touchBegan;
+	private Vector3 touchBeganPosition;
+	private bool touchEnded;
+
+	void Update()
+	{
+		// Touch phases (and where the touch began) are read every frame and kept until the next physics step consumes them.
+		if(Input.touchCount == 1)
+		{
+			TouchPhase phase = Input.touches[0].phase;
+			if(phase == TouchPhase.Began) { touchBegan = true; touchBeganPosition = Input.touches[0].position; }
+			if(phase == TouchPhase.Ended || phase == TouchPhase.Canceled) touchEnded = true;
+		}
+	}
 
 	/// <summary>
 	/// Single-touch drag. The object moves only along x, through the Rigidbody, and is held between
@@ -18,6 +32,8 @@ public class Dragging : MonoBehaviour {
 		if(Input.touchCount != 1)  // To stop moving when more than one fingers are detected.
 		{
 			dragging = false;
+			touchBegan = false;
+			touchEnded = false;
 			return;
 		}
 
@@ -25,8 +41,10 @@ public class Dragging : MonoBehaviour {
 		Touch touch = Input.touches[0];
 		Vector3 pos = touch.position;
 
-		if(touch.phase == TouchPhase.Began)
+		if(touchBegan)
 		{
+			touchBegan = false;
+			pos = touchBeganPosition;
 			RaycastHit hit;
 			Ray ray = Camera.main.ScreenPointToRay(pos);
 
@@ -48,7 +66,7 @@ public class Dragging : MonoBehaviour {
 		{
 			// The move uses Input.mousePosition, not the touch position; on mobile Unity maps the
 			// first touch onto the mouse position.
-			v3 = new Vector3(Input.mousePosition.x, Input.mousePosition.y );  
+			v3 = new Vector3(Input.mousePosition.x, Input.mousePosition.y, dist);  
 			v3 = Camera.main.ScreenToWorldPoint(v3);
 			v3.y = toDrag.position.y; // Keep the y position of the ball.
 			offset.y = 0; // Keep the y position of the ball.
@@ -68,12 +86,10 @@ public class Dragging : MonoBehaviour {
 
 		}
 
-		if(dragging)
+		if(touchEnded)
 		{
-			if(touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
-			{
-				dragging = false;
-			}
+			touchEnded = false;
+			dragging = false;
 		}
 	}
 }
