@@ -44,6 +44,7 @@ public class FireLineMovement : MonoBehaviour, MelriRia.IAnimatedLineDrawer
         // Starts at 1 to track the segment being drawn. FinishMovementNow restarts the chain from
         // this index.
         n_CurrentSegmentDrawn = 1;
+		f_AnimationComplete = false;
 		o_SegmentObjects = new List<GameObject>();
 		m_Segments = new List<Vector3>();
 		if (null != i_Segments)
@@ -171,6 +172,7 @@ public class FireLineMovement : MonoBehaviour, MelriRia.IAnimatedLineDrawer
 	
 	private void onAnimationCompletion()
 	{
+		f_AnimationComplete = true;
 		if (null != onAnimationComplete)
 		{
 			onAnimationComplete();
