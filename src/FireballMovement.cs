@@ -89,8 +89,8 @@ public class FireBallMovement : MonoBehaviour {
 			return repetitions;
 		}
 		set{
-			// This checks the current count, not the new value. Awake sets it to 1.
-			if(repetitions <= 0)
+			// This checks the new value. Awake sets the count to 1.
+			if(value < 0)
 				throw new System.ArgumentException("repetitions cannot be negative");
 			
 			repetitions = value;
