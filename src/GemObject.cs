@@ -55,7 +55,7 @@ public class GemObject : MonoBehaviour {
 			this.gemDestoryed();
 		}
 		if( this.gemTween != null )
-			Go.killAllTweensWithTarget(this.gemTween);
+			Go.killAllTweensWithTarget(gameObject.transform);
 	}
 
 }
