@@ -63,8 +63,8 @@ public class GiantBalloon : MonoBehaviour {
 		
 		switch(this.GiantBalloonColor){
 		case GiantBalloonColorType.Opaque:
-			// GetComponents reads this object, not its children.
-			Balloon[] bals = GetComponents<Balloon>();
+			// GetComponentsInChildren reads this object and its children.
+			Balloon[] bals = GetComponentsInChildren<Balloon>();
 			foreach(Balloon balloon in bals)
 				balloon.transform.parent = this.transform.parent;
 			GiantBalloonAnimator.Play("GrayScaleAnimation");
