@@ -92,10 +92,10 @@ public class HorizontalCoinPackButton : MonoBehaviour
 	{
 		// Zero amounts show as blank, so a pack with no free coins leaves that field empty. Only
 		// the exact string "0" counts as zero.
-		this.coinAmountText.text = returnEmptyIfZero(coinAmountText);
-		this.freeCoinsText.text = returnEmptyIfZero(freeCoinsText);
-		this.totalCoinsText.text = totalCoinsText;
-		this.priceText.text = priceText;
+		if(this.coinAmountText != null) this.coinAmountText.text = returnEmptyIfZero(coinAmountText);
+		if(this.freeCoinsText != null) this.freeCoinsText.text = returnEmptyIfZero(freeCoinsText);
+		if(this.totalCoinsText != null) this.totalCoinsText.text = totalCoinsText;
+		if(this.priceText != null) this.priceText.text = priceText;
 	}
 
 	private static ITextComponent getTextComponent(GameObject gameObject)
