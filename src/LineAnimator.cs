@@ -204,8 +204,8 @@ public class LineAnimator : BaseLineAnimator, ILineAnimator
 		var firstline = new Vector3[]{ A, B, C, D, A };
 		var secondLine = new Vector3[]{ C, D, A, B, C };
 
-		m_LineDrawer.startLineAnimation(firstline, Color.white, 0.5f, resourceRequestTag);
-		m_LineDrawer.startLineAnimation(secondLine, Color.white, 0.5f, resourceRequestTag);
+		m_animatedLineDrawers.Add(m_LineDrawer.startLineAnimation(firstline, Color.white, 0.5f, resourceRequestTag));
+		m_animatedLineDrawers.Add(m_LineDrawer.startLineAnimation(secondLine, Color.white, 0.5f, resourceRequestTag));
 
 
 	}
