@@ -366,6 +366,10 @@ public class LuckyRainbowsController: AbstractBonus
 
 	private void OnCoinCollected(object sender, System.EventArgs args)
 	{
+		if (_currState == State.GameOver)
+		{
+			return;
+		}
 		// The count and pot level rise even on the catch that ends the game.
 		_numOfCoinsCollected++;
 
