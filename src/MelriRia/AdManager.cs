@@ -535,10 +535,10 @@ namespace MelriRia
             {
                 LogManager.sharedManager.Log("getSlidingAd:" + www.text);
                 JSONObject response = new JSONObject(www.text, false);
-                if (response != null)
+                if (response)
                 {
                     JSONObject slidingAdJson = response.GetField("ads");
-                    if (slidingAdJson.Count > 0)
+                    if (slidingAdJson != null && slidingAdJson.Count > 0)
                     {
                         JSONObject oneAdObject = slidingAdJson[0];
                         JSONObject oneAdImageURL = oneAdObject.GetField("ad_image_url");
@@ -928,21 +928,27 @@ namespace MelriRia
         }
 
         /// <summary>
-        /// The held sale promo is shown before the held promotion. Both are raised without a null
-        /// check, so they rely on a subscriber being present.
+        /// The held sale promo is shown before the held promotion. Each is raised only when it has a
+        /// subscriber; without one it is dropped.
         /// </summary>
         public void endTransition()
         {
             if (m_ShouldDisplayPromo)
             {
-                onSalePromoDisplay(m_PromoTexture);
+                if (onSalePromoDisplay != null)
+                {
+                    onSalePromoDisplay(m_PromoTexture);
+                }
                 m_ShouldDisplayPromo = false;
                 lastSalePromoDisplayTime = DateTime.Now;
             }
 
             if (pendingPromotion != null)
             {
-                onShowPromotion(pendingPromotion.promotionData, pendingPromotion.placement);
+                if (onShowPromotion != null)
+                {
+                    onShowPromotion(pendingPromotion.promotionData, pendingPromotion.placement);
+                }
                 pendingPromotion = null;
             }
 
@@ -966,6 +972,15 @@ namespace MelriRia
 
         private void OnDisable()
         {
+        }
+
+        private void OnDestroy()
+        {
+            ChartboostSDK.Chartboost.didCompleteRewardedVideo -= onVideoSeen;
+            ChartboostSDK.Chartboost.didDismissRewardedVideo -= onDismissRewardedVideo;
+            ChartboostSDK.Chartboost.didFailToLoadRewardedVideo -= onFailedToLoadVideo;
+            ChartboostSDK.Chartboost.didCloseRewardedVideo -= onCloseVideo;
+            ChartboostSDK.Chartboost.didCacheRewardedVideo -= onCacheVideo;
         }
 
         /// <summary>
