@@ -38,10 +38,11 @@ namespace MelriRia
 			else
 			{
 				Destroy (this.gameObject);
+				return;
 			}
 			
-			// This runs even when the copy is being destroyed, so the static instance ends up
-			// pointing at the newest component.
+			// Only the surviving instance reaches this point, so the static instance keeps
+			// pointing at it.
 			_instance = this;
 		}
 		
