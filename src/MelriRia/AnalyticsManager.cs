@@ -260,9 +260,13 @@ namespace MelriRia {
                 eventPayload.Add("message", e.Message); 
                 flurry.logEvent ("reportEvent crash AnalyticsManager", eventPayload);
                 googleAnalytics.logEvent ("reportEvent crash AnalyticsManager");
+                // The error event goes back through reportEventToDataBase. A failure while sending
+                // an error event is only logged, so it does not produce another report.
+                if (event_tag == ERROR_EVENT) {
+                    Debug.Log (e.Message);
+                    return;
+                }
                 Debug.LogException (e);
-                // The error event goes back through reportEventToDataBase. If that path keeps
-                // throwing, each failure produces another report.
                 OnError (e, false);
             }
         }
