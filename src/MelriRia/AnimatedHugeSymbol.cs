@@ -10,6 +10,7 @@ namespace MelriRia
     {
         //private variables
         private bool willAnimate = false;
+        private bool playHugeSymbolSound = true;
 
         private List<Symbol> _underlyingSymbols = new List<Symbol>();
 
@@ -44,7 +45,7 @@ namespace MelriRia
         //Called my symbol to retrieve the animation coroutine 
         public IEnumerator getAnimationForEvent(SymbolAnimationEvents animationEvent, int reelNumber, bool soundsShouldPlay = true)
         {
-            return getAnimationForEvent(animationEvent, true);
+            return getAnimationForEvent(animationEvent, soundsShouldPlay);
         }    
 
         public IEnumerator getAnimationForEvent(SymbolAnimationEvents animationEvent, bool soundsShouldPlay = true)
@@ -56,6 +57,7 @@ namespace MelriRia
             if (animationEvent == SymbolAnimationEvents.ON_SCATTER_DISPLAY)
             {
                 willAnimate = true;
+                playHugeSymbolSound = soundsShouldPlay;
                 return hugeSymbolAnimation();
             }
             return null;
@@ -64,7 +66,8 @@ namespace MelriRia
         IEnumerator hugeSymbolAnimation()
         {
             // The sound starts at once, in parallel with the tween flow.
-            SoundManager.sharedManager().playEffect(ResourceManager.sharedManager.LoadSound("hugesymbol_sound", resourceRequestString));
+            if (playHugeSymbolSound)
+                SoundManager.sharedManager().playEffect(ResourceManager.sharedManager.LoadSound("hugesymbol_sound", resourceRequestString));
             GoTweenFlow tweenFlow = new GoTweenFlow();
             //Tween the beginning of the animation
             tweenFlow.insert(0f, tweenSymbolScale(spriteToAnimate.gameObject, 0f, 0.5f, GoEaseType.BackIn));
