@@ -275,10 +275,9 @@ namespace MelriRia
                     }
                     else
                     {
-                        // The next index comes from the name of the bundle that completed, not
-                        // from bundleIndex. If a name appears twice in the list, the lookup finds
-                        // the first one.
-                        int nextBundleIndex = requirements.getRequiredAssetBundles().IndexOf(bundleName) + 1;
+                        // The next index follows bundleIndex, the position of the bundle that
+                        // completed.
+                        int nextBundleIndex = bundleIndex + 1;
                         downloadData.removeBundle(bundleName);
                         // The stage counts as local only when every bundle in it loaded locally. A
                         // single remote load clears the flag for all bundles after it.
