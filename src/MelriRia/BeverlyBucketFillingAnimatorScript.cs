@@ -253,10 +253,13 @@ public class BeverlyBucketFillingAnimatorScript : MonoBehaviour, MelriRia.IItemS
             SoundManager.sharedManager().playEffect(bonusScoreEndSound);
 			// The pulse is 1.25, then 0.75, then back to 1, taking 0.4 + 0.8 + 0.4 = 1.6 seconds
 			// per loop.
-			scaleForever.append(buckets[winningBucket].transform.scaleTo(0.4f, 1.25f));
-			scaleForever.append(buckets[winningBucket].transform.scaleTo(0.8f, 0.75f));
-			scaleForever.append(buckets[winningBucket].transform.scaleTo(0.4f,   1f));
-            scaleForever.play();
+			if (winningBucket < buckets.Count)
+			{
+				scaleForever.append(buckets[winningBucket].transform.scaleTo(0.4f, 1.25f));
+				scaleForever.append(buckets[winningBucket].transform.scaleTo(0.8f, 0.75f));
+				scaleForever.append(buckets[winningBucket].transform.scaleTo(0.4f,   1f));
+	            scaleForever.play();
+			}
 		});
 		winScreenTweenFlow.insert(0, winScreen.transform.scaleTo(0.7f, MAX_SCALE_FOR_WIN_UI));
 		
