@@ -216,7 +216,7 @@ namespace MelriRia
 
         private void onClose()
         {
-            screen.Close(() => {});
+            screen.Close(() => { if (onScreenClose != null) onScreenClose(); });
         }
         
         void Update()
