@@ -77,6 +77,7 @@ namespace MelriRia
 				else
 				{
 					LogManager.sharedManager.LogError("There was an invalid number of paying lines for symbol: " + availableItems[i].ToString());
+					continue;
 				}
 				prefab.transform.SetParent(this.itemsArray[i].transform, false);
 
