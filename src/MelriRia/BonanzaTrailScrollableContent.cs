@@ -29,8 +29,8 @@ namespace MelriRia
         void Update () {
             if(Input.touches.Length > 0){
                 m_CurrentSwipe = Input.GetTouch(0).position;
-                // Only Began and Moved count as swiping, so a held but still finger adds no delta.
-                m_SwipeActive = Input.GetTouch(0).phase == TouchPhase.Moved || Input.GetTouch(0).phase == TouchPhase.Began;
+                // Only Moved counts as swiping, so a held but still finger adds no delta.
+                m_SwipeActive = Input.GetTouch(0).phase == TouchPhase.Moved;
             }else{
                 m_CurrentSwipe = Input.mousePosition;
                 m_SwipeActive = Input.GetMouseButton(0);
