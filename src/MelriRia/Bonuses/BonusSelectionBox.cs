@@ -50,8 +50,8 @@ public class BonusSelectionBox : MonoBehaviour
 		gameIconSprite.gameObject.SetActive (true);
 		yield return new WaitForSeconds (intervalBetweenImages);
 
-		// With one name there is nothing to cycle, so it goes straight to the result.
-		while (wasStopped == false && bonusesNames.Count > 1)
+		// With only one distinct name there is nothing to cycle, so it goes straight to the result.
+		while (wasStopped == false && bonusesNames.Exists (n => n != bonusesNames [0]))
 		{
 			SoundManager.sharedManager ().playEffect (switchIconSound);
 
