@@ -163,13 +163,13 @@ namespace MelriRia.Bonuses
 			List<ParticleSystem> pList = new List<ParticleSystem>();
 			pList.AddRange(particles);
             
-			// Uses integer division by 25, so a win below 25 divides by zero. This undoes the
+			// Divides by the win over 25. This undoes the
 			// scaling from the previous win's playParticleEffect before the new data is set.
 			if (endCardData != null && endCardData.winAmount > 0){
 				
 				foreach (ParticleSystem p in pList){
-						p.startLifetime = p.startLifetime / (endCardData.winAmount /25);
-						p.startSize = p.startSize / (endCardData.winAmount /25);
+						p.startLifetime = p.startLifetime / (endCardData.winAmount /25f);
+						p.startSize = p.startSize / (endCardData.winAmount /25f);
 				}
 			}
 		} 
@@ -181,10 +181,10 @@ namespace MelriRia.Bonuses
 			
 			if (endCardData != null && endCardData.winAmount > 0){
 				foreach (ParticleSystem p in pList){
-					// Scales by whole steps of 25: a win of 75 makes particles three times as
+					// Scales by the win over 25: a win of 75 makes particles three times as
 					// long-lived and large.
-					p.startLifetime = p.startLifetime * (endCardData.winAmount /25);
-					p.startSize = p.startSize * (endCardData.winAmount /25);
+					p.startLifetime = p.startLifetime * (endCardData.winAmount /25f);
+					p.startSize = p.startSize * (endCardData.winAmount /25f);
 					p.Play();
 				}
 			}
