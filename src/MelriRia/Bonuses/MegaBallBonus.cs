@@ -143,11 +143,18 @@ namespace MelriRia.Bonuses
 			}
 
 			// Ball below y 0 is treated as lost; the round is consumed without a chest, and aiming
-			// resumes.
-			if (m_Ball.transform.position.y < 0)
+			// resumes, or the bonus ends if no rounds are left.
+			if (m_GameStage == MegaBallStage.BALL_DROP && m_Ball.transform.position.y < 0)
 			{
 				m_Ball.SetActive (false);
-				m_GameStage = MegaBallStage.USER_INPUT;
+				if (this.m_Rounds == 0)
+				{
+					finishBonus();
+				}
+				else
+				{
+					m_GameStage = MegaBallStage.USER_INPUT;
+				}
 			}
 		}
 
