@@ -208,9 +208,9 @@ namespace MelriRia.Bonuses {
 				    }
 			    }
 		    } else {
-			    // Any other count: one of the first three stages is lost and mega is lost, which
-			    // gives exactly two won stages.
-			    int lossPositionOfTheFiveth = o_random.Next()%3;
+			    // Two results: one of the first three stages is lost; three results: all of the
+			    // first three are won. Mega is lost either way.
+			    int lossPositionOfTheFiveth = (n_NumberOfWinningStages == 3) ? -1 : o_random.Next()%3;
 			    for(int i =0; i < k_NumberOfLevels-1; i++){
 				    if(i == lossPositionOfTheFiveth){
 					    o_WinningRounds[i] = false;
