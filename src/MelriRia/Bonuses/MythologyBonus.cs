@@ -406,6 +406,8 @@ namespace MelriRia.Bonuses
 					return;
 				}
 
+				cloudRows [m_cloudRowIndex].Disable ();
+				f_isCloudRowAnimationEnded = false;
 				animateCloudSelection (cloudRow, false, () => {
 					EndGame ();
 				});
