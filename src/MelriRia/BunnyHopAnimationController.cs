@@ -48,6 +48,7 @@ namespace MelriRia
         private float NORMAL_STEP_SPEED = 0.5f;
         private float FAST_STEP_SPEED = 0.25f;
         private bool m_InFreeSpins;
+        private System.Action m_RollCallback;
 
         void Awake()
         {
@@ -307,8 +308,8 @@ namespace MelriRia
                 onComplete();
                 return;
             }
-            // Button and handlers are made once; the handlers keep the first onComplete passed in,
-            // which later calls reuse.
+            // Button and handlers are made once; the handlers call the latest onComplete passed in.
+            m_RollCallback = onComplete;
             if (m_RollButton == null)
             {
                 GameObject loadedButton = ResourceManager.sharedManager.LoadPrefab("RollButton", m_MachineTag);
@@ -317,11 +318,11 @@ namespace MelriRia
                 m_RollButton = go.GetComponent<tk2dUIItem>();
                 m_RollButton.OnClick += () =>
                 {
-                    onRollButtonClicked(onComplete);
+                    onRollButtonClicked(m_RollCallback);
                 };
                 m_ScreenButton.OnClick += ()=>
                 {
-                    onRollButtonClicked(onComplete);
+                    onRollButtonClicked(m_RollCallback);
                 };
 
                 m_RollSprite = m_RollButton.GetComponent<tk2dSprite>();
@@ -363,7 +364,7 @@ namespace MelriRia
                 GameObject.Destroy(effect);
 
                 // With auto spin the roll happens by itself once the effect arrives.
-                if (isAutoSpinOn)
+                if (isAutoSpinOn && m_RollButton.enabled)
                 {
                     onRollButtonClicked(onComplete);
                 }
