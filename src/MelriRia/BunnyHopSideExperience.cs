@@ -123,8 +123,8 @@ namespace MelriRia
                 int bet = (int)totalBet / m_NumOfLines;
 
                 bunnyMoves.Clear();
-                // The upper bound is excluded, so the roll is 1 to 5 and never 6.
-                int diceNumber = UnityEngine.Random.Range(1, 6);
+                // The upper bound is excluded, so the roll is 1 to 6.
+                int diceNumber = UnityEngine.Random.Range(1, 7);
                 moveSteps(diceNumber, bunnyMoves, BunnyHopSideExperienceMove.eBunnyHopStep.NORMAL, bet);
 
                 diceSymbol.AddSideExperienceData(new BunnyHopSideExperienceSymbolData());

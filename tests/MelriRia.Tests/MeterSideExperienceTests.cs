@@ -128,7 +128,7 @@ namespace MelriRia.Tests
 			{
 				SpinResult hop = Spin();
 				BunnyHopSideExperienceResultData moves = Data<BunnyHopSideExperienceResultData>(hop);
-				Assert.InRange(moves.m_DiceResult, 1, 5);
+				Assert.InRange(moves.m_DiceResult, 1, 6);
 				// Every cell is a coin (2 x the per-line bet of 10) until taken; a lap pays 1 x the bet.
 				Assert.Equal(moves.m_BunnyMoves.Sum(m => m.Reward), hop.sideExperincesWins);
 				Assert.All(moves.m_BunnyMoves, m => Assert.Contains(m.Reward, new long[] { 0, 10, 20 }));
