@@ -260,10 +260,14 @@ namespace MelriRia
                 Boolean shouldCascade = true;
                 foreach (CascadePoint point in pattern)
                 {
-                    // An empty cell neither matches nor blocks, so a pattern whose jackpot cell is
-                    // already empty still counts as matching.
+                    // An empty wildcard cell does not block, but an empty jackpot cell fails the
+                    // pattern.
                     if (null == resultSet[point.x][point.y])
                     {
+                        if (point.symbol != "*")
+                        {
+                            shouldCascade = false;
+                        }
                         continue;
                     }
 
