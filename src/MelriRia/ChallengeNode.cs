@@ -67,8 +67,8 @@ namespace MelriRia
             m_ChallengeActive = true;
             m_UI.enabled = true;
 
-            // State 0 shows the node as unlocked with no medals earned.
-            initState (true, 0);
+            // The stored progress selects the medals; a negative value still shows the node unlocked with none.
+            initState (true, Math.Max (m_Progress, 0));
         }
     	
         public string GetNodeTitle () {
