@@ -28,6 +28,7 @@ namespace MelriRia {
 		private bool m_isAnimated;
 		public float BAR_GROWING_ANIMATION_DURATION = 1.5f;
 		private Vector3 m_originalProgressBarParticlePosition;
+		private Action m_pendingOnComplete;
 
 		public bool IsUIEnable {
 			get {
@@ -109,7 +110,7 @@ namespace MelriRia {
 		/// together; the callback runs when the bar tween ends, not when the particles land.
 		/// </summary>
 		public void AddProgress(List<Symbol> symbolList, Action onComplete) {
-			m_nextNumOfSymbolsCollected = m_numOfSymbolsCollected + symbolList.Count;
+			m_nextNumOfSymbolsCollected = (m_isAnimated ? m_nextNumOfSymbolsCollected : m_numOfSymbolsCollected) + symbolList.Count;
 			m_nextProgress = (float)m_nextNumOfSymbolsCollected / m_numOfSymbolsToCollect;
 			collectedSymbolsParticlesAnimation (symbolList);
 			tryStartingGrowingAnimtion (() => {
@@ -122,7 +123,7 @@ namespace MelriRia {
 		/// Counts one unit per result regardless of its content.
 		/// </summary>
 		public void AddProgress(ChallengeResultData challengeResultData, Action onComplete) {
-			m_nextNumOfSymbolsCollected = m_numOfSymbolsCollected + 1;
+			m_nextNumOfSymbolsCollected = (m_isAnimated ? m_nextNumOfSymbolsCollected : m_numOfSymbolsCollected) + 1;
 			m_nextProgress = (float)m_nextNumOfSymbolsCollected / m_numOfSymbolsToCollect;
 			tryStartingGrowingAnimtion (() => {
 				onComplete.Invoke();
@@ -130,11 +131,12 @@ namespace MelriRia {
 		}
 			
 		/// <summary>
-		/// While a growth tween runs, a second call returns at once: its end values are dropped and
-		/// its onComplete is never invoked.
+		/// While a growth tween runs, a second call is queued: a new growth to the latest end values
+		/// starts when the current one ends, and its onComplete runs after that.
 		/// </summary>
 		public void tryStartingGrowingAnimtion(Action onComplete) {
 			if (m_isAnimated) {
+				m_pendingOnComplete += onComplete;
 				return;
 			}
 			m_isAnimated = true;
@@ -154,8 +156,13 @@ namespace MelriRia {
 			// The busy flag clears before the callback, so the callback may start a new growth.
 			flow.setOnCompleteHandler ((t) => {
 				m_isAnimated = false;
+				Action pending = m_pendingOnComplete;
+				m_pendingOnComplete = null;
 				if (onComplete!=null) {
 					onComplete();
+				}
+				if (pending != null) {
+					tryStartingGrowingAnimtion(pending);
 				}
 			});
 
