@@ -34,8 +34,8 @@ namespace MelriRia
             if (index < 0)
             {
                 // Wraps negative indexes, e.g. Size 8 and index -3 gives 8 + (-3) = 5. An exact
-                // multiple such as -8 gives 8, past the end of the array.
-                index = Size + (index % Size);
+                // multiple such as -8 wraps to 0.
+                index = (Size + (index % Size)) % Size;
             }
             else
             {
@@ -62,6 +62,11 @@ namespace MelriRia
         void Destroy()
         {
             Go.killAllTweensWithTarget(this);
+        }
+
+        void OnDestroy()
+        {
+            Destroy();
         }
     }
 }
