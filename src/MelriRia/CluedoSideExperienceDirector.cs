@@ -42,9 +42,9 @@ namespace MelriRia
                 }
 
             }
-            // A win is built when there are marked symbols or game data; with symbols but no game
-            // data, resultData is null and later reads of it throw.
-            if (list.Count > 0 || resultData != null)
+            // A win is built only when game data is present; marked symbols alone are not enough,
+            // as the win needs the game data to be displayed.
+            if (resultData != null)
             {
 				return new CluedoSideExperienceWin(list, resultData);
             }
