@@ -124,7 +124,7 @@ namespace MelriRia
         public void disableIndication()
         {
             // The indication is hidden only after its 0.5-second fade ends.
-            if (indication.gameObject.activeSelf)
+            if (indication != null && indication.gameObject.activeSelf)
             {
                 GoTween fade = indication.GetComponentInChildren<SpriteRenderer>().Fade(0.5f, 0f);
                 fade.setOnCompleteHandler((tween) =>
