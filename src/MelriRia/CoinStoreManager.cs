@@ -121,12 +121,12 @@ namespace MelriRia
 
         public void getCoinStore(string resourceRequestTag, GameObject parent, StoreCurrencyType storeCurrentType, Action<ICoinStoreScreen> onCoinStoreResponse)
         {
-            // Even when the store is already open, execution still falls through. The callback can
-            // then run twice, first with null and then with a new screen or a queued request.
+            // When the store is already open, the callback receives null and nothing else happens.
             if (isCoinStoreOpen)
             {
                 LogManager.instance.LogError("Coin Store Is Already Open");
                 onCoinStoreResponse(null);
+                return;
             }
             if (canStoreBeDsiplayed)
             {
