@@ -235,6 +235,8 @@ namespace MelriRia
                 m_currentWinningStreak = 0;
             }
 
+            updateOddsIdentifier();
+
             resultSet.AddSideExperienceResultData(new ConsecutiveWinsSideExperienceResultData(m_currentWinningStreak, m_inFreeSpins));
         }
 
