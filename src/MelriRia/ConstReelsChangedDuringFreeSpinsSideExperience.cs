@@ -59,8 +59,8 @@ namespace MelriRia
 		public void ModifyResultSetAfterCalculation(ResultSet resultSet, long spentTotalBet, bool stickyWilds, long winAmount, long totalBet, long totalBetWithFeatureTax)
 		{
 			// m_freeSpins counts the spins still to play, this one included. With 3 spins: 3 and 2
-			// convert wilds and count down, then at 1 the reel set is restored and the count drops
-			// to 0.
+			// convert wilds and count down, then at 1 the wilds are converted, the reel set is
+			// restored and the count drops to 0.
 			if (m_freeSpins > 1)
 			{
 				changeWildsToNormals(resultSet);
@@ -68,6 +68,10 @@ namespace MelriRia
 			}
 			else
 			{
+				if (m_freeSpins == 1)
+				{
+					changeWildsToNormals(resultSet);
+				}
 				m_symbolsGenerator.resetReelToOriginalReel();
 				m_freeSpins = 0;
 			}
