@@ -70,7 +70,7 @@ namespace MelriRia
 				if (string.Empty.Equals (textinputName.Text)) {
 					textinputName.unSelectedStateGO.GetComponent<SpriteRenderer> ().color = Color.red;
 					nameInstructions.SetActive (true);
-				} else if (string.Empty.Equals (textinputEmail.Text) || !Regex.Match (textinputEmail.Text, @"^[A-Z0-9._%+-]+@[A-Z0-9.-]+\.[A-Z]{2,4}$", RegexOptions.IgnoreCase).Success) {
+				} else if (string.Empty.Equals (textinputEmail.Text) || !Regex.Match (textinputEmail.Text, @"^[A-Z0-9._%+-]+@[A-Z0-9.-]+\.[A-Z]{2,}$", RegexOptions.IgnoreCase).Success) {
 					textinputEmail.unSelectedStateGO.GetComponent<SpriteRenderer> ().color = Color.red;
 					emailInsturctions.SetActive (true);
 					textinputEmail.Text = string.Empty;
