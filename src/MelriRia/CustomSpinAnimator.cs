@@ -70,7 +70,7 @@ namespace MelriRia
             m_PopulationSymbols = new List<List<FortuneFrenzySymbol>>();
             // Reel lists set in the inspector take precedence. Otherwise each strip's children are
             // read in sibling order, so child order must match symbol order.
-            if (m_ReelPopulationSymbols != null)
+            if (m_ReelPopulationSymbols != null && m_ReelPopulationSymbols.Length > 0)
             {
                 for (int i = 0; i < m_ReelPopulationSymbols.Length; i++)
                 {
@@ -268,7 +268,7 @@ namespace MelriRia
                     updateSymbolMesh(currentResultFlatArray[symbIndex].itemIdentifier, m_PopulationSymbols[i][symbIndex]);
                 }
                 //populate the remaining symbols
-                for (; symbIndex < m_ReelPopulationSymbols[i].symbolList.Count; symbIndex++)
+                for (; symbIndex < m_PopulationSymbols[i].Count; symbIndex++)
                 {
                     //Choose a random regular symbol to be displayed
                     SymbolDimensions randomSymbol = m_MachineSettings.HEIGHT_CONFIGURATION.regularSymbols[UnityEngine.Random.Range(0, m_MachineSettings.HEIGHT_CONFIGURATION.regularSymbols.Length)];
@@ -306,7 +306,7 @@ namespace MelriRia
                     // Stored as the previous result so that shouldAnimateReel can compare it with
                     // the next spin.
                     m_previousSpinResult = m_currentSpinResult;
-                    m_IsAnimated = true;
+                    m_IsAnimated = false;
                     onAnimationEnd();
                 }
             }
@@ -356,7 +356,7 @@ namespace MelriRia
 
         void resetSymbolsInStrip(int index)
         {
-            if(m_ReelPopulationSymbols != null)
+            if(m_ReelPopulationSymbols != null && m_ReelPopulationSymbols.Length > 0)
             {
                 for (int i = 0; i < m_ReelPopulationSymbols[index].symbolList.Count; i++)
                 {
