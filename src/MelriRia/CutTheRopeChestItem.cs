@@ -73,7 +73,7 @@ namespace MelriRia
 			// start the add force coroutine.
 			StartCoroutine( addForceCoroutine() );
 			// start the rope glow animation coroutine.
-			StartCoroutine( playRopeGlowAnimationCoroutine() );
+			StartRopeGlowAnimation();
 		}
 		#endregion
 
@@ -82,6 +82,10 @@ namespace MelriRia
 		// Start rope glow animation.
 		public void StartRopeGlowAnimation()
 		{
+			if(m_glowCourotine != null)
+			{
+				return;
+			}
 			m_glowCourotine = playRopeGlowAnimationCoroutine();
 			StartCoroutine( m_glowCourotine );
 		}
@@ -105,10 +109,11 @@ namespace MelriRia
 		// Stop rope glow animation.
 		public void StopRopeGlowAnimation()
 		{
-			m_isGameOver = false;
+			m_isGameOver = true;
 			if(m_glowCourotine != null)
 			{
 				StopCoroutine( m_glowCourotine );
+				m_glowCourotine = null;
 			}
 
 			tweenFlow.complete ();
