@@ -595,9 +595,15 @@ namespace MelriRia
                 odds.setOddForSymbol(OddsData.SYMBOLS.BONUS, 16);
                 odds.setOddForSymbol(OddsData.SYMBOLS.SCATTER, 16);
                 odds.setOddForSymbol(OddsData.SYMBOLS.WILD, 14);
-                // The jackpot is set to 5 whatever the value of hasJackpot, so this layout always
-                // has jackpot odds.
-                odds.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 5);
+                if (hasJackpot)
+                {
+                    odds.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 5);
+                }
+                else
+                {
+                    odds.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 0);
+                }
+
                 if (i == 1)
                 {
                     // On reel 1 only, adds a named item weight for NORMAL_1.
