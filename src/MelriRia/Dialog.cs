@@ -38,6 +38,9 @@ namespace MelriRia
 
 		void OnDestroy ()
 		{
+			if (this.onDialogClose != null) {
+				this.onDialogClose (this);
+			}
 			this.onDialogClose = null;
 			this.onButton1Press = null;
 			this.onButton2Press = null;
@@ -74,6 +77,7 @@ namespace MelriRia
 			}
 			if (this.onDialogClose != null) {
 				this.onDialogClose (this);
+				this.onDialogClose = null;
 			}
 			this.screen.Close ();
 		}
@@ -85,6 +89,7 @@ namespace MelriRia
 			}
 			if (this.onDialogClose != null) {
 				this.onDialogClose (this);
+				this.onDialogClose = null;
 			}
 			this.screen.Close ();
 		}
