@@ -66,8 +66,9 @@ namespace MelriRia
 		}
 
 		public void OnSpinStart() {
-			// Stops any dragon routine still running, which leaves m_DragonWinPlaying as it was.
+			// Stops any dragon routine still running and clears m_DragonWinPlaying.
 			StopAllCoroutines();
+			m_DragonWinPlaying = false;
 			if(m_DragonObject != null) {
 				m_DragonObject.transform.localPosition = DRAGON_POSITION_ON_REEL;
 			}
@@ -89,6 +90,9 @@ namespace MelriRia
 				Destroy(m_DragonFrame);
 			}
 			
+			if(onCompletion != null) {
+				onCompletion();
+			}
 			yield break;
 		}
 
@@ -134,6 +138,9 @@ namespace MelriRia
 			// supplies m_MachineBackground used below.
 			GameObject dragonPrefab = ResourceManager.sharedManager.LoadPrefab(m_IsCurrentlyBlueDragon ? "DD_BigBlueDragon" : "DD_BigRedDragon", resourceRequestTag);
 
+			if(m_DragonObject != null) {
+				Destroy(m_DragonObject);
+			}
 			m_DragonObject = (GameObject)Instantiate(dragonPrefab);
 			
 			// setReelSystemForFrame must run before this; both objects go on the first reel so
