@@ -62,6 +62,8 @@ namespace MelriRia
 					// When free spins end on a spin with chilis, the exit is flagged on that same
 					// win. The displayer then plays the exit instead of the chili animation.
 					win.SwitchToNormalAnim =  hasFSEnd;
+					if (hasFSEnd)
+						isInFreeSpins = false;
 
 					return win;
 				}
