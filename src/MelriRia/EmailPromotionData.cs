@@ -123,7 +123,7 @@ namespace MelriRia
         public void loadData(JSONObject data, string placement,System.Action<IPromotionData, string> onSuccess, System.Action onFailure)
         {
 
-            bool operationLoadedSuccesfully = true;
+            bool operationLoadedSuccesfully = false;
             if (data)
             {
                 bool isSuccess = false;
@@ -164,7 +164,16 @@ namespace MelriRia
                         }
                     }
 
-                    // Read whenever success is true, even if "image" was absent or not a string.
+                    // Read only when "image" is present as a string.
+                    if (!data.hasFieldOfType("image", JSONObject.Type.STRING))
+                    {
+                        LogManager.instance.LogError("Email promotion: image does not exist");
+                        if (onFailure != null)
+                        {
+                            onFailure();
+                        }
+                        return;
+                    }
                     JSONObject imageUrlJson = data.GetField("image");
                     imageURL = imageUrlJson.str;
 
@@ -198,11 +207,15 @@ namespace MelriRia
                 }
             }
 
-            // Without data or success, the flag stays at its initial true, so the success line is
-            // also logged for failed input. onSuccess and onFailure fire only from the image load.
+            // Without data or success, the flag stays at its initial false and onFailure is called
+            // here. Otherwise onSuccess and onFailure fire from the image load.
             if (operationLoadedSuccesfully)
             {
                 LogManager.instance.Log("Succesfully got email promotion");
+            }
+            else if (onFailure != null)
+            {
+                onFailure();
             }
         }
         #endregion
