@@ -156,6 +156,7 @@ namespace MelriRia
 				{
 					emailMessage.SetActive(true);
 					textinputEmail.Text = string.Empty;
+					submitted = false;
 				}
 				else
 				{
