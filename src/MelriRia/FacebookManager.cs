@@ -237,7 +237,7 @@ namespace MelriRia
 
         public void login(List<string> premissions, Action onSuccess = null, Action<IResult> onFaliure = null, bool shouldPromptNoConnection = true)
         {
-            login(facebookData, onSuccess, onFaliure, shouldPromptNoConnection);
+            login(facebookData, premissions, onSuccess, onFaliure, shouldPromptNoConnection);
         }
 
         /// <summary>
