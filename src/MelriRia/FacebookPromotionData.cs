@@ -162,6 +162,15 @@ namespace MelriRia
                         showCloseButton = data.GetField ("showCloseButton").b;
                     }
 					
+                    if (!data.hasFieldOfType("image", JSONObject.Type.STRING))
+                    {
+                        LogManager.instance.LogError("Facebook connection promotion: image does not exist");
+                        if (onFailure != null)
+                        {
+                            onFailure();
+                        }
+                        return;
+                    }
                     JSONObject imageUrl = data.GetField("image");
 
                     this.imageURL = imageUrl.str;
