@@ -233,6 +233,14 @@ namespace MelriRia
         public System.Collections.IEnumerator runEndExperienceAnimation(List<RespinSideExperienceSymbolData> symbolsSideExperienceData, Action onCompletion)
         {
             UnityEngine.Object.Destroy(animationRunner.gameObject, 2);
+            if (phoenix != null)
+            {
+                Go.killAllTweensWithTarget(phoenix.transform);
+                phoenixPosChain.destroy();
+                phoenixScaleChain.destroy();
+                UnityEngine.Object.Destroy(phoenix);
+                phoenix = null;
+            }
             RunRespinAnimation(onCompletion);
             yield return null;
         }
