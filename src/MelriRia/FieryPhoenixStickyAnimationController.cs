@@ -172,9 +172,8 @@ namespace MelriRia
                 additionalStickyPrefabs = new List<UnityEngine.GameObject>();
             }
 
-            // The flag is reset here, before the check below, so that check always reads it as
-            // false.
-            shouldEndExperience = false;
+            // The flag is reset after the check below, so that check reads the value set by
+            // this experience.
             winAmount = 0;
 
             if (shouldDelayNextSpinForAnimation)
@@ -190,7 +189,10 @@ namespace MelriRia
                     stickyAdditionalPrefabInstance.GetComponent<StickySymbolSideExperienceAdditionalGraphicsScript>().endAnimation();
                     UnityEngine.Object.Destroy(stickyAdditionalPrefabInstance);
                 }
+                additionalStickyPrefabs.Clear();
             }
+
+            shouldEndExperience = false;
 
             if (onCompletion != null && shouldRunOnCompletion)
             {
