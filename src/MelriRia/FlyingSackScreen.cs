@@ -113,9 +113,12 @@ namespace MelriRia
 				m_instructionsScreen.SetActive(false);
 				m_sackWasPressed = true;
 				
-				// Stops the current hop tween so the sack halts where it was tapped. Assumes a hop
-				// has started; before the first hop m_goTween is still null.
-				m_goTween.clearTweenProperties();
+				// Stops the current hop tween so the sack halts where it was tapped. Before the
+				// first hop m_goTween is still null, so there is nothing to stop.
+				if(m_goTween != null)
+				{
+					m_goTween.clearTweenProperties();
+				}
 				
 				Vector3 sackPosition = m_SackObject.gameObject.transform.position;
 				// Started by name so the coroutine can be stopped by the same string.
@@ -125,6 +128,12 @@ namespace MelriRia
 		
 		IEnumerator endSequence(Vector3 position)
 		{
+			// A tap before the first hop waits until the flight has started its looped sounds, so
+			// both exist to be stopped.
+			while(m_thrustSoundSource == null)
+			{
+				yield return null;
+			}
 			SoundManager.sharedManager().StopEffectLooped(m_backSoundSource);
 			SoundManager.sharedManager().playEffect(pressedSound);
 			//Moving the coin
@@ -358,8 +367,12 @@ namespace MelriRia
 			}
 			else
 			{
-				// Reached only when a scheduled hop starts after the tap.
-				m_goTween.pause();
+				// Reached when a scheduled hop starts after the tap, or when the tap came before
+				// the first hop, and then there is no hop tween yet.
+				if(m_goTween != null)
+				{
+					m_goTween.pause();
+				}
 			}
 		}
 		
