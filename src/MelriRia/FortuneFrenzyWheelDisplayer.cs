@@ -162,8 +162,8 @@ namespace MelriRia
         {
             float angle = 360f / numberOfSlices;
             // With 16 slices, index 3 and one spin: 360 - 3 * 22.5 = 292.5 plus the last term.
-            // localRotation.z is the quaternion component, not an angle in degrees.
-            float finalZPos = 360 * numOfSpins - (indexToStop * angle) + (360 - objectToSpin.transform.localRotation.z);
+            // The last term cancels the wheel's current z angle in degrees.
+            float finalZPos = 360 * numOfSpins - (indexToStop * angle) + (360 - objectToSpin.transform.localRotation.eulerAngles.z);
             // Stored in a field so SpinWheel and endExperienceCoroutine can stop the loop if it is
             // still playing.
             m_WheelSpinTickSound = SoundManager.sharedManager().PlayEffectLooped(m_WheelSound);
