@@ -76,9 +76,9 @@ public class FreeSpinsMachineSelection : MonoBehaviour {
 		indicationSpriteArray = new tk2dSprite[numberOfPages];
 		indicationSpriteArray [0] = indicationSprite;
 
-		// With only one or two machines, no extra buttons or indicators are created, so only the
+		// With only one machine, no extra buttons or indicators are created, so only the
 		// template button is shown.
-		if (machinesList.Count > 2) {
+		if (machinesList.Count > 1) {
 			for (int i = 1; i < machinesList.Count; i++) {
 				GameObject machineToAdd = GameObject.Instantiate (machineButton.gameObject) as GameObject;
 				VegasSlotsMachineButton createdMachineButton = machineToAdd.GetComponent<VegasSlotsMachineButton> ();
