@@ -5,6 +5,7 @@ namespace MelriRia.GUI
     public class GUIBalanceComponent : MonoBehaviour 
     {
         long displayedBalance;
+        long? riseTarget;
         public tk2dTextMesh balanceLabel;
 
 		ITextComponent balanceTextComponent;
@@ -64,7 +65,7 @@ namespace MelriRia.GUI
         public void addToDisplayedBalance(long change)
         {
             // The duration is fixed at one second for small additions.
-            setBalance(displayedBalance + change, 1f);
+            setBalance((riseTarget ?? displayedBalance) + change, 1f);
         }
 
         /// <summary>
@@ -77,6 +78,7 @@ namespace MelriRia.GUI
 			// Stops any running rise first, so an older tween cannot keep writing over the value
 			// set here.
 			Go.killAllTweensWithTarget(this);
+			riseTarget = null;
 			
 			// Equal or lower balances skip the animation and show the new value at once.
 			if(balance <= displayedBalance)
@@ -85,6 +87,7 @@ namespace MelriRia.GUI
 			}
 			else
 			{
+				riseTarget = balance;
 				GoTweenConfig cfg = new GoTweenConfig();
 			    // Tweens the "balance" property by name, so every step goes through its setter and
 			    // updates the label.
@@ -98,6 +101,7 @@ namespace MelriRia.GUI
 			    GoTween tween = new GoTween(this, riseAnimationDuration, cfg, 
 			                                (AbstractGoTween tween2) => 
 			                                {
+			                                    riseTarget = null;
 			                                    this.balance = balance;
 			                                }
 			                                );
