@@ -163,6 +163,10 @@ namespace MelriRia
             }
             meteorchain.play();
             yield return StartCoroutine(meteorchain.waitForCompletion());
+            foreach (var fireBall in fireBalls)
+            {
+                Destroy(fireBall);
+            }
             fireBalls.Clear();
             yield return null;
         }
