@@ -562,11 +562,10 @@ namespace MelriRia
 		}
 		
 		/// <summary>
-		/// Unlike its neighbours, this reads the hidden top-level lifestreetConfiguration, not the
-		/// one inside buildConfig.webGLConfig.
+		/// Like its neighbours, this reads the configuration inside buildConfig.webGLConfig.
 		/// </summary>
 		public string LIFESTREET_TAG_SITE {
-			get { return lifestreetConfiguration.lifestreetTagSite; }
+			get { return this.buildConfig.webGLConfig.lifestreetConfigurations.lifestreetTagSite; }
 		}
 		
 		public bool HAS_LIFESTREET_TRACKER {
