@@ -20,6 +20,8 @@ namespace MelriRia
 		public GenieSideExperienceOdds()
 		{
 			LoadDefaultOdds();
+			originalExperienceDisplayOdds = m_experienceDisplayOdds;
+			originalspinsCoolDown = m_spinsCoolDown;
         }
 
         public int minNumOfWildsToChange
