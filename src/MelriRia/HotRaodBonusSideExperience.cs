@@ -149,9 +149,8 @@ namespace MelriRia
 						extraFreeSpins = m_AdditionalFreeSpins;
 					}
 
-					// Equality is checked, so the bar must be reset here each time; a loaded count
-					// above the target would never trigger.
-					if (m_BarCollectionTarget == m_BarCurrentCollected)
+					// A count at or above the target triggers, and the bar is reset here each time.
+					if (m_BarCurrentCollected >= m_BarCollectionTarget)
 					{
 						m_IsSuperBonus = true;
 						// Average over plain spins, at least 1. Example: bets summing 1000 over 8
