@@ -12,7 +12,7 @@ namespace MelriRia
 			tweenConfig.iterations = -1;
 			tweenConfig.loopType = GoLoopType.PingPong;
 
-			GoTweenFlow tweenFlow = new GoTweenFlow();
+			GoTweenFlow tweenFlow = new GoTweenFlow(tweenConfig);
 
 			GoTween rotationTween = transform.localRotationTo(0.5f, new Vector3(0, 0, 45), true);
 			GoTween rotationTween2 = transform.localRotationTo(0.5f, new Vector3(0, 0, -45), true);
