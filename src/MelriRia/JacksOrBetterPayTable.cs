@@ -32,6 +32,7 @@ namespace MelriRia
         /// -1 until the first click, which is then shown without a reset flip.
         /// </summary>
         private int m_chosenIndex;
+        private bool m_resetting;
         private tk2dSprite[] sprites;
         #endregion
 
@@ -266,13 +267,21 @@ namespace MelriRia
             {
                 //Let old choose button back to the origin
                 payTableButtons[m_chosenIndex].SetBackToOriginal();
+                m_chosenIndex = index;
+                // A reset already running will show the latest choice when it completes.
+                if(m_resetting)
+                {
+                    return;
+                }
+                m_resetting = true;
                 GoTweenFlow t_flow = resetHand();
                 t_flow.setOnCompleteHandler(
                     (t_tween) =>
                     {
                         // Deferred until the flow completes, so the new flips never overlap the
                         // reset flips on the same cards.
-                        displayResult(index);
+                        m_resetting = false;
+                        displayResult(m_chosenIndex);
                     }
                     );
                 t_flow.play();
