@@ -156,7 +156,6 @@ namespace MelriRia
             }
 
             bool shouldRunOnCompletion = true;
-            shouldEndExperience = false;
             winAmount = 0;
 
             if(shouldDelayNextSpinForAnimation)
@@ -174,7 +173,9 @@ namespace MelriRia
                     stickyAdditionalPrefabInstance.GetComponent<StickySymbolSideExperienceAdditionalGraphicsScript>().endAnimation();
                     Object.Destroy(stickyAdditionalPrefabInstance);
                 }
+                additionalStickyPrefabs.Clear();
             }
+            shouldEndExperience = false;
 
             if (onCompletion != null && shouldRunOnCompletion)
             {
