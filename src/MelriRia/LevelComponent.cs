@@ -289,8 +289,8 @@ namespace MelriRia
 
 			foreach (int machineBet in premiumMachineBets)
 			{
-				// The walk stops at the first bet that is above the balance and under minBet.
-				if (machineBet <= balance || machineBet >= minBet)
+				// The walk stops at the first bet that is above both the balance and minBet.
+				if (machineBet <= balance || machineBet <= minBet)
 				{
 					betsUnlocked.Add(machineBet);
 					continue;
