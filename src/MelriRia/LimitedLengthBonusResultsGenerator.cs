@@ -39,6 +39,11 @@ namespace MelriRia
 			int stripLength                         = 0;
 			int numberOfNecessaryCells              = bonusWin / lowestDenominator;
 
+			if (numberOfNecessaryCells == 0)
+			{
+				return generatedResults;
+			}
+
 			// Each cell is worth at least one denominator, so the strip can never be longer than
 			// the number of cells.
 			maxStripLength        = Math.Min(maxStripLength, numberOfNecessaryCells);
