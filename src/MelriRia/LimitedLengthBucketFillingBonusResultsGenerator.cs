@@ -11,8 +11,8 @@ namespace MelriRia
 	public class LimitedLengthBucketFillingBonusResultsGenerator : IBonusResultsGenerator
 	{
         /// <summary>
-        /// Copied once per instance; getBucketNumber shifts maxResult in place, so the ranges here
-        /// hold for one call only.
+        /// Copied once per instance; getBucketNumber reads these without changing them, so the
+        /// ranges here hold for every call.
         /// </summary>
         private int maxResult = BonusScoreGenerator.MAX_SCORE_MULTIPLYIER;
         private int minResult = BonusScoreGenerator.MIN_SCORE_MULTIPLYIER;
@@ -152,10 +152,9 @@ namespace MelriRia
 		// get the bucket number the score fits into
 		private int getBucketNumber(int score, List<int> bucketRangeRatios)
 		{
-			// This subtracts in place on the field, so a second call subtracts minResult again and
-			// the widths shrink.
+			// The range is worked out in a local, so the fields stay the same from call to call.
 			score -= minResult;
-			maxResult -= minResult;
+			int resultRange = maxResult - minResult;
 			int ratioSum = 0;
 			for (int i = 0; i < bucketRangeRatios.Count; i++)
 			{
@@ -163,7 +162,7 @@ namespace MelriRia
 			}
 			// Integer division; when ratioSum exceeds the range, ratioWidth is 0, every range is
 			// empty, and the last bucket is returned.
-			int ratioWidth = maxResult / ratioSum;
+			int ratioWidth = resultRange / ratioSum;
 
 			int rangeStart = 0;
 			int rangeEnd;
