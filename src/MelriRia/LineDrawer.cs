@@ -48,9 +48,9 @@ namespace MelriRia
 			{
 				i_Width = r_DefaultLineWidth;
 			}
-			// Discrete type with a five-point array draws four segments, points 0-1, 1-2, 2-3 and
-			// 3-4, not a closed outline.
-			VectorLine fireLine = new VectorLine("line", i_Points, i_Color, lineCustomMat, i_Width, LineType.Discrete, Joins.Fill);
+			// Continuous type with a five-point array draws four segments, points 0-1, 1-2, 2-3 and
+			// 3-4, a closed outline when the last point repeats the first.
+			VectorLine fireLine = new VectorLine("line", i_Points, i_Color, lineCustomMat, i_Width, LineType.Continuous, Joins.Fill);
 			fireLine.continuousTexture = true;
 			fireLine.Draw3D();
 
@@ -77,7 +77,7 @@ namespace MelriRia
 			{
 				i_Width = r_DefaultLineWidth;
 			}
-			VectorLine fireLine = new VectorLine("line", i_Points, i_Color, lineCustomMat, i_Width, LineType.Discrete, Joins.Fill);
+			VectorLine fireLine = new VectorLine("line", i_Points, i_Color, lineCustomMat, i_Width, LineType.Continuous, Joins.Fill);
 			fireLine.continuousTexture = true;
 			fireLine.Draw3D();
 
@@ -107,9 +107,8 @@ namespace MelriRia
 			}
 			else
 			{
-				// The point order pairs into two segments, lowerRight-topLeft and
-				// lowerLeft-bottomRight, with a second pair in between. Reordering the points
-				// changes which edges appear.
+				// The points run around the rectangle and return to the start, closing the
+				// outline. Reordering the points changes which edges appear.
 				VectorLine line = DrawLine(new Vector3[]{ lowerRight, topLeft, lowerLeft, bottomRight, lowerRight },i_Color, i_Width);
                 if (m_ShouldDrawIn3dLayer)
                 {

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Vectrosity
 {
-    public enum LineType { Discrete }
+    public enum LineType { Continuous, Discrete }
 
     public enum Joins { Fill }
 
