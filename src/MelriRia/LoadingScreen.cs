@@ -56,7 +56,10 @@ namespace MelriRia
         private void onTimeoutReached()
         {
             // Raised before closing so listeners run while the screen still exists.
-            onTimeout();
+            if (onTimeout != null)
+            {
+                onTimeout();
+            }
 
             closeScreen();
         }
