@@ -59,7 +59,7 @@ namespace MelriRia
 		private void logHandler(string name, string stack, LogType type)
 		{
 			var st = new System.Diagnostics.StackTrace();
-			onMessageLogged(name, st.ToString(), type);
+			onMessageLogged(name, stack, type);
 		}
 
 		private void addLogToListOfLogs(string name, string stack, LogType type)
