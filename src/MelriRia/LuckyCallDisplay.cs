@@ -37,8 +37,7 @@ namespace MelriRia
 			}
 			else
 			{
-				// If the download fails, the failure callback is empty, so onWinEnd is never
-				// called.
+				// If the download fails, the screen is skipped and onWinEnd is still called.
 				AssetBundleManager.instance.DownloadAssetBundle(LuckyCallExperience.BUNDLE_NAME,
 					_progress =>
 					{
@@ -49,6 +48,7 @@ namespace MelriRia
 					},
 					() =>
 					{
+						onWinEnd(win.getWinAmount());
 					}
 				);
 			}
