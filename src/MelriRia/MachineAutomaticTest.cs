@@ -35,8 +35,8 @@ namespace MelriRia
                 return;
 
             var exceptionType = args.ExceptionObject.GetType();
-            // Only objects whose exact type is Exception set the flag.
-            if (typeof(Exception) != exceptionType)
+            // Any object of type Exception or a derived type sets the flag.
+            if (!typeof(Exception).IsAssignableFrom(exceptionType))
                 return;
 
             testFailed = true;
