@@ -94,7 +94,7 @@ namespace MelriRia
                 if (isSuccess)
                 {
                     valid = true;
-                    // A missing pack object does not clear valid, so machines can be committed as
+                    // A missing pack object clears valid, so machines is never committed as
                     // null.
                     if (data.hasFieldOfType("pack", JSONObject.Type.OBJECT))
                     {
@@ -119,6 +119,10 @@ namespace MelriRia
                         {
                             valid = false;
                         }
+                    }
+                    else
+                    {
+                        valid = false;
                     }
 
                     // The valid flag comes last in each expression, so both GetStringSafe calls
@@ -160,6 +164,13 @@ namespace MelriRia
                     });
 
                 LogManager.instance.Log("Succesfully got " + promotionName + " data");
+            }
+            else
+            {
+                if (onFailure != null)
+                {
+                    onFailure();
+                }
             }
         }
 
