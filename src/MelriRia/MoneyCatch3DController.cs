@@ -234,6 +234,7 @@ namespace MelriRia
             // and the screen close.
             if (NumberOfCatches == 0) //bonus ended let them catch their last bill
             {
+                m_CanCatch = false;
                 StartCoroutine(endExperienceCoroutine());
             }
             else
