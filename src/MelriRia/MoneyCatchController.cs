@@ -189,6 +189,7 @@ namespace MelriRia
 		{
 			if (NumberOfCatches == 0)
 			{
+				m_CanCatch = false;
 				StartCoroutine(endExperienceCoroutine());
 			}
 			else
