@@ -117,6 +117,7 @@ namespace MelriRia
 			
 			// Unsubscribing first means a second tap during the close cannot start another close.
 			_collectButton.OnClick -= onCollectButtonPressed;
+			_screenButton.OnClick -= onCloseWinScreen;
 			_screen.Close(()=> {
 				SoundManager.sharedManager().playSpinSound();
 				if(_onScreenClose != null)
