@@ -280,6 +280,9 @@ namespace MelriRia
 				else
 					settingsParsedFromP2W = false;
 				
+				if (!jsonResult.hasFieldOfType("daily_bonus_items", JSONObject.Type.ARRAY))
+					settingsParsedFromP2W = false;
+				
 				if (jsonResult.hasFieldOfType("daily_bonus_items", JSONObject.Type.ARRAY))
 				{
 					JSONObject bonus = jsonResult.GetField("daily_bonus_items");
