@@ -24,6 +24,7 @@ namespace MelriRia
 		public GameObject instructions;
 		public GameObject coinPrefab;
 		private bool didPress = false;
+		private bool isEnding = false;
 		private long totalBet;
 		
 		private Action<long, bool> onClose;
@@ -130,8 +131,9 @@ namespace MelriRia
 		{
 			lanterns.Remove(lantern);
 			// After a press, the screen ends when a lantern leaves play.
-			if(didPress)
+			if(didPress && !isEnding)
 			{
+				isEnding = true;
 				StartCoroutine(endCoroutine());
 			}
 		}
