@@ -29,6 +29,8 @@ public class PandaGambleDragonController : MonoBehaviour {
 	
 	public void Shake(float duration)
 	{
+		stopShake = false;
+		
 		// The budget splits 10% slow start, 80% fast middle, 10% end.
 		shakeChainStart = createShakeChain(duration * 0.1f, dragonStartSpeed, dragonStartRotation);
 		
