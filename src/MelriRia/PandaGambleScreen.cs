@@ -355,7 +355,7 @@ namespace MelriRia
 			//spin the wheel so it will end on the offset rotation
 			GoTween stopWheelTween = this.wheel.transform.localRotationTo(
 				time,
-				new Vector3(0, 0, -360 - this.chosenEndRotation - ( currentRotation * 2) ),
+				new Vector3(0, 0, -360 - this.chosenEndRotation - currentRotation ),
 				true).setEaseType(GoEaseType.SineIn);
 
 			// when the first part is completed, we will start second wheel spin to end on a precise rotation
