@@ -47,6 +47,19 @@ namespace MelriRia
 
 		private List<PandaSlotsLobbyMachineButton> _machineButtons;
 
+		private Dictionary<UnityEngine.Object, Color> _authoredColors = new Dictionary<UnityEngine.Object, Color>();
+
+		private Color AuthoredColor(UnityEngine.Object obj, Color current)
+		{
+			Color color;
+			if (!_authoredColors.TryGetValue(obj, out color))
+			{
+				color = current;
+				_authoredColors[obj] = color;
+			}
+			return color;
+		}
+
 		public void Init(List<PandaSlotsLobbyMachineButton> machineButtons)
 		{
 			_machineButtons = machineButtons;	
@@ -158,22 +171,22 @@ namespace MelriRia
 			{
 				_comingSoonSign.gameObject.SetActive(true);
 				_comingSoonSignText.gameObject.SetActive(true);
-				// The current colour is read before it is set to clear, so the authored colour
-				// becomes the tween target. Calling this while a previous fade is still running
-				// would capture a partial colour.
-				TweenSpriteColor(_comingSoonSign, Color.clear, _comingSoonSign.color, 0.5f);
-				TweenTMProObjectColor(_comingSoonSignText, Color.clear, _comingSoonSignText.color, 0.5f);
+				// The colour is cached on first read, before it is set to clear, so the authored
+				// colour stays the tween target on later runs. A first read while a fade is still
+				// running would capture a partial colour.
+				TweenSpriteColor(_comingSoonSign, Color.clear, AuthoredColor(_comingSoonSign, _comingSoonSign.color), 0.5f);
+				TweenTMProObjectColor(_comingSoonSignText, Color.clear, AuthoredColor(_comingSoonSignText, _comingSoonSignText.color), 0.5f);
 			}
 
 			_prevChapterSign.gameObject.SetActive(true);
 			_prevChapterSignText.gameObject.SetActive(true);
-			TweenSpriteColor(_prevChapterSign, Color.clear, _prevChapterSign.color, 0.5f);
-			TweenTMProObjectColor(_prevChapterSignText, Color.clear, _prevChapterSignText.color, 0.5f);
+			TweenSpriteColor(_prevChapterSign, Color.clear, AuthoredColor(_prevChapterSign, _prevChapterSign.color), 0.5f);
+			TweenTMProObjectColor(_prevChapterSignText, Color.clear, AuthoredColor(_prevChapterSignText, _prevChapterSignText.color), 0.5f);
 
 			_nextChapterSign.gameObject.SetActive(true);
 			_nextChapterSignText.gameObject.SetActive(true);
-			TweenSpriteColor(_nextChapterSign, Color.clear, _nextChapterSign.color, 0.5f);
-			TweenTMProObjectColor(_nextChapterSignText, Color.clear, _nextChapterSignText.color, 0.5f);
+			TweenSpriteColor(_nextChapterSign, Color.clear, AuthoredColor(_nextChapterSign, _nextChapterSign.color), 0.5f);
+			TweenTMProObjectColor(_nextChapterSignText, Color.clear, AuthoredColor(_nextChapterSignText, _nextChapterSignText.color), 0.5f);
 
 			_moreGamesObj.gameObject.SetActive(true);
 			// Opacity is zeroed before activation is visible, so there is no single-frame flash at
@@ -194,7 +207,7 @@ namespace MelriRia
 			_parrot2Obj.AnimateOpacity(0.0f, 1.0f, 0.5f);
 
 			_frogObj.gameObject.SetActive(true);
-			TweenSpriteColor(_frogObj, Color.clear, _frogObj.color, 0.5f);
+			TweenSpriteColor(_frogObj, Color.clear, AuthoredColor(_frogObj, _frogObj.color), 0.5f);
 
 			_crocodileObj.gameObject.SetActive(true);
 			_crocodileObj.opacity = 0.0f;
@@ -206,6 +219,7 @@ namespace MelriRia
 
 
 			_fortuneCookieObj.gameObject.SetActive(true);
+			_fortuneCookieObj.material.color = AuthoredColor(_fortuneCookieObj.material, _fortuneCookieObj.material.color);
 			GoTweenChain fortuneCookieTweenChain = new GoTweenChain ();
 			fortuneCookieTweenChain.append (_fortuneCookieObj.material.colorFrom (0.5f, Color.clear, "_Color"));
 			fortuneCookieTweenChain.play ();
@@ -327,8 +341,8 @@ namespace MelriRia
 
 		private void FadeInVines(float duration)
 		{
-			TweenSpriteRendererColor(_leftVinesObj, Color.clear, _leftVinesObj.color, duration);
-			TweenSpriteRendererColor(_rightVinesObj, Color.clear, _rightVinesObj.color, duration);
+			TweenSpriteRendererColor(_leftVinesObj, Color.clear, AuthoredColor(_leftVinesObj, _leftVinesObj.color), duration);
+			TweenSpriteRendererColor(_rightVinesObj, Color.clear, AuthoredColor(_rightVinesObj, _rightVinesObj.color), duration);
 		}
 
 		private void FadeOutVines(float duration)
