@@ -160,6 +160,7 @@ namespace MelriRia
 					// Rebuilds the whole strip with the old promotions plus the unlocked ones,
 					// because the content is replaced wholesale.
 					System.Collections.Generic.List<IPNSPromotionData> promosToDisplay = new System.Collections.Generic.List<IPNSPromotionData>(m_ActivePromos);
+					int previousActiveCount = m_ActivePromos.Count;
 					m_ActivePromos.Clear();
 
 					foreach (PNSOpenMachinePromotion promo in newActivePromos)
@@ -169,6 +170,14 @@ namespace MelriRia
 					}
 
 					yield return StartCoroutine(loadTexturesAndSetContent(promosToDisplay.ToArray()));
+
+					// A failed batch leaves the active list empty; restore it and park the
+					// unlocked promotions again so they are retried and still cleaned up.
+					if (m_ActivePromos.Count == 0)
+					{
+						m_ActivePromos.AddRange(promosToDisplay.GetRange(0, previousActiveCount));
+						m_DisabledMachinePromos.AddRange(newActivePromos);
+					}
 
 					newActivePromos.Clear();
 				}
