@@ -51,7 +51,7 @@ namespace MelriRia
             m_CurrentActiveIndex = 0;
             for (int i = 0; i < m_BulletSprites.Count; i++)
             {
-                Destroy(m_BulletSprites[i]);
+                Destroy(m_BulletSprites[i].gameObject);
             }
             m_BulletSprites.Clear();
 
