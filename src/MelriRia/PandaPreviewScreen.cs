@@ -167,8 +167,8 @@ namespace MelriRia
 					progJParams[2].minimumBet == progJParams[0].minimumBet)
 				{
 					levelIndexes[0] = i;
-					levelIndexes[1] = (i+1);
-					levelIndexes[2] = (i+2);
+					levelIndexes[1] = Mathf.Min(i+1, bets.Count - 1);
+					levelIndexes[2] = Mathf.Min(i+2, bets.Count - 1);
 				}
 			}
 
