@@ -87,6 +87,7 @@ namespace MelriRia
 
         void onCollectShare()
         {
+            collectAndShareButtonObject.GetComponent<tk2dUIItem>().enabled = false;
             if(OnCollectShare != null)
                 OnCollectShare();
             if(COLLECT_DELAY > 0)
