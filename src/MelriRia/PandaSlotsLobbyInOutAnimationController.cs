@@ -38,6 +38,26 @@ namespace MelriRia
 		public ParticleSystem _fortuneCookieParticles;
 		
 		private List<PandaSlotsLobbyMachineButton> _machineButtons;
+
+		private Color _butterfly1Color;
+		private Color _butterfly2Color;
+		private Color _nextChapterSignColor;
+		private Color _nextChapterSignTextColor;
+		private Color _fortuneCookieColor;
+		private Color _moreGamesTextColor;
+		private Color _moreGamesMirroredTextColor;
+
+		// Keeps the authored colours so every enter sequence fades back to them.
+		void Awake()
+		{
+			_butterfly1Color = _butterfly1Obj.color;
+			_butterfly2Color = _butterfly2Obj.color;
+			_nextChapterSignColor = _nextChapterSignSprite.color;
+			_nextChapterSignTextColor = _nextChapterSignText.color;
+			_fortuneCookieColor = _fortuneCookieObj.material.GetColor("_Color");
+			_moreGamesTextColor = _moreGamesText.color;
+			_moreGamesMirroredTextColor = _moreGamesMirroredText.color;
+		}
 		
 		public void Init(List<PandaSlotsLobbyMachineButton> machineButtons)
 		{
@@ -145,6 +165,8 @@ namespace MelriRia
 			
 			_butterfly1Obj.gameObject.SetActive(true);
 			_butterfly2Obj.gameObject.SetActive(true);
+			_butterfly1Obj.color = _butterfly1Color;
+			_butterfly2Obj.color = _butterfly2Color;
 			
 			_medal1Obj.gameObject.SetActive(true);
 			_medal1Obj.opacity = 0;
@@ -155,12 +177,12 @@ namespace MelriRia
 			_medal2Obj.AnimateOpacity(0, 1, 0.5f);
 			
 			_nextChapterSignSprite.gameObject.SetActive(true);
-			// The current colour is read as the target before it is overwritten with clear, so the
-			// sign ends at its authored colour.
-			TweenSpriteColor(_nextChapterSignSprite, Color.clear, _nextChapterSignSprite.color, 0.5f);
-			TweenTMProObjectColor(_nextChapterSignText, Color.clear, _nextChapterSignText.color, 0.5f);
+			// The authored colour kept at Awake is the target, so the sign ends at its authored colour.
+			TweenSpriteColor(_nextChapterSignSprite, Color.clear, _nextChapterSignColor, 0.5f);
+			TweenTMProObjectColor(_nextChapterSignText, Color.clear, _nextChapterSignTextColor, 0.5f);
 			
 			_fortuneCookieObj.gameObject.SetActive(true);
+			_fortuneCookieObj.material.SetColor("_Color", _fortuneCookieColor);
 			GoTweenChain fortuneCookieTweenChain = new GoTweenChain();
 			fortuneCookieTweenChain.append(_fortuneCookieObj.material.colorFrom(0.5f, UnityEngine.Color.clear, "_Color"));
 			fortuneCookieTweenChain.play();
@@ -288,8 +310,8 @@ namespace MelriRia
 			_moreGamesLanternObj.gameObject.SetActive(true);
 			_moreGamesLanternObj.opacity = 0;
 			_moreGamesLanternObj.AnimateOpacity(0, 1, duration);
-			TweenTMProObjectColor(_moreGamesText, Color.clear, _moreGamesText.color, duration);
-			TweenTMProObjectColor(_moreGamesMirroredText, Color.clear, _moreGamesMirroredText.color, duration);
+			TweenTMProObjectColor(_moreGamesText, Color.clear, _moreGamesTextColor, duration);
+			TweenTMProObjectColor(_moreGamesMirroredText, Color.clear, _moreGamesMirroredTextColor, duration);
 		}
 		
 		private void FadeOutMoreGamesObject(float duration)

@@ -161,6 +161,8 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
+        // Unity gives a new sprite renderer its default sprite material.
+        public SpriteRenderer() { sharedMaterial = new Material((Shader)null); }
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
         public override Bounds bounds
