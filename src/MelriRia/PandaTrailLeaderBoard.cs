@@ -97,7 +97,10 @@ namespace MelriRia
                                 image = player.GetField("image").str;
                                 // Pictures load asynchronously keyed by place, so they may arrive
                                 // before or after their row exists.
-                                getSpriteFromLink(image, place, leaderBoardGUI.setProfilePicture);
+                                if (score > 0)
+                                {
+                                    getSpriteFromLink(image, place, leaderBoardGUI.setProfilePicture);
+                                }
                             }
 
                             if (player.hasFieldOfType("name", JSONObject.Type.STRING))
