@@ -125,6 +125,10 @@ namespace MelriRia
             if (!PandaTrailLeaderBoardPlayerDict.ContainsKey(place))
             {
                 PandaTrailLeaderBoardPlayerDict.Add(place, tp);
+                if (PandaTrailLeaderBoardTexturesDict.ContainsKey(place))
+                {
+                    tp.SetPlayerPicture(PandaTrailLeaderBoardTexturesDict[place]);
+                }
             }
         }
 
