@@ -95,10 +95,12 @@ namespace MelriRia
             }
 
             // Reading .material makes a per-renderer copy, so the greyscale applies to this banner
-            // only. This line runs even without a banner, so disableMachine needs machineBanner
-            // assigned.
-            material = machineBanner.gameObject.GetComponent<Renderer>().material;
-            material.SetFloat("_GrayScale", (float)1);
+            // only. A tile without a banner skips the greyscale.
+            if (machineBanner != null)
+            {
+                material = machineBanner.gameObject.GetComponent<Renderer>().material;
+                material.SetFloat("_GrayScale", (float)1);
+            }
             lockLayer.SetLockLayerCompleteString(lockLayerText);
             lockLayer.gameObject.SetActive(true);
             // This flag is never reset to false. Reusing a tile for an unlocked machine still
