@@ -886,7 +886,7 @@ namespace MelriRia
       }
       else
       {
-        return;
+        ScreenManager.sharedManager().enableInput();
       }
     }
 
