@@ -217,11 +217,11 @@ namespace MelriRia
 		}
 
 		/// <summary>
-		/// The stage name is not checked here, unlike the progress and completion handlers.
+		/// The stage name is checked here, like the progress and completion handlers.
 		/// </summary>
 		public void onStageDownloadStarted (string stageName)
 		{
-			if (stageDownloadLayer != null) {
+			if (stageDownloadLayer != null && stageName == challengeMachineName) {
 				grayScaleMaterial.SetFloat ("_GrayScale", 1f);
 				playButton.GetComponentInChildren<tk2dSprite> ().SetSprite ("downloading");
 				playButton.enabled = false;
@@ -248,6 +248,7 @@ namespace MelriRia
 
 				// Play is re-subscribed whether or not the download succeeded, because
 				// setDownloadLayer removed it.
+				playButton.OnClick -= onPlayButtonClick;
 				playButton.OnClick += onPlayButtonClick;
 				grayScaleMaterial.SetFloat ("_GrayScale", 0f);
 				playButton.GetComponentInChildren<tk2dSprite> ().SetSprite ("play");
