@@ -65,9 +65,12 @@ namespace MelriRia
 			// Also runs when destroyed mid-hover so looping tweens don't keep targeting a dead
 			// transform.
 			isHovering = false;
-			hoverChain.destroy ();
-			hoverUpTween.destroy ();
-			hoverDownTween.destroy ();
+			if (hoverChain != null)
+				hoverChain.destroy ();
+			if (hoverUpTween != null)
+				hoverUpTween.destroy ();
+			if (hoverDownTween != null)
+				hoverDownTween.destroy ();
 			Go.killAllTweensWithTarget (gameObject.transform);
 		}
 	}
