@@ -350,12 +350,12 @@ namespace MelriRia
         // chapter is.
         if(trailManager.nextChapterObject != null)
         {
-          // This end position is computed from getChapterLowerBound with saftyYBuffer subtracted.
-          newPositionY = anchorPoint.transform.position.y + (trailManager.nextChapterObject.GetComponent<PandaTrailChapter>().getChapterLowerBound() - saftyYBuffer);
+          // Relative move placing the upper bound saftyYBuffer above the anchor.
+          newPositionY = anchorPoint.transform.position.y - (trailManager.nextChapterObject.GetComponent<PandaTrailChapter>().getChapterUpperBound() - saftyYBuffer);
         }
         else 
         {
-          newPositionY = anchorPoint.transform.position.y + (trailManager.middleChapterObject.GetComponent<PandaTrailChapter>().getChapterLowerBound() - saftyYBuffer);
+          newPositionY = anchorPoint.transform.position.y - (trailManager.middleChapterObject.GetComponent<PandaTrailChapter>().getChapterUpperBound() - saftyYBuffer);
         }
         
 
