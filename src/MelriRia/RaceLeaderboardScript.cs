@@ -528,7 +528,7 @@ namespace MelriRia{
 		/// refocus happens. Otherwise the slide's completion handler destroys them.
 		/// </summary>
 		private void generateScrollableArea(bool shouldRefocusBoardOnPlayer, bool shouldDestroyList = false, bool shouldTweenFocus = false){
-			destroyList = leaderboardPlayersObjects;
+			destroyList.AddRange (leaderboardPlayersObjects);
 			leaderboardPlayersObjects = new List<GameObject> ();
 			List<RaceManager.PlayerInLeaderBoard> sortedList = raceManager.getSortedLeaderBoardDesc ();
 			int userPosition = 0;
@@ -721,6 +721,7 @@ namespace MelriRia{
 			foreach (GameObject go in destroyList) {
 				Destroy (go);
 			}
+			destroyList.Clear ();
 		}
 		#endregion
 
