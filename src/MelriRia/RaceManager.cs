@@ -503,7 +503,7 @@ public class RaceManager : MonoBehaviour, ICompetitionManager
         {
             if (IDToSpriteDict.ContainsKey(player.playerID))
             {
-                bool imageHasChanged = !(IDToSpriteDict[player.playerID].imageLink.Equals(player.playerImageLink)) || (IDToSpriteDict[player.playerID].currentSprite == null);
+                bool imageHasChanged = !string.Equals(IDToSpriteDict[player.playerID].imageLink, player.playerImageLink) || (IDToSpriteDict[player.playerID].currentSprite == null);
                 bool countryHasChanged = false;
                 // The flag check is skipped when the stored flag link is null, since Equals cannot
                 // be called on it; such entries reload only when the image changes.
@@ -819,9 +819,9 @@ public class RaceManager : MonoBehaviour, ICompetitionManager
                                 if (response != null)
                                 {
                                     JSONObject reward_type = response.GetField("reward_type");
-                                    // GetField returns null when "reward_type" is absent, and this
-                                    // line then throws.
-                                    if (reward_type.IsNumber)
+                                    // GetField returns null when "reward_type" is absent, so it is
+                                    // checked before use.
+                                    if (reward_type != null && reward_type.IsNumber)
                                     {
                                         int rewardValue = (int)reward_type.f;
                                         switch (rewardValue)
