@@ -44,6 +44,7 @@ namespace MelriRia
         /// </summary>
         private bool hasSpinEnded = true;
         private DateTime lastPauseTime = DateTime.MinValue;
+        private Coroutine generateRaceRoutine;
 
         private Player player;
         //Factory method
@@ -209,7 +210,9 @@ namespace MelriRia
             if (shouldRegenerateBoardOnNextPoll)
             {
                 shouldRegenerateBoardOnNextPoll = false;
-                StartCoroutine(tryToGenerateRace());
+                if (generateRaceRoutine != null)
+                    StopCoroutine(generateRaceRoutine);
+                generateRaceRoutine = StartCoroutine(tryToGenerateRace());
             }
             else
             {
@@ -243,7 +246,7 @@ namespace MelriRia
         {
             // Avoids a second leaderboard when the machine's initial state is shown again.
             if(leaderboard == null)
-                StartCoroutine(tryToGenerateRace());
+                generateRaceRoutine = StartCoroutine(tryToGenerateRace());
         }
 
         public void onBetDownPressed()
