@@ -97,10 +97,10 @@ namespace MelriRia
 
         private int wildReelIndexForMultiplier(long multiplier)
         {
-            // Maps 1 to 0, 2 to 1, and every other value, including 0 or below, to 2.
+            // Maps 3 to 0, 2 to 1, and every other value, including 0 or below, to 2.
             switch (multiplier)
             {
-                case 1:
+                case 3:
                     return 0;
                 case 2:
                     return 1;
