@@ -141,9 +141,8 @@ namespace MelriRia
             {
                 Reel currentReel = reelsList[reelIndex];
                 Reel previousReel = null;
-                // Reel 1 gets no previous reel here, unlike populateStrip, which passes one from
-                // reel 1 on.
-                if (1 < reelIndex)
+                // Like populateStrip, every reel from reel 1 on gets the reel to its left.
+                if (0 < reelIndex)
                 {
                     previousReel = reelsList[reelIndex - 1];
                 }
