@@ -178,7 +178,7 @@ namespace MelriRia
                 // at least that long.
                 for (int j = 0; j < symbolsArray[0].Length; j++)
                 {
-                    if (symbolsArray[i][j] != null)
+                    if (shouldChangeStickyToNewSymbol && symbolsArray[i][j] != null)
                     {
                         var replacementObject = GameObject.Instantiate(symbolToChangeToOnFinish);
                         // The replacement sits 0.1 units in front of the old symbol. The array
