@@ -249,7 +249,7 @@ namespace MelriRia
                     mExperienceOdds.oddsTable = randomSymbolConfig.oddsTable;
                     
                     resultSet.setRespinForResultSet(respinCounter);
-                } else
+                } else if (!dummyResult.hasScatter && !dummyResult.hasBonus)
                 {
                     // Natural trigger: a round also starts when every cell of reel 0 is a trigger
                     // symbol of one config; the first config that matches wins.
