@@ -45,7 +45,7 @@ namespace MelriRia {
 			
 		public void Show(System.Action onClose){
 			m_OnComplete = onClose;
-
+			showWinAmount();
 		}
 
 		void onClick()			
