@@ -124,7 +124,7 @@ namespace MelriRia
 
 			// Collects every machine button under the container, including inactive ones, and
 			// indexes them by machine name.
-			machineButtons = m_MachineButtonsContainer.GetComponentsInChildren<RetroLobbyMachineButton>();
+			machineButtons = m_MachineButtonsContainer.GetComponentsInChildren<RetroLobbyMachineButton>(true);
 
 
 			foreach(RetroLobbyMachineButton button in machineButtons)
