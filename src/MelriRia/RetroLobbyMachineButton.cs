@@ -80,8 +80,8 @@ namespace MelriRia
 			// Grab the source texture from the atlas
 			tk2dSpriteDefinition sprite = m_AtlasCollection.GetSpriteDefinition(machineName);
 
-			// tk2d stores a sprite's UVs as bottom-left, top-right, top-left, bottom-right; only
-			// indices 0 and 3 feed the remap below.
+			// tk2d stores a sprite's UVs as bottom-left, bottom-right, top-left, top-right; only
+			// indices 0 and 3, the opposite corners, feed the remap below.
 			Vector2 topLeft = sprite.uvs[2];
 			Vector2 botRight = sprite.uvs[3];
 			Vector2 bottomLeft = sprite.uvs[0];
@@ -97,8 +97,8 @@ namespace MelriRia
 				// Each base UV in 0..1 is lerped into the sprite's rect, so base u=0.5 lands
 				// halfway between bottomLeft.x and botRight.x, e.g. 0.2..0.4 gives 0.3.
 				newUVs[i].x = Mathf.Lerp(bottomLeft.x, botRight.x, m_BasePanelMesh.uv[i].x);
-				// The y range also runs from bottomLeft.y to botRight.y, which share a row, so
-				// every remapped v takes that one value whatever the base v is.
+				// The y range runs from bottomLeft.y to botRight.y (index 3, the top-right
+				// corner), so base v spans the sprite's full height.
 				newUVs[i].y = Mathf.Lerp(bottomLeft.y, botRight.y, m_BasePanelMesh.uv[i].y);
 			}
 			m_PanelMesh.uv = newUVs;
@@ -138,6 +138,10 @@ namespace MelriRia
 				// Hides the first text child so the lock notice only appears when the player taps
 				// the locked button.
 				m_LevelLockedStateObject.GetComponentsInChildren<ITextComponent>(true)[0].gameObject.SetActive(false);
+			}
+			else
+			{
+				m_LevelLockedStateObject.SetActive(false);
 			}
 		}
 		public void setButtonStatus(bool enabled)
