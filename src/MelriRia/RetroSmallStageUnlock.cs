@@ -122,7 +122,7 @@ namespace MelriRia
          */
         protected override void onDownloadCompleted(string stageName, bool downloadSucceeded, string downloadInfo)
         {
-            if (m_ActiveDisplay.machine == stageName) {
+            if (downloadSucceeded && m_ActiveDisplay.machine == stageName) {
                 m_ActiveDisplay.onDownloadCompleted();
             }
         }
