@@ -124,9 +124,9 @@ namespace MelriRia
                         pending_winning_symbol_types.Add((int)line_win.symbolType);
                     }
                 }
-                // Can be empty when every line win is wild, yet the strike is still flagged.
+                // Can be empty when every line win is wild; the strike is then not flagged.
                 m_PendingWinningSymbolTypes = pending_winning_symbol_types.ToArray();
-                m_PendingStrike = true;
+                m_PendingStrike = m_PendingWinningSymbolTypes.Length > 0;
             }
         }
 
