@@ -240,7 +240,7 @@ namespace MelriRia
 
                     // Also true when coinPack was left over from an earlier loadData call with
                     // good data.
-                    if (this.coinPack != null)
+                    if (this.coinPack != null && data.hasFieldOfType("image", JSONObject.Type.STRING))
                     {
                         JSONObject field3 = data.GetField("image");
                         this.imageURL = field3.str;
