@@ -47,6 +47,7 @@ namespace MelriRia
 		public GameObject themeButtonPrefab;
 		private Vector3 screenCenter;
 		private Vector3 screenSize;
+		private Vector3 pageRestPosition;
 		private int currentPageIndex;
 		private int level;
 		private long balance;
@@ -95,6 +96,7 @@ namespace MelriRia
 			// direction is None and the first page slides to the current page's position with no
 			// offset.
 			currentPageIndex = _persistentData.m_currentPage;
+			pageRestPosition = currentPage.transform.position;
 			InitPositioningVariables ();
 			LoadPage (currentPageIndex);
 		}
@@ -169,7 +171,7 @@ namespace MelriRia
 				page.transform.position = new Vector3 (-screenSize.x, 0, 0);
 			}
 			// The outgoing page slides off and is destroyed when its tween ends. The new page
-			// tweens to where the old page stood.
+			// tweens to the resting position of the first page.
 			GoTween anim = currentPage.transform.positionTo (.25f, animationTarget);
 			anim.setOnCompleteHandler ((t) => {	
 				GoTween o = (GoTween)t;
@@ -178,7 +180,7 @@ namespace MelriRia
 			});
 			anim.play ();
 
-			GoTween animation = page.transform.positionTo (.25f, currentPage.transform.position);
+			GoTween animation = page.transform.positionTo (.25f, pageRestPosition);
 			animation.play ();
 
 			// Reassigned after both tweens have captured the old page, which the first tween still
@@ -539,9 +541,10 @@ namespace MelriRia
 			if (!currentlyDownloadingStages.Contains(stageName)) {
 				currentlyDownloadingStages.Add(stageName);
 			}
-			// Indexes the dictionary directly, so this throws if the started stage is not on the
-			// current page. This overload starts the download sequence.
-			machineButtonsDictionary[stageName].onStageDownloadCompleted();
+			// Only a stage on the current page is told. This overload starts the download sequence.
+			if (machineButtonsDictionary.ContainsKey(stageName)) {
+				machineButtonsDictionary[stageName].onStageDownloadCompleted();
+			}
 		}
 
 		public override void SetUIStatus (bool enabled)
