@@ -36,7 +36,7 @@ namespace MelriRia
 
 		void Awake ()
 		{
-			// Subscribes to a static event with no matching unsubscribe in this class.
+			// Subscribes to a static event; OnDestroy removes the subscription.
 			LobbyBannersHandler.onComplete += onBannerPathFound;
 			button.OnClick += onButtonPress;
 			this.isEnabled = false;
@@ -44,6 +44,11 @@ namespace MelriRia
 			this.disabledState.SetActive(!this.isEnabled);
 
 			this.stageDownloadProgress = base.GetComponent<SlotBonanzaLobbyStageDownloadProgress>();
+		}
+
+		void OnDestroy ()
+		{
+			LobbyBannersHandler.onComplete -= onBannerPathFound;
 		}
 	
 		void onButtonPress()
@@ -86,11 +91,9 @@ namespace MelriRia
 			
 			this.enabledState.SetActive(this.isEnabled);
 			this.disabledState.SetActive(!this.isEnabled);
-			// The lock icon shows only when no VIP indication is covering it. It is never hidden
-			// again here, even after the tile is unlocked.
-			if (!this.isEnabled && !m_VipIdication.activeSelf) {
-				this.lockedIcon.SetActive(true);
-			}
+			// The lock icon shows only when no VIP indication is covering it, and is hidden
+			// once the tile is unlocked.
+			this.lockedIcon.SetActive(!this.isEnabled && !m_VipIdication.activeSelf);
 		}
 		
 		private void ShowMachineLockedPopup ()
