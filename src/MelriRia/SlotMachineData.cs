@@ -129,8 +129,7 @@ namespace MelriRia
 			return names;
 		}
 		/// <summary>
-		/// Uses the same itemIdentifier-then-symbol lookup, but returns spriteNames and not
-		/// tallSpriteNames.
+		/// Uses the same itemIdentifier-then-symbol lookup, and returns tallSpriteNames.
 		/// </summary>
 		public List<string> GetTallSymbolSpriteNames(OddsData.SYMBOLS symbol, string itemIdentifier)
         {
@@ -150,7 +149,7 @@ namespace MelriRia
                     LogManager.sharedManager.LogError("Could not find sprite name for:" + symbol);
                 }
             }
-            return definition.spriteNames;
+            return definition.tallSpriteNames;
         }
 
 		public bool SymbolHasSpriteAnimation(OddsData.SYMBOLS symbol)
