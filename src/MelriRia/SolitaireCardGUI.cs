@@ -54,7 +54,7 @@ namespace MelriRia
 			// Sprite names are built from the numeric card value and the lower-case suit name; the
 			// front sprite must exist under that name.
 			m_ImageSpriteName = ((int)m_CardValue).ToString() + "-" + i_Card.Suit.ToString().ToLower();
-			m_Sprite.SetSprite(m_ImageSpriteName);
+			m_Sprite.SetSprite(i_Card.IsCardShown ? m_ImageSpriteName : m_BackSideSprite);
 			m_SolitaireCard.IsCardShown = i_Card.IsCardShown;
 		}
 
