@@ -19,6 +19,7 @@ namespace MelriRia
 
         private Screen screen;
         private AudioSource m_loopedEffect;
+        private GoTween m_Tween;
 
         /// <summary>
         /// GoKit's IntTweenProperty finds this property through the string "displayedScoreProp", so
@@ -74,12 +75,18 @@ namespace MelriRia
                 m_fireworkRight.Play();
             });
             Go.addTween(tween);
+            m_Tween = tween;
         }
 
         private void closeWindow()
         {
             // m_loopedEffect is set only in the tween's completion handler, so closing before the
             // count ends has no loop to stop.
+            if (m_Tween != null)
+            {
+                m_Tween.destroy();
+                m_Tween = null;
+            }
             if (m_loopedEffect != null)
             {
                 SoundManager.sharedManager().StopEffect(m_loopedEffect);
