@@ -170,8 +170,9 @@ namespace MelriRia
 				additionalStickyPrefabs = new List<GameObject>();
 			}
 
-			// shouldEndExperience is cleared here, so the later destroy branch that tests it never
-			// runs.
+			// shouldEndExperience is cleared here; the later destroy branch tests the value saved
+			// before clearing.
+			bool endedExperience = shouldEndExperience;
 			shouldEndExperience = false;
 			winAmount = 0;
 			
@@ -183,12 +184,13 @@ namespace MelriRia
 			if(stickyAdditionPrefab != null)
 			{
 				if (!sideExperienceConfig.hasRespinSideExperience 
-					&& shouldEndExperience)
+					&& endedExperience)
 				{
 					foreach (var stickyAdditionalPrefabInstance in additionalStickyPrefabs)
 					{
 						Destroy(stickyAdditionalPrefabInstance);
 					}
+					additionalStickyPrefabs.Clear();
 				}
 			}
 
