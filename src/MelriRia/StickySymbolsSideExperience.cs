@@ -198,6 +198,7 @@ namespace MelriRia
                 shouldEndExperience = true;
             }
 
+            bool scatterSequenceAlreadyStarted = startedScatterSpinsSequence;
             if (spinResultClone.hasScatter && shouldRunExperienceOnScatters)
             {
                 numOfFreeSpins += spinResultClone.freeSpins;
@@ -217,11 +218,11 @@ namespace MelriRia
                 }
             }
 
-			// When stickies are not allowed on the first scatter spin, a spin that shows a scatter
-			// does not run the experience.
+			// When stickies are not allowed on the first scatter spin, the spin that starts the
+			// scatter run does not run the experience.
 			if (!machineSettings.STICKY_ON_FIRST_SCATTER_SPIN)
 			{
-				if (dummyResult.hasScatter)
+				if (dummyResult.hasScatter && !scatterSequenceAlreadyStarted)
 				{
 					stickySideExperienceIsRunning = false;
 				}
