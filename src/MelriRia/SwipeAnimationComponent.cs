@@ -18,6 +18,7 @@ public class SwipeAnimationComponent : MonoBehaviour
     int m_CurrentPage;
 
     bool m_IsAnimated;
+    bool m_IsSlideRunning;
     SwipeDirection m_SwipeDirection;
     IEnumerator m_SlideAnimation;
 
@@ -208,6 +209,7 @@ public class SwipeAnimationComponent : MonoBehaviour
     {
         StopAnimation();
         m_SlideAnimation = null;
+        m_CurrentPage = 0;
 
         m_SwipePages = contents;
         m_swipeableAnimationObjects = new ISwipeableAnimationObject[contents.Length];
@@ -272,11 +274,12 @@ public class SwipeAnimationComponent : MonoBehaviour
         // Stops every coroutine on this component. m_SlideAnimation is kept, so the same
         // enumerator resumes in StartAnimating.
         StopAllCoroutines();
+        m_IsSlideRunning = false;
     }
 
     private void StartAnimating()
     {
-        if (m_SwipePages != null && m_SwipePages.Length > 0)
+        if (m_SwipePages != null && m_SwipePages.Length > 0 && !m_IsSlideRunning)
         {
             if (m_SlideAnimation == null)
             {
@@ -284,6 +287,7 @@ public class SwipeAnimationComponent : MonoBehaviour
             }
 
             StartCoroutine(m_SlideAnimation);
+            m_IsSlideRunning = true;
         }
     }
 }
