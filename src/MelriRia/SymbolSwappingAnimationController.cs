@@ -61,8 +61,8 @@ namespace MelriRia{
 							SoundManager.sharedManager ().playEffectFromClip (symbolGameObject.GetComponent<SoundHolder> ().sound);
 						}
 						
-						// The old sprite fades to alpha 0 over 1 s while the replacing one fades
-						// from 0 to full, giving a cross-fade.
+						// The landed sprite, hidden while the swapping overlay plays, fades back to
+						// full while the overlay fades to 0, giving a cross-fade.
 						GoTween fadingOut = data.symbol.sprite.GetComponent<tk2dSprite> ().Fade (0.5f, 1.0f);
 						GoTween fadingIn = symbolGameObject.GetComponent<tk2dSprite> ().Fade (0.5f, 0);
 						
@@ -71,23 +71,24 @@ namespace MelriRia{
 					}
 				}
 				
-				// The list is a field and is not cleared here, so objects added in earlier runs
-				// are passed to Destroy again. onCompletion sits inside the loop, so it fires once
-				// per object in the list and never fires when the list is empty.
+				// The list is a field, so it is cleared once its objects are passed to Destroy.
+				// onCompletion fires once after the loop, even when the list is empty.
 				flow.setOnCompleteHandler (tweenRef => {
 					foreach(GameObject symbolGameObject in replacingSymbolsToDestroy)
 					{
 						Destroy(symbolGameObject, 0.5f);
-						if(onCompletion != null) {
-							onCompletion();
-						}
+					}
+					replacingSymbolsToDestroy.Clear ();
+					if(onCompletion != null) {
+						onCompletion();
 					}
 				});
 				
 				flow.play ();
 			}else if(swappingMethod.Equals(e_swappingMethod.SINGULAR)){
-				// Each entry starts its own tween chain, and each chain calls onCompletion 0.2 s
-				// after its fade-in ends.
+				// Each entry starts its own tween chain, and onCompletion is called once, 0.2 s
+				// after the last chain's fade-in ends.
+				int pendingChains = symbolsList.Count;
 				foreach(SymbolSwappingSideExperienceSymbolData data in symbolsList){
 					if(singularTransitionSound != null){
 						SoundManager.sharedManager().playEffectAndBlockForInterval(singularTransitionSound, "singularTransition", 1.0f);
@@ -109,7 +110,10 @@ namespace MelriRia{
 					});
 					
 					fadeIn.setOnCompleteHandler( tween => {
-						StartCoroutine(delayGivingBackControlRoutine(onCompletion));
+						pendingChains--;
+						if(pendingChains == 0){
+							StartCoroutine(delayGivingBackControlRoutine(onCompletion));
+						}
 					});
 
 					tweenChain.append(fadeOut).append(fadeIn);
