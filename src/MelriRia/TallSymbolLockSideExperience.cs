@@ -267,10 +267,10 @@ namespace MelriRia
                     resultSymbols[reel][symbolIndex].symbolIdentifier = (int)m_symbolToChange;
 
                     // Cells that already hold the recorded item keep it; every other cell gets the
-                    // enum name as its item identifier.
+                    // recorded item of the reel as its item identifier.
                     if (resultSymbols[reel][symbolIndex].itemIdentifier != reelSymbolIdentifierDict[reel])
                     {
-                        resultSymbols[reel][symbolIndex].itemIdentifier = m_symbolToChange.ToString();
+                        resultSymbols[reel][symbolIndex].itemIdentifier = reelSymbolIdentifierDict[reel];
                     }
                 }
             }
