@@ -48,10 +48,10 @@ namespace MelriRia
     public void DisplayInitialState(ResultSet spinResult) { }
 
     public bool hasSideExperienceToDisplay(IWin win) {
-      // A direct cast, so a win that is not a side-experience win throws here instead of returning
+      // A win that is not a side-experience win returns
       // false.
-      ISideExperienceWin sideWin = (ISideExperienceWin) win;
-      if (sideWin.getSideWinType() == SIDE_WIN_TYPE.TALL_SYMBOL_LOCK_WIN) {
+      ISideExperienceWin sideWin = win as ISideExperienceWin;
+      if (sideWin != null && sideWin.getSideWinType() == SIDE_WIN_TYPE.TALL_SYMBOL_LOCK_WIN) {
         return true;
       }
       return false;
