@@ -43,7 +43,9 @@ namespace MelriRia
 		}
 
 		public static Timer Create(GameObject context, string tag = null) {
-			TimerComponent holder = context.GetComponent<TimerComponent>() ?? context.AddComponent<TimerComponent>();
+			TimerComponent holder = context.GetComponent<TimerComponent>();
+			if(holder == null)
+				holder = context.AddComponent<TimerComponent>();
 			Timer timer = holder.CreateTimer(tag);
 			return timer;
 		}
@@ -121,13 +123,15 @@ namespace MelriRia
 
 							// Stepping i back after RemoveAt keeps the next timer from being
 							// skipped.
-							timers.RemoveAt(i);
-							i--;
-							if(timers.Count <= 0)
-							{
-								// With no timers left the component turns itself off; StartTimer
-								// turns it back on.
-								enabled = false;
+							if(timer.finished) {
+								timers.RemoveAt(i);
+								i--;
+								if(timers.Count <= 0)
+								{
+									// With no timers left the component turns itself off; StartTimer
+									// turns it back on.
+									enabled = false;
+								}
 							}
 						}
 					}
