@@ -50,9 +50,9 @@ namespace MelriRia
 		/// </summary>
 		public static string getPriceString(double price)
 		{
-			// Splitting on '.' assumes the culture's decimal separator is a period; under a
-			// comma-decimal culture priceParts has one element and priceParts[1] throws.
-			string[] priceParts = price.ToString("N2").Split('.');
+			// Formatting uses the invariant culture, so the decimal separator is always a period
+			// and the split on '.' gives two parts.
+			string[] priceParts = price.ToString("N2", System.Globalization.CultureInfo.InvariantCulture).Split('.');
 			string resultPrice = "$" + priceParts[0] + "<sup>"+ priceParts[1] +"</sup>";
 			return resultPrice;
 		}
@@ -124,9 +124,9 @@ namespace MelriRia
 				}
 				return value.ToString("0.00");
 			}
-			// Length comes from the float's default string, so large values written in exponent
-			// form do not give a digit count.
-			int l = value.ToString().Length;
+			// Length comes from the whole part only, so the decimal point and fraction digits do
+			// not count as digits.
+			int l = ((long)value).ToString().Length;
 			string ending = string.Empty;
 			int zeros = 0;
 			if (l > 3)
