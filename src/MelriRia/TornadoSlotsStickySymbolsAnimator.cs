@@ -78,24 +78,27 @@ namespace MelriRia
 						}
 					}
 
-					// Placed 4 units further along z than the reel symbol it covers.
-					stickySymbol.transform.position = symbolData.symbol.transform.position + new Vector3 (0, 0, 4f);
-					// setReelSystemForAnimation must have sized this grid first. It is indexed by
-					// column, then row.
-					symbolsToUseAsWinAnimations[symbolData.column][symbolData.row] = stickySymbol;
-
-					// add whirpool appearance for sticky symbol
-					if (stickyAdditionPrefab != null)
+					if (stickySymbol != null)
 					{
-						GameObject whirlWindAddition = GameObject.Instantiate(stickyAdditionPrefab);
-						// Starts 1 unit in front of the middle symbol.
-						whirlWindAddition.transform.position = middleSymbol.transform.position + new Vector3 (0, 0, -1);
-						additionalStickyPrefabs.Add(whirlWindAddition);
-						StartCoroutine(whirlWindAddition.GetComponent<TornadoSlotsStickyAdditionAnimator>().startWhirlWindRoutine(stickySymbol.transform.position));
-						SoundManager.sharedManager().playEffectAndBlockForInterval(whirlpoolSound, "whirl", 1f);
-						// The sticky symbol fades in at 1.2 seconds, just after its whirlwind
-						// arrives at 1 second.
-						StartCoroutine(transformToWildSymbol(stickySymbol));
+						// Placed 4 units further along z than the reel symbol it covers.
+						stickySymbol.transform.position = symbolData.symbol.transform.position + new Vector3 (0, 0, 4f);
+						// setReelSystemForAnimation must have sized this grid first. It is indexed by
+						// column, then row.
+						symbolsToUseAsWinAnimations[symbolData.column][symbolData.row] = stickySymbol;
+
+						// add whirpool appearance for sticky symbol
+						if (stickyAdditionPrefab != null)
+						{
+							GameObject whirlWindAddition = GameObject.Instantiate(stickyAdditionPrefab);
+							// Starts 1 unit in front of the middle symbol.
+							whirlWindAddition.transform.position = middleSymbol.transform.position + new Vector3 (0, 0, -1);
+							additionalStickyPrefabs.Add(whirlWindAddition);
+							StartCoroutine(whirlWindAddition.GetComponent<TornadoSlotsStickyAdditionAnimator>().startWhirlWindRoutine(stickySymbol.transform.position));
+							SoundManager.sharedManager().playEffectAndBlockForInterval(whirlpoolSound, "whirl", 1f);
+							// The sticky symbol fades in at 1.2 seconds, just after its whirlwind
+							// arrives at 1 second.
+							StartCoroutine(transformToWildSymbol(stickySymbol));
+						}
 					}
 				}
 
