@@ -166,7 +166,7 @@ namespace MelriRia
 
                                 if (x2Index == bonusResult.Count - 1)
 								{
-									bonusResult.Add(item);
+									bonusResult.Insert(x2Index - 1, item);
 								}
 								else if(x2Index == 0)
 								{
