@@ -341,6 +341,8 @@ namespace MelriRia
 
 		private void onFirstTimeExperienceComplete()
 		{
+			m_CurrentToolTip = null;
+
 			if (m_OnComplete != null)
 				m_OnComplete();
 		}
