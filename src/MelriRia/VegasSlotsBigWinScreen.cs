@@ -92,7 +92,7 @@ namespace MelriRia
 						shareToggleButton.IsOn = false;
 					}
 
-	                onCollect();
+	                StartCoroutine(AutoCollectRoutine());
 	            }));
 			}
 
@@ -109,6 +109,16 @@ namespace MelriRia
         {
             yield return new WaitForSeconds(minSkipTime);
             skippable = true;
+        }
+
+        private IEnumerator AutoCollectRoutine()
+        {
+            if (!isTweenCompleted)
+            {
+                onCollect();
+                yield return new WaitUntil(() => isTweenCompleted);
+            }
+            onCollect();
         }
 
         public void Construct(BIG_WIN_TYPE bigWinType, float winAmount, string resourceRequestTag, long totalBet, bool isAutoSpin = false)

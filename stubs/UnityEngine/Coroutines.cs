@@ -25,6 +25,14 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
+    /// <summary>Waits until the predicate is true.</summary>
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> m_Predicate;
+        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
+        public override bool keepWaiting { get { return !m_Predicate(); } }
+    }
+
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; } = true;
