@@ -84,19 +84,11 @@ namespace MelriRia
 			if (FacebookManager.instance.isLoggedIn())
 			{
 				fbGiftsService.pollFriendsData();
-				// The handler is added only when already logged in; a later login adds its own
-				// handler in onFBLogIn or in the gifts permission flow, and each login adds one
-				// more.
-				fbGiftsService.onSuccessfulResponse += () =>
-				{
-					m_GUI.onSuccessfulGiftsResponse();
-					if (m_VegasFBGiftServiceScreen != null)
-					{
-						m_VegasFBGiftServiceScreen.ClearScreen();
-						m_VegasFBGiftServiceScreen.SetFriendsList(FBGiftsService.instance.FriendsList);
-						m_VegasFBGiftServiceScreen.PopulateMessages();
-					}
-				};
+				// The handler is added only when already logged in; a later login subscribes the
+				// same handler in onFBLogIn or in the gifts permission flow, replacing any earlier
+				// subscription.
+				fbGiftsService.onSuccessfulResponse -= onGiftsSuccessfulResponse;
+				fbGiftsService.onSuccessfulResponse += onGiftsSuccessfulResponse;
 			}
 			m_GUI.onGiftsClick += onGiftsClicked;
 
@@ -145,16 +137,8 @@ namespace MelriRia
 						() => 
 						{
 							fbGiftsService.pollFriendsData();
-							fbGiftsService.onSuccessfulResponse += () =>
-							{
-								m_GUI.onSuccessfulGiftsResponse();
-								if (m_VegasFBGiftServiceScreen != null)
-								{
-									m_VegasFBGiftServiceScreen.ClearScreen();
-									m_VegasFBGiftServiceScreen.SetFriendsList(FBGiftsService.instance.FriendsList);
-									m_VegasFBGiftServiceScreen.PopulateMessages();
-								}
-							};
+							fbGiftsService.onSuccessfulResponse -= onGiftsSuccessfulResponse;
+							fbGiftsService.onSuccessfulResponse += onGiftsSuccessfulResponse;
 						}, null, true);
 					
 				});
@@ -255,12 +239,21 @@ namespace MelriRia
 		{
 			m_GUI.UpdateFacebookConnectState(true, m_Player);
 			fbGiftsService.pollFriendsData();
-			fbGiftsService.onSuccessfulResponse += () =>
-			{
-				m_GUI.onSuccessfulGiftsResponse();
-			};
+			fbGiftsService.onSuccessfulResponse -= onGiftsSuccessfulResponse;
+			fbGiftsService.onSuccessfulResponse += onGiftsSuccessfulResponse;
 
 			inboxService.PollInbox(delegate {});
+		}
+
+		private void onGiftsSuccessfulResponse()
+		{
+			m_GUI.onSuccessfulGiftsResponse();
+			if (m_VegasFBGiftServiceScreen != null)
+			{
+				m_VegasFBGiftServiceScreen.ClearScreen();
+				m_VegasFBGiftServiceScreen.SetFriendsList(FBGiftsService.instance.FriendsList);
+				m_VegasFBGiftServiceScreen.PopulateMessages();
+			}
 		}
 
 		void requestFacebookLogin()
@@ -382,6 +375,7 @@ namespace MelriRia
 			inboxService.OnOpenStore -= InboxService_OnOpenStore;
 			inboxService.onFreeSpinsGiftAdd -= InboxService_onFreeSpinsGiftAdd;
 			inboxService.onSendGift -= InboxService_onSendGift;
+			fbGiftsService.onSuccessfulResponse -= onGiftsSuccessfulResponse;
 		}
 	}
 }
