@@ -320,7 +320,7 @@ public class VegasSlotsLobbyGUI : AbstractLobbyGUI
 		{
 			if (m_PageInstances[i] != null && !pagesToLoad.Contains(i))
 			{
-				foreach (VegasSlotsMachineButton machineButton in m_PageInstances[i].GetComponentsInChildren<VegasSlotsMachineButton>())
+				foreach (VegasSlotsMachineButton machineButton in m_PageInstances[i].GetComponentsInChildren<VegasSlotsMachineButton>(true))
 				{
 					if (this.machineButtonsDictionary.ContainsKey(machineButton.machineName))
 					{
@@ -574,6 +574,7 @@ public class VegasSlotsLobbyGUI : AbstractLobbyGUI
 			{
 				// Look up the sprite
 				string currentMachine = _persistentData.featuredMachine;
+				string previousButtonMachine = m_featuredMachineButton.machineName;
 				// The featured sprite is looked up as "<machine>_theme" in the featured button's
 				// own sprite collection.
 				int indexOfSpriteToChange = themeCollection.GetSpriteIdByName(currentMachine + "_theme");
@@ -588,9 +589,9 @@ public class VegasSlotsLobbyGUI : AbstractLobbyGUI
 
 				// Must be removed under the old name before the machine name changes, or the
 				// button would stay listed under both names.
-				if (this.machineButtonsDictionary.ContainsKey(currentMachine))
+				if (previousButtonMachine != null && this.machineButtonsDictionary.ContainsKey(previousButtonMachine))
 				{
-					this.machineButtonsDictionary[currentMachine].Remove(m_featuredMachineButton);	
+					this.machineButtonsDictionary[previousButtonMachine].Remove(m_featuredMachineButton);	
 				}
 				
 				m_featuredMachineButton.machineName = currentFeaturedMachine;
