@@ -103,9 +103,20 @@ namespace MelriRia
                         {
                             shareCheckbox.IsOn = false;
                         }
+                        bool wasCounted = completedTween;
                         onCollect(); 
+                        if (!wasCounted)
+                        {
+                            StartCoroutine(CollectWhenCountedRoutine());
+                        }
                     }));
             }
+        }
+
+        private IEnumerator CollectWhenCountedRoutine()
+        {
+            yield return new WaitUntil(() => completedTween);
+            onCollect();
         }
 
         IEnumerator SkipWaitRoutine()
