@@ -101,7 +101,11 @@ namespace MelriRia
                         {
                             shareToggleButton.IsOn = false;
                         }
-                        onCollect();
+                        if (!isTweenCompleted)
+                        {
+                            onCollect();
+                        }
+                        StartCoroutine(CloseWhenCountedRoutine());
                     }));
             }
         }
@@ -113,6 +117,12 @@ namespace MelriRia
             skippable = true;
 
             yield break;
+        }
+
+        private IEnumerator CloseWhenCountedRoutine()
+        {
+            yield return new WaitUntil(() => isTweenCompleted);
+            onCollect();
         }
 
         public void Construct(BIG_WIN_TYPE bigWinType, float winAmount, string resourceRequestTag, long totalBet, bool isAutoSpin = false)
