@@ -29,6 +29,7 @@ namespace MelriRia
         private long displayedBonusAmount;
 
         private bool levelAnimationCompleted;
+        private bool isClosing;
         private float baseTweenDuration = 0.75f;
         private GoTweenChain levelUpTween;
 
@@ -74,8 +75,12 @@ namespace MelriRia
 
         void onClose()
         {
-            // Stops a second close while the delay runs. screenButton stays enabled, so it can
-            // still trigger onClose again.
+            // Stops a second close while the delay runs, from either button.
+            if (isClosing)
+            {
+                return;
+            }
+            isClosing = true;
             closeButton.enabled = false;
 
             // Added a delay to close, as it was cutting off the last coin trails particle
