@@ -337,7 +337,7 @@ namespace MelriRia
 		public override void setBalance(long balance, float duration)
 		{
 			// Stops a count-up still running so two tweens never write the balance at once.
-			Go.killAllTweensWithTarget(m_balanceTween);
+			Go.killAllTweensWithTarget(this);
 
 			// Only update if balance is larger than the displayed one.
 			// If balance is lower, that means that the collect amount is already present
