@@ -770,7 +770,7 @@ namespace MelriRia{
 				int userValue = (neighborCard.Value) == eCardValue.ACE ? 14 : (int)neighborCard.Value;
 				int dealerValue = (m_dealerCard.Value) == eCardValue.ACE ? 14 : (int)(m_dealerCard.Value);
 
-				disableDrawButton (false);
+				disableDrawButton (true);
 
 				flipUserCardChain.setOnCompleteHandler ((AbstractGoTween Tween) => {
 
@@ -837,7 +837,7 @@ namespace MelriRia{
 					m_winAmountLabel.SetActive (true);
 					m_winLabelText.text = "WIN:";
 
-					m_drawController.setDisabled (false);
+					disableDrawButton (false);
 					m_doubleUpController.setDisabled (false);
 					m_isDrawDisabled = false;
 					m_isDoubleUpDisabled = false;
@@ -868,7 +868,7 @@ namespace MelriRia{
 		/// count is stopped first so two tweens never fight over the label.
 		/// </summary>
 		public void setBalance(long balance, float duration) {
-			Go.killAllTweensWithTarget (m_balanceTween);
+			Go.killAllTweensWithTarget (this);
 			if (balance <= m_displayedBalance) {
 				this.balance = balance;
 			} else {
