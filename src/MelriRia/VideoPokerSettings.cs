@@ -164,7 +164,7 @@ namespace MelriRia
 			// player must be the concrete Player type or these casts throw InvalidCastException.
 			bool oldNotificationValue = ((Player)player).getNotificationState();
 			((Player)player).setNotificationState(!oldNotificationValue);
-			if (oldNotificationValue)
+			if (!oldNotificationValue)
 			{
 				oneSignal.setNotificationState(ENABLED);
 				AppEnvironment.instance.setAllCollectionNotifications();
