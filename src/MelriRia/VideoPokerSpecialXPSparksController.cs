@@ -21,12 +21,23 @@ namespace MelriRia
 			StartCoroutine(animateSparks());
 		}
 
+		// Hiding the screen on close stops animateSparks, so a close that comes after the current
+		// flow has finished is notified here; a flow still running notifies when it completes.
+		void OnDisable()
+		{
+			if(m_canClose && m_tweenFlowSparks != null && m_tweenFlowSparks.state == GoTweenState.Complete)
+			{
+				m_notifyClose();
+			}
+		}
+
 		private IEnumerator animateSparks()
 		{
 			// Exactly five sparks are required. With any other count nothing plays and
 			// m_notifyClose never fires.
 			if(m_sparks.Length == SPARKS_AMOUNT)
 			{
+				bool notified = false;
 				while(!m_canClose)//that means that close wasn't called 
 				{		
 					// Each spark grows over 0.5s, turns 180 degrees relative over 1s, and then
@@ -59,14 +70,20 @@ namespace MelriRia
 						                                       // m_canClose is checked again at the end of the
 						                                       // flow, so close fires once the current cycle
 						                                       // finishes. m_notifyClose must be assigned by then.
-						                                       if(m_canClose)
+						                                       if(m_canClose && !notified)
 						                                       {
+							                                       notified = true;
 							                                       m_notifyClose();
 						                                       }
 					                                       });
 
 					m_tweenFlowSparks.play();
 					yield return new WaitForSeconds(7);
+				}
+				if(!notified)
+				{
+					notified = true;
+					m_notifyClose();
 				}
 			}
 		}
