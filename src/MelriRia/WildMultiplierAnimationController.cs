@@ -127,6 +127,7 @@ namespace MelriRia
 			{
 				Destroy(wildObject);
 			}
+			m_WildSymbolsToDestroyList.Clear();
 		}
 
 		public void resetAnimations()
@@ -136,6 +137,7 @@ namespace MelriRia
 			{
 				symbol.gameObject.SetActive(true);
 			}
+			m_WildSymbolsToRecreate.Clear();
 
 			if (loopedSound != null)
 			{
