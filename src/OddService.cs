@@ -340,6 +340,8 @@ public class OddService : IOddsService
             {
                 Debug.Log(e.StackTrace);
                 MelriRia.LogManager.sharedManager.LogError("failed getting contants!");
+                _oddTypesDictionary = new Dictionary<OddsType, OddsTypeData>();
+                _additioanlOddTypesDictionary = new Dictionary<string, OddsTypeData>();
                 loadDefaultOdds();
             }
         });
