@@ -65,7 +65,7 @@ public class OddsData
 		case SYMBOLS.NORMAL_10: return "NORMAL_10";
 		case SYMBOLS.NORMAL_11: return "NORMAL_11"; 
 		case SYMBOLS.NORMAL_12: return "NORMAL_12";
-		// MYSTERY_BOX has no case and falls here, so it maps to "NORMAL_1".
+		case SYMBOLS.MYSTERY_BOX: return "MYSTERY_BOX";
 		default: return "NORMAL_1";
 		}
 	}
@@ -145,7 +145,7 @@ public class OddsData
 	public void setOddForSymbol(OddsData.SYMBOLS symbolToSet, int odd)
 	{
 		// The enum name doubles as the item identifier, which matches getItemIdentifierString for
-		// every symbol except MYSTERY_BOX.
+		// every symbol.
 		setOddsForSymbol(symbolToSet, symbolToSet.ToString(), odd);
 	}
 
