@@ -82,7 +82,7 @@ public class PandaLobbyButtonMeshAdjuster : UnityEngine.MonoBehaviour
 		{
 			// Remaps the base mesh's 0..1 UVs into the range from p3 (bottom-left) to p2
 			// (top-right).
-			uvs[i].x = UnityEngine.Mathf.Lerp(p2.x, p3.x, m_SharedBaseMesh.uv [i].x);
+			uvs[i].x = UnityEngine.Mathf.Lerp(p3.x, p2.x, m_SharedBaseMesh.uv [i].x);
 			uvs[i].y = UnityEngine.Mathf.Lerp(p3.y, p2.y, m_SharedBaseMesh.uv [i].y);
 		}
 
