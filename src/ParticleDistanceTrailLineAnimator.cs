@@ -270,8 +270,11 @@ public class ParticleDistanceTrailLineAnimator : BaseLineAnimator, ILineAnimator
 		}
 		
 
-		// Raising the event with no subscriber throws, since there is no null check.
-		this.onLineShown(i_WinLine);
+		// The event is raised only when a handler has subscribed.
+		Action<WinningSymbolsCombination> lineShownHandler = this.onLineShown;
+		if (lineShownHandler != null) {
+			lineShownHandler(i_WinLine);
+		}
 	}
 
 	///-------------------------------------------------------------------------
