@@ -602,6 +602,7 @@ public class Reel : MonoBehaviour
                 // Create the tall symbol
                 generatedSymbolGameObject = new GameObject("GeneratedSymbolGraphic");
 
+                reenlargedSymbolAnimation = null;
                 //Check if internal animation for symbol
                 if (AnimatedSymbolFactory.hasSymbolAnimation(symbolDimension, machineSettings))
                 {
@@ -666,7 +667,10 @@ public class Reel : MonoBehaviour
             {
                 reenlargedSymbolAnimation.setResourceRequestString(machineSettings.MACHINE_TAG);
                 symbol.setAnimatedSymbol(reenlargedSymbolAnimation);
-                symbol.animatedSymbol.AnimationGameObject = generatedSymbolGameObject;
+                if (generatedSymbolGameObject != null)
+                {
+                    symbol.animatedSymbol.AnimationGameObject = generatedSymbolGameObject;
+                }
             }
 
             // Rows covered by an earlier tall graphic create no object here, so there is nothing
