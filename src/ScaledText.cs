@@ -16,7 +16,7 @@ public class ScaledText : MonoBehaviour, IScaledText
 		// Captured before any scaling so every later shrink starts from the authored scale, not a
 		// previously reduced one.
 		this.OriginalScale = textToScale.scale;
-		this.OriginalText = textToScale.text;
+		this.OriginalText = string.Empty;
 
 		// Re-centres the fit box on this object; only the size set in the inspector is kept.
 		this.originalBounds = new Bounds(this.transform.position, originalBounds.size);
