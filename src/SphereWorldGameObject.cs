@@ -48,7 +48,7 @@ public class SphereWorldGameObject : MonoBehaviour
         if (LookAtCenterOfGravity)
         {
 			float angleY = this.transform.eulerAngles.y;
-			this.transform.LookAt(this.transform.position + ObjectCenterOfGravity.transform.position);
+			this.transform.LookAt(ObjectCenterOfGravity.transform.position);
 			this.transform.eulerAngles = new Vector3(this.transform.eulerAngles.x, this.transform.eulerAngles.y, this.transform.eulerAngles.z);	
         }
     }
