@@ -217,6 +217,10 @@ public class SpinAnimator : MonoBehaviour, ISpinAnimator
             {
                 reelsEndMovementFlags[reelIndex] = true;
                 reelSystem.populateStrip(reelIndex, 0);
+                if (hasReelSpinSound && reelIndex == reelSystem.reelsList.Count - 2)
+                {
+                    SoundManager.sharedManager().StopEffectLooped(reelSpinSound);
+                }
                 continue;
             }
 
@@ -721,7 +725,8 @@ public class SpinAnimator : MonoBehaviour, ISpinAnimator
     /// </summary>
     private bool currentReelCanBeStopped(int reelIndex)
     {
-        return tweensForContinuousMovement[reelIndex].state == GoTweenState.Running;
+        return tweensForContinuousMovement[reelIndex] != null &&
+               tweensForContinuousMovement[reelIndex].state == GoTweenState.Running;
     }
 
     /// <summary>
