@@ -198,6 +198,11 @@ public class SpinButton : MonoBehaviour
 
     void setDefaultTextPositions() {
 		
+		if (headTextComponent == null)
+		{
+			headTextComponent = (headText == null) ? headITextComponent : (ILocalisedText)headText;
+		}
+		
 		SpinTextPosition = headTextComponent.gameObject.transform.position;
 		
 		// The stop text keeps the spin text's x and z and is placed stopTextYOffset above the
