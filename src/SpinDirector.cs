@@ -1212,14 +1212,15 @@ public class SpinDirector : MonoBehaviour
 				// Highlights all the winning symbols
 				if (0 < spinResult.lineWinsList.Count) {
 					m_lineAnimator.showAllLines (spinResult.lineWinsList, 0.7f);
-					StartCoroutine(lineClearDelayRoutine (0.7f));
+					yield return StartCoroutine(lineClearDelayRoutine (0.7f));
 
 					m_lineAnimator.clearLine ();
 					isToDisplayAllLines = true;
 				}
 				winIndex = 0;
 			}
-			// Single lines stay 1 second and the all-lines view stays 1.5 seconds.
+			// Single lines stay 1 second. The all-lines view stays 0.7 seconds and is followed by
+			// a 1.5 second wait.
 			float timeToDisplayFor = isToDisplayAllLines ? 1.5f : 1.0f;
 
 			if (0 < winningLines) {
