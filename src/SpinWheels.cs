@@ -30,7 +30,8 @@ public class SpinWheels : MonoBehaviour {
 
 	void OnDestroy() {
 		if( this.rotateTween != null )
-			Go.killAllTweensWithTarget(this.rotateTween);
+			foreach (var wheel in this.gameObject.GetComponentsInChildren<tk2dSprite>(true))
+				Go.killAllTweensWithTarget(wheel.gameObject.transform);
 	}
 	
 	
