@@ -21,7 +21,7 @@ public class SymbolsGeneratorConstReel : ISymbolsGenerator {
 
 	List<MelriRia.IConstantReelWeightsModifier> reelWeightsModifiers = new List<MelriRia.IConstantReelWeightsModifier>();
 
-	string variableForFreeSpins = string.Empty;
+	string variableForFreeSpins = null;
 
 	/// <summary>
 	/// The strips must be loaded before the weights, because the weight arrays are sized from them.
