@@ -155,6 +155,60 @@ namespace MelriRia.Tests
 			Assert.True(EngineLoop.RunUntil(() => endedWith != null, 5));
 			AssertPaidOwn(spin, balance, 650);
 		}
+
+		/// <summary>Mega ball: a ball that misses every chest spends its round; when the last round's ball is lost the bonus ends and pays the chests hit.</summary>
+		[Fact]
+		public void MegaBallEndsWhenTheLastRoundsBallMissesTheChests()
+		{
+			ISpinResult spin = SpinABonus();
+			long balance = player.getBalance();
+			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(MegaBallBonus));
+			var game = prefab.GetComponent<MegaBallBonus>();
+			game.m_BallObject = Prefab(Tag + "/ball", typeof(CircleCollider2D), typeof(Rigidbody2D));
+			game.m_BallObject.GetComponent<CircleCollider2D>().radius = 15;
+			game.m_PegObject = Prefab(Tag + "/peg", typeof(CircleCollider2D), typeof(MegaBallPeg));
+			game.m_PegObject.GetComponent<CircleCollider2D>().radius = 10;
+			game.m_PegsContainerObject = Node(prefab, "pegs");
+			game.m_PegsContainerObject.transform.position = new Vector3(0, 300, 0);
+			game.m_CanonObject = Node(prefab, "cannon");
+			game.m_CanonObject.transform.position = new Vector3(0, 800, 0);
+			game.m_BallSpawnAnchorObject = Node(game.m_CanonObject, "muzzle");
+			game.m_BallSpawnAnchorObject.transform.localPosition = new Vector3(0, -60, 0);
+			game.m_ScoreTextObject = Child<tk2dTextMesh>(prefab, "score").gameObject;
+			game.m_RoundsTextObject = Child<tk2dTextMesh>(prefab, "rounds").gameObject;
+			game.m_UIObject = Child<tk2dUIItem>(prefab, "input").gameObject;
+			foreach (var (x, score) in new[] { (-300, 100), (0, 250), (300, 50) })
+			{
+				var chest = Child<MegaBallChest>(prefab, "chest" + score);
+				(chest.m_Bonus, chest.m_ScoreValue, chest.m_RoundsValue) = (game, score, 0);
+				chest.transform.position = new Vector3(x, 150, 0);
+				var mouth = chest.gameObject.AddComponent<BoxCollider2D>();
+				(mouth.isTrigger, mouth.size) = (true, new Vector2(150, 60));
+				Child<ParticleSystem>(chest.gameObject, "coins");
+			}
+			EngineLoop.RegisterPrefab(Tag + "/bonus", prefab);
+
+			var bonus = (MegaBallBonus)Display(spin);
+			EngineLoop.RunFrames(1);
+			string Text(GameObject o) => o.GetComponent<tk2dTextMesh>().text;
+			// The player clicks when the barrel points at x on the chests' line.
+			void FireAt(float x)
+			{
+				Vector3 pivot = bonus.m_CanonObject.transform.position;
+				float Aim() { Vector3 m = bonus.m_BallSpawnAnchorObject.transform.position; return pivot.x + (m.x - pivot.x) * (pivot.y - 150) / (pivot.y - m.y); }
+				Assert.True(EngineLoop.RunUntil(() => Mathf.Abs(Aim() - x) < 30, 5));
+				bonus.m_UIObject.GetComponent<tk2dUIItem>().SimulateClick();
+			}
+			FireAt(0);
+			Assert.True(EngineLoop.RunUntil(() => Text(bonus.m_ScoreTextObject) == "250", 3));
+			FireAt(150);   // between the chests
+			Assert.Equal("1", Text(bonus.m_RoundsTextObject));
+			EngineLoop.RunSeconds(3f);
+			FireAt(-150);
+			Assert.Equal("0", Text(bonus.m_RoundsTextObject));
+			Assert.True(EngineLoop.RunUntil(() => endedWith != null, 8));
+			AssertPaidOwn(spin, balance, 250);
+		}
 	
 
 		/// <summary>
