@@ -166,7 +166,7 @@ namespace MelriRia
                         this.coinPack = new CoinPackData(coinPackTag, dollarValue, regularCoins, freeCoins, premiumCoins);
                     }
 
-                    if (this.coinPack != null)
+                    if (this.coinPack != null && data.hasFieldOfType("image", JSONObject.Type.STRING))
                     {
                         JSONObject field3 = data.GetField("image");
                         this.imageURL = field3.str;
