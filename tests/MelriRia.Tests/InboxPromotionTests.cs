@@ -223,6 +223,43 @@ namespace MelriRia.Tests
 		}
 
 		[Fact]
+		public void EmailPromotionTakesANewEmailAfterTheServerRefusesOneAndPaysItsPrize()
+		{
+			LobbyApp.Config();
+			LobbyApp.LobbyPrefab();
+			GameObject prefab = Prefab("EmailPromotionScreen", typeof(BoxCollider), typeof(Screen), typeof(EmailPromotionScreen));
+			EmailPromotionScreen email = prefab.GetComponent<EmailPromotionScreen>();
+			email.backgroundObject = Child<SpriteRenderer>(prefab, "Background").gameObject;
+			email.submitButton = Child<tk2dUIItem>(prefab, "Submit");
+			email.closeButton = Child<tk2dUIItem>(prefab, "Close");
+			email.textinputEmail = Child<tk2dUITextInput>(prefab, "Email");
+			email.emailInsturctions = new GameObject("Instructions");
+			email.emailMessage = new GameObject("Message");
+			email.graphicsLayer = prefab;
+			LoadingScreen loading = Prefab("LoadingScreen", typeof(LoadingScreen)).GetComponent<LoadingScreen>();
+			loading.loadingBarSprite = new GameObject("bar");
+			loading.loadingLabel = Child<tk2dTextMesh>(loading.gameObject, "label");
+			QueueLobbyPromotion("email_promotion", "{\"success\":true,\"pack\":{\"coins\":7000,\"premiumCoins\":3},\"image\":\"" + Server.HostFile("promo/email.png", Png(400, 300)) + "\"}");
+			LobbyApp.Start();
+			Player player = AppPlayer();
+			long balance = player.getBalance();
+
+			Assert.True(RunUntilAnswered(() => UnityEngine.Object.FindObjectOfType<EmailPromotionScreen>() != null));
+			EngineLoop.RunFrames(2);
+			EmailPromotionScreen shown = UnityEngine.Object.FindObjectOfType<EmailPromotionScreen>();
+			shown.emailMessage.SetActive(false);
+			shown.textinputEmail.Text = "player@.example.org";   // a typo the form lets through and the server refuses
+			shown.submitButton.SimulateClick();
+			Assert.True(RunUntilAnswered(() => shown.emailMessage.activeSelf));
+			Assert.Equal(string.Empty, shown.textinputEmail.Text);
+			shown.textinputEmail.Text = "player" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.org";
+			shown.submitButton.SimulateClick();
+			Assert.True(RunUntilAnswered(() => UnityEngine.Object.FindObjectOfType<EmailPromotionScreen>() == null));
+			Assert.Equal(balance + 7000, player.getBalance());
+			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
+		}
+
+		[Fact]
 		public void MoreGamesFromTheServerAreShownAsTilesThatOpenTheirGame()
 		{
 			LobbyApp.Config();
