@@ -34,6 +34,7 @@ namespace MelriRia
         /// click.
         /// </summary>
         private int m_chosenIndex;
+        private bool m_resetting;
         private tk2dSprite[] sprites;
         #endregion
 
@@ -261,13 +262,21 @@ namespace MelriRia
             {
                 //Let old choose button back to the origin
                 payTableButtons[m_chosenIndex].SetBackToOriginal();
+                m_chosenIndex = index;
+                // A reset already running will show the latest choice when it completes.
+                if(m_resetting)
+                {
+                    return;
+                }
+                m_resetting = true;
                 GoTweenFlow t_flow = resetHand();
                 t_flow.setOnCompleteHandler(
                     (t_tween) =>
                     {
                         // Runs only after every card has flipped back, so the new hand never
                         // starts while the previous flips are still running.
-                        displayResult(index);
+                        m_resetting = false;
+                        displayResult(m_chosenIndex);
                     }
                     );
                 t_flow.play();
