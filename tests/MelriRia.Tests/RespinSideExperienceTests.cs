@@ -435,5 +435,31 @@ namespace MelriRia.Tests
 			Assert.Equal(2 * Bet, super.bet);
 			Assert.Equal(2 * freeWin, super.winAmount);
 		}
+
+		[Fact]
+		public void HotRoadBarKeptPastItsTargetFromAMachineWithAHigherTargetPlaysTheSuperBonusOnTheNextScatter()
+		{
+			Load("SIDE_HOT_ROAD", S, S, S, N2, N3);
+			HotRoadExperienceConfigutarions road = settings.data.sideExperiencesConfiguration.HotRoadExperienceConfigutarions;
+			road.BarCollectionTarget = 3;
+			FreeSpinOdds(N1, N1, N1, N2, N3);
+			// The bar is shared by the Hot Road machines: two scatter spins fill it to 2 of this machine's 3.
+			for (int i = 0; i < 2; i++)
+			{
+				Assert.Equal(5, Data<HotRoadExperienceResultData>(Spin()).BaseFreeSpins);
+				while (service.getCurrentFreeSpins() > 0)
+					Spin();
+			}
+
+			// A machine whose bar fills at 2: its next scatter takes the bar to 3 and plays the super bonus.
+			road.BarCollectionTarget = 2;
+			Reload();
+			SpinResult next = Spin();
+			HotRoadExperienceResultData data = Data<HotRoadExperienceResultData>(next);
+			Assert.Equal((3, 3, 20), (data.FreeSpinWon, data.CurrentCollected, data.BaseFreeSpins));
+			SpinResult super = Spin();
+			Assert.True(super.isFreeSpin);
+			Assert.Equal(Bet, super.bet);
+		}
 	}
 }
