@@ -1,6 +1,7 @@
 using System.Linq;
 using MelriRia;
 using Xunit;
+using static MelriRia.Example.FirstScene;
 using SYMBOLS = OddsData.SYMBOLS;
 
 namespace MelriRia.Tests
@@ -92,6 +93,47 @@ namespace MelriRia.Tests
 			balance = player.getBalance();
 			service.addFlyingSackToSpinResult(false, 200);
 			Assert.Equal(balance, player.getBalance());
+		}
+
+		/// <summary>
+		/// The flying sack's screen as Machine.showFlyingSack opens it; the sack is tapped at once, before its first hop:
+		/// the coin flies to the win, the screen closes and Machine.onFlyingSackEnd pays the sack's win.
+		/// </summary>
+		[Fact]
+		public void FlyingSackTappedBeforeItsFirstHopClosesItsScreenAndPaysItsWin()
+		{
+			Load("SLOT_SACK", R(N3, N2, N3, N2, N3));
+			ISpinResult result = Spin();
+			long balance = player.getBalance();
+			UnityEngine.EngineLoop.Exceptions.Clear();
+			CardHost.Sound();
+			new UnityEngine.GameObject("camera") { tag = "MainCamera" }.AddComponent<UnityEngine.Camera>();
+			UnityEngine.GameObject prefab = Prefab("flyingSackScreen", typeof(UnityEngine.BoxCollider), typeof(Screen), typeof(FlyingSackScreen));
+			FlyingSackScreen sack = prefab.GetComponent<FlyingSackScreen>();
+			sack.m_CloseButton = Child<tk2dUIItem>(prefab, "sack");
+			sack.m_SackObject = sack.m_CloseButton.gameObject;
+			sack.m_SackSprite = Child<UnityEngine.SpriteRenderer>(sack.m_SackObject, "sprite");
+			sack.m_CoinObject = Child<UnityEngine.Transform>(sack.m_SackObject, "coin").gameObject;
+			sack.m_CoinPath = Child<GoDummyPath>(prefab, "path");
+			sack.m_CoinPath.nodes.AddRange(new[] { UnityEngine.Vector3.zero, UnityEngine.Vector3.up, UnityEngine.Vector3.right });
+			sack.m_Particle = Child<UnityEngine.ParticleSystem>(prefab, "particles");
+			sack.m_DarkLayerSprite = Child<UnityEngine.SpriteRenderer>(prefab, "dark");
+			sack.m_instructionsScreen = Child<UnityEngine.Transform>(prefab, "instructions").gameObject;
+			sack.scoreText = Child<tk2dTextMesh>(prefab, "score");
+
+			IFlyingSackScreen shown = (IFlyingSackScreen)UnityEngine.Object.Instantiate(prefab).GetComponent(typeof(IFlyingSackScreen));
+			long? paid = null;
+			shown.setOnClosedAction((win, didCatch) => paid = service.addFlyingSackToSpinResult(didCatch, win).winAmount);
+			shown.setInitialCoinAmount(result.flyingSackWinAmount, 5 * Bet);
+			shown.informAboutCoinTargetPosition(UnityEngine.Vector3.zero);
+			shown.StartMoving();
+			((FlyingSackScreen)shown).m_CloseButton.SimulateClick();
+			UnityEngine.EngineLoop.RunSeconds(8f);
+
+			Assert.Empty(UnityEngine.EngineLoop.Exceptions);
+			Assert.Equal(200, paid);
+			Assert.Equal(balance + 200, player.getBalance());
+			Assert.Null(UnityEngine.Object.FindObjectOfType<FlyingSackScreen>());
 		}
 
 		// Win over total bet (no tax here): 8 big, 16 mega, 24 ultra.
