@@ -455,6 +455,44 @@ namespace MelriRia.Tests
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
+		/// <summary>
+		/// Stopping the wheel early still lands it on a slice of the result's colour: every slice of the blank wheel sits
+		/// at 0 degrees, so the wheel stops 1 to 12 degrees past 0 (the nudge off the slice edge), wherever it was stopped.
+		/// </summary>
+		[Fact]
+		public void StoppingTheGambleWheelEarlyLandsItOnTheResultsSlice()
+		{
+			GambleScreenPrefab();
+			Open(AllReels(OddsData.SYMBOLS.NORMAL_1, settings => {
+				settings.data.enable_gamble = true;
+				settings.data.constant_gamble_payout = 2f;
+			}), machineGUI => {
+				machineGUI.gambleButton = FirstScene.Child<GambleButton>(machineGUI.gameObject, "Gamble");
+				machineGUI.gambleButton.UIButton = FirstScene.Child<tk2dUIItem>(machineGUI.gambleButton.gameObject, "Button");
+			});
+			Camera camera = new GameObject("camera") { tag = "MainCamera" }.AddComponent<Camera>();
+			camera.orthographicSize = 360f;
+			FirstScene.Spin();
+			gui.gambleButton.UIButton.SimulateClick();
+			EngineLoop.RunSeconds(2f);
+			PandaGambleScreen screen = UnityEngine.Object.FindObjectOfType<PandaGambleScreen>();
+			Transform slider = screen.slider.transform, tick = screen.slider.tickPointsForSlider[1].transform;   // odds 2/4, as the player sets them
+			Input.SetMouse(camera.WorldToScreenPoint(slider.position), true);
+			EngineLoop.Step();
+			Input.SetMouse(camera.WorldToScreenPoint(tick.position), true);
+			EngineLoop.Step();
+			Input.SetMouse(Input.mousePosition, false);
+			EngineLoop.Step();
+
+			screen.spinButton.SimulateClick();
+			EngineLoop.RunSeconds(2f);
+			Assert.Equal("STOP", screen.spinButtonText.text);
+			screen.spinButton.SimulateClick();
+			EngineLoop.RunSeconds(5f);
+			Assert.InRange(screen.wheel.transform.localRotation.eulerAngles.z, 1f - 0.01f, 12f + 0.01f);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
 		[Fact]
 		public void PayTableButtonShowsEachSymbolsPays()
 		{
