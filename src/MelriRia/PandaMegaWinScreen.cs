@@ -116,6 +116,7 @@ namespace MelriRia
 
 
             _collectButton.OnClick -= onCollectButtonPressed;
+            _screenButton.OnClick -= onCloseWinScreen;
 
             _screen.Close(() =>
             {
