@@ -205,6 +205,7 @@ namespace MelriRia
             // Unhooked before closing so a second press during the close animation cannot close
             // twice or call the callback twice.
             _collectButton.OnClick -= onCollectButtonPressed;
+            _screenButton.OnClick -= onCloseWinScreen;
             _screen.Close(delegate ()
             {
                 SoundManager.sharedManager().playSpinSound();
