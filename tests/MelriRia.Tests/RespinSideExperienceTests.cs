@@ -192,6 +192,23 @@ namespace MelriRia.Tests
 		}
 
 		[Fact]
+		public void SecondStrikeLeavesASpinWhoseLineWinsAreAllWildPaidWithNoStrike()
+		{
+			Load("SIDE_SECOND_STRIKE", W, W, W, W, W);
+			settings.data.symbolGeneratorConfiguration.symbolLimits.Add(new SymbolLimitConfiguration { symbol = W, maxQuantity = 15 });
+			Reload();
+			long balance = player.getBalance();
+
+			SpinResult result = Spin();
+
+			Assert.NotEmpty(result.lineWinsList);
+			Assert.All(result.lineWinsList, w => Assert.Equal(W, w.symbolType));
+			Assert.Null(Data<SecondStrikeResultData>(result));
+			Assert.Equal(balance - Bet * 25 + result.winAmount, player.getBalance());
+			Assert.Equal(FOLLOW_UP_SPIN_TYPE.NONE, service.hasFollowUpSpin());
+		}
+
+		[Fact]
 		public void SymbolsRewardFreeSpinsAwardsItsSpinsWhenEnoughTargetSymbolsLand()
 		{
 			Load("SIDE_SYMBOLS_REWARD_FREE_SPINS", N2, N2, N2, N3, N4);
