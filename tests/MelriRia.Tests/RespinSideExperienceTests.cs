@@ -104,6 +104,30 @@ namespace MelriRia.Tests
 		}
 
 		[Fact]
+		public void StickySymbolsHoldTheStickiesThatLandOnAFreeSpinThatRetriggersTheScatter()
+		{
+			Load("SIDE_STICKY_SYMBOLS", S, S, S, N4, N3);
+			settings.data.sideExperiencesConfiguration.stickyOnFirstScatterSpin = false;
+			settings.freeSpinSymbolOddsTable.table[(int)N4].odds[3] = 1;
+			FreeSpinOdds(S, S, S, N2, N5);
+			UnityEngine.Random.InitState(1);
+			Assert.True(Spin().hasScatter);
+
+			// Every free spin shows three scatters again; reel 3 draws NORMAL_2 or NORMAL_4 per cell, and a NORMAL_2 sticks.
+			SpinResult free;
+			do { free = Spin(); Assert.True(free.isFreeSpin && free.hasScatter); } while (!Column(free, 3).Contains("NORMAL_2"));
+			bool[] stuck = Column(free, 3).Select(id => id == "NORMAL_2").ToArray();
+			for (int spin = 0; spin < 4; spin++)
+			{
+				free = Spin();
+				Assert.True(free.isFreeSpin);
+				for (int row = 0; row < stuck.Length; row++)
+					if (stuck[row])
+						Assert.Equal("NORMAL_2", Column(free, 3)[row]);
+			}
+		}
+
+		[Fact]
 		public void AWildInTheMiddleHoldsTheLineWinsForFreeRespinsCountsThemDownAndRewardsTheirEnd()
 		{
 			// StickyLineWinsDuringRespin starts the respins, RespinsLeft reports them, RewardOnTrigger pays 5x the line bet at their end.
