@@ -44,6 +44,21 @@ namespace MelriRia.Tests
 		}
 
 		[Fact]
+		public void AFullFirstReelThatLandsWithScattersKeepsTheScatterFreeSpinsAndStartsNoRespin()
+		{
+			Load("SIDE_RESPIN", N1, S, S, S, N5);
+
+			SpinResult result = Spin();
+
+			Assert.True(result.hasScatter);
+			Assert.True(result.freeSpins > 0);
+			Assert.Equal(3, result.resultSet.actualSymbols.SelectMany(c => c).Count(s => s.symbolIdentifier == (int)S));
+			Assert.Null(Data<RespinSideExperienceResultData>(result));
+			Assert.Equal(result.freeSpins, service.getCurrentFreeSpins());
+			Assert.NotEqual(FOLLOW_UP_SPIN_TYPE.SIDE_EXP_SPIN, service.hasFollowUpSpin());
+		}
+
+		[Fact]
 		public void FreeSpinNumberGeneratorGivesEachScatterItsDrawnNumberOfFreeSpins()
 		{
 			Load("SIDE_FREE_SPIN_NUMBER", S, S, S, N2, N3);
