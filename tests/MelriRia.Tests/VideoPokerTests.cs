@@ -255,6 +255,21 @@ namespace MelriRia.Tests
 		}
 
 		[Fact]
+		public void DrawPressedWhileTheDoubleUpCardTurnsTakesNoWinBeforeTheCardDecides()
+		{
+			Open("jacksorbetter");
+			player.addBalance(1000 * Bet - player.getBalance());
+			Click(service.drawButton);
+			DealReleaseAndDrawRoyalFlush("jacksorbetter");
+			long balance = player.getBalance();
+			Click(service.m_doubleUpButton);
+			Click(cards[1].gameObject, 0f);
+			Click(service.drawButton);
+			Assert.Equal(balance, player.getBalance());
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
 		public void TheLobbyOpensAtStartAndAgainFromATablesHomeButton()
 		{
 			LobbyApp.Config(new StageRequirements { stageName = "jacksorbetter" });
