@@ -221,6 +221,28 @@ namespace MelriRia.Tests
 		}
 
 		[Fact]
+		public void TheSpecialWinClosedBetweenTwoSparksCyclesClosesItsScreen()
+		{
+			Open("jacksorbetter");
+			player.addBalance(1000 * Bet - player.getBalance());
+			VideoPokerSpecialXPSparksController prefabSparks = service.m_specialWinPrefab.GetComponentsInChildren<VideoPokerSpecialXPSparksController>(true)[0];
+			prefabSparks.m_sparks = Enumerable.Range(0, 5).Select(i => Child<Transform>(prefabSparks.gameObject, "spark" + i).gameObject).ToArray();
+			foreach (GameObject spark in prefabSparks.m_sparks)
+				spark.transform.localScale = Vector3.zero;
+			Click(service.drawButton);
+			DealReleaseAndDrawRoyalFlush("jacksorbetter");
+			VideoPokerSpecialWinXP special = UnityEngine.Object.FindObjectOfType<VideoPokerSpecialWinXP>();
+			Transform lastSpark = special.m_royalFlush.GetComponent<VideoPokerSpecialXPSparksController>().m_sparks[4].transform;
+			Assert.True(EngineLoop.RunUntil(() => lastSpark.localScale.x > 0.1f, 15f));
+			Assert.True(EngineLoop.RunUntil(() => lastSpark.localScale.x == 0f, 3f));   // the cycle has ended, the next starts within the second
+
+			special.m_closeButton.SimulateClick();
+			EngineLoop.RunSeconds(10f);
+			Assert.True(special == null);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
 		public void DoubleUpDoublesOnAnEqualOrHigherCardAceHighAndLosesTheWinOtherwise()
 		{
 			Open("jacksorbetter");
