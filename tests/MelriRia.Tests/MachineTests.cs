@@ -149,6 +149,39 @@ namespace MelriRia.Tests
 		}
 
 		[Fact]
+		public void OnAutoSpinALongVegasBigWinCountClosesItsScreenByItselfAndTheAutoSpinGoesOn()
+		{
+			Open(AllReels(OddsData.SYMBOLS.NORMAL_4, settings => {
+				VegasSlotsBigWinScreen screen = Screen<VegasSlotsBigWinScreen>("WinBigScreen");
+				FirstScene.Serialized(screen, "amountTextMeshPro", FirstScene.Child<TMPro.TextMeshPro>(screen.gameObject, "Win"));
+				FirstScene.Serialized(screen, "collectButton", FirstScene.Child<tk2dUIItem>(screen.gameObject, "Collect"));
+				FirstScene.Serialized(screen, "animator", FirstScene.Child<Animator>(screen.gameObject, "Animation"));
+				FirstScene.Serialized(screen, "shareToggleButton", FirstScene.Child<tk2dUIToggleButton>(screen.gameObject, "Share"));
+				screen.m_ShouldCloseOnAutoSpin = true;
+				EngineLoop.RegisterPrefab(FirstScene.MACHINE + "/WinBigScreen", screen.gameObject);
+			}));
+			int spins = 0, bigWins = 0;
+			VegasSlotsBigWinScreen shown = null;
+			view.onSpinEnd += () => spins++;
+			gui.spinButton.UIButton.SimulatePress();
+			EngineLoop.RunSeconds(1.5f);
+			gui.spinButton.UIButton.SimulateRelease();
+			Assert.True(EngineLoop.RunUntil(() => {
+				FirstScene.ClosePopUps();
+				VegasSlotsBigWinScreen open = UnityEngine.Object.FindObjectOfType<VegasSlotsBigWinScreen>();
+				if (open != null && open != shown)
+				{
+					shown = open;
+					bigWins++;
+				}
+				return spins >= 2;
+			}, 90f));
+			Assert.Equal(2, bigWins);
+			Assert.True(Number(gui.winLabel) > 6 * 2 * Number(gui.totalBetLabel));   // the count lasts more than the 6 seconds before the auto close
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
 		public void QuickSpinStopsTheReelsSoonerThanADefaultSpin()
 		{
 			Open();
