@@ -69,7 +69,7 @@ namespace MelriRia.Bonuses {
 
 		void OnDestroy() {
 			if( this.laserTween != null )
-				Go.killAllTweensWithTarget( this.laserTween );
+				Go.killAllTweensWithTarget( this.laserTween.target );
 		}
 		
 		void OnTriggerEnter2D( Collider2D other ) {
