@@ -73,7 +73,7 @@ namespace MelriRia
 			if (!submitted)
 			{
 				// Validate Email address format
-				if (string.Empty.Equals(textinputEmail.Text) || !Regex.Match(textinputEmail.Text, @"^[A-Z0-9._%+-]+@[A-Z0-9.-]+\.[A-Z]{2,4}$", RegexOptions.IgnoreCase).Success)
+				if (string.Empty.Equals(textinputEmail.Text) || !Regex.Match(textinputEmail.Text, @"^[A-Z0-9._%+-]+@[A-Z0-9.-]+\.[A-Z]{2,}$", RegexOptions.IgnoreCase).Success)
 				{
 					emailMessage.SetActive(true);
 					// The field is cleared so the next focus hides the error message again in
