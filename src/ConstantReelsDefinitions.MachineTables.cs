@@ -170,8 +170,7 @@ public partial class ConstantReelsDefinitions
 	/// </summary>
 	public static int[] getReelWeightsForVariable(string machineTag, string symbol, int reelNum)
 	{
-		string text = machineTag;
-		switch (text)
+		switch (machineTag)
 		{
 		case "mightyzeusbonanzaslots":
 		case "mightyzeuscasinoslots":
@@ -1099,8 +1098,7 @@ public partial class ConstantReelsDefinitions
 	/// </summary>
 	public static bool machineHasConstantVariableInFreeSpins(string machineTag)
 	{
-		string text = machineTag;
-		if (text == "mightyzeusbonanzaslots" || text == "mightyzeuscasinoslots" || text == "mightyzeuscleopatraslots" || text == "mightyzeusslots" || text == "mightyzeusvegasslots")
+		if (machineTag == "mightyzeusbonanzaslots" || machineTag == "mightyzeuscasinoslots" || machineTag == "mightyzeuscleopatraslots" || machineTag == "mightyzeusslots" || machineTag == "mightyzeusvegasslots")
 		{
 			return true;
 		}
@@ -1117,8 +1115,7 @@ public partial class ConstantReelsDefinitions
 		{
 			return false;
 		}
-		string text = machineTag;
-		switch (text)
+		switch (machineTag)
 		{
 		// The phoenixsynergy tags are caught only by exact match. Other variants of them fall
 		// through to true.
