@@ -85,20 +85,20 @@ namespace MelriRia.Bonuses
       // Shrinks to zero, swaps to the gold static sprite at the midpoint, then grows back, 0.5 s
       // each way.
       GoTween tween1 = GoKitTweenExtensions.scaleTo(this.transform, 0.5f, 0.0f, false);
-      ((AbstractGoTween) tween1).setOnCompleteHandler((Action<AbstractGoTween>) (x => this.ShowGoldStatic()));
+      tween1.setOnCompleteHandler(x => this.ShowGoldStatic());
       tween1.easeType = GoEaseType.BackIn;
       GoTween tween2 = GoKitTweenExtensions.scaleTo(this.transform, 0.5f, 1f, false);
       tween2.easeType = GoEaseType.BackOut;
-      Go.addTween((AbstractGoTween) tween2);
-      goTweenChain.append((AbstractGoTween) tween1);
-      goTweenChain.append((AbstractGoTween) tween2);
+      Go.addTween(tween2);
+      goTweenChain.append(tween1);
+      goTweenChain.append(tween2);
       ((AbstractGoTweenCollection) goTweenChain).play();
-      ((AbstractGoTween) goTweenChain).setOnCompleteHandler((Action<AbstractGoTween>) (chain =>
+      goTweenChain.setOnCompleteHandler(chain =>
       {
         if (onAnimationEnd == null)
           return;
         onAnimationEnd();
-      }));
+      });
     }
 
     public void ShowShuffleSelected()
@@ -150,31 +150,31 @@ namespace MelriRia.Bonuses
       this.scoreText.gameObject.SetActive(true);
       // For x2 the stored value is treated as already doubled, so a value of 40 is shown as "20
       // x2!".
-      this.scoreText.text = !isX2 ? "+" + (object) this.n_scoreAmout : this.n_scoreAmout / 2 + " x2!";
+      this.scoreText.text = !isX2 ? "+" + this.n_scoreAmout : this.n_scoreAmout / 2 + " x2!";
       GoTweenConfig goTweenConfig = new GoTweenConfig();
       goTweenConfig.setEaseType(GoEaseType.ExpoInOut);
       PositionTweenProperty tweenProperty = new PositionTweenProperty(new Vector3(0.0f, 100f, 0.0f), true, true);
       goTweenConfig.addTweenProperty((AbstractTweenProperty) tweenProperty);
       goTweenConfig.setEaseType(GoEaseType.Linear);
-      GoTween tween = new GoTween((object) this.scoreText.transform, 2f, goTweenConfig, (Action<AbstractGoTween>) (tween2 => this.scoreText.gameObject.SetActive(false)));
-      Go.addTween((AbstractGoTween) tween);
+      GoTween tween = new GoTween(this.scoreText.transform, 2f, goTweenConfig, tween2 => this.scoreText.gameObject.SetActive(false));
+      Go.addTween(tween);
     }
 
     public void Disable()
     {
       this.f_isObjectPressed = true;
-      ((Component) this.s_pressedSprite).gameObject.SetActive(true);
-      ((Component) this.s_staticSprite).gameObject.SetActive(false);
+      this.s_pressedSprite.gameObject.SetActive(true);
+      this.s_staticSprite.gameObject.SetActive(false);
     }
 
     public void Enable()
     {
       // Moves the score text back over the item before reuse, since ShowWin shifts it 100 units
       // up.
-      this.scoreText.transform.position = new Vector3(((Component) this.s_staticSprite).transform.position.x, ((Component) this.s_staticSprite).transform.position.y, this.scoreText.transform.position.z);
+      this.scoreText.transform.position = new Vector3(this.s_staticSprite.transform.position.x, this.s_staticSprite.transform.position.y, this.scoreText.transform.position.z);
       this.f_isObjectPressed = false;
-      ((Component) this.s_pressedSprite).gameObject.SetActive(false);
-      ((Component) this.s_staticSprite).gameObject.SetActive(true);
+      this.s_pressedSprite.gameObject.SetActive(false);
+      this.s_staticSprite.gameObject.SetActive(true);
     }
 
     public void PlayAnimation()

@@ -156,10 +156,10 @@ namespace MelriRia.Bonuses
         Vector3 position = this._reels[reelIndex].transform.position;
         position.z -= 1f;
         this.ShowFlyingScoreText(win, position);
-        SoundManager.sharedManager().playEffect(this.correctSound, (System.Action)null);
+        SoundManager.sharedManager().playEffect(this.correctSound);
       }
       else
-        SoundManager.sharedManager().playEffect(this.incorrectSound, (System.Action)null);
+        SoundManager.sharedManager().playEffect(this.incorrectSound);
       // True only when every reel in the current round pays, which is what triggers the
       // perfect-match animation.
       bool flag1 = true;
@@ -183,12 +183,12 @@ namespace MelriRia.Bonuses
       if (this._currRound == 3)
       {
         if (flag1)
-          this.RunPerfectMatchAnimation((Action) (() => this.HandleGameOver()));
+          this.RunPerfectMatchAnimation(() => this.HandleGameOver());
         else
           this.HandleGameOver();
       }
       else if (flag1)
-        this.RunPerfectMatchAnimation((Action) (() => this.StartRound(0.5f)));
+        this.RunPerfectMatchAnimation(() => this.StartRound(0.5f));
       else
         this.StartRound(1.5f);
     }
@@ -199,49 +199,49 @@ namespace MelriRia.Bonuses
       // The round's target picture index also picks the sound from birdsSounds, so that list needs
       // at least NumOfElements clips.
       int num = this._roundResultsDictionary[this._prevRound][0].spriteIndex;
-      SoundManager.sharedManager().playEffect(this.birdsSounds[num], (System.Action)null);
+      SoundManager.sharedManager().playEffect(this.birdsSounds[num]);
       GoTweenChain goTweenChain = new GoTweenChain();
       // Three pulses of 0.5 s down and 0.5 s up, 3 s in total, before onCompletion runs.
       for (int index = 0; index < 3; ++index)
       {
-        goTweenChain.append((AbstractGoTween) GoKitTweenExtensions.scaleTo(this._reelsGroup.transform, duration, new Vector3(0.9f, 0.9f, 1f), false));
-        goTweenChain.append((AbstractGoTween) GoKitTweenExtensions.scaleTo(this._reelsGroup.transform, duration, new Vector3(1f, 1f, 1f), false));
+        goTweenChain.append(GoKitTweenExtensions.scaleTo(this._reelsGroup.transform, duration, new Vector3(0.9f, 0.9f, 1f), false));
+        goTweenChain.append(GoKitTweenExtensions.scaleTo(this._reelsGroup.transform, duration, new Vector3(1f, 1f, 1f), false));
       }
       ((AbstractGoTweenCollection) goTweenChain).play();
-      ((AbstractGoTween) goTweenChain).setOnCompleteHandler((Action<AbstractGoTween>) (t =>
+      goTweenChain.setOnCompleteHandler(t =>
       {
         if (onCompletion == null)
           return;
         onCompletion();
-      }));
+      });
     }
 
     private void ShowFlyingScoreText(int score, Vector3 from)
     {
-      GameObject gameObject = (GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) this._flyingScoreTextPrefab, from, Quaternion.identity);
+      GameObject gameObject = (GameObject) UnityEngine.Object.Instantiate(this._flyingScoreTextPrefab, from, Quaternion.identity);
       gameObject.transform.parent = this.gameObject.transform;
       TextMeshPro component1 = gameObject.GetComponent<TextMeshPro>();
-      component1.text = "+" + (object) score;
+      component1.text = "+" + score;
       ColorTweenProperty tweenProperty1 = new ColorTweenProperty("color", new Color(1f, 1f, 1f, 0.0f), false);
       GoTweenConfig goTweenConfig1 = new GoTweenConfig();
       goTweenConfig1.easeType = GoEaseType.SineOut;
       goTweenConfig1.addTweenProperty((AbstractTweenProperty) tweenProperty1);
-      GoTween tween1 = new GoTween((object) component1, 1.5f, goTweenConfig1, (Action<AbstractGoTween>) (t => {}));
-      Go.addTween((AbstractGoTween) tween1);
+      GoTween tween1 = new GoTween(component1, 1.5f, goTweenConfig1, t => {});
+      Go.addTween(tween1);
       // Relative move of 100 units up over 2 s; the object destroys itself when done, while the
       // 1.5 s fade finishes earlier.
       PositionTweenProperty tweenProperty2 = new PositionTweenProperty(new Vector3(0.0f, 100f, 0.0f), true, true);
       GoTweenConfig goTweenConfig2 = new GoTweenConfig();
       goTweenConfig2.easeType = GoEaseType.SineOut;
       goTweenConfig2.addTweenProperty((AbstractTweenProperty) tweenProperty2);
-      GoTween tween2 = new GoTween((object) gameObject.transform, 2f, goTweenConfig2, (Action<AbstractGoTween>) (t => UnityEngine.Object.Destroy((UnityEngine.Object) gameObject)));
-      Go.addTween((AbstractGoTween) tween2);
+      GoTween tween2 = new GoTween(gameObject.transform, 2f, goTweenConfig2, t => UnityEngine.Object.Destroy(gameObject));
+      Go.addTween(tween2);
     }
 
     private void SetStopButtonState(bool enabled)
     {
       string sprite = enabled ? "stop-1-s" : "stop-0-s";
-      tk2dSprite component = ((Component) this._stopButtonItem).gameObject.GetComponent<tk2dSprite>();
+      tk2dSprite component = this._stopButtonItem.gameObject.GetComponent<tk2dSprite>();
       component.SetSprite(sprite);
       ((Behaviour) this._stopButtonItem).enabled = enabled;
     }
@@ -259,13 +259,13 @@ namespace MelriRia.Bonuses
     private IEnumerator GameOverCoroutine()
     {
       // Waits 3 s so the last win text and sounds can finish before the screen closes.
-      yield return (object) new WaitForSeconds(3f);
+      yield return new WaitForSeconds(3f);
       Screen component = this.GetComponent<Screen>();
-      component.Close((Action) (() =>
+      component.Close(() =>
       {
         SoundManager.sharedManager().crossInSpinSound();
         this._onBonusEnd(this.finalWinAmount);
-      }));
+      });
     }
 
     private void SetReelResultSpriteIndex(int reelIndex, int spriteIndex)
@@ -285,19 +285,19 @@ namespace MelriRia.Bonuses
 
     private IEnumerator StartRoundCoroutine(float startDelay)
     {
-      yield return (object) new WaitForSeconds(startDelay);
+      yield return new WaitForSeconds(startDelay);
       // Skipped on the first round, when both rounds are 0, so no panel is dimmed and no frame
       // sound plays.
       if (this._prevRound != this._currRound)
       {
         this._currentImagePanel.DisablePanel(this._prevRound);
         if (this._currRound > 0)
-          SoundManager.sharedManager().playEffect(this.frameMovementSound, (System.Action)null);
+          SoundManager.sharedManager().playEffect(this.frameMovementSound);
       }
       this._currentImagePanel.EnablePanel(this._currRound);
       // The stop button is only enabled after the panel transition and the reels start, so a press
       // always hits a reel that is scrolling.
-      yield return (object) new WaitForSeconds(0.7f);
+      yield return new WaitForSeconds(0.7f);
       this.SetStopButtonState(true);
       for (int i = 0; i < this._reels.Count; ++i)
       {

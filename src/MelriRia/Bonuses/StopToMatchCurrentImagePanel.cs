@@ -32,8 +32,8 @@ namespace MelriRia.Bonuses
       ColorTweenProperty tweenProperty = new ColorTweenProperty("color", color, false);
       GoTweenConfig goTweenConfig = new GoTweenConfig();
       goTweenConfig.addTweenProperty((AbstractTweenProperty) tweenProperty);
-      GoTween tween = new GoTween((object) sprite, duration, goTweenConfig, (Action<AbstractGoTween>) (t => {}));
-      Go.addTween((AbstractGoTween) tween);
+      GoTween tween = new GoTween(sprite, duration, goTweenConfig, t => {});
+      Go.addTween(tween);
     }
 
     /// <summary>
@@ -46,7 +46,7 @@ namespace MelriRia.Bonuses
       this.AddFadeToColorTween(imagePanel.ImageSprite, this._enabledColor, duration);
       this.AddFadeToColorTween(imagePanel.FrameSprite, this._enabledColor, duration);
       GoTweenChain goTweenChain = new GoTweenChain();
-      goTweenChain.append((AbstractGoTween) GoKitTweenExtensions.scaleTo(((Component) imagePanel.ImageSprite).gameObject.transform, duration, new Vector3(1.2f, 1.2f, 1f), false));
+      goTweenChain.append(GoKitTweenExtensions.scaleTo(imagePanel.ImageSprite.gameObject.transform, duration, new Vector3(1.2f, 1.2f, 1f), false));
       ((AbstractGoTweenCollection) goTweenChain).play();
     }
 
@@ -57,7 +57,7 @@ namespace MelriRia.Bonuses
       this.AddFadeToColorTween(imagePanel.ImageSprite, this._disabledColor, duration);
       this.AddFadeToColorTween(imagePanel.FrameSprite, this._disabledColor, duration);
       GoTweenChain goTweenChain = new GoTweenChain();
-      goTweenChain.append((AbstractGoTween) GoKitTweenExtensions.scaleTo(((Component) imagePanel.ImageSprite).gameObject.transform, duration, new Vector3(1f, 1f, 1f), false));
+      goTweenChain.append(GoKitTweenExtensions.scaleTo(imagePanel.ImageSprite.gameObject.transform, duration, new Vector3(1f, 1f, 1f), false));
       ((AbstractGoTweenCollection) goTweenChain).play();
     }
 

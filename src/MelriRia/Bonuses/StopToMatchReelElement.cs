@@ -56,7 +56,7 @@ namespace MelriRia.Bonuses
         tk2dSprite lastAddedSprite = this.GetLastAddedSprite();
         // The next sprite goes one bounds width beyond the last one, for example at x=100 after a
         // sprite at 0 that is 100 wide.
-        num = ((Component) lastAddedSprite).transform.localPosition.x + lastAddedSprite.GetBounds().size.x * this._directionFactor;
+        num = lastAddedSprite.transform.localPosition.x + lastAddedSprite.GetBounds().size.x * this._directionFactor;
       }
       gameObject.transform.localPosition = new Vector3(num, 0.0f, -0.1f);
       this._addedSprites.Add(component1);
@@ -87,9 +87,9 @@ namespace MelriRia.Bonuses
       PositionTweenProperty tweenProperty = new PositionTweenProperty(new Vector3(-this._directionFactor * component.GetBounds().size.x, 0.0f, 0.0f), true, true);
       GoTweenConfig goTweenConfig = new GoTweenConfig();
       goTweenConfig.addTweenProperty((AbstractTweenProperty) tweenProperty);
-      GoTween tween = new GoTween((object) this._scrollableAreaContent.transform, this._itemScrollTime, goTweenConfig, (Action<AbstractGoTween>) (t =>
+      GoTween tween = new GoTween(this._scrollableAreaContent.transform, this._itemScrollTime, goTweenConfig, t =>
       {
-        UnityEngine.Object.Destroy((UnityEngine.Object) this._addedSprites[0].gameObject);
+        UnityEngine.Object.Destroy(this._addedSprites[0].gameObject);
         this._addedSprites.RemoveAt(0);
         // The stop flag is only checked between items, so a stop takes effect at the end of the
         // current item tween.
@@ -97,8 +97,8 @@ namespace MelriRia.Bonuses
           this.ScrollItemTween();
         else
           this.OnScrollLoopCompletion();
-      }));
-      Go.addTween((AbstractGoTween) tween);
+      });
+      Go.addTween(tween);
     }
 
     private void Update()
@@ -123,7 +123,7 @@ namespace MelriRia.Bonuses
 
     private IEnumerator StopWithDelayCoroutine(float delay)
     {
-      yield return (object) new WaitForSeconds(delay);
+      yield return new WaitForSeconds(delay);
       this._runScrollLoop = false;
     }
 
@@ -138,13 +138,13 @@ namespace MelriRia.Bonuses
       GoTweenConfig goTweenConfig = new GoTweenConfig();
       goTweenConfig.easeType = GoEaseType.ExpoOut;
       goTweenConfig.addTweenProperty((AbstractTweenProperty) tweenProperty);
-      GoTween tween = new GoTween((object) this._scrollableAreaContent.transform, this._itemScrollTime, goTweenConfig, (Action<AbstractGoTween>) (t =>
+      GoTween tween = new GoTween(this._scrollableAreaContent.transform, this._itemScrollTime, goTweenConfig, t =>
       {
         if (this._onScrollCompletion == null)
           return;
         this._onScrollCompletion(this);
-      }));
-      Go.addTween((AbstractGoTween) tween);
+      });
+      Go.addTween(tween);
     }
 
     public void StartScrolling()

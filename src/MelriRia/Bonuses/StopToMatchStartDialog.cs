@@ -28,13 +28,13 @@ namespace MelriRia.Bonuses
       this.AddDialogScaleDownTween(0.3f);
       // Both tweens last 0.3 s; the background fade's completion drives the close. The popup
       // bounces to 1.05 and then shrinks to zero.
-      this.AddBackgroundFadeOutTween(0.3f, (Action) (() =>
+      this.AddBackgroundFadeOutTween(0.3f, () =>
       {
         this.gameObject.SetActive(false);
         if (this.OnClose == null)
           return;
         this.OnClose();
-      }));
+      });
     }
 
     private void AddBackgroundFadeOutTween(float duration, Action onComplete)
@@ -42,20 +42,20 @@ namespace MelriRia.Bonuses
       ColorTweenProperty tweenProperty = new ColorTweenProperty("color", new Color(1f, 1f, 1f, 0.0f), false);
       GoTweenConfig goTweenConfig = new GoTweenConfig();
       goTweenConfig.addTweenProperty((AbstractTweenProperty) tweenProperty);
-      GoTween tween = new GoTween((object) this._backgroundSprite, duration, goTweenConfig, (Action<AbstractGoTween>) (t =>
+      GoTween tween = new GoTween(this._backgroundSprite, duration, goTweenConfig, t =>
       {
         if (onComplete == null)
           return;
         onComplete();
-      }));
-      Go.addTween((AbstractGoTween) tween);
+      });
+      Go.addTween(tween);
     }
 
     private void AddDialogScaleDownTween(float duration)
     {
       GoTweenFlow goTweenFlow = new GoTweenFlow();
-      goTweenFlow.insert(0.0f, (AbstractGoTween) GoKitTweenExtensions.scaleTo(this._popup.transform, 0.1f, new Vector3(1.05f, 1.05f, 1f), false));
-      goTweenFlow.insert(0.1f, (AbstractGoTween) GoKitTweenExtensions.scaleTo(this._popup.transform, 0.1f, new Vector3(0.0f, 0.0f, 0.0f), false));
+      goTweenFlow.insert(0.0f, GoKitTweenExtensions.scaleTo(this._popup.transform, 0.1f, new Vector3(1.05f, 1.05f, 1f), false));
+      goTweenFlow.insert(0.1f, GoKitTweenExtensions.scaleTo(this._popup.transform, 0.1f, new Vector3(0.0f, 0.0f, 0.0f), false));
       ((AbstractGoTweenCollection) goTweenFlow).play();
     }
   }
