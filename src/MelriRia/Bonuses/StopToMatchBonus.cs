@@ -49,17 +49,17 @@ namespace MelriRia.Bonuses
       this._currentImagePanel.DisableAllPanels();
       // Three distinct target pictures are drawn without replacement, so no two rounds share a
       // target; NumOfElements must be at least 3.
-      List<int> intList1 = new List<int>();
+      List<int> unusedPictures = new List<int>();
       for (int index = 0; index < this.NumOfElements; ++index)
-        intList1.Add(index);
-      List<int> intList2 = new List<int>();
-      for (int index1 = 0; index1 < 3; ++index1)
+        unusedPictures.Add(index);
+      List<int> roundTargetPictures = new List<int>();
+      for (int round = 0; round < 3; ++round)
       {
-        int index2 = UnityEngine.Random.Range(0, intList1.Count);
-        int num = intList1[index2];
-        this._currentImagePanel.SetPanelSprite(index1, num);
-        intList2.Add(num);
-        intList1.RemoveAt(index2);
+        int pick = UnityEngine.Random.Range(0, unusedPictures.Count);
+        int picture = unusedPictures[pick];
+        this._currentImagePanel.SetPanelSprite(round, picture);
+        roundTargetPictures.Add(picture);
+        unusedPictures.RemoveAt(pick);
       }
       for (int index = 0; index < this._reels.Count; ++index)
       {
@@ -77,43 +77,43 @@ namespace MelriRia.Bonuses
       resultsGenerator.isMinLengthStripRequest = true;
       // Asks for the win split over 9 slots (3 rounds x 3 reels), with strips of at least 3
       // entries; only NUMBER entries are kept below.
-      List<BonusResultEntry> source = resultsGenerator.GenerateBonusResults(this._bonusWin, 9, denominator);
-      List<int> intList3 = new List<int>();
-      foreach (BonusResultEntry bonusResultEntry in source)
+      List<BonusResultEntry> generatedEntries = resultsGenerator.GenerateBonusResults(this._bonusWin, 9, denominator);
+      List<int> slotWins = new List<int>();
+      foreach (BonusResultEntry bonusResultEntry in generatedEntries)
       {
         if (bonusResultEntry.EntryType == BonusEntryType.Number)
-          intList3.Add((int) bonusResultEntry.EntryValue);
+          slotWins.Add((int) bonusResultEntry.EntryValue);
       }
       // Sorting ascending puts the smaller wins in earlier slots before zeros are mixed in at
       // random positions.
-      intList3.Sort();
+      slotWins.Sort();
       // Pads with zero wins up to 9 slots; for example, 5 numeric entries get 4 zeros inserted at
       // random indices. More than 9 entries gives a negative count and no padding.
-      int num1 = 9 - intList3.Count;
-      for (int index = 0; index < num1; ++index)
+      int zeroSlotsToAdd = 9 - slotWins.Count;
+      for (int index = 0; index < zeroSlotsToAdd; ++index)
       {
-        int index1 = UnityEngine.Random.Range(0, intList3.Count + 1);
-        intList3.Insert(index1, 0);
+        int insertAt = UnityEngine.Random.Range(0, slotWins.Count + 1);
+        slotWins.Insert(insertAt, 0);
       }
-      for (int index = 0; index < intList3.Count; ++index)
+      for (int index = 0; index < slotWins.Count; ++index)
       {
         // Slot index to round: slots 0-2 are round 0, 3-5 round 1, 6-8 round 2. This assumes
         // exactly 3 reels per round.
         int key = index / 3;
-        int index1 = intList3[index];
+        int slotWin = slotWins[index];
         if (!this._roundResultsDictionary.ContainsKey(key))
           this._roundResultsDictionary.Add(key, new List<StopToMatchBonus.ReelResult>());
-        int spriteIndex = intList2[key];
+        int spriteIndex = roundTargetPictures[key];
         // A zero-win slot must show a picture other than the target, so it rerolls until it
         // differs; a paying slot always shows the target.
-        if (index1 == 0)
+        if (slotWin == 0)
         {
-          for (; spriteIndex == intList2[key]; spriteIndex = UnityEngine.Random.Range(0, this.NumOfElements))
+          for (; spriteIndex == roundTargetPictures[key]; spriteIndex = UnityEngine.Random.Range(0, this.NumOfElements))
             ;
         }
         StopToMatchBonus.ReelResult reelResult = new StopToMatchBonus.ReelResult();
         reelResult.spriteIndex = spriteIndex;
-        reelResult.win = index1;
+        reelResult.win = slotWin;
         this._roundResultsDictionary[key].Add(reelResult);
       }
       SoundManager.sharedManager().crossInBackgroundMusic(this.backgroundMusic);
@@ -162,12 +162,12 @@ namespace MelriRia.Bonuses
         SoundManager.sharedManager().playEffect(this.incorrectSound);
       // True only when every reel in the current round pays, which is what triggers the
       // perfect-match animation.
-      bool flag1 = true;
+      bool isPerfectMatch = true;
       for (int index = 0; index < this._reels.Count; ++index)
       {
         if (this._roundResultsDictionary[this._currRound][index].win == 0)
         {
-          flag1 = false;
+          isPerfectMatch = false;
           break;
         }
       }
@@ -182,12 +182,12 @@ namespace MelriRia.Bonuses
       ++this._currRound;
       if (this._currRound == 3)
       {
-        if (flag1)
+        if (isPerfectMatch)
           this.RunPerfectMatchAnimation(() => this.HandleGameOver());
         else
           this.HandleGameOver();
       }
-      else if (flag1)
+      else if (isPerfectMatch)
         this.RunPerfectMatchAnimation(() => this.StartRound(0.5f));
       else
         this.StartRound(1.5f);
@@ -198,8 +198,8 @@ namespace MelriRia.Bonuses
       float duration = 0.5f;
       // The round's target picture index also picks the sound from birdsSounds, so that list needs
       // at least NumOfElements clips.
-      int num = this._roundResultsDictionary[this._prevRound][0].spriteIndex;
-      SoundManager.sharedManager().playEffect(this.birdsSounds[num]);
+      int targetPicture = this._roundResultsDictionary[this._prevRound][0].spriteIndex;
+      SoundManager.sharedManager().playEffect(this.birdsSounds[targetPicture]);
       GoTweenChain goTweenChain = new GoTweenChain();
       // Three pulses of 0.5 s down and 0.5 s up, 3 s in total, before onCompletion runs.
       for (int index = 0; index < 3; ++index)
@@ -207,7 +207,7 @@ namespace MelriRia.Bonuses
         goTweenChain.append(GoKitTweenExtensions.scaleTo(this._reelsGroup.transform, duration, new Vector3(0.9f, 0.9f, 1f), false));
         goTweenChain.append(GoKitTweenExtensions.scaleTo(this._reelsGroup.transform, duration, new Vector3(1f, 1f, 1f), false));
       }
-      ((AbstractGoTweenCollection) goTweenChain).play();
+      goTweenChain.play();
       goTweenChain.setOnCompleteHandler(t =>
       {
         if (onCompletion == null)
