@@ -96,7 +96,7 @@ namespace MelriRia{
 			setTextForAccumulation(data);
 			
 			// Milestones are checked in order, so m_animatedStar ends up as the highest star
-			// reached; at least the first milestone must be met or line 315 dereferences null.
+			// reached; at least the first milestone must be met or m_animatedStar.SetActive(false) below dereferences null.
 			if(data.targetMilestones[0].target <= m_Accumulated)
 			{
 				m_TargetOneStarObject.SetActive(true);
