@@ -50,9 +50,9 @@ namespace MelriRia
             {
                 // The image URL is checked first so hasImageInCache is never called with a null
                 // URL before any data has loaded.
-                bool flag = this.imageURL != null && (CachingManager.instance.hasImageInCache(this.imageURL) || this.singlePackTexture != null);
-                bool flag2 = this.coinPack != null;
-                return flag && flag2;
+                bool hasImage = this.imageURL != null && (CachingManager.instance.hasImageInCache(this.imageURL) || this.singlePackTexture != null);
+                bool hasCoinPack = this.coinPack != null;
+                return hasImage && hasCoinPack;
             }
         }
 
@@ -113,92 +113,92 @@ namespace MelriRia
         /// </summary>
         public void loadData(JSONObject data, string placement, Action<IPromotionData, string> onSuccess, Action onFailure)
         {
-            bool flag = true;
+            bool isValid = true;
             if (data)
             {
-                bool flag2 = false;
+                bool isSuccess = false;
                 if (data.hasFieldOfType("success", JSONObject.Type.BOOL))
                 {
-                    JSONObject field = data.GetField("success");
-                    flag2 = field.b;
+                    JSONObject successField = data.GetField("success");
+                    isSuccess = successField.b;
                 }
 
-                if (flag2)
+                if (isSuccess)
                 {
                     // Both "pack" and "image" must be present before anything is parsed. If either
                     // is missing, coinPack stays as it was, so on a fresh instance no image load
                     // starts.
                     if (data.hasFieldOfType("pack", JSONObject.Type.OBJECT) && data.hasFieldOfType("image", JSONObject.Type.STRING))
                     {
-                        JSONObject field2 = data.GetField("pack");
+                        JSONObject packData = data.GetField("pack");
                         string coinPackTag = string.Empty;
 
-                        if (field2.hasFieldOfType("coinPackTag", JSONObject.Type.STRING))
+                        if (packData.hasFieldOfType("coinPackTag", JSONObject.Type.STRING))
                         {
-                            coinPackTag = field2.GetField("coinPackTag").str;
+                            coinPackTag = packData.GetField("coinPackTag").str;
 
                             // A tag that BillingManager does not know only clears the flag. The
                             // pack is still built with that tag below.
                             if (!BillingManager.sharedManager().hasItem(coinPackTag))
                             {
-                                flag = false;
+                                isValid = false;
                             }
                         }
                         else
                         {
                             LogManager.instance.LogError("SinglePack: coinPackTag does not exist");
-                            flag = false;
+                            isValid = false;
                         }
 
                         double dollarValue = 0.0;
 
-                        if (field2.hasFieldOfType("dollars", JSONObject.Type.NUMBER))
+                        if (packData.hasFieldOfType("dollars", JSONObject.Type.NUMBER))
                         {
-                            dollarValue = field2.GetField("dollars").f;
+                            dollarValue = packData.GetField("dollars").f;
                         }
                         else
                         {
                             LogManager.instance.LogError("SinglePack: dollars does not exist");
-                            flag = false;
+                            isValid = false;
                         }
 
                         long regularCoins = 0L;
 
-                        if (field2.hasFieldOfType("coins", JSONObject.Type.NUMBER))
+                        if (packData.hasFieldOfType("coins", JSONObject.Type.NUMBER))
                         {
                             // JSON numbers are truncated toward zero here, so a coins value of
                             // 1500.9 gives 1500.
-                            regularCoins = (long)field2.GetField("coins").n;
+                            regularCoins = (long)packData.GetField("coins").n;
                         }
                         else
                         {
                             LogManager.instance.LogError("SinglePack: coins does not exist");
-                            flag = false;
+                            isValid = false;
                         }
 
                         long freeCoins = 0L;
 
-                        if (field2.hasFieldOfType("freeCoins", JSONObject.Type.NUMBER))
+                        if (packData.hasFieldOfType("freeCoins", JSONObject.Type.NUMBER))
                         {
-                            freeCoins = (long)field2.GetField("freeCoins").n;
+                            freeCoins = (long)packData.GetField("freeCoins").n;
                         }
                         else
                         {
                             LogManager.instance.LogError("SinglePack: freeCoins does not exist");
-                            flag = false;
+                            isValid = false;
                         }
 
                         int premiumCoins = 0;
-                        if (field2.hasFieldOfType("premiumCoins", JSONObject.Type.NUMBER))
+                        if (packData.hasFieldOfType("premiumCoins", JSONObject.Type.NUMBER))
                         {
                             // Narrowed to int, while the Premiumcoins property is long. Values
                             // beyond the int range do not fit in this cast.
-                            premiumCoins = (int)field2.GetField("premiumCoins").n;
+                            premiumCoins = (int)packData.GetField("premiumCoins").n;
                         }
                         else
                         {
                             LogManager.instance.LogError("SinglePack: premiumCoins does not exist");
-                            flag = false;
+                            isValid = false;
                         }
 
                         // The display options below are optional and keep their earlier values
@@ -242,11 +242,11 @@ namespace MelriRia
                     // good data.
                     if (this.coinPack != null && data.hasFieldOfType("image", JSONObject.Type.STRING))
                     {
-                        JSONObject field3 = data.GetField("image");
-                        this.imageURL = field3.str;
+                        JSONObject imageField = data.GetField("image");
+                        this.imageURL = imageField.str;
                         // This overwrites every validation failure found above, so the final log
                         // only reports failure when the data was not usable at all.
-                        flag = true;
+                        isValid = true;
 
                         if (data.hasFieldOfType("saleid", JSONObject.Type.STRING))
                         {
@@ -287,7 +287,7 @@ namespace MelriRia
                     }
                 }
             }
-            if (!flag)
+            if (!isValid)
             {
                 LogManager.instance.LogError("SinglePack failed to pass validation");
             }

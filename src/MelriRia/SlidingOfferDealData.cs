@@ -37,9 +37,9 @@ namespace MelriRia
         {
             get
             {
-                bool flag = this.imageURL != null && (CachingManager.instance.hasImageInCache(this.imageURL) || this.singlePackTexture != null);
-                bool flag2 = this.coinPack != null;
-                return flag && flag2;
+                bool hasImage = this.imageURL != null && (CachingManager.instance.hasImageInCache(this.imageURL) || this.singlePackTexture != null);
+                bool hasCoinPack = this.coinPack != null;
+                return hasImage && hasCoinPack;
             }
         }
 
@@ -81,80 +81,80 @@ namespace MelriRia
         /// </summary>
         public void loadData(JSONObject data, string placement, Action<IPromotionData, string> onSuccess, Action onFailure)
         {
-            bool flag = true;
+            bool isValid = true;
             if (data)
             {
-                bool flag2 = false;
+                bool isSuccess = false;
                 if (data.hasFieldOfType("success", JSONObject.Type.BOOL))
                 {
-                    JSONObject field = data.GetField("success");
-                    flag2 = field.b;
+                    JSONObject successField = data.GetField("success");
+                    isSuccess = successField.b;
                 }
 
-                if (flag2)
+                if (isSuccess)
                 {
                     if (data.hasFieldOfType("pack", JSONObject.Type.OBJECT) && data.hasFieldOfType("image", JSONObject.Type.STRING))
                     {
-                        JSONObject field2 = data.GetField("pack");
+                        JSONObject packData = data.GetField("pack");
                         string coinPackTag = string.Empty;
 
-                        if (field2.hasFieldOfType("coinPackTag", JSONObject.Type.STRING))
+                        if (packData.hasFieldOfType("coinPackTag", JSONObject.Type.STRING))
                         {
-                            coinPackTag = field2.GetField("coinPackTag").str;
+                            coinPackTag = packData.GetField("coinPackTag").str;
 
                             // An unknown billing tag clears the flag but does not stop the pack
                             // from being built.
                             if (!BillingManager.sharedManager().hasItem(coinPackTag))
                             {
-                                flag = false;
+                                isValid = false;
                             }
                         }
                         else
                         {
                             LogManager.instance.LogError("SlidingPack: coinPackTag does not exist");
-                            flag = false;
+                            isValid = false;
                         }
 
                         double dollarValue = 0.0;
 
-                        if (field2.hasFieldOfType("dollars", JSONObject.Type.NUMBER))
+                        if (packData.hasFieldOfType("dollars", JSONObject.Type.NUMBER))
                         {
-                            dollarValue = field2.GetField("dollars").f;
+                            dollarValue = packData.GetField("dollars").f;
                         }
                         else
                         {
                             LogManager.instance.LogError("SlidingPack: dollars does not exist");
-                            flag = false;
+                            isValid = false;
                         }
 
                         long regularCoins = 0L;
 
-                        if (field2.hasFieldOfType("coins", JSONObject.Type.NUMBER))
+                        if (packData.hasFieldOfType("coins", JSONObject.Type.NUMBER))
                         {
-                            regularCoins = (long)field2.GetField("coins").n;
+                            regularCoins = (long)packData.GetField("coins").n;
                         }
                         else
                         {
                             LogManager.instance.LogError("SlidingPack: coins does not exist");
-                            flag = false;
+                            isValid = false;
                         }
 
                         long freeCoins = 0L;
 
-                        if (field2.hasFieldOfType("freeCoins", JSONObject.Type.NUMBER))
+                        if (packData.hasFieldOfType("freeCoins", JSONObject.Type.NUMBER))
                         {
-                            freeCoins = (long)field2.GetField("freeCoins").n;
+                            freeCoins = (long)packData.GetField("freeCoins").n;
                         }
                         else
                         {
                             LogManager.instance.LogError("SlidingPack: freeCoins does not exist");
-                            flag = false;
+                            isValid = false;
                         }
 
                         int premiumCoins = 0;
-                        if (field2.hasFieldOfType("premiumCoins", JSONObject.Type.NUMBER))
+                        if (packData.hasFieldOfType("premiumCoins", JSONObject.Type.NUMBER))
                         {
-                            premiumCoins = (int)field2.GetField("premiumCoins").n;
+                            premiumCoins = (int)packData.GetField("premiumCoins").n;
                         }
                         else
                         {
@@ -168,21 +168,21 @@ namespace MelriRia
 
                     if (this.coinPack != null && data.hasFieldOfType("image", JSONObject.Type.STRING))
                     {
-                        JSONObject field3 = data.GetField("image");
-                        this.imageURL = field3.str;
+                        JSONObject imageField = data.GetField("image");
+                        this.imageURL = imageField.str;
                         // This resets the flag after any field failures above, as in
                         // SinglePackDealData.
-                        flag = true;
+                        isValid = true;
 
                         if (data.hasFieldOfType("visualTags", JSONObject.Type.ARRAY))
                         {
-                            JSONObject field4 = data.GetField("visualTags");
-                            this.visualIndicationTags = new string[field4.Count];
+                            JSONObject visualTagsField = data.GetField("visualTags");
+                            this.visualIndicationTags = new string[visualTagsField.Count];
                             for (int i = 0; i < this.visualIndicationTags.Length; i++)
                             {
                                 // Entries that are not strings give null through .str, so the
                                 // array can hold null tags.
-                                this.visualIndicationTags[i] = field4[i].str;
+                                this.visualIndicationTags[i] = visualTagsField[i].str;
                             }
                         }
 
@@ -222,7 +222,7 @@ namespace MelriRia
                     }
                 }
             }
-            if (!flag)
+            if (!isValid)
             {
                 LogManager.instance.LogError("SlidingPack failed to pass validation");
             }
