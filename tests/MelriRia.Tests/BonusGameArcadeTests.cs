@@ -88,16 +88,9 @@ namespace MelriRia.Tests
 			AssertPaidOwn(spin, balance, caught);
 		}
 
-		/// <summary>
-		/// Mega ball: the cannon sweeps by itself; a click fires the ball along its barrel, through the pegs (which go out
-		/// until the next round) into a chest. A chest adds its score and its rounds; when no rounds are left the bonus
-		/// pays the score of the chests hit.
-		/// </summary>
-		[Fact]
-		public void MegaBallPaysTheChestsTheCannonIsFiredAtByClicks()
+		/// <summary>The mega ball's prefab: the ball and peg prefabs, the pegs' container, the cannon with its muzzle, the score and rounds texts, the click area, and three chests under the pegs (100, 250 and 50 at x -300, 0 and 300; the 100 chest adds chest100Rounds rounds, the others none).</summary>
+		static GameObject MegaBallBuilding(int chest100Rounds)
 		{
-			ISpinResult spin = SpinABonus();
-			long balance = player.getBalance();
 			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(MegaBallBonus));
 			var game = prefab.GetComponent<MegaBallBonus>();
 			game.m_BallObject = Prefab(Tag + "/ball", typeof(CircleCollider2D), typeof(Rigidbody2D));
@@ -113,8 +106,7 @@ namespace MelriRia.Tests
 			game.m_ScoreTextObject = Child<tk2dTextMesh>(prefab, "score").gameObject;
 			game.m_RoundsTextObject = Child<tk2dTextMesh>(prefab, "rounds").gameObject;
 			game.m_UIObject = Child<tk2dUIItem>(prefab, "input").gameObject;
-			// Chests under the pegs: 100 with a round more, 250, 50.
-			foreach (var (x, score, rounds) in new[] { (-300, 100, 1), (0, 250, 0), (300, 50, 0) })
+			foreach (var (x, score, rounds) in new[] { (-300, 100, chest100Rounds), (0, 250, 0), (300, 50, 0) })
 			{
 				var chest = Child<MegaBallChest>(prefab, "chest" + score);
 				(chest.m_Bonus, chest.m_ScoreValue, chest.m_RoundsValue) = (game, score, rounds);
@@ -123,7 +115,20 @@ namespace MelriRia.Tests
 				(mouth.isTrigger, mouth.size) = (true, new Vector2(150, 60));
 				Child<ParticleSystem>(chest.gameObject, "coins");
 			}
-			EngineLoop.RegisterPrefab(Tag + "/bonus", prefab);
+			return prefab;
+		}
+
+		/// <summary>
+		/// Mega ball: the cannon sweeps by itself; a click fires the ball along its barrel, through the pegs (which go out
+		/// until the next round) into a chest. A chest adds its score and its rounds; when no rounds are left the bonus
+		/// pays the score of the chests hit.
+		/// </summary>
+		[Fact]
+		public void MegaBallPaysTheChestsTheCannonIsFiredAtByClicks()
+		{
+			ISpinResult spin = SpinABonus();
+			long balance = player.getBalance();
+			EngineLoop.RegisterPrefab(Tag + "/bonus", MegaBallBuilding(chest100Rounds: 1));
 
 			var bonus = (MegaBallBonus)Display(spin);
 			EngineLoop.RunFrames(1);
@@ -162,31 +167,7 @@ namespace MelriRia.Tests
 		{
 			ISpinResult spin = SpinABonus();
 			long balance = player.getBalance();
-			GameObject prefab = Building(typeof(BoxCollider), typeof(Screen), typeof(MegaBallBonus));
-			var game = prefab.GetComponent<MegaBallBonus>();
-			game.m_BallObject = Prefab(Tag + "/ball", typeof(CircleCollider2D), typeof(Rigidbody2D));
-			game.m_BallObject.GetComponent<CircleCollider2D>().radius = 15;
-			game.m_PegObject = Prefab(Tag + "/peg", typeof(CircleCollider2D), typeof(MegaBallPeg));
-			game.m_PegObject.GetComponent<CircleCollider2D>().radius = 10;
-			game.m_PegsContainerObject = Node(prefab, "pegs");
-			game.m_PegsContainerObject.transform.position = new Vector3(0, 300, 0);
-			game.m_CanonObject = Node(prefab, "cannon");
-			game.m_CanonObject.transform.position = new Vector3(0, 800, 0);
-			game.m_BallSpawnAnchorObject = Node(game.m_CanonObject, "muzzle");
-			game.m_BallSpawnAnchorObject.transform.localPosition = new Vector3(0, -60, 0);
-			game.m_ScoreTextObject = Child<tk2dTextMesh>(prefab, "score").gameObject;
-			game.m_RoundsTextObject = Child<tk2dTextMesh>(prefab, "rounds").gameObject;
-			game.m_UIObject = Child<tk2dUIItem>(prefab, "input").gameObject;
-			foreach (var (x, score) in new[] { (-300, 100), (0, 250), (300, 50) })
-			{
-				var chest = Child<MegaBallChest>(prefab, "chest" + score);
-				(chest.m_Bonus, chest.m_ScoreValue, chest.m_RoundsValue) = (game, score, 0);
-				chest.transform.position = new Vector3(x, 150, 0);
-				var mouth = chest.gameObject.AddComponent<BoxCollider2D>();
-				(mouth.isTrigger, mouth.size) = (true, new Vector2(150, 60));
-				Child<ParticleSystem>(chest.gameObject, "coins");
-			}
-			EngineLoop.RegisterPrefab(Tag + "/bonus", prefab);
+			EngineLoop.RegisterPrefab(Tag + "/bonus", MegaBallBuilding(chest100Rounds: 0));
 
 			var bonus = (MegaBallBonus)Display(spin);
 			EngineLoop.RunFrames(1);

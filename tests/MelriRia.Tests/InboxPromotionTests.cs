@@ -186,8 +186,8 @@ namespace MelriRia.Tests
 			Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
 		}
 
-		[Fact]
-		public void EmailPromotionPaysItsPrizeForAnEmailTheServerAccepts()
+		/// <summary>The lobby opened with the email promotion (prize 7000 coins and 3 premium coins) answered for its placement: the promotion's screen (background, submit and close buttons, email field, instructions, message) and the loading screen that covers the sending.</summary>
+		static void EmailPromotionLobby()
 		{
 			LobbyApp.Config();
 			LobbyApp.LobbyPrefab();
@@ -205,6 +205,12 @@ namespace MelriRia.Tests
 			loading.loadingLabel = Child<tk2dTextMesh>(loading.gameObject, "label");
 			QueueLobbyPromotion("email_promotion", "{\"success\":true,\"pack\":{\"coins\":7000,\"premiumCoins\":3},\"image\":\"" + Server.HostFile("promo/email.png", Png(400, 300)) + "\"}");
 			LobbyApp.Start();
+		}
+
+		[Fact]
+		public void EmailPromotionPaysItsPrizeForAnEmailTheServerAccepts()
+		{
+			EmailPromotionLobby();
 			Player player = AppPlayer();
 			long balance = player.getBalance(), premium = player.getPremiumBalance();
 
@@ -225,22 +231,7 @@ namespace MelriRia.Tests
 		[Fact]
 		public void EmailPromotionTakesANewEmailAfterTheServerRefusesOneAndPaysItsPrize()
 		{
-			LobbyApp.Config();
-			LobbyApp.LobbyPrefab();
-			GameObject prefab = Prefab("EmailPromotionScreen", typeof(BoxCollider), typeof(Screen), typeof(EmailPromotionScreen));
-			EmailPromotionScreen email = prefab.GetComponent<EmailPromotionScreen>();
-			email.backgroundObject = Child<SpriteRenderer>(prefab, "Background").gameObject;
-			email.submitButton = Child<tk2dUIItem>(prefab, "Submit");
-			email.closeButton = Child<tk2dUIItem>(prefab, "Close");
-			email.textinputEmail = Child<tk2dUITextInput>(prefab, "Email");
-			email.emailInsturctions = new GameObject("Instructions");
-			email.emailMessage = new GameObject("Message");
-			email.graphicsLayer = prefab;
-			LoadingScreen loading = Prefab("LoadingScreen", typeof(LoadingScreen)).GetComponent<LoadingScreen>();
-			loading.loadingBarSprite = new GameObject("bar");
-			loading.loadingLabel = Child<tk2dTextMesh>(loading.gameObject, "label");
-			QueueLobbyPromotion("email_promotion", "{\"success\":true,\"pack\":{\"coins\":7000,\"premiumCoins\":3},\"image\":\"" + Server.HostFile("promo/email.png", Png(400, 300)) + "\"}");
-			LobbyApp.Start();
+			EmailPromotionLobby();
 			Player player = AppPlayer();
 			long balance = player.getBalance();
 

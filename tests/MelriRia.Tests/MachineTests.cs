@@ -443,12 +443,10 @@ namespace MelriRia.Tests
 		}
 
 		/// <summary>
-		/// After a win the gamble button opens the gamble screen, which stakes the whole win. Dragging the slider to the
-		/// second tick (it snaps there on release) halves the potential win (payout 2 over odds 1/4, then 2/4); the gamble
-		/// at those odds takes the bet and pays bet x 2 / (2/4).
+		/// The machine opened with the gamble on (payout 2) and every reel NORMAL_1, its GUI given the gamble button, the
+		/// gamble screen's prefab, and the scene's main camera (returned) that the slider is dragged through.
 		/// </summary>
-		[Fact]
-		public void GambleTakesTheBetAndAWinPaysBetTimesPayoutOverOdds()
+		Camera OpenGambleMachine()
 		{
 			GambleScreenPrefab();
 			Open(AllReels(OddsData.SYMBOLS.NORMAL_1, settings => {
@@ -460,6 +458,18 @@ namespace MelriRia.Tests
 			});
 			Camera camera = new GameObject("camera") { tag = "MainCamera" }.AddComponent<Camera>();
 			camera.orthographicSize = 360f;
+			return camera;
+		}
+
+		/// <summary>
+		/// After a win the gamble button opens the gamble screen, which stakes the whole win. Dragging the slider to the
+		/// second tick (it snaps there on release) halves the potential win (payout 2 over odds 1/4, then 2/4); the gamble
+		/// at those odds takes the bet and pays bet x 2 / (2/4).
+		/// </summary>
+		[Fact]
+		public void GambleTakesTheBetAndAWinPaysBetTimesPayoutOverOdds()
+		{
+			Camera camera = OpenGambleMachine();
 			FirstScene.Spin();
 			long win = Number(gui.winLabel), balance = player.getBalance();
 			gui.gambleButton.UIButton.SimulateClick();
@@ -495,16 +505,7 @@ namespace MelriRia.Tests
 		[Fact]
 		public void StoppingTheGambleWheelEarlyLandsItOnTheResultsSlice()
 		{
-			GambleScreenPrefab();
-			Open(AllReels(OddsData.SYMBOLS.NORMAL_1, settings => {
-				settings.data.enable_gamble = true;
-				settings.data.constant_gamble_payout = 2f;
-			}), machineGUI => {
-				machineGUI.gambleButton = FirstScene.Child<GambleButton>(machineGUI.gameObject, "Gamble");
-				machineGUI.gambleButton.UIButton = FirstScene.Child<tk2dUIItem>(machineGUI.gambleButton.gameObject, "Button");
-			});
-			Camera camera = new GameObject("camera") { tag = "MainCamera" }.AddComponent<Camera>();
-			camera.orthographicSize = 360f;
+			Camera camera = OpenGambleMachine();
 			FirstScene.Spin();
 			gui.gambleButton.UIButton.SimulateClick();
 			EngineLoop.RunSeconds(2f);
