@@ -118,6 +118,15 @@ namespace MelriRia.Tests
 			return prefab;
 		}
 
+		/// <summary>The player waits until the sweeping barrel points at (x, y), then clicks to fire.</summary>
+		static void ClickWhenAimedAt(MegaBallBonus bonus, float x, float y)
+		{
+			Vector3 pivot = bonus.m_CanonObject.transform.position;
+			float Aim() { Vector3 m = bonus.m_BallSpawnAnchorObject.transform.position; return pivot.x + (m.x - pivot.x) * (pivot.y - y) / (pivot.y - m.y); }
+			Assert.True(EngineLoop.RunUntil(() => Mathf.Abs(Aim() - x) < 30, 5));
+			bonus.m_UIObject.GetComponent<tk2dUIItem>().SimulateClick();
+		}
+
 		/// <summary>
 		/// Mega ball: the cannon sweeps by itself; a click fires the ball along its barrel, through the pegs (which go out
 		/// until the next round) into a chest. A chest adds its score and its rounds; when no rounds are left the bonus
@@ -143,10 +152,7 @@ namespace MelriRia.Tests
 			void FireAt(string name, string scoreAfter, string roundsAfter)
 			{
 				Transform chest = chests.Single(c => c.name == name).transform;
-				Vector3 pivot = bonus.m_CanonObject.transform.position;
-				float Aim() { Vector3 m = bonus.m_BallSpawnAnchorObject.transform.position; return pivot.x + (m.x - pivot.x) * (pivot.y - chest.position.y) / (pivot.y - m.y); }
-				Assert.True(EngineLoop.RunUntil(() => Mathf.Abs(Aim() - chest.position.x) < 30, 5));
-				bonus.m_UIObject.GetComponent<tk2dUIItem>().SimulateClick();
+				ClickWhenAimedAt(bonus, chest.position.x, chest.position.y);
 				Assert.True(EngineLoop.RunUntil(() => pegs.Any(p => !p.gameObject.activeSelf), 2));
 				Assert.True(EngineLoop.RunUntil(() => Text(bonus.m_ScoreTextObject) == scoreAfter, 3));
 				Assert.Equal(roundsAfter, Text(bonus.m_RoundsTextObject));
@@ -173,13 +179,7 @@ namespace MelriRia.Tests
 			EngineLoop.RunFrames(1);
 			string Text(GameObject o) => o.GetComponent<tk2dTextMesh>().text;
 			// The player clicks when the barrel points at x on the chests' line.
-			void FireAt(float x)
-			{
-				Vector3 pivot = bonus.m_CanonObject.transform.position;
-				float Aim() { Vector3 m = bonus.m_BallSpawnAnchorObject.transform.position; return pivot.x + (m.x - pivot.x) * (pivot.y - 150) / (pivot.y - m.y); }
-				Assert.True(EngineLoop.RunUntil(() => Mathf.Abs(Aim() - x) < 30, 5));
-				bonus.m_UIObject.GetComponent<tk2dUIItem>().SimulateClick();
-			}
+			void FireAt(float x) => ClickWhenAimedAt(bonus, x, 150);
 			FireAt(0);
 			Assert.True(EngineLoop.RunUntil(() => Text(bonus.m_ScoreTextObject) == "250", 3));
 			FireAt(150);   // between the chests
