@@ -680,7 +680,7 @@ public class LineDefinitions
 		setLine(16, new global::System.Collections.Generic.List<int> { 0, 0, 2, 0, 0 });
 		setLine(17, new global::System.Collections.Generic.List<int> { 1, 3, 2, 3, 1 });
 		setLine(18, new global::System.Collections.Generic.List<int> { 0, 1, 3, 1, 0 });
-		setLine(19, new global::System.Collections.Generic.List<int> { 1, 2, 3, 2, 1 });
+		setLine(19, new global::System.Collections.Generic.List<int> { 1, 2, 0, 2, 1 });
 		setLine(20, new global::System.Collections.Generic.List<int> { 0, 0, 3, 0, 0 });
 		setLine(21, new global::System.Collections.Generic.List<int> { 1, 1, 3, 1, 1 });
 		setLine(22, new global::System.Collections.Generic.List<int> { 1, 0, 2, 0, 1 });
