@@ -449,7 +449,7 @@ public class LineDefinitions
 		setLine(17, new global::System.Collections.Generic.List<int> { 0, 1, 1, 1, 0 });
 		setLine(18, new global::System.Collections.Generic.List<int> { 2, 1, 1, 1, 2 });
 		setLine(19, new global::System.Collections.Generic.List<int> { 1, 1, 2, 3, 2 });
-		setLine(20, new global::System.Collections.Generic.List<int> { 2, 2, 1, 0, 1 });
+		setLine(20, new global::System.Collections.Generic.List<int> { 1, 2, 1, 0, 0 });
 		setLine(21, new global::System.Collections.Generic.List<int> { 1, 1, 0, 1, 1 });
 		setLine(22, new global::System.Collections.Generic.List<int> { 2, 2, 3, 2, 2 });
 		setLine(23, new global::System.Collections.Generic.List<int> { 1, 3, 0, 3, 1 });
