@@ -243,7 +243,7 @@ public class OddService : IOddsService
                             else
                                 data.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 0);
 
-                            if (symbols[i] != null)
+                            if (symbols != null && symbols[i] != null)
                             {
                                 var jo = symbols[i];
                                 if (jo.keys != null)
