@@ -16,8 +16,9 @@ namespace MelriRia
 		}
 
         /// <summary>
-        /// Draws items without replacement until the win is used up exactly. AGAIN refills the
-        /// pool, either when it is empty or at random with odds of 1 in 2*items.Count.
+        /// Draws items without replacement until the win is used up exactly, or until what is left
+        /// is smaller than every item. AGAIN refills the pool, either when it is empty or at random
+        /// with odds of 1 in 2*items.Count.
         /// </summary>
         public List<BonusResultEntry> GenerateBonusResult(int bonusWin, List<int> items)
         {
@@ -26,9 +27,9 @@ namespace MelriRia
             int winSum = bonusWin;
             List<int> itemsLeft = new List<int>(items);
 
-            // Ends only when winSum hits zero exactly. If no mix of items adds up to the win, the
-            // loop never ends.
-            while (winSum != 0)
+            // Ends when winSum hits zero exactly, or when no item fits what is left of it; that
+            // remainder is then not drawn.
+            while (winSum != 0 && items.Exists(item => item <= winSum))
             {
                 int ranomlyChoosedIndex = UnityEngine.Random.Range(0, itemsLeft.Count);
                 int randomlyChoosedValue = itemsLeft[ranomlyChoosedIndex];
@@ -61,9 +62,9 @@ namespace MelriRia
             int winSum = bonusWin;
             List<int> itemsLeft = new List<int>(items);
 
-            // There is no exit other than an exact sum, so the win must be reachable from the
-            // items other than the last.
-            while (winSum != 0)
+            // Ends at an exact sum, or when no item that can be picked (all but the last) fits
+            // what is left of the win; that remainder is then not drawn.
+            while (winSum != 0 && itemsLeft.FindIndex(0, Math.Max(itemsLeft.Count - 1, 1), item => item <= winSum) >= 0)
             {
                 // Range excludes Count-1, so the last item is never picked. With a single item the
                 // index is always 0.

@@ -474,6 +474,17 @@ namespace MelriRia.Tests
 			return entries.Where(e => e.EntryType == BonusEntryType.DecimalValue).Select(e => (int)e.EntryValue).ToList();
 		}
 
+		[Fact]
+		public void UnlimitedGeneratorsStopWhenNoItemFitsWhatIsLeftOfTheWin()
+		{
+			var generator = (UnlimitedLengthWithInventoryBonusResultsGenerator)BonusResultsGeneratorFactory.GetResultsGenerator(BonusResultsGeneratorFactory.BonusResultsGeneratorType.UnlimitedLengthWithInventory);
+			var items = new List<int> { 25, 50, 75, 125 };
+			// 30 is no sum of the items: each generator draws the 25 that fits and leaves the 5.
+			var drawn = System.Threading.Tasks.Task.Run(() => Values(generator.GenerateBonusResult(30, items)).Concat(Values(generator.GenerateBonusResultWithRepetitions(30, items))).ToList());
+			Assert.True(drawn.Wait(10000));
+			Assert.Equal(new[] { 25, 25 }, drawn.Result);
+		}
+
 		/// <summary>
 		/// The factory's other generator families, each asked as its bonus asks it (StopToMatch, MoneyJar, FortuneCookies,
 		/// treasureHunt, BucketFillingResultGeneratorComponet), over every win of the score range.
