@@ -105,11 +105,7 @@ namespace MelriRia
 
 		public void DisplaySideExperienceOnSpinEnd()
 		{
-			// Clears the free-spins flag at the end of every spin.
-			if (isInFreeSpins)
-			{
-				isInFreeSpins = false;
-			}
+			
 		}
 		
 		public void DisplayInitialState(ResultSet spinResult)

@@ -331,5 +331,50 @@ namespace MelriRia.Tests
 				Assert.Equal(first.resultSet.actualSymbols[reel].Select(s => s.itemIdentifier), next.resultSet.actualSymbols[reel].Select(s => s.itemIdentifier));
 			Assert.Equal(balance + next.winAmount, player.getBalance());
 		}
+
+		[Fact]
+		public void DragonChiliBigDragonStaysUpThroughTheFreeSpinsAndLeavesWhenTheyEnd()
+		{
+			Load("SIDE_DRAGON_CHILI", S, S, S, N2, N3, N4);
+			SlotTest.SetReels(settings.freeSpinSymbolOddsTable, new[] { N5, N8, N2, N3, N4, N5 });
+			CascadingSpinService cascading = new CascadingSpinService(settings, new MachineData(settings.MACHINE_TAG));
+			cascading.setPlayer(player);
+			GameObject machine = new GameObject("machine");
+			machine.SetActive(false);
+			DragonChiliAnimator animator = machine.AddComponent<DragonChiliAnimator>();
+			animator.reelsBackground = new GameObject("background");
+			animator.warnningSign = new GameObject("warning");
+			animator.warnningSign.AddComponent<SpriteRenderer>();
+			GameObject bigDragon = new GameObject("bigDragon");
+			bigDragon.transform.SetParent(machine.transform);
+			animator.bigDragon = bigDragon.AddComponent<DragonChiliBabyDragon>();
+			animator.bigDragon.flameObject = new GameObject("flame");
+			DragonChiliDisplayer displayer = machine.AddComponent<DragonChiliDisplayer>();
+			displayer.dragonChiliAnimator = animator;
+			machine.SetActive(true);
+			DragonChiliDirector director = new DragonChiliDirector();
+
+			// Each spin as the spin director and Machine.spinEnded take it: the scatter spin brings the big dragon in, 15 free spins follow.
+			bool exited = false;
+			for (int spin = 0; spin < 20 && !exited; spin++)
+			{
+				ISpinResult result = cascading.spin(Bet, (int)settings.NUMBER_OF_LINES, null);
+				foreach (SideExperienceWinPosition position in new[] { SideExperienceWinPosition.AFTER_SCATTER_DISPLAY, SideExperienceWinPosition.BEFORE_SPIN_END })
+				{
+					IWin win = director.getExperienceWinForPosition(result, position);
+					if (win != null)
+						displayer.DisplaySideExperience(win, false, amount => { });
+					exited |= win != null && ((DragonChiliSideExperienceWin)win).SwitchToNormalAnim;
+				}
+				EngineLoop.RunSeconds(4f);
+				if (spin == 0)
+					Assert.Equal(250f, animator.bigDragon.transform.position.y, 1f);
+				displayer.DisplaySideExperienceOnSpinEnd();
+			}
+
+			// The free spins' end takes the big dragon back down.
+			Assert.True(exited);
+			Assert.Equal(0f, animator.bigDragon.transform.position.y, 1f);
+		}
 	}
 }
