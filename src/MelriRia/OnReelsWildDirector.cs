@@ -69,12 +69,13 @@ namespace MelriRia
 				List<ResultSymbolData> resultSymbolDataList = spinResult.resultSet.actualSymbolsArray.getResultSymbolsList();
 				List<OnReelsWildSymbolData> onReelsWildSymbolList = new List<OnReelsWildSymbolData>();
 
-				// Every symbol on every reel is included, not only wilds. Because of that the list
-				// is empty only when the reels have no symbols.
+				// Only the wilds on the reels are included, so without a wild there is no win.
 				foreach (Reel reel in reelSystem.reelsList)
 				{
 					foreach (Symbol symbol in reel.symbolList)
 					{
+						if (symbol.symbolIndex != (int)OddsData.SYMBOLS.WILD)
+							continue;
 						// IsInFreeSpin is false here because this data drives display only, not
 						// odds.
 						OnReelsWildSymbolData onReelsWildSymbolData = new OnReelsWildSymbolData(false);

@@ -245,6 +245,27 @@ namespace MelriRia.Tests
 		}
 
 		[Fact]
+		public void OnReelsWildStampsOnlyTheWildsOnTheMachinesReels()
+		{
+			MelriRia.Example.FirstScene.Build();
+			MachineSettings prefab = Resources.Load<GameObject>(MelriRia.Example.FirstScene.MACHINE + "/" + MachineSettings.PREFAB_NAME).GetComponent<MachineSettings>();
+			SlotTest.SetReels(prefab.symbolOddsTable, new[] { W, N1, N2, N3, N4 });
+			EngineLoop.RunSeconds(3f);
+			MelriRia.Example.FirstScene.OpenMachine();
+			MachineView view = UnityEngine.Object.FindObjectOfType<MachineView>();
+			ISpinResult spun = null;
+			view.onSpinStart += r => spun = r;
+			MelriRia.Example.FirstScene.Spin();
+
+			// The director as the spin director builds it on the machine's reels, once the reels show the spin.
+			OnReelsWildWin win = (OnReelsWildWin)new OnReelsWildDirector(view.getReelSystem()).getExperienceWinForPosition(spun, SideExperienceWinPosition.AFTER_SCATTER_DISPLAY);
+			int wilds = spun.resultSet.actualSymbols.SelectMany(c => c).Count(s => s.symbolIdentifier == (int)W);
+			Assert.InRange(wilds, 1, 3);
+			Assert.Equal(wilds, win.getSymbolsSideExperienceData().Count);
+			Assert.All(win.getSymbolsSideExperienceData(), d => Assert.Equal((int)W, d.Symbol.symbolIndex));
+		}
+
+		[Fact]
 		public void TornadoMakesTheCentreWildAndALoneNormal1ShufflesTheGridOnAFollowUpSpin()
 		{
 			// The scatter reel holds one SCATTER over NORMAL_1s; the centre (reel 2, row 2) turns wild, leaving one NORMAL_1.
