@@ -74,10 +74,10 @@ namespace MelriRia
 			{
 				// Where going to interrupt our current animation, but were going to set a flag that
 				// well still want to animate to this new texture once your currently animating wipe is complete
-				currentSwipeAnimaton.complete();
-				currentSwipeAnimaton.destroy();
-				
 				textureToAnimate = wipeTo;
+				
+				currentSwipeAnimaton.destroy();
+				currentSwipeAnimaton.complete();
 				return;
 			}
 			
