@@ -117,7 +117,6 @@ namespace MelriRia
                 tweenChain.complete();
             }
 
-            m_isAnimated = true;
             GameObject banner = null;
             if (m_isQualified == true)
             {
@@ -140,6 +139,7 @@ namespace MelriRia
 
 
 
+            m_isAnimated = true;
             banner.SetActive(true);
             // Resets to the origin first, so both offsets below are measured from y = 0: down to
             // -55, then back to 0.

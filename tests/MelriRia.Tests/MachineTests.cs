@@ -352,6 +352,28 @@ namespace MelriRia.Tests
 		}
 
 		[Fact]
+		public void FlamingJackpotItemWithoutAnUnqualifiedBannerDropsItsQualifiedBannerOnQualifyingAfterAClick()
+		{
+			GameObject root = new GameObject("Gold");
+			root.SetActive(false);
+			FlamingProgressiveJackpotItem item = root.AddComponent<FlamingProgressiveJackpotItem>();
+			item.unqualified = FirstScene.Child<tk2dSprite>(root, "Unqualified").gameObject;
+			item.qualified = FirstScene.Child<tk2dSprite>(root, "Qualified").gameObject;
+			item.qualifiedBanner = FirstScene.Child<tk2dSprite>(root, "QualifiedBanner").gameObject;
+			item.label = FirstScene.Child<TMPro.TextMeshPro>(root, "Amount");
+			tk2dUIItem button = FirstScene.Child<tk2dUIItem>(root, "Button");
+			root.SetActive(true);
+
+			button.SimulateClick();   // unqualified: no banner to show
+			item.SetJackpotQualifiedStatus(true);
+			Assert.True(item.qualifiedBanner.activeSelf);
+			EngineLoop.RunSeconds(6f);
+			Assert.False(item.qualifiedBanner.activeSelf);
+			button.SimulateClick();
+			Assert.True(item.qualifiedBanner.activeSelf);
+		}
+
+		[Fact]
 		public void FiveOfAKindShowsItsScreenAndTheSpinEndsWhenItCloses()
 		{
 			Open(AllReels(OddsData.SYMBOLS.NORMAL_1, settings => {
