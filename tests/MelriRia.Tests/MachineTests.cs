@@ -194,6 +194,23 @@ namespace MelriRia.Tests
 		}
 
 		[Fact]
+		public void AVerticalSpinButtonWithOnlyATextComponentShowsTheTextItIsGiven()
+		{
+			new GameObject("ResourceManager").AddComponent<ResourceManager>();
+			GameObject root = new GameObject("VerticalSpin");
+			root.SetActive(false);
+			SpinButtonVertical vertical = root.AddComponent<SpinButtonVertical>();
+			vertical.UIButton = FirstScene.Child<tk2dUIItem>(root, "Button");
+			tk2dTextMesh head = FirstScene.Child<tk2dTextMesh>(root, "Head");
+			vertical.headITextComponent = head.gameObject.AddComponent<LocalisedITextComponent>();
+			root.SetActive(true);
+
+			vertical.SetButtonText("STOP");
+			Assert.Equal("STOP", head.text);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
 		public void PressingSpinDuringASpinStopsTheReelsAtOnceAndPaysTheResult()
 		{
 			Open();
