@@ -129,7 +129,8 @@ namespace MelriRia
 
 		/// <summary>
 		/// The rays start at the card's four corners and point along +z, so a drop that only partly
-		/// overlaps a target still finds it. Each hit raises its own drop event.
+		/// overlaps a target still finds it. Each hit raises its own drop event until one of them
+		/// moves the card.
 		/// </summary>
 		private void calculateHit()
 		{
@@ -139,6 +140,7 @@ namespace MelriRia
 			Ray lowerLeft   = new Ray(m_droppedPosition + new Vector3( -m_cardWidth/2, -m_cardHieght/2, 0), new Vector3(0, 0, 1));
 
 			RaycastHit raycasthit;
+			ICardPile dragPile = CardPile;
 
 			//Right Up Diagonal Ray
 			if(Physics.Raycast(upperRight, out raycasthit, 1000))
@@ -147,19 +149,19 @@ namespace MelriRia
 			}
 
 			//Left Up Diagonal Ray
-			if(Physics.Raycast(upperLeft, out raycasthit, 1000))
+			if(CardPile == dragPile && Physics.Raycast(upperLeft, out raycasthit, 1000))
 			{
 				OnCardDropped(m_SolitaireCard, raycasthit.transform.gameObject);
 			}
 
 			//Lower Right Diagonal Ray
-			if(Physics.Raycast(lowerRight, out raycasthit, 1000))
+			if(CardPile == dragPile && Physics.Raycast(lowerRight, out raycasthit, 1000))
 			{
 				OnCardDropped(m_SolitaireCard, raycasthit.transform.gameObject);
 			}
 
 			//Lower Left Diagonal Ray
-			if(Physics.Raycast(lowerLeft, out raycasthit, 1000))
+			if(CardPile == dragPile && Physics.Raycast(lowerLeft, out raycasthit, 1000))
 			{
 				OnCardDropped(m_SolitaireCard, raycasthit.transform.gameObject);
 			}

@@ -200,6 +200,29 @@ namespace MelriRia.Tests
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
+		/// <summary>A card released across two piles that both take it (the left corners over one, the right corners over the
+		/// other) moves once, onto one of them, and one undo brings it back.</summary>
+		[Fact]
+		public void DropAcrossTwoPilesThatBothTakeTheCardMovesItOnce()
+		{
+			UnityEngine.Random.InitState(10);   // two neighbouring piles show a king of one colour, a third pile a queen
+			Open(7, 100);
+			SolitaireCardPileGUI[] piles = view.m_SolitaireCardPileGUI;
+			var (mover, i) = (from p in piles from n in Enumerable.Range(0, piles.Length - 1) let c = p.GetTopCard()
+				where p != piles[n] && p != piles[n + 1] && piles[n].IsLegalMove(c) && piles[n + 1].IsLegalMove(c) select (c, n)).First();
+			SolitaireCardPileGUI from = (SolitaireCardPileGUI)mover.CardPile;
+
+			Gui(mover).GetComponent<tk2dUIDragItem>().SimulateDrag((Gui(piles[i].GetTopCard()).transform.position + Gui(piles[i + 1].GetTopCard()).transform.position) / 2);
+			EngineLoop.RunSeconds(1f);
+			Assert.Contains(mover.CardPile, new ICardPile[] { piles[i], piles[i + 1] });
+			Assert.Equal("1", Score);
+
+			view.m_UndoButton.SimulateClick();
+			EngineLoop.RunSeconds(1f);
+			Assert.Same(from, mover.CardPile);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
 		[Fact]
 		public void StockTurnsCardsToTheWasteAndRewindsWhenEmpty()
 		{
