@@ -496,7 +496,7 @@ namespace MelriRia
                         onCompleteFailure();
                     }
                 }
-                else
+                else if (!result.Cancelled)
                 {
                     if (onCompleteSuccess != null)
                     {
