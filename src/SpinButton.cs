@@ -45,7 +45,7 @@ public class SpinButton : MonoBehaviour
 	public float stopTextYOffset;
 	
 	//-------------------------------------------------------------------------
-	private ILocalisedText headTextComponent;
+	protected ILocalisedText headTextComponent;
 	private ILocalisedText autoSpinTextComponent;
 	
 	//-------------------------------------------------------------------------

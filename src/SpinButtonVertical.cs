@@ -19,7 +19,7 @@ public class SpinButtonVertical : SpinButton
 	}
 	public override void SetButtonText (string text)	
 	{
-		((headText == null) ? headITextComponent : (ILocalisedText)headText).SetText (text);	
+		headTextComponent.SetText (text);	
 	}
 	/// <summary>
 	/// Auto-spin is not shown on this button, so both auto-spin hooks do nothing.
