@@ -53,7 +53,7 @@ namespace MelriRia.Tests
 
 		protected string OddsId()
 		{
-			return ((IOddsService)typeof(AbstractSpinService).GetField("oddService", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(service)).getOddsId();
+			return SlotTest.OddsId(service);
 		}
 
 		protected SpinResult Spin()
